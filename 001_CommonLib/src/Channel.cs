@@ -22,7 +22,7 @@ namespace CommonLib {
         private long activationField;
         private string idField;
         private long statusField;
-        private System.Collections.Generic.IList<Meta> metaField;
+        private System.Collections.Generic.List<Meta> metaField;
 
         public long UID {
             get {
@@ -151,7 +151,7 @@ namespace CommonLib {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("Meta")]
-        public System.Collections.Generic.IList<Meta> Meta {
+        public System.Collections.Generic.List<Meta> Meta {
             get {
                 return this.metaField;
             }

@@ -27,8 +27,8 @@ namespace CommonLib {
         private long disableField;
         private string idField;
         private TimeZone timeZoneField;
-        private System.Collections.Generic.IList<Meta> metaField;
-        private System.Collections.Generic.IList<Channel> channelListField;
+        private System.Collections.Generic.List<Meta> metaField;
+        private System.Collections.Generic.List<Channel> channelListField;
 
         public long UID {
             get {
@@ -202,7 +202,7 @@ namespace CommonLib {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("Meta")]
-        public System.Collections.Generic.IList<Meta> Meta {
+        public System.Collections.Generic.List<Meta> Meta {
             get {
                 return this.metaField;
             }
@@ -212,7 +212,7 @@ namespace CommonLib {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("Channel", IsNullable=false)]
-        public System.Collections.Generic.IList<Channel> ChannelList {
+        public System.Collections.Generic.List<Channel> ChannelList {
             get {
                 return this.channelListField;
             }

@@ -11,7 +11,7 @@ namespace CommonLib {
         private long deviceUIDField;
         private long channelUIDField;
         private long channelTypeField;
-        private System.Collections.Generic.IList<AdditionalInfo> metaField;
+        private System.Collections.Generic.List<AdditionalInfo> metaField;
 
         public long DeviceUID {
             get {
@@ -41,7 +41,7 @@ namespace CommonLib {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("AdditionalInfo")]
-        public System.Collections.Generic.IList<AdditionalInfo> AdditionalInfo {
+        public System.Collections.Generic.List<AdditionalInfo> AdditionalInfo {
             get {
                 return this.metaField;
             }

@@ -9,7 +9,7 @@ namespace CommonLib {
     [System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
     public class DeviceChannelMappingList {
         private long componentUIDField;
-        private System.Collections.Generic.IList<DeviceChannelMapping> deviceChannelMappingField;
+        private System.Collections.Generic.List<DeviceChannelMapping> deviceChannelMappingField;
 
         public long ComponentUID {
             get {
@@ -21,7 +21,7 @@ namespace CommonLib {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("DeviceChannelMapping")]
-        public System.Collections.Generic.IList<DeviceChannelMapping> DeviceChannelMapping {
+        public System.Collections.Generic.List<DeviceChannelMapping> DeviceChannelMapping {
             get {
                 return this.deviceChannelMappingField;
             }

@@ -23,8 +23,8 @@ namespace CommonLib {
         private bool enableAutoSyncField;
         private string autoSyncHourField;
         private string autoSyncMinuteField;
-        private System.Collections.Generic.IList<LdapAttribute> attributeField;
-        private System.Collections.Generic.IList<string> userInfoField;
+        private System.Collections.Generic.List<LdapAttribute> attributeField;
+        private System.Collections.Generic.List<string> userInfoField;
         private long syncRequestTimeField;
         private long lastSyncTimeField;
         private string syncDescriptionField;
@@ -165,7 +165,7 @@ namespace CommonLib {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("Attribute")]
-        public System.Collections.Generic.IList<LdapAttribute> Attribute {
+        public System.Collections.Generic.List<LdapAttribute> Attribute {
             get {
                 return this.attributeField;
             }
@@ -175,7 +175,7 @@ namespace CommonLib {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("UserInfo")]
-        public System.Collections.Generic.IList<string> UserInfo {
+        public System.Collections.Generic.List<string> UserInfo {
             get {
                 return this.userInfoField;
             }

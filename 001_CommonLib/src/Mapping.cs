@@ -12,7 +12,7 @@ namespace CommonLib {
         private string mappingPIDField;
         private long mappingTypeField;
         private long systemIDField;
-        private System.Collections.Generic.IList<AdditionalInfo> additionalInfoField;
+        private System.Collections.Generic.List<AdditionalInfo> additionalInfoField;
 
         public string MappingID {
             get {
@@ -51,7 +51,7 @@ namespace CommonLib {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("AdditionalInfo")]
-        public System.Collections.Generic.IList<AdditionalInfo> AdditionalInfo {
+        public System.Collections.Generic.List<AdditionalInfo> AdditionalInfo {
             get {
                 return this.additionalInfoField;
             }

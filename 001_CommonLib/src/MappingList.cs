@@ -9,7 +9,7 @@ namespace CommonLib {
     [System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
     public class MappingList {
         private string targetIDField;
-        private System.Collections.Generic.IList<Mapping> mappingField;
+        private System.Collections.Generic.List<Mapping> mappingField;
 
         public string TargetID {
             get {
@@ -21,7 +21,7 @@ namespace CommonLib {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("Mapping")]
-        public System.Collections.Generic.IList<Mapping> Mapping {
+        public System.Collections.Generic.List<Mapping> Mapping {
             get {
                 return this.mappingField;
             }

@@ -630,7 +630,7 @@ namespace CommonLib.Channels
         {
             lock (m_lstChannel)
             {
-                foreach (Channels.BaseUnit unit in m_lstChannel.Where(kv => kv.Value.m_Unit.ChannelType == server.ChannelType)
+                foreach (BaseUnit unit in m_lstChannel.Where(kv => kv.Value.m_Unit.ChannelType == server.ChannelType)
                     .Select(kv => kv.Value.m_Unit).ToList())
                 {
                     if (server.NetInfo.GetAddress(ADDRESS_TYPE.TCP) == ((BaseComponent)unit).NetInfo.GetAddress(ADDRESS_TYPE.TCP)

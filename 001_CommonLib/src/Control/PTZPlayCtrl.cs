@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Timers;
 using System.Globalization;
 using CommonLib.Channels;
-using CommonLib.Channels.Configs;
 using CommonLib.Channels.Entities;
 using CommonLib.Json;
 using Newtonsoft.Json;

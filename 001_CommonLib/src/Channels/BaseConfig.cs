@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using CommonLib.Json;
+using Newtonsoft.Json;
+
+namespace CommonLib.Channels
+{
+    /// <summary>
+    /// A configuration object of the system: stored in the DataCenter's config tree under its parent.
+    /// </summary>
+    [Serializable]
+    public class BaseConfig : BaseObj
+    {
+        protected CONFIGURATION_TYPE m_nConfigType = CONFIGURATION_TYPE.NONE;
+
+        public BaseConfig(Guid uuid, Guid parent_uuid, CONFIGURATION_TYPE type)
+        {
+            m_Uuid = uuid;
+            m_ParentUuid = parent_uuid;
+            m_nConfigType = type;
+        }
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("ConfigType")]
+        public CONFIGURATION_TYPE ConfigType
+        {
+            get { return m_nConfigType; }
+            set { m_nConfigType = value; }
+        }
+    }
+
+    /// <summary>
+    /// The settings of the whole system; the DataCenter keeps it under uuid Guid.Empty.
+    /// </summary>
+    [Serializable]
+    public class SystemInfo : BaseConfig
+    {
+        public SystemInfo()
+            : base(Guid.Empty, Guid.Empty, CONFIGURATION_TYPE.NONE)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A user group and the rights its users hold.
+    /// </summary>
+    [Serializable]
+    public class UserGroup : BaseConfig
+    {
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("Permission")]
+        public USER_CAP m_nPermission = USER_CAP.NONE;
+
+        public UserGroup(Guid uuid, Guid parent_uuid)
+            : base(uuid, parent_uuid, CONFIGURATION_TYPE.UserGroup)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A user; its parent is its user group. The server list names the management servers whose
+    /// groups also decide the user's rights on their units.
+    /// </summary>
+    [Serializable]
+    public class User : BaseConfig
+    {
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("ServerInfo")]
+        public List<Guid> m_lstServerInfo = new List<Guid>();
+
+        public User(Guid uuid, Guid parent_uuid)
+            : base(uuid, parent_uuid, CONFIGURATION_TYPE.NONE)
+        {
+        }
+    }
+
+    /// <summary>
+    /// One site of a federation; its parent is the management server of that site.
+    /// </summary>
+    [Serializable]
+    public class FederationSiteInfo : BaseConfig
+    {
+        public FederationSiteInfo(Guid uuid, Guid parent_uuid)
+            : base(uuid, parent_uuid, CONFIGURATION_TYPE.FEDERATION_SITE)
+        {
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using CommonLib.Json;
+using Newtonsoft.Json;
+
+namespace CommonLib.Channels
+{
+    /// <summary>
+    /// A recording device (NVR, DVR or recording server); its cameras are its children.
+    /// </summary>
+    [Serializable]
+    public class Recorder : BaseComponent
+    {
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("RecorderType")]
+        public RECORDER_TYPE m_nRecorderType = RECORDER_TYPE.NONE;
+
+        public Recorder(Guid uuid, Guid parent_uuid, RECORDER_TYPE type)
+            : base(uuid, parent_uuid, CHANNEL_TYPE.RECORDER)
+        {
+            m_nRecorderType = type;
+        }
+    }
+}

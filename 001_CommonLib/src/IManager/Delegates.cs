@@ -1,0 +1,4 @@
+namespace CommonLib.IManager
+{
+    public delegate int DeleOnMedia(MediaObj media);
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using CommonLib.Json;
+using Newtonsoft.Json;
+
+namespace CommonLib
+{
+    /// <summary>
+    /// How a unit is reached: its addresses and ports by kind, how it connects, and its MAC address.
+    /// </summary>
+    [Serializable]
+    public class NetworkInfo
+    {
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("AddressList")]
+        public Dictionary<ADDRESS_TYPE, string> m_lstAddress = new Dictionary<ADDRESS_TYPE, string>();
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("PortList")]
+        public Dictionary<ADDRESS_TYPE, ushort> m_lstPort = new Dictionary<ADDRESS_TYPE, ushort>();
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("ConnectType")]
+        public CONNECT_TYPE m_nConnectType = CONNECT_TYPE.IP;
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("MacAddress")]
+        public string m_strMacAddress = string.Empty;
+
+        public NetworkInfo()
+        {
+        }
+
+        /// <summary>
+        /// Returns an empty string for a kind that has no address.
+        /// </summary>
+        public string GetAddress(ADDRESS_TYPE type)
+        {
+            string strAddress;
+            return m_lstAddress.TryGetValue(type, out strAddress) ? strAddress : string.Empty;
+        }
+
+        public void SetAddress(ADDRESS_TYPE type, string strAddress)
+        {
+            m_lstAddress[type] = strAddress;
+        }
+
+        /// <summary>
+        /// Returns 0 for a kind that has no port.
+        /// </summary>
+        public ushort GetPort(ADDRESS_TYPE type)
+        {
+            ushort nPort;
+            return m_lstPort.TryGetValue(type, out nPort) ? nPort : (ushort)0;
+        }
+
+        public void SetPort(ADDRESS_TYPE type, ushort nPort)
+        {
+            m_lstPort[type] = nPort;
+        }
+    }
+}
