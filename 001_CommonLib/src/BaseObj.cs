@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using CommonLib.Json;
 using Newtonsoft.Json;
 
@@ -64,6 +65,11 @@ namespace CommonLib
         protected NetworkInfo m_NetworkInfo = new NetworkInfo();
         protected string m_strSetupURI = string.Empty;
 
+        /// <summary>
+        /// Values kept beside the unit by the program that holds it (TEMP_PARAM_KEY); never sent.
+        /// </summary>
+        public Dictionary<string, string> m_lstTempParam = new Dictionary<string, string>();
+
         public BaseUnit(Guid uuid, Guid parent, CHANNEL_TYPE type)
         {
             m_Uuid = uuid;
@@ -99,6 +105,42 @@ namespace CommonLib
             get { return m_nCapability; }
             set { m_nCapability = value; }
         }
+
+        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
+        [JsonProperty("Name")]
+        public string Name { get; set; } = string.Empty;
+
+        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
+        [JsonProperty("Name2")]
+        public string Name2 { get; set; } = string.Empty;
+
+        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
+        [JsonProperty("Description")]
+        public string Description { get; set; } = string.Empty;
+
+        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
+        [JsonProperty("PeerAddress")]
+        public string PeerAddress { get; set; } = string.Empty;
+
+        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
+        [JsonProperty("Extension")]
+        public bool Extension { get; set; }
+
+        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
+        [JsonProperty("ExtUuid")]
+        public Guid ExtUuid { get; set; } = Guid.Empty;
+
+        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
+        [JsonProperty("Disable")]
+        public bool Disable { get; set; }
+
+        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
+        [JsonProperty("CreateTime")]
+        public long CreateTime { get; set; }
+
+        [MessageDistributor(MessageType.Status)]
+        [JsonProperty("Status")]
+        public ENTITY_STATUS Status { get; set; }
 
         [MessageDistributor(MessageType.Configuration)]
         [JsonProperty("Order")]

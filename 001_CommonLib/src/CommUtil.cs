@@ -1,3 +1,5 @@
+using System;
+
 namespace CommonLib
 {
     /// <summary>
@@ -18,6 +20,21 @@ namespace CommonLib
         public static MODEL_TYPE GetModelType()
         {
             return m_nModelType;
+        }
+
+        /// <summary>
+        /// A device's object id as text: two hex digits a byte.
+        /// </summary>
+        public static void ConvertbyteOIDTostrOID(ref string strOID, byte[] btOID)
+        {
+            strOID = BitConverter.ToString(btOID).Replace("-", "");
+        }
+
+        public static void ConvertstrOIDTbyteOID(ref byte[] btOID, string strOID)
+        {
+            btOID = new byte[strOID.Length / 2];
+            for (int i = 0; i < btOID.Length; i++)
+                btOID[i] = Convert.ToByte(strOID.Substring(i * 2, 2), 16);
         }
     }
 }

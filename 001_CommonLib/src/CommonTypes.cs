@@ -54,5 +54,9 @@ namespace CommonLib
     [Serializable]
     public class TimeZoneInfo2
     {
+        public TimeZoneInfo2 Copy()
+        {
+            return (TimeZoneInfo2)MemberwiseClone();
+        }
     }
 }

@@ -61,6 +61,14 @@ namespace CommonLib
 		POS,
 		DECODER_MONITOR,
 		WALL_MONITOR,
+		PTZControlUnit,
+		PresetReceiveUnit,
+		PreviewWindow,
+		Recorder = RECORDER,
+		MediaChannel = CAMERA,
+		Sensor = SENSOR,
+		Relay = RELAY,
+		Epos = POS,
 	}
 
 	public enum CODEC_TYPE
@@ -118,6 +126,7 @@ namespace CommonLib
 		ENTITY,
 		ROLE,
 		COMMAND,
+		DEVICE = COMPONENT,
 	}
 
 	public enum DATE_FORMAT_TYPE
@@ -151,8 +160,15 @@ namespace CommonLib
 		DIGITAL_PTZ_PROFILE = 0x4UL,
 	}
 
-	public enum ENTITY_STATUS
+	[System.Flags]
+	public enum ENTITY_STATUS : ulong
 	{
+	}
+
+	[System.Flags]
+	public enum VIDEO_PROFILE_FLAG : ulong
+	{
+		DEFAULT = 0x1,
 	}
 
 	public enum ENTITY_TYPE
@@ -165,6 +181,10 @@ namespace CommonLib
 		SENSOR,
 		MEDIA_META_POS,
 		CONTROL_RELAY,
+		VIDEO = MEDIA_VIDEO_LIVE,
+		PLAYBACK = MEDIA_VIDEO_PLAYBACK,
+		TALK = MEDIA_AUDIO_TALK,
+		METADATA = MEDIA_META_VA,
 	}
 
 	public enum EVENT_TYPE
@@ -571,6 +591,12 @@ namespace CommonLib
 		XSMALL,
 		XXSMALL,
 		HIGH,
+		MAIN = LARGE,
+		SUB1 = MEDIUM,
+		SUB2 = SMALL,
+		SUB3 = XSMALL,
+		SUB4 = XXSMALL,
+		SUB5,
 	}
 
 	public enum PTZ_ACTION
@@ -732,5 +758,6 @@ namespace CommonLib.Channels
 	public enum RECORDER_TYPE
 	{
 		NONE,
+		sNAPI,
 	}
 }

@@ -32,12 +32,39 @@ namespace CommonLib
         }
 
         /// <summary>
+        /// A copy that shares nothing with this one.
+        /// </summary>
+        public NetworkInfo Copy()
+        {
+            NetworkInfo info = (NetworkInfo)MemberwiseClone();
+            info.m_lstAddress = new Dictionary<ADDRESS_TYPE, string>(m_lstAddress);
+            info.m_lstPort = new Dictionary<ADDRESS_TYPE, ushort>(m_lstPort);
+            return info;
+        }
+
+        /// <summary>
+        /// True when any value differs from the other's.
+        /// </summary>
+        public bool IsChanged(NetworkInfo other)
+        {
+            return JsonConvert.SerializeObject(this) != JsonConvert.SerializeObject(other);
+        }
+
+        /// <summary>
         /// Returns an empty string for a kind that has no address.
         /// </summary>
         public string GetAddress(ADDRESS_TYPE type)
         {
             string strAddress;
             return m_lstAddress.TryGetValue(type, out strAddress) ? strAddress : string.Empty;
+        }
+
+        /// <summary>
+        /// True when the kind holds that address and port.
+        /// </summary>
+        public bool ContainAddress(ADDRESS_TYPE type, string strAddress, ushort nPort)
+        {
+            return GetAddress(type) == strAddress && GetPort(type) == nPort;
         }
 
         public void SetAddress(ADDRESS_TYPE type, string strAddress)

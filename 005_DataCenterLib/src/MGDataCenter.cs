@@ -6,7 +6,6 @@ using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 
-using LogLib;
 
 namespace DataCenterLib
 {
@@ -550,7 +549,7 @@ namespace DataCenterLib
                                 ((CameraEx)dstChannel).m_strShortCut = ((CameraEx)srcChannel).m_strShortCut;
                                 ((CameraEx)dstChannel).m_nLensType = ((CameraEx)srcChannel).m_nLensType;
 
-                                ((CameraEx)dstChannel).m_ltMask = new List<Control.MaskRect>(((CameraEx)srcChannel).m_ltMask);
+                                ((CameraEx)dstChannel).m_ltMask = new List<CommonLib.Control.MaskRect>(((CameraEx)srcChannel).m_ltMask);
                             }
                             break;
                     }

@@ -1273,16 +1273,12 @@ namespace CommonLib.Channels
             GetSubConfigs(uuid, ref lstConfig, new List<CONFIGURATION_TYPE>() { type });
         }
 
-        /// <summary>
-        /// This overload locks m_lstChannel, not m_lstConfig, so it is not serialized against
-        /// config writers.
-        /// </summary>
         public void GetSubConfigs(Guid uuid, ref List<BaseConfig> lstConfig, List<CONFIGURATION_TYPE> types)
         {
             if (uuid == Guid.Empty)
                 return;
 
-            lock (m_lstChannel)
+            lock (m_lstConfig)
             {
                 ConfigNode node = GetConfigNode(uuid);
                 if (node == null)

@@ -19,5 +19,19 @@ namespace CommonLib.Channels
         {
             m_nRecorderType = type;
         }
+
+        public RECORDER_TYPE RecorderType
+        {
+            get { return m_nRecorderType; }
+            set { m_nRecorderType = value; }
+        }
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("UserAuthorityKey")]
+        public string UserAuthorityKey { get; set; } = string.Empty;
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("Configurable")]
+        public bool Configurable { get; set; }
     }
 }

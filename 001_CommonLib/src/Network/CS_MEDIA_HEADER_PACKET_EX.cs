@@ -80,11 +80,11 @@ namespace CommonLib.Network
         {
             get
             {
-                return (UInt16)(((uint)bit_split & 0xF00000) >> 2);
+                return (UInt16)(((uint)bit_split & 0x000C) >> 2);
             }
             set
             {
-                bit_split = (UInt16)(((uint)bit_split & 0xFF0F) | ((value & 0x0F) << 2));
+                bit_split = (UInt16)(((uint)bit_split & 0xFFF3) | ((value & 0x03) << 2));
             }
         }
         public UInt16 nXmlExtPktLen
