@@ -5,7 +5,7 @@ namespace CommonLib
     /// <summary>
     /// Helpers shared by every program of the product.
     /// </summary>
-    public static class CommUtil
+    public static partial class CommUtil
     {
         static MODEL_TYPE m_nModelType;
 

@@ -5,7 +5,7 @@ namespace CommonLib
     /// <summary>
     /// The system calls the product uses, written so that they also run under Mono.
     /// </summary>
-    public static class Win32API
+    public static partial class Win32API
     {
         /// <summary>
         /// Milliseconds since the system started; wraps after about 49.7 days.

@@ -15,7 +15,6 @@ using DllTranscoderWrapper;
 using LogLib;
 using DataCenterLib;
 using System.ComponentModel.Design;
-using CommonLib.Events;
 
 namespace DllSystemMan
 {

@@ -14,7 +14,6 @@ using Microsoft.Win32;
 using LogLib;
 using XmlLib;
 using CommonLib;
-using CommonLib.DBHelper;
 using CommonLib.Channels;
 using CommonLib.IManager;
 using DataCenterLib;
@@ -23,7 +22,6 @@ using ConvertLib;
 
 using DllTranscoderWrapper;
 using DllDasherWrapper;
-using enum_tool;
 using CommonLib.Control;
 
 namespace DllSystemMan

@@ -5,9 +5,6 @@ using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Control;
 using CommonLib.IManager;
-using CommonLib.NET;
-using ConvertLib.MulticastInfoUtil;
-using DataCenterLib.DBUtil;
 using LogLib;
 
 namespace DllSystemMan

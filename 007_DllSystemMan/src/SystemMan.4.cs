@@ -6,17 +6,10 @@ using System.Timers;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using CommonLib;
-using CommonLib.Action;
-using CommonLib.Arguments;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 using CommonLib.Control;
 using CommonLib.IManager;
-using CommonLib.Interface;
-using CommonLib.NativeMethods;
-using CommonLib.Response;
-using CommonLib.Util;
-using CommonLib.Video.H264;
 using DataCenterLib;
 using LogLib;
 

@@ -10,8 +10,6 @@ using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 using CommonLib.Control;
-using CommonLib.Encoder;
-using CommonLib.Memory;
 using CommonLib.IManager;
 using LogLib;
 using DataCenterLib;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Timers;
 
 using CommonLib;
-using CommonLib.Container;
 using CommonLib.IManager;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;

@@ -5,8 +5,6 @@ using CommonLib;
 using DataCenterLib;
 using CommonLib.Control;
 using CommonLib.IManager;
-using DataCenterLib.Events;
-using DataCenterLib.Ptcl.ServerSync;
 using System.Threading;
 using System.Net.NetworkInformation;
 using System.IO;

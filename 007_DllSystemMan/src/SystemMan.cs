@@ -4,19 +4,11 @@ using System.Threading;
 using CommonLib;
 using CommonLib.Control;
 using CommonLib.Channels;
-using CommonLib.Device;
-using CommonLib.Hardware;
 using CommonLib.IManager;
-using CommonLib.PtzControl;
 using DataCenterLib;
 using LogLib;
 using System.Diagnostics;
-using CommonLib.Profiles;
-using CommonLib.Streaming;
 using System.Management;
-using XmlLib.Server;
-using XmlLib.Control;
-using CommonLib.Method;
 
 namespace DllSystemMan
 {

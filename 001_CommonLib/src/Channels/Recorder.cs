@@ -10,9 +10,7 @@ namespace CommonLib.Channels
     [Serializable]
     public class Recorder : BaseComponent
     {
-        [MessageDistributor(MessageType.Configuration)]
-        [JsonProperty("RecorderType")]
-        public RECORDER_TYPE m_nRecorderType = RECORDER_TYPE.NONE;
+        protected RECORDER_TYPE m_nRecorderType = RECORDER_TYPE.NONE;
 
         public Recorder(Guid uuid, Guid parent_uuid, RECORDER_TYPE type)
             : base(uuid, parent_uuid, CHANNEL_TYPE.RECORDER)
@@ -20,6 +18,8 @@ namespace CommonLib.Channels
             m_nRecorderType = type;
         }
 
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("RecorderType")]
         public RECORDER_TYPE RecorderType
         {
             get { return m_nRecorderType; }
