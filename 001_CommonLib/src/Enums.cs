@@ -713,6 +713,7 @@ namespace CommonLib
 
 	public enum MODEL_TYPE
 	{
+		COMMON,
 		SVM_VMD,
 	}
 

@@ -410,7 +410,7 @@ namespace CommonLib.Control
                 case LOG_TYPE.USER_CAMERA_LOCALRECORDING_END: return Language.GetInstance().GetText("IDS_CMS_LOCAL_RECORDING_END");
                 case LOG_TYPE.USER_CAMERA_PTZ: return Language.GetInstance().GetText("IDS_CMS_PTZ_CONTROLLOG");
 
-                case LOG_TYPE.NO_SDCARD: return Language.GetInstance().GetText("IDS_CMS_NO_SDCARD "); // IDS_CMS_NO_SDCARD
+                case LOG_TYPE.NO_SDCARD: return Language.GetInstance().GetText("IDS_CMS_NO_SDCARD"); // IDS_CMS_NO_SDCARD
                 case LOG_TYPE.SD_CARD_STORAGE_ERR: return Language.GetInstance().GetText("IDS_CMS_SD_CARD_STORAGE_ERR"); // IDS_CMS_SD_CARD_STORAGE_ERR
                 case LOG_TYPE.SD_CARD_RECORDING_ERR: return Language.GetInstance().GetText("IDS_CMS_SD_CARD_RECORDING_ERR"); // IDS_CMS_SD_CARD_RECORDING_ERR
                 case LOG_TYPE.SD_CARD_ADD: return Language.GetInstance().GetText("IDS_CMS_SD_CARD_ADD"); // IDS_CMS_SD_CARD_ADD
@@ -669,7 +669,7 @@ namespace CommonLib.Control
                 case LOG_TYPE.USER_CAMERA_LOCALRECORDING_END: return Language.GetInstance().GetText("IDS_CMS_LOCAL_RECORDING_END");
                 case LOG_TYPE.USER_CAMERA_PTZ: return Language.GetInstance().GetText("IDS_CMS_PTZ_CONTROLLOG");
 
-                case LOG_TYPE.NO_SDCARD: return Language.GetInstance().GetText("IDS_CMS_NO_SDCARD "); // IDS_CMS_NO_SDCARD
+                case LOG_TYPE.NO_SDCARD: return Language.GetInstance().GetText("IDS_CMS_NO_SDCARD"); // IDS_CMS_NO_SDCARD
                 case LOG_TYPE.SD_CARD_STORAGE_ERR: return Language.GetInstance().GetText("IDS_CMS_SD_CARD_STORAGE_ERR"); // IDS_CMS_SD_CARD_STORAGE_ERR
                 case LOG_TYPE.SD_CARD_RECORDING_ERR: return Language.GetInstance().GetText("IDS_CMS_SD_CARD_RECORDING_ERR"); // IDS_CMS_SD_CARD_RECORDING_ERR
                 case LOG_TYPE.SD_CARD_ADD: return Language.GetInstance().GetText("IDS_CMS_SD_CARD_ADD"); // IDS_CMS_SD_CARD_ADD
@@ -910,6 +910,8 @@ namespace CommonLib.Control
             RefreshLanguage(LOG_TYPE.USER_CAMERA_LOCALRECORDING_END);
             RefreshLanguage(LOG_TYPE.USER_CAMERA_PTZ);
             RefreshLanguage(LOG_TYPE.NO_SDCARD);
+            RefreshLanguage(LOG_TYPE.SDCARD_FAIL);
+            RefreshLanguage(LOG_TYPE.SDCARD_FULL);
             RefreshLanguage(LOG_TYPE.SD_CARD_STORAGE_ERR);
             RefreshLanguage(LOG_TYPE.SD_CARD_RECORDING_ERR);
             RefreshLanguage(LOG_TYPE.SD_CARD_ADD);
