@@ -44,6 +44,14 @@ namespace CommonLib
             set { m_Uuid = value; }
         }
 
+        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
+        [JsonProperty("DataType")]
+        public DATA_TYPE DataType
+        {
+            get { return m_nDataType; }
+            set { m_nDataType = value; }
+        }
+
         [MessageDistributor(ALL_MESSAGE)]
         [JsonProperty("ParentUuid")]
         public Guid ParentUuid
@@ -88,14 +96,6 @@ namespace CommonLib
         {
             get { return m_nChannelType; }
             set { m_nChannelType = value; }
-        }
-
-        [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
-        [JsonProperty("DataType")]
-        public DATA_TYPE DataType
-        {
-            get { return m_nDataType; }
-            set { m_nDataType = value; }
         }
 
         [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]

@@ -54,6 +54,20 @@ namespace CommonLib
     [Serializable]
     public class TimeZoneInfo2
     {
+        /// <summary>
+        /// The zone's id as the system knows it; empty means UTC.
+        /// </summary>
+        [CommonLib.Json.MessageDistributor(CommonLib.Json.MessageType.Configuration)]
+        [Newtonsoft.Json.JsonProperty("TimeZoneID")]
+        public string m_strTimeZoneID = string.Empty;
+
+        public bool IsDaylightSavingTime(DateTime time)
+        {
+            if (string.IsNullOrEmpty(m_strTimeZoneID))
+                return false;
+            return TimeZoneInfo.FindSystemTimeZoneById(m_strTimeZoneID).IsDaylightSavingTime(time);
+        }
+
         public TimeZoneInfo2 Copy()
         {
             return (TimeZoneInfo2)MemberwiseClone();

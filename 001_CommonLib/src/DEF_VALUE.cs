@@ -18,5 +18,10 @@ namespace CommonLib
         /// The system's own entry: a unit or user that belongs to no federated site.
         /// </summary>
         public static readonly Guid LOCAL_SYSTEM_GUID = Guid.Empty;
+
+        /// <summary>
+        /// The server's SSL certificate, beside the program.
+        /// </summary>
+        public const string CERTIFICATION_FILENAME = "server.crt";
     }
 }

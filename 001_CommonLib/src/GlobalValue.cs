@@ -21,4 +21,12 @@ namespace CommonLib
         public const string LICENSE_KEY = "LICENSE_KEY";
         public const string DELETE_REC_DATA = "DELETE_REC_DATA";
     }
+
+    /// <summary>
+    /// The result a handler returns when it succeeded.
+    /// </summary>
+    public static class ErrorCode
+    {
+        public const int OK = 0;
+    }
 }

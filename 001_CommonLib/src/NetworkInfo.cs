@@ -27,6 +27,33 @@ namespace CommonLib
         [JsonProperty("MacAddress")]
         public string m_strMacAddress = string.Empty;
 
+        /// <summary>
+        /// The user ID the unit is logged in with.
+        /// </summary>
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("ID")]
+        public string m_strID = string.Empty;
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("ModelName")]
+        public string m_strModelName = string.Empty;
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("UseDdns")]
+        public bool m_bUseDdns = false;
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("DdnsID")]
+        public string m_strDdnsID = string.Empty;
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("UseSSL")]
+        public bool m_bUseSSL = false;
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("AdditionalPassword")]
+        public string[] m_arrAdditionalPassword = new string[] { "", "", "" };
+
         public NetworkInfo()
         {
         }
@@ -39,6 +66,7 @@ namespace CommonLib
             NetworkInfo info = (NetworkInfo)MemberwiseClone();
             info.m_lstAddress = new Dictionary<ADDRESS_TYPE, string>(m_lstAddress);
             info.m_lstPort = new Dictionary<ADDRESS_TYPE, ushort>(m_lstPort);
+            info.m_arrAdditionalPassword = (string[])m_arrAdditionalPassword.Clone();
             return info;
         }
 
@@ -65,6 +93,12 @@ namespace CommonLib
         public bool ContainAddress(ADDRESS_TYPE type, string strAddress, ushort nPort)
         {
             return GetAddress(type) == strAddress && GetPort(type) == nPort;
+        }
+
+        public void GetAddress(ADDRESS_TYPE type, ref string strAddress, ref ushort nPort)
+        {
+            strAddress = GetAddress(type);
+            nPort = GetPort(type);
         }
 
         public void SetAddress(ADDRESS_TYPE type, string strAddress)

@@ -14,5 +14,13 @@ namespace CommonLib
         {
             return (uint)Environment.TickCount;
         }
+
+        /// <summary>
+        /// Milliseconds from one tick to a later one, right across the wrap of the counter.
+        /// </summary>
+        public static uint GetTickDiff(uint nStartTick, uint nEndTick)
+        {
+            return unchecked(nEndTick - nStartTick);
+        }
     }
 }

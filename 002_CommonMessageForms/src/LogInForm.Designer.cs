@@ -104,6 +104,7 @@ namespace CommonMessageForms
             this.m_btnPwdChange.ToggleON = false;
             this.m_btnPwdChange.ToolTipText = "";
             this.m_btnPwdChange.UseVisualStyleBackColor = true;
+            this.m_btnPwdChange.Click += new System.EventHandler(this.m_btnPwdChange_Click);
             // 
             // m_btnRemoteSet
             // 
@@ -236,7 +237,7 @@ namespace CommonMessageForms
             this.m_txtPassword.ReadOnly = false;
             this.m_txtPassword.ShortcutsEnabled = true;
             this.m_txtPassword.Size = new System.Drawing.Size(188, 22);
-            this.m_txtPassword.Style = CustomTextBoxEx.TextBoxStyle.TXT_STYLE_SIMPLE;
+            this.m_txtPassword.Style = 0;
             this.m_txtPassword.TabIndex = 11;
             this.m_txtPassword.TextAlign = System.Windows.Forms.HorizontalAlignment.Left;
             this.m_txtPassword.UpperCaseOnly = false;
@@ -314,7 +315,7 @@ namespace CommonMessageForms
             this.m_txtID.ReadOnly = false;
             this.m_txtID.ShortcutsEnabled = true;
             this.m_txtID.Size = new System.Drawing.Size(188, 22);
-            this.m_txtID.Style = CustomTextBoxEx.TextBoxStyle.TXT_STYLE_SIMPLE;
+            this.m_txtID.Style = 0;
             this.m_txtID.TabIndex = 10;
             this.m_txtID.TextAlign = System.Windows.Forms.HorizontalAlignment.Left;
             this.m_txtID.UpperCaseOnly = false;

@@ -369,7 +369,7 @@ namespace CommonMessageForms
         ((System.Drawing.Image)(resources.GetObject("OKBtn.BackgroundImageSet1"))),
         ((System.Drawing.Image)(resources.GetObject("OKBtn.BackgroundImageSet2")))};
             this.OKBtn.bMultiLine = false;
-            this.OKBtn.ButtonState = CustomControls.CustomButtonEx.ButtonStates.STATE_NORMAL;
+            this.OKBtn.ButtonState = 0;
             this.OKBtn.ButtonToggled = false;
             this.OKBtn.Font = new System.Drawing.Font("굴림", 9F);
             this.OKBtn.ForeColorSet = new System.Drawing.Color[] {

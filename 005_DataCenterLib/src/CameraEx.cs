@@ -93,7 +93,7 @@ namespace DataCenterLib
         {
             lock (m_lstVideoProfileInfo)
             {
-                return m_lstVideoProfileInfo.Find(info => (info.CapabilityEx & (ulong)VIDEO_PROFILE_FLAG.DEFAULT) == 0);
+                return m_lstVideoProfileInfo.Find(info => (info.CapabilityEx & (ulong)ENTITY_CAPABILITY.DEFAULT) == 0);
             }
         }
 

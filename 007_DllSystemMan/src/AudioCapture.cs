@@ -180,10 +180,10 @@ namespace DllSystemMan
                 // m_bCapturing must be true before the threads start, since the capture loop stops
                 // once it is false.
                 m_bCapturing = true;
-                Thread captureThread = new Thread(new ThreadStart(AudioCaptureThread));
-                captureThread.Start();
-                Thread encodeThread = new Thread(new ThreadStart(AudioEncodeThread));
-                encodeThread.Start();
+                m_hCaptureThread = new Thread(new ThreadStart(AudioCaptureThread));
+                m_hCaptureThread.Start();
+                m_hEncodeThread = new Thread(new ThreadStart(AudioEncodeThread));
+                m_hEncodeThread.Start();
 
             }
             catch (Exception ex)
@@ -298,6 +298,56 @@ namespace DllSystemMan
                 Trace.WriteLine("[EXCEPTION] AudioCapture.AudioCaptureThread : " + ex.Message);
             }
             
+        }
+
+        /// <summary>
+        /// Encodes the queued PCM chunks and hands each frame on as talk data, paced at the wave's
+        /// byte rate, until the file is read and the queue is empty.
+        /// </summary>
+        public void AudioEncodeThread()
+        {
+            byte[] btIn;
+            try
+            {
+                while (m_bCapturing && (m_hCaptureThread.IsAlive || m_AudioQueue.Count > 0))
+                {
+                    btIn = null;
+                    lock (m_AudioQueue)
+                    {
+                        if (m_AudioQueue.Count > 0)
+                            btIn = m_AudioQueue.Dequeue();
+                    }
+                    if (btIn == null)
+                    {
+                        Thread.Sleep(10);
+                        continue;
+                    }
+
+                    int nOutLength = m_btAudioBuf.Length;
+                    fixed (byte* pIn = btIn, pOut = m_btAudioBuf)
+                    {
+                        if (DEC_EncodeAudio(m_pAEncID, (IntPtr)pIn, btIn.Length, (IntPtr)pOut, ref nOutLength) < 0)
+                            continue;
+                    }
+
+                    byte[] btFrame = new byte[nOutLength];
+                    Array.Copy(m_btAudioBuf, btFrame, nOutLength);
+                    m_OnTalkMediaData(m_camChannel.Uuid, m_camChannel.ParentUuid, m_talkEntity.m_nCodec, btFrame,
+                        REQ_TYPE.REQ_SEND_DATA, MEDIA_CONTROL.MEDIA_CONTROL_START, m_talkInfo);
+
+                    // The device plays in real time, so each frame waits for the playing time of the one before.
+                    m_nOnTalkMediaDataTime = (long)btIn.Length * 1000 / Math.Max(m_nAvgBytesPerSec, 1);
+                    Thread.Sleep((int)m_nOnTalkMediaDataTime);
+                }
+            }
+            catch (ThreadAbortException ex)
+            {
+                Trace.WriteLine("[EXCEPTION] AudioCapture.AudioEncodeThread : " + ex.Message);
+            }
+            catch (System.Exception ex)
+            {
+                Trace.WriteLine("[EXCEPTION] AudioCapture.AudioEncodeThread : " + ex.Message);
+            }
         }
 
         /// <summary>

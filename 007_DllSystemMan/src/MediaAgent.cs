@@ -7,6 +7,8 @@ using CommonLib.IManager;
 using CommonLib.Channels;
 using LogLib;
 using System.Threading;
+using STATUS = CommonLib.ENTITY_STATUS;
+using CAPABILITY = CommonLib.ENTITY_CAPABILITY;
 
 namespace DllSystemMan
 {
@@ -18,7 +20,7 @@ namespace DllSystemMan
     /// </summary>
     partial class MediaAgent : IComparable<MediaAgent>
     {
-        IManager.IBaseMan m_ISysMan;
+        IBaseMan m_ISysMan;
 
         public String m_strMulticastIP = "";
         public Guid m_CamUuid;
@@ -57,7 +59,7 @@ namespace DllSystemMan
         /// The transcoder limits come from the gateway settings. If no gateway is found, the
         /// defaults of TranscoderOutParameter stay in force.
         /// </summary>
-        public MediaAgent(IManager.IBaseMan ISysMan, MGDataCenter dc, DeleGetNextMediaID _GetNextMediaID)
+        public MediaAgent(IBaseMan ISysMan, MGDataCenter dc, DeleGetNextMediaID _GetNextMediaID)
         {
             m_ISysMan = ISysMan;
             m_DataCenter = dc;
@@ -752,7 +754,34 @@ namespace DllSystemMan
             return nRet;
         }
 
-        public int Req_MediaClose(RequestObj ReqObj, bool bRealClose)
+        /// <summary>
+        /// Answers the viewers. Once an open has succeeded, the control requests that waited for it
+        /// are sent in their order.
+        /// </summary>
+        public int Res_MediaOpen(RequestObj ResObj)
+        {
+            int nRet = m_ISysMan.OnResponseEx(ResObj);
+
+            if (ResObj.m_nResCode == RES_CODE.COMMON_SUCCESS
+                || ResObj.m_nResCode == RES_CODE.RES_CODE_PLAYBACK_STREAM_OPEN_SUCCESS
+                || ResObj.m_nResCode == RES_CODE.RES_CODE_PLAYBACK_EVENT_STREAM_OPEN_SUCCESS)
+            {
+                List<RequestObj> lstWaitReq;
+                lock (m_qReqData)
+                {
+                    m_bRecvOpenResponse = true;
+                    lstWaitReq = new List<RequestObj>(m_qReqData);
+                    m_qReqData.Clear();
+                }
+
+                foreach (RequestObj ReqObj in lstWaitReq)
+                    Req_MediaControl(ReqObj);
+            }
+
+            return nRet;
+        }
+
+        public int Req_MediaClose(RequestObj ReqObj, bool bRealClose = false)
         {
             if (ReqObj.m_lstData.Count == 0)
                 return -1;
@@ -1032,7 +1061,7 @@ namespace DllSystemMan
             return m_ISysMan.OnResponseEx(ResObj);
         }
 
-        public int Req_MetadataClose(RequestObj ReqObj, bool bRealClose)
+        public int Req_MetadataClose(RequestObj ReqObj, bool bRealClose = false)
         {
             if (ReqObj.m_lstData.Count == 0)
                 return -1;

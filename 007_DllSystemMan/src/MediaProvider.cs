@@ -15,6 +15,7 @@ using DllTranscoderWrapper;
 using LogLib;
 using DataCenterLib;
 using System.ComponentModel.Design;
+using CHANNEL_STATUS = CommonLib.ENTITY_STATUS;
 
 namespace DllSystemMan
 {
@@ -423,7 +424,7 @@ namespace DllSystemMan
 
         public int ChangeCropSetting(Camera camera, VideoProfileInfo videoProfileInfo, VideoInfo videoInfo)
         {
-            List<MediaAgent> lstMediaAgent = GetMediaAgentWithDeviceUuid(camera.Uuid);
+            List<MediaAgent> lstMediaAgent = GetMediaAgentWithCameraUuid(camera.Uuid);
             try
             {
                 foreach (MediaAgent mediaAgent in lstMediaAgent)
@@ -942,7 +943,7 @@ namespace DllSystemMan
                         ReqObjOpen.m_nParam = 1;
                         ReqObjOpen.m_lstData.Add(MedReqOpen);
 
-                        mediaAgent.Req_MediaOpen(ref ReqObjOpen);
+                        mediaAgent.Req_MediaClose(ReqObjOpen, true);
                     }
                 }
             }

@@ -13,6 +13,7 @@ using DataManMS;
 using DataManMS.Enumerations;
 using LogLib;
 using XmlLib;
+using CONNECTION_STATUS = CommonLib.ENTITY_STATUS;
 
 namespace DllSystemMan
 {

@@ -23,6 +23,7 @@ using ConvertLib;
 using DllTranscoderWrapper;
 using DllDasherWrapper;
 using CommonLib.Control;
+using VIDEO_PROFILE_FLAG = CommonLib.ENTITY_CAPABILITY;
 
 namespace DllSystemMan
 {

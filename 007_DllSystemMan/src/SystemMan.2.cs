@@ -458,9 +458,9 @@ namespace DllSystemMan
                         // branch writes a generic line.
                         if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.CAM_COMMON_CONFIG)
                         {
-                            if (ReqObj.m_lstData[0].ChannelType == UnitType.Camera)
+                            if (((BaseUnit)ReqObj.m_lstData[0]).ChannelType == CHANNEL_TYPE.CAMERA)
                             {
-                                BaseUnit cam = ReqObj.m_lstData[0];
+                                BaseUnit cam = (BaseUnit)ReqObj.m_lstData[0];
                                 //. 2012.06.01 Camera일때 deivce로 변경
                                 BaseUnit Dev = m_DataCenter.GetChannel(cam.ParentUuid);
                                 string szDisplayString = string.Format("[REQ2] [CMD({0}/{1}),SEQ({2}),SessID({3}),ReqMan({4})] nUID({5}),name({6}),Dev",
@@ -491,7 +491,7 @@ namespace DllSystemMan
                             BaseUnit cam = m_DataCenter.GetChannel(Info.Uuid);
                             if (cam != null)
                             {
-                                if (cam.ChannelType == UnitType.Camera)
+                                if (cam.ChannelType == CHANNEL_TYPE.CAMERA)
                                 {
                                     BaseComponent Dev = (BaseComponent)m_DataCenter.GetChannel(cam.ParentUuid);
 

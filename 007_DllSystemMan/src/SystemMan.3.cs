@@ -345,7 +345,7 @@ namespace DllSystemMan
         /// Sends an event on to every sink except the two owner types. Each sink gets a new
         /// EventObj that copies Uuid, ParentUuid and Param, and shares the data list.
         /// </summary>
-        private int NotifyEventWithoutOwner(EventObj EvtObj, MAN_TYPE nOwnerMan, MAN_TYPE nOwnerMan2)
+        private int NotifyEventWithoutOwner(EventObj EvtObj, MAN_TYPE nOwnerMan = MAN_TYPE.UNKNOWN, MAN_TYPE nOwnerMan2 = MAN_TYPE.UNKNOWN)
         {
             var pSink = GetInputSinkList();
 

@@ -460,7 +460,7 @@ namespace DllSystemMan
 
                                     // Only cameras without AUTO_CONTROL get a default profile. Its
                                     // need-update result goes straight into isRecUpdated.
-                                    if ((camExInfo.Capability & (long)CapabilityFlag.AUTO_CONTROL) != (long)CapabilityFlag.AUTO_CONTROL)
+                                    if (((long)camExInfo.Capability & (long)CapabilityFlag.AUTO_CONTROL) != (long)CapabilityFlag.AUTO_CONTROL)
                                     {
                                         SetDefaultVideoProfile(ref camExInfo, out isRecUpdated);
                                     }
@@ -615,7 +615,7 @@ namespace DllSystemMan
                     reqObj.m_lstData.Add(ResObj.m_lstData[0] as BaseUnit);
                     RequestEx(ref reqObj, MAN_TYPE.STORAGE);
 
-                    if (IsRecordingServer(ResObj.m_lstData[0] as BaseUnit) && ((ResObj.m_lstData[0] as BaseUnit).Capability & (long)CapabilityFlag.RECORDER_NVR_INFO) == (long)CapabilityFlag.RECORDER_NVR_INFO) //request basic info
+                    if (IsRecordingServer(ResObj.m_lstData[0] as BaseUnit) && ((long)(ResObj.m_lstData[0] as BaseUnit).Capability & (long)CapabilityFlag.RECORDER_NVR_INFO) == (long)CapabilityFlag.RECORDER_NVR_INFO) //request basic info
                     {
                         RequestAllVideoInfo((ResObj.m_lstData[0] as BaseObj).Uuid);
                     }
@@ -697,7 +697,7 @@ namespace DllSystemMan
             // This cast throws if the stored channel is not a CameraEx.
             var cam = (CameraEx)m_DataCenter.GetChannel(camChannelUuid);
 
-            if (cam != null && (cam.Status & (long)ENTITY_STATUS.CONNECTED) == (long)ENTITY_STATUS.CONNECTED)
+            if (cam != null && ((long)cam.Status & (long)ENTITY_STATUS.CONNECTED) == (long)ENTITY_STATUS.CONNECTED)
             {
                 RequestObj reqObject = new RequestObj(REQ_TYPE.REQ_GET_DATA, SUB_REQ_TYPE.GET_VIDEO);
 
@@ -709,11 +709,11 @@ namespace DllSystemMan
 
                 // Without AUTO_CONTROL, the camera is asked only if it reports at least one
                 // real-time status: bitrate, frame rate or resolution.
-                if ((videoProfileInfo.Capability & (long)CapabilityFlag.AUTO_CONTROL) != (long)CapabilityFlag.AUTO_CONTROL)
+                if (((long)videoProfileInfo.Capability & (long)CapabilityFlag.AUTO_CONTROL) != (long)CapabilityFlag.AUTO_CONTROL)
                 {
-                    if ((cam.Capability & (long)CapabilityFlag.REAL_STATUS_BITRATE) == (long)CapabilityFlag.REAL_STATUS_BITRATE ||
-                        (cam.Capability & (long)CapabilityFlag.REAL_STATUS_FRAMERATE) == (long)CapabilityFlag.REAL_STATUS_FRAMERATE ||
-                        (cam.Capability & (long)CapabilityFlag.REAL_STATUS_RESOLUTION) == (long)CapabilityFlag.REAL_STATUS_RESOLUTION)
+                    if (((long)cam.Capability & (long)CapabilityFlag.REAL_STATUS_BITRATE) == (long)CapabilityFlag.REAL_STATUS_BITRATE ||
+                        ((long)cam.Capability & (long)CapabilityFlag.REAL_STATUS_FRAMERATE) == (long)CapabilityFlag.REAL_STATUS_FRAMERATE ||
+                        ((long)cam.Capability & (long)CapabilityFlag.REAL_STATUS_RESOLUTION) == (long)CapabilityFlag.REAL_STATUS_RESOLUTION)
                     {
                         RequestEx(ref reqObject, MAN_TYPE.STORAGE);
                     }
@@ -723,7 +723,7 @@ namespace DllSystemMan
                     // With AUTO_CONTROL, a profile whose capability is exactly ONVIF_PROFILE_S is
                     // answered from its cached codec data. The request is passed straight to
                     // Res_GetObject and is never sent to the storage manager.
-                    if (videoProfileInfo.Capability == (long)CapabilityFlag.ONVIF_PROFILE_S)
+                    if ((long)videoProfileInfo.Capability == (long)CapabilityFlag.ONVIF_PROFILE_S)
                     {
                         videoInfo.m_nProfile = videoProfileInfo.m_nProfile;
                         videoInfo.m_lstCodecInfo = videoProfileInfo.m_VideoGetInfo.m_lstCodecInfo;
@@ -747,9 +747,9 @@ namespace DllSystemMan
             if (bsInfo == null)
                 return;
 
-            if ((bsInfo.Status & (long)ENTITY_STATUS.CONNECTED) == (long)ENTITY_STATUS.CONNECTED)
+            if (((long)bsInfo.Status & (long)ENTITY_STATUS.CONNECTED) == (long)ENTITY_STATUS.CONNECTED)
                 return;
-            if ((bsInfo.Capability & (long)CapabilityFlag.RECORDER_ONE_TIME_MEDIA_LIST) != (long)CapabilityFlag.RECORDER_ONE_TIME_MEDIA_LIST)
+            if (((long)bsInfo.Capability & (long)CapabilityFlag.RECORDER_ONE_TIME_MEDIA_LIST) != (long)CapabilityFlag.RECORDER_ONE_TIME_MEDIA_LIST)
                 return;
             if (bsInfo.ChannelType == CHANNEL_TYPE.CAMERA || bsInfo.ChannelType == CHANNEL_TYPE.RECORDER && (bsInfo as Recorder).RecorderType == RECORDER_TYPE.STREAM_SERVICE)
             {

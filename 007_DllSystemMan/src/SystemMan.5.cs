@@ -386,13 +386,10 @@ namespace DllSystemMan
                 MultiPasswordInfo info = (MultiPasswordInfo)ResObj.m_lstData[0];
                 BaseComponent source = (BaseComponent)m_DataCenter.GetChannel(info.Uuid);
 
-                // Indexes 0 to 2 are read whenever the list is not empty, so a reply with fewer
-                // than three passwords throws.
                 if (source != null && info.AdditionalPasswordList.Count > 0)
                 {
-                    source.NetInfo.m_arrAdditionalPassword[0] = info.AdditionalPasswordList[0];
-                    source.NetInfo.m_arrAdditionalPassword[1] = info.AdditionalPasswordList[1];
-                    source.NetInfo.m_arrAdditionalPassword[2] = info.AdditionalPasswordList[2];
+                    for (int i = 0; i < info.AdditionalPasswordList.Count && i < source.NetInfo.m_arrAdditionalPassword.Length; i++)
+                        source.NetInfo.m_arrAdditionalPassword[i] = info.AdditionalPasswordList[i];
 
                     EventObj EvtObj = new EventObj(EVENT_TYPE.EVT_CONNECT_STATUS);
                     EvtObj.m_lstData.Add(source);

@@ -11,6 +11,8 @@ using LogLib;
 using XmlLib;
 using DataCenterLib;
 using ConvertLib;
+using UNIT_STATUS = CommonLib.ENTITY_STATUS;
+using VIDEO_CAPABILITY = CommonLib.ENTITY_CAPABILITY;
 
 namespace DllSystemMan
 {
@@ -85,7 +87,7 @@ namespace DllSystemMan
                             {
                                 // Profiles flagged CANT_ANALOG_CH skip the crop and codec update,
                                 // but the change event below is still sent for them.
-                                if ((vpi.Capability & (long)VIDEO_CAPABILITY.CANT_ANALOG_CH) != (long)VIDEO_CAPABILITY.CANT_ANALOG_CH)
+                                if (((long)vpi.Capability & (long)VIDEO_CAPABILITY.CANT_ANALOG_CH) != (long)VIDEO_CAPABILITY.CANT_ANALOG_CH)
                                 {
                                     VideoInfo srcInfo = vpi.m_VideoGetInfo;
                                     VideoInfo destInfo = obj as VideoInfo;
@@ -129,7 +131,7 @@ namespace DllSystemMan
                                             if (codecInfo.m_nCodecID == vpi.m_VideoGetInfo.m_nCurrentCodecID)
                                             {
                                                 VideoProfileInfo ori = camera.GetVideoProfileInfo((uint)camera.m_lstProfile[PROFILE_TYPE.PRIMARY]);
-                                                ori.m_nVideoCodec = (CodecType)codecInfo.m_CodecType;
+                                                ori.m_nVideoCodec = codecInfo.m_CodecType;
                                                 ori.m_nResolutionCap = vpi.m_nResolutionCap;
                                                 ori.m_nFrameRateCap = vpi.m_nFrameRateCap;
                                                 ori.m_nQualityCap = vpi.m_nQualityCap;
@@ -168,7 +170,7 @@ namespace DllSystemMan
 
                                         foreach (Camera cam in lstCam)
                                         {
-                                            if ((cam.Status & (long)UNIT_STATUS.CONNECTED) == (long)UNIT_STATUS.CONNECTED && 
+                                            if (((long)cam.Status & (long)UNIT_STATUS.CONNECTED) == (long)UNIT_STATUS.CONNECTED && 
                                                 cam.GetType() == typeof(CameraEx))
                                             {
                                                 info.m_lstProfile.AddRange(((CameraEx)cam).GetAllVideoProfileInfos());
@@ -193,7 +195,7 @@ namespace DllSystemMan
                                                 foreach (BaseUnit unit in subChannels)
                                                 {
                                                     if (unit.ChannelType == CHANNEL_TYPE.CAMERA &&
-                                                        (unit.Status & (long)UNIT_STATUS.CONNECTED) == (long)UNIT_STATUS.CONNECTED &&
+                                                        ((long)unit.Status & (long)UNIT_STATUS.CONNECTED) == (long)UNIT_STATUS.CONNECTED &&
                                                          unit.GetType() == typeof(CameraEx))
                                                     {
                                                         info.m_lstProfile.Add(((CameraEx)unit).GetVideoProfileInfo(vpi.m_nProfile)); // MediaServer로부터 채널, profile 00 0 으로 온다고해서 ...
@@ -203,7 +205,7 @@ namespace DllSystemMan
                                             else
                                             {
                                                 if (channel.ChannelType == CHANNEL_TYPE.CAMERA &&
-                                                    (channel.Status & (long)UNIT_STATUS.CONNECTED) == (long)UNIT_STATUS.CONNECTED &&
+                                                    ((long)channel.Status & (long)UNIT_STATUS.CONNECTED) == (long)UNIT_STATUS.CONNECTED &&
                                                     channel.GetType() == typeof(CameraEx))
                                                 {
                                                     info.m_lstProfile.Add(((CameraEx)channel).GetVideoProfileInfo(vpi.m_nProfile));

@@ -280,6 +280,68 @@ namespace DllSystemMan
             return RequestEx(ref ReqObj, MAN_TYPE.MANAGER_TYPE_MS_COMMUNICATION);
         }
 
+        int Req_SearchAuthorityRelease(RequestObj ReqObj)
+        {
+            return RequestEx(ref ReqObj, MAN_TYPE.MANAGER_TYPE_MS_COMMUNICATION);
+        }
+
+        /// <summary>
+        /// Answers in place with one MediaReq for each viewer of the camera's streams.
+        /// </summary>
+        int Req_StreamingInfo(ref RequestObj ReqObj)
+        {
+            if (ReqObj.m_lstData.Count == 0)
+                return (int)RES_CODE.R_INVALID_PARAMETER;
+
+            Guid camUuid = ReqObj.m_lstData[0].Uuid;
+            ReqObj.m_lstData.Clear();
+            foreach (MediaAgent mediaAgent in m_MedProvider.GetMediaAgentWithCameraUuid(camUuid))
+            {
+                lock (mediaAgent.m_lstToken)
+                {
+                    foreach (MediaToken token in mediaAgent.m_lstToken)
+                    {
+                        MediaReq mediaReq = new MediaReq();
+                        mediaReq.m_nMediaID = token.m_nMediaID;
+                        mediaReq.ParentUuid = mediaAgent.m_DeviceUuid;
+                        mediaReq.Uuid = mediaAgent.m_CamUuid;
+                        mediaReq.m_nProfile = mediaAgent.m_nVideoProfile;
+                        mediaReq.m_nAgentMID = mediaAgent.m_nAgentMID;
+                        mediaReq.m_nStreamType = token.m_nStreamType;
+                        mediaReq.m_nPtclType = token.m_nPtclType;
+                        ReqObj.m_lstData.Add(mediaReq);
+                    }
+                }
+            }
+            return (int)RES_CODE.R_SUCCESS;
+        }
+
+        /// <summary>
+        /// Answers in place with the camera's TalkInfo when one of its streams is talking.
+        /// </summary>
+        int Req_TalkInfo(ref RequestObj ReqObj)
+        {
+            if (ReqObj.m_lstData.Count == 0)
+                return (int)RES_CODE.R_INVALID_PARAMETER;
+
+            Guid camUuid = ReqObj.m_lstData[0].Uuid;
+            ReqObj.m_lstData.Clear();
+            foreach (MediaAgent mediaAgent in m_MedProvider.GetMediaAgentWithCameraUuid(camUuid))
+            {
+                lock (mediaAgent.m_lstToken)
+                {
+                    if (mediaAgent.m_lstToken.Exists(token => token.m_bTalk))
+                    {
+                        TalkInfo talkInfo = new TalkInfo();
+                        talkInfo.m_CameraUuid = camUuid;
+                        ReqObj.m_lstData.Add(talkInfo);
+                        return (int)RES_CODE.R_SUCCESS;
+                    }
+                }
+            }
+            return (int)RES_CODE.R_SUCCESS;
+        }
+
         int Req_MediaControl(RequestObj ReqObj)
         {
             return m_MedProvider.Req_MediaControl(ReqObj);
@@ -287,6 +349,11 @@ namespace DllSystemMan
         int Req_MediaTalk(RequestObj ReqObj)
         {
             return RequestEx(ref ReqObj, MAN_TYPE.MANAGER_TYPE_MS_COMMUNICATION);
+        }
+
+        int Req_DeviceIo(RequestObj ReqObj)
+        {
+            return RequestEx(ref ReqObj, MAN_TYPE.MGMAN_MONI);
         }
 
         int Req_DeviceRecord(RequestObj ReqObj)

@@ -12,6 +12,7 @@ using ConvertLib;
 using DataCenterLib;
 using LogLib;
 using XmlLib;
+using Capability = CommonLib.ENTITY_CAPABILITY;
 
 namespace DllSystemMan
 {
@@ -64,9 +65,7 @@ namespace DllSystemMan
 				}
 
 				EventObj evtVideoProfile = new EventObj(EVENT_TYPE.UPDATE_VIDEO_PROFILE);
-				// This writes the parent uuid into the incoming event rather than into
-				// evtVideoProfile.
-				EvtObj.m_Uuid = unitVideo.ParentUuid;
+				evtVideoProfile.m_Uuid = unitVideo.ParentUuid;
 				VideoProfile videoProfile = new VideoProfile();
 				// The list always holds exactly one uuid, the camera's parent, so the loop below
 				// runs once.
@@ -78,7 +77,7 @@ namespace DllSystemMan
 					if (uuid == Guid.Empty || uuid == GlobalValue.MediaGatewayUuid)
 					{
 						List<BaseUnit> lstCamera = m_DataCenter.GetChannelWithSubChannels(GlobalValue.MediaGatewayUuid)
-							.FindAll(unit => unit.ChannelType == CHANNEL_STATUS.CHANNEL_CAMERA);
+							.FindAll(unit => unit.ChannelType == CHANNEL_TYPE.CAMERA);
 						foreach (Camera camera in lstCamera)
 						{
 							videoProfile.m_lstProfile.AddRange(((CameraEx) camera).GetAllVideoProfileInfos());
@@ -99,7 +98,7 @@ namespace DllSystemMan
 						m_DataCenter.GetSubChannels(uuid, ref lstSubChannel);
 						foreach (BaseUnit unitSub in lstSubChannel)
 						{
-							if (unitSub.ChannelType == CHANNEL_STATUS.CHANNEL_CAMERA)
+							if (unitSub.ChannelType == CHANNEL_TYPE.CAMERA)
 							{
 								videoProfile.m_lstProfile.AddRange(((CameraEx) unitSub).GetAllVideoProfileInfos());
 							}
@@ -107,7 +106,7 @@ namespace DllSystemMan
 						continue;
 					}
 
-					if (unitTarget.ChannelType == CHANNEL_STATUS.CHANNEL_CAMERA)
+					if (unitTarget.ChannelType == CHANNEL_TYPE.CAMERA)
 					{
 						videoProfile.m_lstProfile.AddRange(((CameraEx) unitTarget).GetAllVideoProfileInfos());
 					}
@@ -180,7 +179,7 @@ namespace DllSystemMan
 					((BaseUnit) obj).CreateTime = unitEv.CreateTime;
 					BaseUnit channelEvt = (BaseUnit) obj;
 					m_DataCenter.CopyChannelWithoutClientData(unitEv, channelEvt);
-					if (unitEv.ChannelType == CHANNEL_STATUS.CHANNEL_CAMERA)
+					if (unitEv.ChannelType == CHANNEL_TYPE.CAMERA)
 					{
 						// Connection changes are reported to SM only for cameras under a recording
 						// server, and only when the connected bit actually flips.
@@ -352,7 +351,7 @@ namespace DllSystemMan
 			BaseUnit bu = m_DataCenter.GetChannel(EvtObj.m_Uuid);
 			// An unknown uuid or a non-camera channel is not rejected here. Only a camera with
 			// audio turned off is skipped.
-			if ((bu != null) && (bu.ChannelType == CHANNEL_STATUS.CHANNEL_CAMERA) &&
+			if ((bu != null) && (bu.ChannelType == CHANNEL_TYPE.CAMERA) &&
 				((Camera) (bu)).m_bAudioOn == false)
 			{
 				LogManager.OutputDebugString(DEBUG_LEVEL.ABSOLUTE, this,
@@ -415,7 +414,7 @@ namespace DllSystemMan
 			}
 
 			BaseUnit bu = m_DataCenter.GetChannel(EvtObj.m_Uuid);
-			if ((bu != null) && (bu.ChannelType == CHANNEL_STATUS.CHANNEL_CAMERA) && ((Camera) (bu)).m_bVideoOn==false)
+			if ((bu != null) && (bu.ChannelType == CHANNEL_TYPE.CAMERA) && ((Camera) (bu)).m_bVideoOn==false)
 			{
 				LogManager.OutputDebugString(DEBUG_LEVEL.ABSOLUTE, this,
 					String.Format("[EVT_SKIP VideoOff==true] [CMD({0}/{1}),UUID({2}),PARAM({3})] : TIME({4})",
@@ -465,7 +464,7 @@ namespace DllSystemMan
 			}
 
 			BaseUnit bu = m_DataCenter.GetChannel(EvtObj.m_Uuid);
-			if ((bu != null) && (bu.ChannelType == CHANNEL_STATUS.CHANNEL_CAMERA) && ((Camera) (bu)).m_bVideoOn==false)
+			if ((bu != null) && (bu.ChannelType == CHANNEL_TYPE.CAMERA) && ((Camera) (bu)).m_bVideoOn==false)
 			{
 				LogManager.OutputDebugString(DEBUG_LEVEL.ABSOLUTE, this,
 					String.Format("[EVT_SKIP VideoOff==true] [CMD({0}/{1}),UUID({2}),PARAM({3})] : TIME({4})",
@@ -515,7 +514,7 @@ namespace DllSystemMan
 			}
 
 			BaseUnit bu = m_DataCenter.GetChannel(EvtObj.m_Uuid);
-			if ((bu != null) && (bu.ChannelType == CHANNEL_STATUS.CHANNEL_CAMERA) && ((Camera) (bu)).m_bVideoOn==false)
+			if ((bu != null) && (bu.ChannelType == CHANNEL_TYPE.CAMERA) && ((Camera) (bu)).m_bVideoOn==false)
 			{
 				LogManager.OutputDebugString(DEBUG_LEVEL.ABSOLUTE, this,
 					String.Format("[EVT_SKIP VideoOff==true] [CMD({0}/{1}),UUID({2}),PARAM({3})] : TIME({4})",
@@ -564,7 +563,7 @@ namespace DllSystemMan
 			}
 
 			BaseUnit bu = m_DataCenter.GetChannel(EvtObj.m_Uuid);
-			if ((bu != null) && (bu.ChannelType == CHANNEL_STATUS.CHANNEL_CAMERA) && ((Camera) (bu)).m_bVideoOn==false)
+			if ((bu != null) && (bu.ChannelType == CHANNEL_TYPE.CAMERA) && ((Camera) (bu)).m_bVideoOn==false)
 			{
 				LogManager.OutputDebugString(DEBUG_LEVEL.ABSOLUTE, this,
 					String.Format("[EVT_SKIP VideoOff==true] [CMD({0}/{1}),UUID({2}),PARAM({3})] : TIME({4})",
@@ -599,7 +598,7 @@ namespace DllSystemMan
 		private int Evt_VideoLoss(EventObj EvtObj)
 		{
 			BaseUnit bu = m_DataCenter.GetChannel(EvtObj.m_Uuid);
-			if (bu == null || (bu.ChannelType != CHANNEL_STATUS.CHANNEL_CAMERA))
+			if (bu == null || (bu.ChannelType != CHANNEL_TYPE.CAMERA))
 			{
 				return (int) ERROR_CODE.ERR_INVALID_PARAMETER;
 			}
@@ -649,7 +648,7 @@ namespace DllSystemMan
 			}
 
 			BaseUnit bu = m_DataCenter.GetChannel(EvtObj.m_Uuid);
-			if (bu == null || (bu.ChannelType != CHANNEL_STATUS.CHANNEL_CAMERA))
+			if (bu == null || (bu.ChannelType != CHANNEL_TYPE.CAMERA))
 			{
 				return (int) ERROR_CODE.ERR_INVALID_PARAMETER;
 			}
@@ -721,7 +720,7 @@ namespace DllSystemMan
 			BaseUnit bu = m_DataCenter.GetChannel(EvtObj.m_Uuid);
 			if (bu != null)
 			{
-				if (bu.ChannelType == CHANNEL_STATUS.CHANNEL_RELAY)
+				if (bu.ChannelType == CHANNEL_TYPE.RELAY)
 				{
 					if (EvtObj.m_nCommand == EVENT_TYPE.ALARM_OUT_ALARM)
 					{

@@ -30,17 +30,6 @@ namespace DllSystemMan
         private Timer m_WebServerMgmtTimer = null;               // 웹서버 상태체크
         private uint m_nWebServerRestartPeriod = 43200000;       // 웹서버 재시작 주기 (12시간)
 
-        private struct RecvData
-        {
-            public RECV_DATA_TYPE nDataType;
-            public object objData;
-
-            public RecvData(RECV_DATA_TYPE _type, object _data)
-            {
-                this.nDataType = _type;
-                this.objData = _data;
-            }
-        }
         Queue<RecvData> m_qRecvData = new Queue<RecvData>();
         #endregion
 

@@ -35,9 +35,23 @@ namespace CommonLib.Channels
     [Serializable]
     public class SystemInfo : BaseConfig
     {
+        /// <summary>
+        /// The client's monitors; a log-in window opens on the first one.
+        /// </summary>
+        public List<MonitorInfo> m_Monitor = new List<MonitorInfo>();
+
         public SystemInfo()
             : base(Guid.Empty, Guid.Empty, CONFIGURATION_TYPE.NONE)
         {
+        }
+
+        /// <summary>
+        /// One monitor, counted from 1 in the order of the system's screens.
+        /// </summary>
+        [Serializable]
+        public class MonitorInfo
+        {
+            public int m_nIndex = 1;
         }
     }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using CommonLib.Json;
 using Newtonsoft.Json;
 
@@ -16,6 +18,21 @@ namespace CommonLib.Channels
             : base(uuid, parent_uuid, CHANNEL_TYPE.RECORDER)
         {
             m_nRecorderType = type;
+        }
+
+        /// <summary>
+        /// A copy of another recorder's values; its network settings are its own.
+        /// </summary>
+        public Recorder(Recorder recorder)
+            : base(recorder.Uuid, recorder.ParentUuid, recorder.ChannelType)
+        {
+            for (Type type = typeof(Recorder); type != null; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    field.SetValue(this, field.GetValue(recorder));
+            }
+            m_NetworkInfo = recorder.NetInfo.Copy();
+            m_lstTempParam = new Dictionary<string, string>(recorder.m_lstTempParam);
         }
 
         [MessageDistributor(MessageType.Configuration)]

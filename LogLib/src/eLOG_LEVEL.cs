@@ -1,0 +1,11 @@
+namespace LogLib
+{
+	/// <summary>
+	/// The level names of the log-in splash (002's ServerStatusCheckForm), cast to int for
+	/// LogManager.OutputDebugString.
+	/// </summary>
+	public enum eLOG_LEVEL
+	{
+		ACE_LM_DEBUG,
+	}
+}
