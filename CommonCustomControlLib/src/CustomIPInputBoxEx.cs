@@ -20,6 +20,7 @@ namespace CommonCustomControlLib
 
         public CustomIPInputBoxEx()
         {
+            SuspendLayout();
             for (int i = 0; i < 4; i++)
             {
                 TextBox txtOctet = new TextBox { BorderStyle = BorderStyle.None, MaxLength = 3, TextAlign = HorizontalAlignment.Center, Tag = i };
@@ -34,6 +35,7 @@ namespace CommonCustomControlLib
                     Controls.Add(m_lbDot[i]);
                 }
             }
+            ResumeLayout();
         }
 
         public override string Text

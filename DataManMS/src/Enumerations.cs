@@ -15,13 +15,15 @@ namespace DataManMS.Enumerations
 
     /// <summary>
     /// Sub command numbers of the recording-server protocol (MediaServerConfig.m_nMsSubCommand).
+    /// A schedule reply carries the sub command of its request, MSCfgItemSel.CFG_ITEM_RECORD_SCHEDULE
+    /// (1), so GetMediaServerSchedule has that number.
     /// </summary>
     public enum VNPE_SUB_COMMAND_ID : uint
     {
-        RecordSetting = 1,
-        GetIpScanInfo = 2,
-        InstallNetDevice = 3,
-        GetMediaServerSchedule = 4,
+        GetMediaServerSchedule = 1,
+        RecordSetting = 2,
+        GetIpScanInfo = 3,
+        InstallNetDevice = 4,
         VNPE_SUB_COMMAND_SEND_VIDEO_PROFILE_INFO = 5,
         VNPE_SUB_COMMAND_DASHERD_STATUS = 6,
     }
