@@ -10,12 +10,6 @@ using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 using CommonLib.Control;
-using CommonLib.Database;
-using CommonLib.Event;
-using CommonLib.Message;
-using CommonLib.Security;
-using CommonLib.Storage;
-using CommonLib.Utility;
 using CommonLib.IManager;
 
 using LogLib;

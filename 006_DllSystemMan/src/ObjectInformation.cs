@@ -5,11 +5,9 @@ using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using CommonLib;
-using CommonLib.Kernel;
 using CommonLib.Control;
 
 using System.Diagnostics;
-using CommonLib.TransForm;
 using CommonMessageForms;
 using System.Net.NetworkInformation;
 

@@ -1,10 +1,8 @@
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using CommonLib;
-using CommonLib.Kernel;
 using CommonLib.Control;
 
-using CommonLib.TransForm;
 using CommonMessageForms;
 using System.Net.NetworkInformation;
 
@@ -16,6 +14,6 @@ namespace DllSystemMan
     /// </summary>
     public delegate uint DeleGetNextMediaID();
     public delegate void Dele_Close();
-    public delegate IManager.BaseFormMan Dele_CreateViewMan(MAN_TYPE nManType);
+    public delegate CommonLib.IManager.BaseFormMan Dele_CreateViewMan(MAN_TYPE nManType);
     public delegate void Dele_updateMousetick();
 }

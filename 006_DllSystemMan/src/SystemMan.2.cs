@@ -4,12 +4,8 @@ using System.Diagnostics;
 using System.Windows.Forms;
 
 using CommonLib;
-using CommonLib.Access;
 using CommonLib.Control;
-using CommonLib.Info;
 using CommonLib.IManager;
-using CommonLib.SVM;
-using CommonLib.IManager.ProtocolRTSP;
 using CommonMessageForms;
 
 using CabLib;

@@ -2,19 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using CommonLib;
-using CommonLib.SVM;
 using CommonLib.Channels;
-using CommonLib.Base;
 using CommonLib.IManager;
-using CommonLib.Message;
 using CommonLib.Control;
-using CommonLib.ViewMode;
-using CommonLib.Component;
-using CommonLib.MSAInfo;
 using CommonMessageForms;
 using CommonCustomControlLib;
-using CommonCustomControlLib.CustomControls.Event;
-using CommonCustomControlLib.CustomControls.PTZ;
 
 namespace DllSystemMan
 {

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;
-using CommonLib.Files;
 using CommonLib.IManager;
 using CommonLib.Control;
 

@@ -9,7 +9,6 @@ using LogLib;
 using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using CommonLib.MessageEngine.UdpServerAsync;
 
 namespace DllSystemMan
 {

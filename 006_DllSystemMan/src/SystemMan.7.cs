@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Control;
-using CommonLib.Control.LogDB;
 using CommonLib.IManager;
 
 namespace DllSystemMan

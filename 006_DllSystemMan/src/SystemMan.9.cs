@@ -3,23 +3,13 @@ using System.Collections.Generic;
 using System.Threading;
 using CommonLib;
 using CommonLib.Channels;
-using CommonLib.Common;
 using CommonLib.Channels.Entities;
 using CommonLib.Control;
-using CommonCustomControlLib.DrawPanel;
-using CommonCustomControlLib.AlarmWindow;
-using CommonCustomControlLib.TaskBar;
-using CommonCustomControlLib.AlarmManager;
 using CommonLib.IManager;
-using CommonCustomControlLib.CustomControls.CustomButton;
-using CommonCustomControlLib.ListBox;
 using LogLib;
 using CabLib;
-using CommonMessageForms.CustomMessageBox;
 using Microsoft.Win32;
 using System.Windows.Forms;
-using CommonCustomControlLib.SettingsView.SettingsItems;
-using CommonCustomControlLib.Control;
 
 namespace DllSystemMan
 {

@@ -6,11 +6,8 @@ using CabLib;
 
 using CommonLib;
 using CommonLib.IManager;
-using CommonLib.Log;
-using CommonLib.Events;
 
 using CommonLib.Control;
-using CommonLib.Status;
 using CommonLib.Channels;
 
 namespace DllSystemMan

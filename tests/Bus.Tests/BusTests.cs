@@ -208,7 +208,7 @@ namespace Bus.Tests
 
             Assert.Equal(-1, Man.RequestEx(ref ReqObj, MAN_TYPE.CHANNEL));
             Assert.Equal(MAN_TYPE.NONE, ReqObj.PeekLastManType());
-            Assert.Contains("SEQ(9100517) FROM(CON) DEST MAN(CHANNEL) - NO INPUT", ReadLog());
+            Assert.Contains(string.Format("SEQ(9100517) FROM({0}) DEST MAN({1}) - NO INPUT", MAN_TYPE.CON, MAN_TYPE.CHANNEL), ReadLog());
         }
 
         [Fact]

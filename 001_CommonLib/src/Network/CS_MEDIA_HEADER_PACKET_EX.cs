@@ -95,7 +95,7 @@ namespace CommonLib.Network
             }
             set
             {
-                bit_split = (UInt16)(((uint)bit_split & 0xFFFC) | (value & 0x03));
+                bit_split = (UInt16)(((uint)bit_split & 0xFFFC) | (uint)(value & 0x03));
             }
         }
 

@@ -3,14 +3,14 @@ using System.Drawing;
 namespace CommonMessageForms.Properties
 {
     /// <summary>
-    /// The dialogs' pictures. None ships: every name gives a blank grey placeholder, 40x24, which
+    /// The dialogs' pictures. None ships: every name gives a blank grey placeholder, 240x48, which
     /// fits the skins' strips of four frames and their 3-pixel edges.
     /// </summary>
     internal static class Resources
     {
         private static Bitmap Blank()
         {
-            Bitmap bitmap = new Bitmap(40, 24);
+            Bitmap bitmap = new Bitmap(240, 48);
             using (Graphics g = Graphics.FromImage(bitmap))
                 g.Clear(Color.Gainsboro);
             return bitmap;
