@@ -16,7 +16,7 @@ namespace CommonLib
             | MessageType.VideoSet | MessageType.LinkInformation | MessageType.PosCommand | MessageType.Response
             | MessageType.SetupUri | MessageType.SubType | MessageType.License | MessageType.Event | MessageType.Control;
 
-        protected Guid m_Uuid = Guid.Empty;
+        public Guid m_Uuid = Guid.Empty;
         protected Guid m_ParentUuid = Guid.Empty;
         protected DATA_TYPE m_nDataType;
 

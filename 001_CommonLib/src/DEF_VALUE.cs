@@ -20,6 +20,16 @@ namespace CommonLib
         public static readonly Guid LOCAL_SYSTEM_GUID = Guid.Empty;
 
         /// <summary>
+        /// The site table of the whole system (the master copy the user groups' tables are cut from).
+        /// </summary>
+        public static readonly Guid DEFAULT_SITE_UID = new Guid("00000000-0000-0000-0000-000000000001");
+
+        /// <summary>
+        /// The most viewer windows the client shows at once.
+        /// </summary>
+        public const int MAX_SHOW_VIEWER_CNT = 4;
+
+        /// <summary>
         /// The server's SSL certificate, beside the program.
         /// </summary>
         public const string CERTIFICATION_FILENAME = "server.crt";

@@ -16,5 +16,15 @@ namespace CommonLib
         {
             return strKey;
         }
+
+        /// <summary>
+        /// The language the strings are asked in; with no string table every language gives the key.
+        /// </summary>
+        public LANGUAGE_TYPE CurrentLanguage { get; private set; }
+
+        public void SetLanguage(LANGUAGE_TYPE nLanguage)
+        {
+            CurrentLanguage = nLanguage;
+        }
     }
 }

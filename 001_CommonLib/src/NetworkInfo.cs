@@ -28,6 +28,13 @@ namespace CommonLib
         public string m_strMacAddress = string.Empty;
 
         /// <summary>
+        /// The unit's protocol model, e.g. "ONVIF".
+        /// </summary>
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("ModelType")]
+        public string m_strModelType = string.Empty;
+
+        /// <summary>
         /// The user ID the unit is logged in with.
         /// </summary>
         [MessageDistributor(MessageType.Configuration)]

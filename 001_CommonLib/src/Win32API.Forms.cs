@@ -1,6 +1,6 @@
 using System;
-using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace CommonLib
@@ -53,30 +53,34 @@ namespace CommonLib
 
         /// <summary>
         /// Space on the drive that holds the folder, as Windows reports it: false and all zero when
-        /// the folder does not exist.
+        /// the folder does not exist. Elsewhere the file system of the folder is asked (statvfs).
         /// </summary>
         public static bool GetDiskFreeSpaceEx(string strDirectory, out ulong nFreeBytesAvailable, out ulong nTotalBytes, out ulong nTotalFreeBytes)
         {
-            nFreeBytesAvailable = nTotalBytes = nTotalFreeBytes = 0;
-            if (string.IsNullOrEmpty(strDirectory) || !Directory.Exists(strDirectory))
-                return false;
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                return GetDiskFreeSpaceExW(strDirectory, out nFreeBytesAvailable, out nTotalBytes, out nTotalFreeBytes);
 
-            // The drive is the one whose root is the longest start of the full path.
-            string strFull = Path.GetFullPath(strDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            DriveInfo drive = null;
-            foreach (DriveInfo info in DriveInfo.GetDrives())
-            {
-                string strRoot = info.RootDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-                if (strFull.StartsWith(strRoot, StringComparison.OrdinalIgnoreCase) && (drive == null || strRoot.Length > drive.RootDirectory.FullName.Length))
-                    drive = info;
-            }
-            if (drive == null || !drive.IsReady)
-                return false;
-
-            nFreeBytesAvailable = (ulong)drive.AvailableFreeSpace;
-            nTotalBytes = (ulong)drive.TotalSize;
-            nTotalFreeBytes = (ulong)drive.TotalFreeSpace;
-            return true;
+            STATVFS stat;
+            bool bOK = statvfs(strDirectory, out stat) == 0;
+            nFreeBytesAvailable = bOK ? stat.f_bavail * stat.f_frsize : 0;
+            nTotalBytes = bOK ? stat.f_blocks * stat.f_frsize : 0;
+            nTotalFreeBytes = bOK ? stat.f_bfree * stat.f_frsize : 0;
+            return bOK;
         }
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+        static extern bool GetDiskFreeSpaceExW(string strDirectory, out ulong nFreeBytesAvailable, out ulong nTotalBytes, out ulong nTotalFreeBytes);
+
+        /// <summary>
+        /// struct statvfs of 64-bit Linux: eleven longs, then six spare ints.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Size = 112)]
+        struct STATVFS
+        {
+            public ulong f_bsize, f_frsize, f_blocks, f_bfree, f_bavail, f_files, f_ffree, f_favail, f_fsid, f_flag, f_namemax;
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        static extern int statvfs(string strPath, out STATVFS stat);
     }
 }

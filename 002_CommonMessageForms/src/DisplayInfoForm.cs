@@ -854,10 +854,9 @@ namespace CommonMessageForms
 
                     OpenCaptureFolder.MessageText = string.Format("{0}\r\n{1}", CommonLanguage.GetText("IDS_CMS_SUCCEED_SCREENSAVE"), m_path);
                     OpenCaptureFolder.ParentScreeen = Screen.FromControl(this);
-                    // The folder shown in the open-folder prompt is m_path with everything from
-                    // the last backslash removed. Example: "D:\Cap\a.jpg" gives "D:\Cap". A path
-                    // with no backslash would make Remove throw.
-                    OpenCaptureFolder.SetOpenFolderPath(m_path.Remove(m_path.LastIndexOf("\\"), m_path.Length - m_path.LastIndexOf("\\")));
+                    // The folder shown in the open-folder prompt is the folder of m_path. Example:
+                    // "D:\Cap\a.jpg" gives "D:\Cap".
+                    OpenCaptureFolder.SetOpenFolderPath(Path.GetDirectoryName(m_path));
                     if (m_ParentForm != null)
                         OpenCaptureFolder.Show(m_ParentForm);
                     else
@@ -914,8 +913,8 @@ namespace CommonMessageForms
         {
             using (SaveFileDialog savDlg = new SaveFileDialog())
             {
-                // The suggested file name is whatever follows the last backslash in m_path.
-                savDlg.FileName = m_path.Remove(0, m_path.LastIndexOf("\\") + 1);
+                // The suggested file name is the file name of m_path.
+                savDlg.FileName = Path.GetFileName(m_path);
                 savDlg.DefaultExt = "jpg";
                 savDlg.Filter = "JPEG(*.jpg)|*.jpg|Bitmap(*.bmp)|*.bmp";
                 savDlg.FilterIndex = 0;
@@ -932,7 +931,7 @@ namespace CommonMessageForms
                         m_nFileFormat = 2;
                     }
                     m_path = savDlg.FileName;
-                    tb_SavePath.Text = m_path.Remove(m_path.LastIndexOf("\\"), m_path.Length - m_path.LastIndexOf("\\"));
+                    tb_SavePath.Text = Path.GetDirectoryName(m_path);
 
                     // Choosing a path in the dialog saves the image at once, using the normal
                     // checks.

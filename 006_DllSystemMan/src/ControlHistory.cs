@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using CommonLib;
 using CommonLib.Control;
 
-namespace DllSystemMan.CFrameDeviceControl
+namespace DllSystemMan
 {
     /// <summary>
     /// The device controls (PTZ, image) sent per camera since the last history log: one agent per

@@ -24,7 +24,7 @@ namespace DllSystemMan
     /// </summary>
     class MediaAgent
     {
-        const int STATUS_CONNECTED = 1;
+        const int STATUS_CONNECTED = (int)ENTITY_STATUS.CONNECTED;
         const int ENTITY_MEDIA_OPEN = 4;
         const int ENTITY_MEDIA_LIVE_ONLY = 0x800000;
 
@@ -512,7 +512,7 @@ namespace DllSystemMan
                         }
                         else
                         {
-                            m_ISysMan.RequestEx(ref reqobj, MAN_TYPE.MAN_SEC);
+                            nResult = m_ISysMan.RequestEx(ref reqobj, MAN_TYPE.MAN_SEC);
                             if (nResult != (int)RES_CODE.RES_SUCCESS)
                             {
                                 Res_MediaOpen(reqobj);
@@ -616,7 +616,7 @@ namespace DllSystemMan
                                 reqobj.m_nCommand, reqobj.m_nSubCommand, reqobj.m_nSeqID, reqobj.PeekLastManType(), MedReq.m_nScreenID),
                                 string.Format(" : MID({0}/{1}),TOKEN_NUM({2})", MedReq.m_nMediaID, MedReq.m_nAgentMID, m_lstToken.Count));
 
-                            m_ISysMan.RequestEx(ref reqobj, MAN_TYPE.MAN_SEC);
+                            nResult = m_ISysMan.RequestEx(ref reqobj, MAN_TYPE.MAN_SEC);
                             if (nResult != (int)RES_CODE.RES_SUCCESS)
                             {
                                 Res_MediaOpen(reqobj);

@@ -7,6 +7,8 @@ using CommonLib;
 using CommonLib.IManager;
 using CommonLib.Control;
 using LogLib;
+using UNIT_STATUS = CommonLib.ENTITY_STATUS;
+using UNIT_CAPABILITY = CommonLib.ENTITY_CAPABILITY;
 
 namespace DllSystemMan
 {
@@ -1013,7 +1015,7 @@ namespace DllSystemMan
             if (EvtObj.m_lstData.Count == 0 || !(EvtObj.m_lstData[0] is CommonLib.Control.Log)) return (int)ERROR_BASE.ERROR_NOT_EXIST_MSG;
 
             CommonLib.Control.Log log = (CommonLib.Control.Log)EvtObj.m_lstData[0];
-            if (log.m_nType == EVENT_TYPE.EVT_TMAP_ALARM)
+            if (log.m_nType == LOG_TYPE.EVT_TMAP_ALARM)
             {
                 MAN_TYPE man_type = 0;
                 IManInputSink manager = null;
@@ -1525,8 +1527,8 @@ namespace DllSystemMan
         }
 
         /// <summary>
-        /// Both collections are emptied under the lock first, so new lookups see no agents. Only
-        /// keyed agents then get close requests; waiting agents are dropped without one.
+        /// The waiting agents are dropped without a close; each keyed agent is then closed and
+        /// removed by DeleteMediaAgent.
         /// </summary>
         public void DeleteMediaAgentAll() // 20150921-002
         {
@@ -1535,13 +1537,10 @@ namespace DllSystemMan
             {
                 m_lstWaitAgent.Clear();
                 list = m_lstAgent.ToList<KeyValuePair<string, MediaAgent>>();
-                m_lstAgent.Clear();
             }
             foreach (KeyValuePair<string, MediaAgent> kv in list)
             {
                 MediaAgent agent = kv.Value;
-                // By this point DeleteMediaAgent has nothing left to find, because the dictionary
-                // was cleared, so it returns -1 and sends no close.
                 if (agent != null && agent.m_nAgentMID != 0)
                 {
                     DeleteMediaAgent(agent.m_CamUuid, agent.m_nAgentMID, agent.m_nStreamType, false); // 20150921-002

@@ -129,6 +129,16 @@ namespace DllSystemMan
 
     internal class AuthAgent
     {
+        /// <summary>
+        /// The states Authority holds: none, search requested (NetAckArg values), then allowed.
+        /// </summary>
+        public enum Status
+        {
+            NONE = NetAckArg.NET_AUTH_NONE,
+            REQUESTED = NetAckArg.NET_AUTH_READY_SEARCH,
+            ALLOWED,
+        }
+
         public class AuthToken
         {
             public STREAM_TYPE m_nStreamType;

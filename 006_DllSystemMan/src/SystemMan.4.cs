@@ -383,7 +383,7 @@ namespace DllSystemMan
         int Req_GetEventTable()
         {
 
-            RequestObj ReqEvtTable = new RequestObj((REQ_TYPE)SUB_REQ_TYPE.EVENT_GET_TABLE);
+            RequestObj ReqEvtTable = new RequestObj(REQ_TYPE.EVENT_TABLE, SUB_REQ_TYPE.EVENT_GET_TABLE);
             int nRet = 0;
             nRet=RequestEx(ref ReqEvtTable,MAN_TYPE.DB_ACCESS);
             
@@ -402,7 +402,7 @@ namespace DllSystemMan
                 if (m_DataCenter.EvtTable.Get(item.m_nLogType) == null)
                 {
                     m_DataCenter.EvtTable.Add(item.m_nLogType, item.m_nUnitType, item.m_nUseType, item.m_nPriority,
-                        item.m_Color, item.m_strName, item.m_strDescription, false, item.m_strExtKey, item.m_bEventAction, item.m_bExternal, item.m_bExternal);
+                        item.m_Color, item.m_strName, item.m_strDescription, false, item.m_strExtKey, item.m_bEventAction, item.m_bExternal, item.m_bDisplay);
                 }
                 else
                 {
@@ -505,7 +505,7 @@ namespace DllSystemMan
 		int Res_UIlock(RequestObj ResObj)
 		{
 			OnResponseEx(ResObj);
-			m_nStatus = SERVICE_STATUS.UNLOCK;
+			m_nStatus = SERVICE_STATUS.LOCK;
 			
 			EventObj evt = new EventObj(EVENT_TYPE.SYS_UI_LOCK);
 

@@ -293,7 +293,7 @@ namespace DllSystemMan
 			// touch the local copy first.
 			if ((ReqObj.m_nCommand == REQ_TYPE.REQ_CREATE) || (ReqObj.m_nCommand == REQ_TYPE.REQ_REMOVE))
 				return RequestEx(ref ReqObj, MAN_TYPE.DATAMAN);
-			else if ((ReqObj.m_nCommand == REQ_TYPE.REQ_UPDATE) || (ReqObj.m_nCommand == REQ_TYPE.REQ_CHANGE))
+			else if ((ReqObj.m_nCommand == REQ_TYPE.REQ_UPDATE) || (ReqObj.m_nCommand == REQ_TYPE.REQ_CHANGE) || (ReqObj.m_nCommand == REQ_TYPE.DEVICE_QUEUE_CONN))
 			{
 				// An update for a device that is not in the data center returns 0 without being
 				// forwarded.
@@ -628,7 +628,7 @@ namespace DllSystemMan
 
 				foreach (BaseUnit Unit in lstChannels)
 				{
-					Unit.Status = ENTITY_STATUS.Connected;
+					Unit.Status = ENTITY_STATUS.CONNFAIL;
 					EvtObj.m_lstData.Add(Unit);
 				}
 			}

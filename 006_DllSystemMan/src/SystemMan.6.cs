@@ -452,7 +452,7 @@ namespace DllSystemMan
                         sTable.DeleteNode(chInfo.ChannelNodeGuid);
                     }
 
-                    List<SiteTable> sTables = m_DataCenter.GetAllSiteTable();
+                    IList<SiteTable> sTables = m_DataCenter.GetAllSiteTable();
 
                     // A delete in one table also removes the same channels from every other site
                     // table. Any parent node left without children there is pruned too, one level
@@ -669,7 +669,7 @@ namespace DllSystemMan
             List<BaseUnit> channels = new List<BaseUnit>();
             m_DataCenter.GetSubChannels(recorderGuid, ref channels);
 
-            List<SiteTable> siteTables = m_DataCenter.GetAllSiteTable();
+            IList<SiteTable> siteTables = m_DataCenter.GetAllSiteTable();
 
             foreach (SiteTable table in siteTables)
             {

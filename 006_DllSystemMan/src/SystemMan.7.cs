@@ -4,6 +4,7 @@ using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Control;
 using CommonLib.IManager;
+using CAP_TYPE = CommonLib.ENTITY_CAPABILITY;
 
 namespace DllSystemMan
 {
@@ -156,9 +157,7 @@ namespace DllSystemMan
             {
                 BaseUnit recorder;
                 recorder = m_DataCenter.GetChannel(dev.m_DeviceUuid);
-                // This check compares against BaseUnit, while the matching step in
-                // Res_ChangeMediaGateway compares against Recorder.
-                if (recorder == null || recorder.GetType() != typeof(BaseUnit))
+                if (recorder == null || recorder.GetType() != typeof(Recorder))
                 {
                     continue;
                 }
@@ -320,6 +319,7 @@ namespace DllSystemMan
             if (device.GetType() != typeof(Recorder))
             {
                 info.Uuid = device.ParentUuid;
+                device = m_DataCenter.GetChannel(info.Uuid);
             }
 
             if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.DISCONNECT_MEDIA_SPECIFIC_COMMAND)
@@ -842,9 +842,8 @@ namespace DllSystemMan
                     else
                     {
                         // New entries are always stored with the default-description flag false.
-                        // m_bExternal is passed for both of the last two arguments.
                         org.Add(i.m_nLogType, i.m_nUnitType, i.m_nUseType, i.m_nPriority, i.m_Color,
-                            i.m_strName, i.m_strDescription, false, i.m_strExtKey, i.m_bEventAction, i.m_bExternal, i.m_bExternal);
+                            i.m_strName, i.m_strDescription, false, i.m_strExtKey, i.m_bEventAction, i.m_bExternal, i.m_bDisplay);
                     }
                 }
             }

@@ -11,6 +11,7 @@ using CommonLib.Channels;
 using CommonLib.IManager;
 using LogLib;
 using CabLib;
+using SUB_MAN_TYPE = CommonLib.SUB_REQ_TYPE;
 
 namespace DllSystemMan
 {
@@ -186,7 +187,7 @@ namespace DllSystemMan
 				}
 				catch (Exception ex)
 				{
-					Trace.WriteLine("[EXCEPTION] SystemMan.Res_ConfigExport() : " + ex.Message);
+					Trace.WriteLine("[EXCEPTION] SystemMan.Req_ConfigImport() : " + ex.Message);
 					ReqObj.m_nResCode = RES_CODE.REQ_FAIL;
 					return OnResponse(ReqObj);
 				}
@@ -382,8 +383,6 @@ namespace DllSystemMan
 
 		private int Evt_AddObject(EventObj EvtObj)
 		{
-			// The id stays Guid.Empty and is not filled from the event in this method.
-			Guid uuid = Guid.Empty;
 			// An event with neither a Uuid nor data is rejected before the switch reads
 			// m_lstData[0].
 			if (EvtObj.m_Uuid == Guid.Empty && EvtObj.m_lstData.Count == 0)
@@ -583,7 +582,7 @@ namespace DllSystemMan
 					}
 					else
 					{
-						if (m_DataCenter.GetChannel(uuid) != null)
+						if (m_DataCenter.GetChannel(EvtObj.m_Uuid) != null)
 						{	// 이미 추가된 경우
 							return (int)RES_CODE.OBJ_ALREADY_EXISTS;
 						}

@@ -254,7 +254,7 @@ namespace DllSystemMan
                     if (Dest.Get(item.m_nLogType) != null)
                         Dest.Update(item.m_nLogType, item.m_nUseType, item.m_nPriority, item.m_Color, item.m_strName, item.m_strDescription, item.m_bDefaultDescription, item.m_strExtKey);
                     else
-                        Dest.Add(item.m_nLogType, item.m_nUnitType, item.m_nUseType, item.m_nPriority, item.m_Color, item.m_strName, item.m_strDescription, false, item.m_strExtKey, item.m_bEventAction, item.m_bExternal, item.m_bExternal);
+                        Dest.Add(item.m_nLogType, item.m_nUnitType, item.m_nUseType, item.m_nPriority, item.m_Color, item.m_strName, item.m_strDescription, false, item.m_strExtKey, item.m_bEventAction, item.m_bExternal, item.m_bDisplay);
                 }
             }
             else if (EvtObj.m_nCommand == EVENT_TYPE.EVENT_INFO_CHANGE)
@@ -399,9 +399,9 @@ namespace DllSystemMan
             LogItem.ParentUuid = LogParentUuid;
             LogItem.m_nResCode = ReqObj.m_nResCode;
             LogItem.m_strName = strName;
-            // The user's display name comes from the channel registered under the user's Uuid; it
-            // is empty if that channel is absent.
-            var Channel = m_DataCenter.GetChannel(m_DataCenter.UserUuid);
+            // The user's display name comes from the User config; it is empty if that config is
+            // absent.
+            var Channel = m_DataCenter.GetConfig(m_DataCenter.UserUuid) as User;
             LogItem.m_strUser = Channel != null ? Channel.Name : "";
             LogItem.m_strDescription = strDesc;
 

@@ -8,7 +8,6 @@ using CommonLib.Control;
 using CommonLib.IManager;
 using CommonMessageForms;
 using LogLib;
-using DllSystemMan.CFrameDeviceControl;
 
 namespace DllSystemMan
 {
@@ -410,7 +409,9 @@ namespace DllSystemMan
                     
 
                 /// 이벤트 테이블 요청
-                case REQ_TYPE.EVENT_TABLE: return Req_EventTable(ref ReqObj);
+                case REQ_TYPE.EVENT_TABLE:
+                case REQ_TYPE.EVENT_TABLE_ADD:
+                case REQ_TYPE.EVENT_TABLE_DEL: return Req_EventTable(ref ReqObj);
                 case REQ_TYPE.IMAGE_CAMERA_INIT:
                 case REQ_TYPE.IMAGE_CAMERA_RANGE:
                 case REQ_TYPE.IMAGE_CAMERA_GET_STATUS:

@@ -9,6 +9,7 @@ using CommonLib.IManager;
 
 using CommonLib.Control;
 using CommonLib.Channels;
+using UNIT_BASE = CommonLib.ENTITY_STATUS;
 
 namespace DllSystemMan
 {
@@ -275,20 +276,19 @@ namespace DllSystemMan
                 // 관련된 Auth 데이터 삭제후 다시 조회
                 if (ch is Recorder)
                 {    
-                    m_AuthStatus.DeleteAuthAgent(ch.Uuid);
                     AuthAgent agent = m_AuthStatus.GetAuthAgent(ch.Uuid);
                     if (agent != null && agent.Authority > 0)
                     {
                         RequestObj reqAuth = new RequestObj(REQ_TYPE.EVT_GET_DATA,SUB_REQ_TYPE.OBJECT_AUDIT_TRAIL);
                         SearchAuthority searchAuth = new SearchAuthority();
                         searchAuth.Uuid = ch.Uuid;
-                        // ParentUuid comes from the event's first item before the list is rebuilt.
-                        // Clear() was already called, so m_lstData[0] here is the first channel
-                        // added in an earlier pass of the loop.
-                        searchAuth.ParentUuid = ((BaseUnit)EvtObj.m_lstData[0]).ParentUuid;
+                        // ParentUuid comes from the event's first item, read before the list
+                        // was rebuilt.
+                        searchAuth.ParentUuid = obj.ParentUuid;
                         reqAuth.m_lstData.Add(searchAuth);
                         Req_SearchAuthority(ref reqAuth);
                     }
+                    m_AuthStatus.DeleteAuthAgent(ch.Uuid);
                 }
 
                 EvtObj.m_lstData.Add(ch);

@@ -603,8 +603,12 @@ namespace DllSystemMan
                 {
                     Monitor.Enter(m_lstToken, ref lockTaken);
                     // AddMediaToken locks the list again. The outer lock makes adding the token
-                    // and setting the opened flag one step for other lock holders.
-                    AddMediaToken(ReqObj.m_nSessID, MedReq, ReqObj.PeekLastManType());
+                    // and setting the opened flag one step for other lock holders. A reopen sent
+                    // from inside has no requesting manager and adds no token.
+                    if (ReqObj.PeekLastManType() != MAN_TYPE.NONE)
+                    {
+                        AddMediaToken(ReqObj.m_nSessID, MedReq, ReqObj.PeekLastManType());
+                    }
                     m_bMediaOpened = true;
                 }
                 finally
@@ -613,9 +617,9 @@ namespace DllSystemMan
                         Monitor.Exit(m_lstToken);
                 }
 
-                // The log reads m_lstTime[0], so these stream types expect at least one time range
-                // in the request.
-                LogManager.OutputDebugString((int)ServerLogLevel.INFO, this, string.Format("5-4-- [REQ] [CMD({0}/{1}),SEQ({2}),ReqMan({3})]", ReqObj.m_nCommand, ReqObj.m_nSubCommand, ReqObj.m_nSeqID, ReqObj.PeekLastManType()) + string.Format(" : MID({0}/{1}),TOKEN_NUM({2}),UUID({3}),LocalStart({4}),LocalEnd({5})", MedReq.m_nMediaID, m_nAgentMID, m_lstToken.Count, MedReq.Uuid, MedReq.m_lstTime[0].m_tStart, MedReq.m_lstTime[0].m_tEnd));
+                // A reopen carries no time range; the log then shows an empty one.
+                MediaReq.TimeInfo timeInfo = MedReq.m_lstTime.Count > 0 ? MedReq.m_lstTime[0] : new MediaReq.TimeInfo();
+                LogManager.OutputDebugString((int)ServerLogLevel.INFO, this, string.Format("5-4-- [REQ] [CMD({0}/{1}),SEQ({2}),ReqMan({3})]", ReqObj.m_nCommand, ReqObj.m_nSubCommand, ReqObj.m_nSeqID, ReqObj.PeekLastManType()) + string.Format(" : MID({0}/{1}),TOKEN_NUM({2}),UUID({3}),LocalStart({4}),LocalEnd({5})", MedReq.m_nMediaID, m_nAgentMID, m_lstToken.Count, MedReq.Uuid, timeInfo.m_tStart, timeInfo.m_tEnd));
                 // Live, flashback and analytics streams are always forwarded to the channel layer,
                 // even when other tokens already share the stream.
                 nRet = m_ISysMan.RequestEx(ref ReqObj, MAN_TYPE.CHANNEL_MAN);
@@ -826,7 +830,8 @@ namespace DllSystemMan
                         }
                     }
 
-                    DeleteAllMediaToken();
+                    // Only the closing viewer's token goes; the others still share the stream.
+                    DeleteMediaToken(MedReq.m_nMediaID);
                 }
                 else
                 {

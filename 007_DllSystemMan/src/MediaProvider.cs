@@ -462,7 +462,7 @@ namespace DllSystemMan
                     // The talk flag is read before the close, since closing may remove the token.
                     bool bTalk = token.m_bTalk;
 
-                    RequestObj ReqCloseObj = new RequestObj(REQ_TYPE.MEDIA_CONTROL);
+                    RequestObj ReqCloseObj = new RequestObj(REQ_TYPE.MEDIA_CONTROL_CLOSE);
                     MediaReq ReqObjBody = new MediaReq();
                     ReqCloseObj.m_nSessID = ReqObj.m_nSessID;
                     ReqCloseObj.m_nSeqID = CommUtil.GetNextSeqID();

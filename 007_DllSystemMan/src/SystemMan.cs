@@ -192,7 +192,15 @@ namespace DllSystemMan
             CommUtil.SetServiceName("MG");
 
             // 웹서버 실행 상태확인 및 대기/시작 설정
-            CheckWebServerHTTPPort(false);
+            // Guarded as in TimerWebServerMgmt: a failed check is logged and the service starts on.
+            try
+            {
+                CheckWebServerHTTPPort(false);
+            }
+            catch (Exception ex)
+            {
+                LogManager.OutputDebugString(1, this, string.Format("[EXCEPTION] StartService : {0}", ex.Message));
+            }
 
             // 웹서버 상태체크 타이머 설정
             m_WebServerMgmtTimer = new Timer(new TimerCallback(TimerWebServerMgmt));

@@ -116,10 +116,10 @@ namespace CommonCustomControlLib
             Image[] set = m_BackgroundImageSet;
             if (set == null || set.Length < 3 || set[0] == null || set[1] == null || set[2] == null)
                 return;
-            int nLeft = set[0].Width / 4, nCenter = set[1].Width / 4, nRight = set[2].Width / 4;
-            e.Graphics.DrawImage(set[0], new Rectangle(0, 0, nLeft, Height), 0, 0, nLeft, set[0].Height, GraphicsUnit.Pixel);
-            e.Graphics.DrawImage(set[1], new Rectangle(nLeft, 0, Width - nLeft - nRight, Height), 0, 0, nCenter, set[1].Height, GraphicsUnit.Pixel);
-            e.Graphics.DrawImage(set[2], new Rectangle(Width - nRight, 0, nRight, Height), 0, 0, nRight, set[2].Height, GraphicsUnit.Pixel);
+            int nLeft = set[0].Width / 4, nRight = set[2].Width / 4;
+            CustomButtonEx.DrawFrame(e.Graphics, set[0], 0, new Rectangle(0, 0, nLeft, Height));
+            CustomButtonEx.DrawFrame(e.Graphics, set[1], 0, new Rectangle(nLeft, 0, Width - nLeft - nRight, Height));
+            CustomButtonEx.DrawFrame(e.Graphics, set[2], 0, new Rectangle(Width - nRight, 0, nRight, Height));
         }
     }
 }

@@ -1,10 +1,11 @@
 // Stands in for the management server's answer to the client's LAN discovery (CommonLib's
 // AutoScanClient): on loopback, port AutoScanClient.AUTOSCAN_PORT, each DeviceIpScan request in
 // JSON is answered with a DeviceIpScan of this server: its address, web port, name and the MAC
-// address of this machine's first network card. Datagrams that are not a request are ignored.
+// address of this machine's first network card, as CommUtil lists them. Datagrams that are not a
+// request are ignored.
 using System;
 using System.Net;
-using System.Net.NetworkInformation;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -25,14 +26,7 @@ namespace ManagementServer
             m_Self.m_nPort = nWebPort;
             m_Self.m_strDeviceName = strName;
             m_Self.m_nUnitType = CHANNEL_TYPE.MANAGEMENT_SERVER;
-            foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces())
-            {
-                if (nic.NetworkInterfaceType != NetworkInterfaceType.Loopback)
-                {
-                    m_Self.m_strMACAddress = BitConverter.ToString(nic.GetPhysicalAddress().GetAddressBytes()).Replace('-', ':');
-                    break;
-                }
-            }
+            m_Self.m_strMACAddress = CommUtil.GetMacAddressList().FirstOrDefault() ?? "";
             new Thread(Run) { IsBackground = true }.Start();
         }
 

@@ -39,6 +39,23 @@ namespace CommonLib.Channels
         /// The client's monitors; a log-in window opens on the first one.
         /// </summary>
         public List<MonitorInfo> m_Monitor = new List<MonitorInfo>();
+        public LANGUAGE_TYPE m_nLanguage = LANGUAGE_TYPE.EN;
+        /// <summary>
+        /// Viewers reopen the screens and layouts of the last session.
+        /// </summary>
+        public bool m_bKeepLastEnvironment;
+        /// <summary>
+        /// Minutes without input before the screen locks (0: never), and how it locks.
+        /// </summary>
+        public int m_nAutoLock;
+        public int m_nAutoLockType;
+        public string m_strCapturePath = "";
+        public string m_strRecordPath = "";
+        public string m_strSoundFileName = "";
+        /// <summary>
+        /// The names of the event confirmation types, by value.
+        /// </summary>
+        public Dictionary<uint, string> m_dicConfirmTypeItem = new Dictionary<uint, string>();
 
         public SystemInfo()
             : base(Guid.Empty, Guid.Empty, CONFIGURATION_TYPE.NONE)
@@ -64,6 +81,7 @@ namespace CommonLib.Channels
         [MessageDistributor(MessageType.Configuration)]
         [JsonProperty("Permission")]
         public USER_CAP m_nPermission = USER_CAP.NONE;
+        public USER_GROUP_TYPE m_userGroupType = USER_GROUP_TYPE.USERGROUP_TYPE_VIDEO;
 
         public UserGroup(Guid uuid, Guid parent_uuid)
             : base(uuid, parent_uuid, CONFIGURATION_TYPE.UserGroup)
@@ -78,6 +96,10 @@ namespace CommonLib.Channels
     [Serializable]
     public class User : BaseConfig
     {
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("Name")]
+        public string Name { get; set; } = string.Empty;
+
         [MessageDistributor(MessageType.Configuration)]
         [JsonProperty("ServerInfo")]
         public List<Guid> m_lstServerInfo = new List<Guid>();

@@ -772,6 +772,10 @@ namespace CommonLib.Control
             ADD,
             REMOVE,
             UPDATE_ASSIGN,
+            OP_INSERT = ADD,
+            OP_DELETE = REMOVE,
+            DEL_UNIT = REMOVE,
+            OP_INIT = UPDATE_ASSIGN,
         }
 
         public SiteTableInfo()
@@ -803,6 +807,8 @@ namespace CommonLib.Control
         {
             ADD,
             REMOVE,
+            OP_INSERT = ADD,
+            OP_DELETE = REMOVE,
         }
 
         public LayoutTableInfo()

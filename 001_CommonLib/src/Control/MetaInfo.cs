@@ -18,7 +18,7 @@ namespace CommonLib.Control
     {
         public enum VA_TYPE
         {
-            NONE = 0, AREA = 1, LINE = 2, ALARM_IN = 3, MASK = 4
+            NONE = 0, AREA = 1, LINE = 2, ALARM_IN = 3, MASK = 4, ADV_TYPE_ASD = 5
         }
         public uint m_nMediaID;
 
