@@ -25,7 +25,7 @@ namespace DllSystemMan
     class MediaAgent
     {
         const int STATUS_CONNECTED = (int)ENTITY_STATUS.CONNECTED;
-        const int ENTITY_MEDIA_OPEN = 4;
+        const int ENTITY_MEDIA_OPEN = (int)ENTITY_CAPABILITY.ENTITY_CAPABILITY_POSSIBLE_PLAY;
         const int ENTITY_MEDIA_LIVE_ONLY = 0x800000;
 
         IBaseMan                m_ISysMan = null;

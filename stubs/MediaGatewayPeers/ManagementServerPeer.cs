@@ -67,15 +67,18 @@ namespace MediaGatewayPeers
         }
 
         /// <summary>
-        /// A copy as another host would receive it: sent as JSON and read back.
+        /// A copy as another host would receive it: sent as JSON and read back. A CameraEx travels
+        /// as the Camera the reader knows, with its video profiles beside it.
         /// </summary>
         public static BaseObj Copy(BaseObj obj)
         {
-            BaseObj copy = JsonConvert.DeserializeObject<BaseObj>(JsonConvert.SerializeObject(obj, GetSettings(false)), GetSettings(true));
+            JObject json = JObject.FromObject(obj, JsonSerializer.Create(GetSettings(false)));
             CameraEx camera = obj as CameraEx;
             if (camera == null)
-                return copy;
-            CameraEx cameraCopy = new CameraEx((Camera)copy);
+                return json.ToObject<BaseObj>(JsonSerializer.Create(GetSettings(true)));
+
+            json["TypeName"] = typeof(Camera).Name;
+            CameraEx cameraCopy = new CameraEx(json.ToObject<Camera>(JsonSerializer.Create(GetSettings(true))));
             cameraCopy.ReplaceVideoProfileInfos(camera.GetAllVideoProfileInfos());
             return cameraCopy;
         }

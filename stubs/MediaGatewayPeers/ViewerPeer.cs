@@ -1,8 +1,8 @@
 // Stand-in for a viewer client on the media gateway's VIEW port (CLIENT, CONSOLE, CON). It takes one
-// request a line (command, sub-command, target uuid, then name=value parameters, all named as in the
-// enums), sends it as a client would, prints every response and event it gets, and counts the media
-// frames each of its tokens (media IDs) receives. It knows the installation's units, as a client
-// that has loaded them from the management server.
+// request a line (command, sub-command, then a target uuid if any and name=value parameters, all
+// named as in the enums), sends it as a client would, prints every response and event it gets, and
+// counts the media frames each of its tokens (media IDs) receives. It knows the installation's
+// units, as a client that has loaded them from the management server.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,9 +45,17 @@ namespace MediaGatewayPeers
                 return null;
             }
 
-            Dictionary<string, string> dicParam = arrWord.Skip(3).Select(word => word.Split('=')).ToDictionary(pair => pair[0], pair => pair[1]);
+            Guid target = Guid.Empty;
+            Dictionary<string, string> dicParam = new Dictionary<string, string>();
+            foreach (string strWord in arrWord.Skip(2))
+            {
+                string[] arrPair = strWord.Split('=');
+                if (arrPair.Length == 2)
+                    dicParam[arrPair[0]] = arrPair[1];
+                else
+                    target = new Guid(strWord);
+            }
             Func<string, string, string> Param = (strName, strDefault) => dicParam.ContainsKey(strName) ? dicParam[strName] : strDefault;
-            Guid target = arrWord.Length > 2 ? new Guid(arrWord[2]) : Guid.Empty;
 
             RequestObj ReqObj = new RequestObj(Parse<REQ_TYPE>(arrWord[0]), arrWord.Length > 1 ? Parse<SUB_REQ_TYPE>(arrWord[1]) : SUB_REQ_TYPE.NONE);
             ReqObj.m_nSeqID = GetNextSeqID();
