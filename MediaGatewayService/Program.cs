@@ -58,7 +58,7 @@ namespace MediaGatewayService
 
         /// <summary>
         /// Standard input feeds the stand-ins: device lines (RAISE, STALL), management-server lines
-        /// (RENAME) and otherwise viewer requests.
+        /// (STATUS) and otherwise viewer requests.
         /// </summary>
         static void Main()
         {

@@ -198,6 +198,9 @@ namespace DllSystemMan
                 m_DataCenter.AddChannels(ref temp);
             }
 
+            // connect medias to camera
+            m_MedProvider.ChangeMediaStatus(media_change_list, EVENT_TYPE.MEDIA_CONNECTED);
+
             RequestObj req;
             req = new RequestObj(REQ_TYPE.SET_MEDIAGATEWAY_INFO);
             req.m_nSeqID = CommUtil.GetNextSeqID();

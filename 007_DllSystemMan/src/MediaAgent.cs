@@ -604,8 +604,8 @@ namespace DllSystemMan
                     Monitor.Enter(m_lstToken, ref lockTaken);
                     // AddMediaToken locks the list again. The outer lock makes adding the token
                     // and setting the opened flag one step for other lock holders. A reopen sent
-                    // from inside has no requesting manager and adds no token.
-                    if (ReqObj.PeekLastManType() != MAN_TYPE.NONE)
+                    // from inside names no media ID and adds no token.
+                    if (MedReq.m_nMediaID != 0)
                     {
                         AddMediaToken(ReqObj.m_nSessID, MedReq, ReqObj.PeekLastManType());
                     }

@@ -1,8 +1,9 @@
 // Stand-in for the management server that the media gateway reports to, on the gateway's DATA port
 // (SM, GLOBAL, IFSM_SERV_MAN, MAN_EX_REQ_SIDE...). It holds the gateway's inventory, read from a
 // JSON file through CommonLib's JsonObjectConverter, hands it to the gateway at start, announces the
-// recorders as connected, keeps its inventory in step with the gateway's adds and deletes, answers
-// the record-schedule gets from its own schedule list and keeps every event it is sent.
+// recorders as connected and a unit's changed state, keeps its inventory in step with the gateway's
+// adds and deletes, answers the record-schedule gets from its own schedule list and keeps every
+// event it is sent.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -135,21 +136,21 @@ namespace MediaGatewayPeers
         }
 
         /// <summary>
-        /// "RENAME uuid name": the unit's configuration changes here, and the gateway is told.
-        /// False for any other line.
+        /// "STATUS uuid flags" (ENTITY_STATUS names, comma-separated): the unit's state changes
+        /// here, and the gateway is told. False for any other line.
         /// </summary>
         public bool Command(string strLine)
         {
-            string[] arrWord = strLine.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-            if (arrWord.Length < 3 || arrWord[0] != "RENAME")
+            string[] arrWord = strLine.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (arrWord.Length != 3 || arrWord[0] != "STATUS")
                 return false;
 
             BaseUnit unit = m_DataCenter.GetChannel(new Guid(arrWord[1]));
-            unit.Name = arrWord[2];
+            unit.Status = (ENTITY_STATUS)Enum.Parse(typeof(ENTITY_STATUS), arrWord[2]);
             EventObj EvtObj = new EventObj(EVENT_TYPE.EVT_OBJECT_UPDATE);
             EvtObj.m_Uuid = unit.Uuid;
             EvtObj.m_lstData.Add(Copy(unit));
-            Console.WriteLine("MS configuration changed: {0} is now '{1}'", unit.Uuid, unit.Name);
+            Console.WriteLine("MS {0} is now {1}", unit.Uuid, unit.Status);
             OnEventEx(EvtObj);
             return true;
         }

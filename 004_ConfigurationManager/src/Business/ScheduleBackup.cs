@@ -383,7 +383,7 @@ namespace ConfigurationManager.Business
             list.m_bVideoLoss = true;
             // Backup works only with the XMM (XVR tracking) type, so the default value is EX.
             list.m_nFileBackupType = (int)FILE_BACKUP_TYPE.EX;  // XMM(XVR Tranking)Type으로만 Backup이 되어지니 Default Value는 EX로 한다.
-            list.m_strBackupLocation = SystemControl1.GetRegValue("ScheduleBackup", "BackupPath");
+            list.m_strBackupLocation = CommUtil.GetRegValueEx("ScheduleBackup", "BackupPath");
             list.m_nBackupListUID = nNextUID;
 
             nNextUID++;

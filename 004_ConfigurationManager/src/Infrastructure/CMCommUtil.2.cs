@@ -6,7 +6,7 @@ using System.Linq;
 using CommonLib.Channels;
 using CommonLib;
 using ConfigurationManager.Model;
-using Microsoft.Practices.Unity;
+using Unity;
 #endregion
 
 namespace ConfigurationManager.Infrastructure

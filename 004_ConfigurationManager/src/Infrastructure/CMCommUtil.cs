@@ -12,7 +12,7 @@ using CommonLib.Channels;
 using ChannelNode = CommonLib.Channels.SiteTable.ChannelNode;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
-using Microsoft.Practices.Unity;
+using Unity;
 using XScreenCtrl;
 
 namespace ConfigurationManager.Infrastructure

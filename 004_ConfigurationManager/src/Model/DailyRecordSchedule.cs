@@ -1,4 +1,3 @@
-using CommonLib.Channels.ScheduleInfo;
 using ConfigurationManager.Infrastructure;
 using System.Linq;
 using System.Windows.Media;
@@ -118,7 +117,7 @@ namespace ConfigurationManager.Model
 
                 // Each item covers a span within the day. Only the Hour part of StartTime and
                 // EndTime is used, so the result has hour resolution.
-                foreach (DailySchedule.DailyScheduleItem item in dailyScheduleInfos[i].m_lstSchedule)
+                foreach (CommonLib.Channels.ScheduleInfo.DailySchedule.DailyScheduleItem item in dailyScheduleInfos[i].m_lstSchedule)
                 {
                     int startHour = item.StartTime.Hour;
                     // One is added to the end hour so that the hour the item ends in is recorded

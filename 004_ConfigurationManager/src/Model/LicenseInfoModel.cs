@@ -1,5 +1,5 @@
 using CommonLib;
-using CommonLib.Control.License;
+using static CommonLib.Control.License;
 using ConfigurationManager.Infrastructure;
 using System;
 using System.Collections.ObjectModel;

@@ -1,11 +1,10 @@
 using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Control;
-using CommonLib.NATIVE;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Utilities.DragDrop;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

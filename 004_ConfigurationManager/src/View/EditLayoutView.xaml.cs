@@ -6,22 +6,17 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using XScreenCtrl;
-using Microsoft.Practices.Unity;
+using Unity;
 using CommonLib;
 using CommonLib.Channels;
 using CommonLib.IManager;
 using CommonLib.Control;
-using CommonLib.Message;
 using CommonMenuControlLib;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 using ConfigurationManager.ViewModel;
 using ConfigurationManager.Infrastructure;
-using ConfigurationManager.Controller.SessionController;
-using ConfigurationManager.Interface.IMediaMan;
 using PanoramaLayout;
-using CommonLib.PTZCommand;
-using CommonLib.PanoramaLayout;
 using System.Threading;
 
 namespace ConfigurationManager.View

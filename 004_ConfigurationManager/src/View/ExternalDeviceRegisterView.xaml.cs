@@ -2,7 +2,7 @@ using System.Windows.Controls;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using ConfigurationManager.ViewModel;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace ConfigurationManager.View
 {

@@ -8,7 +8,7 @@ using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Control;
 
-using Microsoft.Practices.Unity;
+using Unity;
 using Aga.Controls.Tree;
 
 using ConfigurationManager.Model;

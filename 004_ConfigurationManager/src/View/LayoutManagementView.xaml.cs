@@ -5,21 +5,17 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 
-using System.Windows.Interactivity;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 
-using CommonLib.Util;
 using CommonLib.Channels;
 using CommonLib;
 using XScreenCtrl;
 using ConfigurationManager.View;
-using ConfigurationManager.Abstract;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
-using ConfigurationManager.Infrastructure.Behavior;
 using ConfigurationManager.Model;
 using ConfigurationManager.ViewModel;
 

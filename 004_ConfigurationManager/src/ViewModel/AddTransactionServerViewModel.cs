@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using ConfigurationManager.Infrastructure;
 using CommonLib.Channels;
@@ -12,7 +12,6 @@ using ConfigurationManager.Model;
 using ConfigurationManager.Interface;
 using CommonLib;
 using ConfigurationManager.Infrastructure.Localization;
-using ConfigurationManager.Infrastructure.Device.Filter;
 using System.Timers;
 
 namespace ConfigurationManager.ViewModel

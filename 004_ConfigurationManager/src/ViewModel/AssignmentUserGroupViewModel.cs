@@ -1,4 +1,3 @@
-using ConfigurationManager.ViewModel.Manager;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,15 +9,13 @@ using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using System.Linq;
 using System.Collections.ObjectModel;
-using CommonLib.NativeMethods;
 using System.Collections.Concurrent;
 using System.Windows.Data;
-using ConfigurationManager.Control;
 using DllSystemMan;
 using System.Windows.Controls;
 using ConfigurationManager.Model;
 using LogLib;
-using Microsoft.Practices.Unity;
+using Unity;
 
 /// <summary>
 /// 사용자 그룹에 배치를 위한 사이트, 카메라, 레이아웃 리스트를 생성

@@ -7,16 +7,13 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using CommonLib;
 using CommonLib.Channels;
-using CommonLib.Types;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
-using ConfigurationManager.Infrastructure.Resources;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 using ConfigurationManager.View;
 using DllMediaMan;
-using Microsoft.Practices.Unity;
-using ConfigurationManager.Properties;
+using Unity;
 using System.Collections.Generic;
 
 namespace ConfigurationManager.ViewModel

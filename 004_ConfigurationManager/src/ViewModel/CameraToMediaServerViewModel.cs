@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 using LogLib;
 using CommonLib;
 using CommonLib.Channels;
-using Microsoft.Practices.Unity;
+using Unity;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Model;

@@ -1,6 +1,5 @@
 using System;
 using System.ServiceProcess;
-using CommonLib.Win32;
 using ConfigurationManager.Model;
 using CommonLib.Channels;
 

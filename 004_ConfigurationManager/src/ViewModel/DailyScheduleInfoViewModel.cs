@@ -1,9 +1,8 @@
 using System;
 using CommonLib;
 using CommonLib.Channels;
-using CommonLib.DataShare;
 using ConfigurationManager.Model;
-using ConfigurationManager.Model.DailySchedule;
+using static ConfigurationManager.Model.DailySchedule;
 
 
 namespace ConfigurationManager.ViewModel

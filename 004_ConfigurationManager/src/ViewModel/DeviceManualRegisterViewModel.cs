@@ -5,7 +5,7 @@ using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 using LogLib;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

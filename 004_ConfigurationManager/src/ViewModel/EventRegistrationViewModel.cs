@@ -9,9 +9,8 @@ using ConfigurationManager.Interface;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Model;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using CommonLib = global::CommonLib;
 using Aga.Controls.Tree.NodeControls;
 using System.Windows.Threading;
 

@@ -5,7 +5,7 @@ using ConfigurationManager.Model;
 using CommonLib;
 using CommonLib.Channels;
 using LogLib;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -3,7 +3,6 @@ using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Model;
 using CommonLib.Channels;
 using CommonLib;
-using CommonLib.DBObj;
 using System.Linq.Expressions;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Interface;

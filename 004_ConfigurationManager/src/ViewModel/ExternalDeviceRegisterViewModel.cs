@@ -2,13 +2,12 @@ using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Threading;
 using CommonLib;
-using CommonLib.DBObj;
 using CommonLib.Channels;
 using LogLib;
 

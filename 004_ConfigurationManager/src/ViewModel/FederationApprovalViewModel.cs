@@ -6,10 +6,9 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using System.Windows;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 using CommonLib.Channels;
-using CommonLib.NativeCaller;
 using CommonLib;
 using CommonLib.Control;
 

@@ -9,7 +9,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows.Threading;
 using System.Windows;
 using System.Windows.Media;
@@ -105,7 +105,7 @@ namespace ConfigurationManager.ViewModel
 
             else
             {
-                UnitModel shownUnit = Layouts.FindUnitModelByUID(selectedUnit.UID);
+                UnitModel shownUnit = CMCommUtil.FindUnitModelByUID(Layouts, selectedUnit.UID);
                 if (shownUnit != null)
                 {
                     if (SelectedUnit.Name != shownUnit.Name || SelectedUnit.Description != shownUnit.Description)
@@ -370,7 +370,7 @@ namespace ConfigurationManager.ViewModel
             linearDevices = new Dictionary<Guid, List<UnitModel>>();
             // The tree is built before the UID index, because the index is read from the tree.
             Layouts = (message.Payload as IEnumerable<BaseObj>).SortUnitListAsUnitModelsForLayoutTree(rootItem);
-            Layouts.GetLinearUnitModelsFromRootUnitModels(ref linearDevices);
+            CMCommUtil.GetLinearUnitModelsFromRootUnitModels(Layouts, ref linearDevices);
             // PTZ-subtype cameras are left out of the site tree used for assignment.
             IEnumerable<BaseUnit> onlyDevices = (message.Payload as IEnumerable<BaseObj>)
                 .Where(e => (e.GetType() == typeof(Site) || e.GetType() == typeof(Recorder) || (e is Camera && ((Camera)e).ChannelSubType != CHANNEL_SUB_TYPE.PTZ) || e.GetType() == typeof(Sensor) || e.GetType() == typeof(Relay)))
@@ -433,8 +433,8 @@ namespace ConfigurationManager.ViewModel
             ObservableCollection<EnhancedTreeViewItem> newUnit = new ObservableCollection<EnhancedTreeViewItem>();
 
             List<Type> layoutUnitTypes = new List<Type> { typeof(CamLayout) };
-            newUnit = addedUnits.SortUnitListAsUnitModels(new EnhancedTreeViewItem(), layoutUnitTypes, x => x.UnitType == typeof(CamLayout), null, null, true);
-            newUnit.GetLinearUnitModelsFromRootUnitModels(ref linearDevices);
+            newUnit = CMCommUtil.SortUnitListAsUnitModels(addedUnits, new EnhancedTreeViewItem(), layoutUnitTypes, x => x.UnitType == typeof(CamLayout), null, null, true);
+            CMCommUtil.GetLinearUnitModelsFromRootUnitModels(newUnit, ref linearDevices);
 
             foreach (UnitModel rootModel in newUnit)
             {
@@ -601,7 +601,7 @@ namespace ConfigurationManager.ViewModel
                     target.Children.Remove(oldRootModel2);
             }
             linearDevices.Clear();
-            Layouts.GetLinearUnitModelsFromRootUnitModels(ref linearDevices);
+            CMCommUtil.GetLinearUnitModelsFromRootUnitModels(Layouts, ref linearDevices);
             // With an empty tree there is nothing left to show as the selection.
             if (Layouts.Count == 0)
                 SelectedUnit = null;
@@ -663,7 +663,7 @@ namespace ConfigurationManager.ViewModel
                                 {
                                     if (!findUnit.Children.ToList().Exists(c => ((UnitModel)c).UID == camUID))
                                     {
-                                        UnitModel camera = EditLayoutViewModel.AssignmentSiteViewModel.cameraSiteDictionary[camUID].Children.FindUnitModelByUID(camUID);
+                                        UnitModel camera = CMCommUtil.FindUnitModelByUID(EditLayoutViewModel.AssignmentSiteViewModel.cameraSiteDictionary[camUID].Children, camUID);
                                         if (camera != null)
                                         {
                                             camera.IsEnabled = false;
@@ -684,7 +684,7 @@ namespace ConfigurationManager.ViewModel
                                         {
                                             if (EditLayoutViewModel.AssignmentSiteViewModel.cameraSiteDictionary.ContainsKey(camUID))
                                             {
-                                                UnitModel camera = EditLayoutViewModel.AssignmentSiteViewModel.cameraSiteDictionary[camUID].Children.FindUnitModelByUID(camUID);
+                                                UnitModel camera = CMCommUtil.FindUnitModelByUID(EditLayoutViewModel.AssignmentSiteViewModel.cameraSiteDictionary[camUID].Children, camUID);
                                                 if (camera != null)
                                                 {
                                                     camera.IsEnabled = false;
@@ -712,7 +712,7 @@ namespace ConfigurationManager.ViewModel
                             // Children were added and removed above, so the UID index is rebuilt
                             // from the tree.
                             linearDevices.Clear();
-                            Layouts.GetLinearUnitModelsFromRootUnitModels(ref linearDevices);
+                            CMCommUtil.GetLinearUnitModelsFromRootUnitModels(Layouts, ref linearDevices);
 
                         });
 

@@ -8,7 +8,7 @@ using CommonLib.Control;
 using System.Windows.Input;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Model;
-using Microsoft.Practices.Unity;
+using Unity;
 using ConfigurationManager.Interface;
 using LogLib;
 using System.Windows;

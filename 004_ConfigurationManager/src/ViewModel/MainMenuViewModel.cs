@@ -4,7 +4,6 @@ using ConfigurationManager.Model;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.ViewModel;
-using ConfigurationManager.Control;
 
 namespace ConfigurationManager.ViewModel
 {

@@ -11,7 +11,7 @@ using System.Windows;
 using System.Windows.Input;
 
 using CommonLib;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows.Threading;
 using System.Timers;
 

@@ -1,5 +1,5 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
 using ConfigurationManager.Infrastructure.Localization;
 using System.IO;
 using System.Windows.Input;
@@ -8,7 +8,6 @@ using ConfigurationManager.Infrastructure;
 using ConfigurationManager.ViewModel;
 using ConfigurationManager.Model;
 using CommonMessageForms;
-using ConfigurationManager.Control;
 
 namespace ConfigurationManager.ViewModel
 {

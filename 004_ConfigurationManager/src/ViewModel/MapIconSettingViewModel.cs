@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Practices.Unity;
+using Unity;
 using ConfigurationManager.Infrastructure.Localization;
 using Microsoft.Win32;
 using ConfigurationManager.Infrastructure;
@@ -8,7 +8,6 @@ using ConfigurationManager.ViewModel;
 using ConfigurationManager.Model;
 using CommonMessageForms;
 using System.Windows.Controls;
-using ConfigurationManager.Control;
 using System.Windows.Forms;
 using CommonLib.Control;
 

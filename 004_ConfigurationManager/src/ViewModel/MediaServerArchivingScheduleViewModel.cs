@@ -4,15 +4,13 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using CommonLib;
 using CommonLib.Channels;
-using Microsoft.Practices.Unity;
+using Unity;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 using System.Windows.Controls;
 using System.ComponentModel;
-using CommonLib.Handler;
 using System;
-using CommonLib.Properties;
 
 
 namespace ConfigurationManager.ViewModel

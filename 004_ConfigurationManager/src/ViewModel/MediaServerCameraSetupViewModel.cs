@@ -1,4 +1,3 @@
-using ConfigurationManager.Impl;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
@@ -10,7 +9,7 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Input;
 using CommonLib;
-using Microsoft.Practices.Unity;
+using Unity;
 using CommonLib.Channels;
 
 namespace ConfigurationManager.ViewModel

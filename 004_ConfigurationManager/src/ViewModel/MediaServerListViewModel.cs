@@ -5,17 +5,13 @@ using System.Linq;
 using System.Windows.Input;
 using CommonLib;
 using CommonLib.Control;
-using ConfigurationManager.Common;
-using ConfigurationManager.Control;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
-using Microsoft.Practices.Unity;
+using Unity;
 using LogLib;
-using LogLib.Model;
 using System.Windows.Threading;
-using DataMan;
 using DataManMS.Enumerations;
 using System.Windows;
 

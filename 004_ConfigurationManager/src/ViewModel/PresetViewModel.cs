@@ -7,11 +7,9 @@ using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 using ConfigurationManager.Interface;
 using System.Threading;
-using ConfigurationManager.Helper;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Model;
-using CommonLib.Message;
 using System.Windows;
 using System.Windows.Input;
 using System.Diagnostics;
@@ -21,7 +19,7 @@ using XScreenCtrl;
 using XTile;
 using System.Collections;
 using ConfigurationManager.View;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace ConfigurationManager.ViewModel
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Interface;
-using Microsoft.Practices.Unity;
+using Unity;
 using ConfigurationManager.Model;
 using System.Windows.Input;
 using System.Windows;

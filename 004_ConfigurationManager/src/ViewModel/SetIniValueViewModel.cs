@@ -1,7 +1,7 @@
 using CommonLib;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows;
 using System.Windows.Input;
 

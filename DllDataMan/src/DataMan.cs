@@ -1,0 +1,56 @@
+using CommonLib;
+using CommonLib.IManager;
+
+namespace DllDataMan
+{
+    /// <summary>
+    /// The client's data manager. The system manager hands it the requests for stored data (its DAT port);
+    /// it passes them on to the database behind its own DATABASE port, and the answers and events
+    /// go back the way they came.
+    /// </summary>
+    public class DataMan : BaseMan
+    {
+        public DataMan()
+        {
+            m_nManType = MAN_TYPE.DAT;
+            AddInput(new IManInput { m_nManType = MAN_TYPE.DAT, m_nDestManType = MAN_TYPE.DATABASE, m_BaseMan = this });
+        }
+
+        public override int StartService()
+        {
+            m_nStatus = SERVICE_STATUS.START;
+            return 0;
+        }
+
+        public override int StopService()
+        {
+            m_nStatus = SERVICE_STATUS.STOP;
+            return 0;
+        }
+
+        public override int Request(ref RequestObj ReqObj)
+        {
+            return RequestEx(ref ReqObj, MAN_TYPE.DATABASE);
+        }
+
+        public override int OnResponse(RequestObj ResObj)
+        {
+            return OnResponseEx(ResObj);
+        }
+
+        public override int OnEvent(EventObj EvtObj)
+        {
+            return OnEventEx(EvtObj);
+        }
+
+        /// <summary>
+        /// Stops and lets go of every port and sink.
+        /// </summary>
+        public void Release()
+        {
+            StopService();
+            ClearInput();
+            ClearInputSink();
+        }
+    }
+}
