@@ -12,6 +12,7 @@ namespace CommonCustomControlLib
     public enum ComboBoxStyle
     {
         DropDownList,
+        Basic,
     }
 
     /// <summary>
@@ -20,6 +21,24 @@ namespace CommonCustomControlLib
     public enum ITEM_DIRECTION
     {
         BOTTOM,
+        TopToBottom = BOTTOM,
+    }
+
+    /// <summary>
+    /// Base of the skinned combo boxes; it gives the style and direction names as the panels
+    /// reach them through the box's type.
+    /// </summary>
+    public class CustomComboBox : System.Windows.Forms.ComboBox
+    {
+        public static class ComboBoxStyle
+        {
+            public const CommonCustomControlLib.ComboBoxStyle Basic = CommonCustomControlLib.ComboBoxStyle.Basic;
+        }
+
+        public static class DirectionStyle
+        {
+            public const ITEM_DIRECTION TopToBottom = ITEM_DIRECTION.TopToBottom;
+        }
     }
 
     /// <summary>
@@ -28,7 +47,7 @@ namespace CommonCustomControlLib
     /// selected) and the text with ForeColorSet (0 normal, 3 disabled). An index set before its item
     /// exists is kept and selected once Add brings the item.
     /// </summary>
-    public class CustomComboBoxEx : System.Windows.Forms.ComboBox, ISupportInitialize
+    public class CustomComboBoxEx : CustomComboBox, ISupportInitialize
     {
         private class ComboItem
         {
@@ -42,7 +61,7 @@ namespace CommonCustomControlLib
         }
 
         private int m_nPendingIndex = -1;
-        private ComboBoxStyle m_nStyle;
+        private CommonCustomControlLib.ComboBoxStyle m_nStyle;
 
         public event EventHandler SelectionChanged;
 
@@ -73,7 +92,7 @@ namespace CommonCustomControlLib
         /// </summary>
         public int HorizontalMargin { get; set; }
 
-        public ComboBoxStyle Style
+        public CommonCustomControlLib.ComboBoxStyle Style
         {
             get { return m_nStyle; }
             set
@@ -93,6 +112,29 @@ namespace CommonCustomControlLib
                 else
                     m_nPendingIndex = value;
             }
+        }
+
+        public int Count
+        {
+            get { return Items.Count; }
+        }
+
+        public void Clear()
+        {
+            Items.Clear();
+        }
+
+        public void Add(string strText)
+        {
+            Add(strText, "");
+        }
+
+        /// <summary>
+        /// The text of the item at nIndex; empty for an index with no item.
+        /// </summary>
+        public string GetItemText(int nIndex)
+        {
+            return (nIndex >= 0 && nIndex < Items.Count) ? Items[nIndex].ToString() : "";
         }
 
         public void Add(string strText, string strType)

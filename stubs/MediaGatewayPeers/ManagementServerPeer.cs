@@ -175,6 +175,9 @@ namespace MediaGatewayPeers
                     foreach (BaseObj obj in ReqObj.m_lstData.Where(obj => obj != null))
                         m_DataCenter.DeleteChannelWithSubChannels(obj.Uuid);
                     break;
+                case REQ_TYPE.REQ_LICENSE:
+                    Console.WriteLine("MS licence of {0}: activated {1}", ReqObj.m_lstData[0].Uuid, ((License)ReqObj.m_lstData[0]).lstKeyInfo[0].bActivation);
+                    break;
                 case REQ_TYPE.SCHEDULE_MAN:
                     ReqObj.m_lstData.Clear();
                     ReqObj.m_lstData.AddRange(m_lstSchedule);

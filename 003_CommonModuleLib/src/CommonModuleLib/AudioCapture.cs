@@ -12,8 +12,6 @@ using CommonLib.Channels.Entities;
 
 namespace CommonModuleLib
 {
-    public delegate void Del_TalkMediaData(Camera camUnit, List<String> lstSoundFiles, Byte[] btDataBuf, Int32 nDataLength);
-    public delegate void Del_StopSound();
 
     /// <summary>
     /// 음성데이터를 캡쳐하여 인코딩하고 이벤트핸들러 호출로 스트리밍 컨트롤이 전송되도록 하자.

@@ -19,7 +19,6 @@ namespace CommonModuleLib
     {
         public delegate int DeleUpdate_DeviceNode(List<BaseObj> m_lstData);
         private delegate void ErrResponsetDelegate(RequestObj ResObj);
-        private delegate void Del_Res_GetCameraAppList(OpenAppList lstApp);
 
         //---------------------------------------------------------------------------------------------
         private struct Dickey

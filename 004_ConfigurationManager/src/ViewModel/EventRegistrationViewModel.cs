@@ -11,7 +11,6 @@ using ConfigurationManager.Model;
 
 using Unity;
 
-using Aga.Controls.Tree.NodeControls;
 using System.Windows.Threading;
 
 namespace ConfigurationManager.ViewModel

@@ -1,6 +1,7 @@
 using System;
+using ConfigurationManager.Infrastructure;
 
-namespace ConfigurationManager.Infrastructure
+namespace ConfigurationManager.Model
 {
     /// <summary>
     /// Checks the settings typed into the setup pages.
