@@ -155,7 +155,7 @@ namespace CommonLib
     /// A site: the folder that groups servers and devices in the system tree.
     /// </summary>
     [Serializable]
-    public class Site : BaseUnit
+    public partial class Site : BaseUnit
     {
         public Site(Guid uuid, Guid parent)
             : base(uuid, parent, CHANNEL_TYPE.SITE)

@@ -6,7 +6,7 @@ namespace CommonLib
     /// <summary>
     /// Fixed values shared by the product.
     /// </summary>
-    public static class DEF_VALUE
+    public static partial class DEF_VALUE
     {
         /// <summary>
         /// The DDNS directory server, read from the setting DDNS_URL of the program's .config file;

@@ -25,7 +25,7 @@ namespace CommonLib
     /// <summary>
     /// The result a handler returns when it succeeded.
     /// </summary>
-    public static class ErrorCode
+    public static partial class ErrorCode
     {
         public const int OK = 0;
     }

@@ -7,7 +7,7 @@ namespace CommonLib
     /// The program's switches in Config.ini beside the program ("[CONFIG]" then "KEY=VALUE" lines);
     /// a missing file or key leaves the default.
     /// </summary>
-    public static class INI_VALUE
+    public static partial class INI_VALUE
     {
         /// <summary>
         /// Live streams that stop delivering frames are closed and opened again.

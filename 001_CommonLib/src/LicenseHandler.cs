@@ -6,7 +6,7 @@ namespace CommonLib
     /// The licence capabilities in force in this process. Only a licence check that succeeded sets
     /// one; nothing is active until then.
     /// </summary>
-    public static class LicenseHandler
+    public static partial class LicenseHandler
     {
         static LICENSE_FEATURE_ID m_nFeatureID;
         static readonly HashSet<LICENSE_CAP> m_setCap = new HashSet<LICENSE_CAP>();

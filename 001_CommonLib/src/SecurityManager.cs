@@ -21,6 +21,14 @@ namespace CommonLib
             REPEAT_LOW,
             SAME_BEFORE_ID_LOW,
             SAME_AFTER_ID_LOW,
+            Invalid_TooLong,
+            Valid_Weak,
+            Invalid_Empty = PWD_LENGTH_LOW,
+            Invalid_OnlyDigit = VERY_LOW,
+            Invalid_AllCharacterTypeMissing = SPECIAL_LOW,
+            Invalid_ContinuousCharacter = SEQUENCE_LOW,
+            Invalid_IncludesUserID = SAME_BEFORE_ID_LOW,
+            Similar = SAME_AFTER_ID_LOW,
         }
 
         /// <summary>

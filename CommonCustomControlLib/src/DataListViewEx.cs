@@ -14,6 +14,7 @@ namespace CommonCustomControlLib
         public enum DATALISTVIEW_STYLE
         {
             NEW_STYLE,
+            DATA,
         }
 
         /// <summary>
@@ -65,7 +66,7 @@ namespace CommonCustomControlLib
         }
 
         /// <summary>
-        /// NEW_STYLE: grey rows, a dark header and a blue selection.
+        /// NEW_STYLE and DATA: grey rows, a dark header and a blue selection.
         /// </summary>
         public DATALISTVIEW_STYLE DataListViewStyle
         {
@@ -125,6 +126,15 @@ namespace CommonCustomControlLib
             row.Selected = false;
             if (bShow && IsHandleCreated && Visible)
                 FirstDisplayedScrollingRowIndex = nRow;
+        }
+
+        /// <summary>
+        /// Adds a row of values that carries rowTag (its Tag), e.g. the text it stands for.
+        /// </summary>
+        public void Insert(object[] arrValue, object rowTag, bool bShow)
+        {
+            Insert(arrValue, (Color?)null, bShow);
+            Rows[Rows.Count - 1].Tag = rowTag;
         }
 
         private string FormatTime(DateTime time)

@@ -5,7 +5,7 @@ namespace CommonLib
     /// MediaServerConfig.m_strXmlData (XmlLib.XMLSerializeManager). Their callers import CommonLib,
     /// so they live in that namespace.
     /// </summary>
-    public class ObjectList
+    public partial class ObjectList
     {
         public MsCamera[] MsCamera;
         public MsSchedule[] MsSchedule;
@@ -17,7 +17,7 @@ namespace CommonLib
     /// <summary>
     /// A camera on a recording server: the video profile number used for each purpose.
     /// </summary>
-    public class MsCamera
+    public partial class MsCamera
     {
         public string DbGuid;
         public uint LiveVideoSource1;
@@ -53,7 +53,7 @@ namespace CommonLib
         public uint Use;
     }
 
-    public class RecordInfo
+    public partial class RecordInfo
     {
         public string RecEncryptKey;
     }
@@ -67,7 +67,7 @@ namespace CommonLib
         public uint CertFileSize;
     }
 
-    public class SystemSettingInfo
+    public partial class SystemSettingInfo
     {
         public uint EventDiscardDuration;
     }

@@ -11,7 +11,10 @@ namespace SBCommonLib
     /// Answers a request; the scheduler's status replies come back through it.
     /// </summary>
     public delegate int DeleResponse(RequestObj ResObj);
+}
 
+namespace CommonLib
+{
     /// <summary>
     /// A backup job of the scheduled-backup service: what triggers it, when it runs, where it
     /// writes, and which channels of which devices it backs up.

@@ -34,5 +34,19 @@ namespace CommonLib
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(m_strPath)));
             doc.Save(m_strPath);
         }
+
+        /// <summary>
+        /// The stored log-in record; null when the file or the record is missing.
+        /// </summary>
+        public LogInInfo GetLogInInfo()
+        {
+            if (!File.Exists(m_strPath))
+                return null;
+            XElement record = XDocument.Load(m_strPath).Root.Element(typeof(LogInInfo).Name);
+            if (record == null)
+                return null;
+            using (var reader = record.CreateReader())
+                return (LogInInfo)new XmlSerializer(typeof(LogInInfo)).Deserialize(reader);
+        }
     }
 }

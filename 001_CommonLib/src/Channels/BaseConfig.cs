@@ -33,7 +33,7 @@ namespace CommonLib.Channels
     /// The settings of the whole system; the DataCenter keeps it under uuid Guid.Empty.
     /// </summary>
     [Serializable]
-    public class SystemInfo : BaseConfig
+    public partial class SystemInfo : BaseConfig
     {
         /// <summary>
         /// The client's monitors; a log-in window opens on the first one.
@@ -94,7 +94,7 @@ namespace CommonLib.Channels
     /// groups also decide the user's rights on their units.
     /// </summary>
     [Serializable]
-    public class User : BaseConfig
+    public partial class User : BaseConfig
     {
         [MessageDistributor(MessageType.Configuration)]
         [JsonProperty("Name")]
@@ -114,7 +114,7 @@ namespace CommonLib.Channels
     /// One site of a federation; its parent is the management server of that site.
     /// </summary>
     [Serializable]
-    public class FederationSiteInfo : BaseConfig
+    public partial class FederationSiteInfo : BaseConfig
     {
         public FederationSiteInfo(Guid uuid, Guid parent_uuid)
             : base(uuid, parent_uuid, CONFIGURATION_TYPE.FEDERATION_SITE)

@@ -8,7 +8,7 @@ namespace CommonLib.Channels
     /// A screen layout of the client; the user groups' layout tables place it by its screen mode.
     /// </summary>
     [Serializable]
-    public class Layout : BaseConfig
+    public partial class Layout : BaseConfig
     {
         [MessageDistributor(MessageType.Configuration)]
         [JsonProperty("ScreenMode")]
@@ -36,7 +36,7 @@ namespace CommonLib.Channels
     /// The actions a media gateway runs for each event type.
     /// </summary>
     [Serializable]
-    public class EventActionTable : BaseConfig
+    public partial class EventActionTable : BaseConfig
     {
         public EventActionTable(Guid uuid, Guid parent_uuid)
             : base(uuid, parent_uuid, CONFIGURATION_TYPE.NONE)

@@ -10,7 +10,7 @@ namespace CommonLib.Channels
     /// A recording device (NVR, DVR or recording server); its cameras are its children.
     /// </summary>
     [Serializable]
-    public class Recorder : BaseComponent
+    public partial class Recorder : BaseComponent
     {
         protected RECORDER_TYPE m_nRecorderType = RECORDER_TYPE.NONE;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using CommonLib.Json;
 using Newtonsoft.Json;
 
@@ -13,6 +14,52 @@ namespace CommonLib.Channels
         [MessageDistributor(MessageType.Configuration)]
         [JsonProperty("UseHolidaySchedule")]
         public bool m_bUseHolidaySchedule = false;
+
+        /// <summary>
+        /// How the schedule repeats: always, one day for every day, one day per weekday, or never.
+        /// </summary>
+        public enum TIME_CYCLE
+        {
+            ALWAYS_RECORD,
+            Day,
+            Week,
+            NoSchedule,
+        }
+
+        /// <summary>
+        /// The time spans of one day.
+        /// </summary>
+        [Serializable]
+        public class DailySchedule
+        {
+            [Serializable]
+            public class DailyScheduleItem
+            {
+                public DateTime StartTime;
+                public DateTime EndTime;
+            }
+
+            public List<DailyScheduleItem> m_lstSchedule = new List<DailyScheduleItem>();
+        }
+
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("TimeCycle")]
+        public TIME_CYCLE m_nTimeCycle = TIME_CYCLE.ALWAYS_RECORD;
+
+        /// <summary>
+        /// The days of the schedule: one for Day, one per weekday from Sunday for Week; a holiday
+        /// day follows when the holiday schedule is used.
+        /// </summary>
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("Schedule")]
+        public List<DailySchedule> m_lstSchedule = new List<DailySchedule>();
+
+        /// <summary>
+        /// The holidays the holiday schedule applies to.
+        /// </summary>
+        [MessageDistributor(MessageType.Configuration)]
+        [JsonProperty("ScheduleDay")]
+        public List<DateTime> m_lstScheduleDay = new List<DateTime>();
 
         public ScheduleInfo(Guid uuid, Guid parent_uuid)
             : base(uuid, parent_uuid, CONFIGURATION_TYPE.NONE)

@@ -809,6 +809,8 @@ namespace CommonLib.Control
             REMOVE,
             OP_INSERT = ADD,
             OP_DELETE = REMOVE,
+            Add = ADD,
+            Delete = REMOVE,
         }
 
         public LayoutTableInfo()

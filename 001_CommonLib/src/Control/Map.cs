@@ -13,7 +13,9 @@ namespace CommonLib.Control
     {
         public enum TEXT_LOCATION
         {
-            TOP, BOTTOM, RIGHT, LEFT, CENTER, NONE
+            TOP, BOTTOM, RIGHT, LEFT, CENTER, NONE,
+            e_TEXT_LOCATION_TOP = TOP, e_TEXT_LOCATION_BOTTOM = BOTTOM, e_TEXT_LOCATION_RIGHT = RIGHT,
+            e_TEXT_LOCATION_LEFT = LEFT, e_TEXT_LOCATION_CENTER = CENTER, e_TEXT_NONE = NONE,
         }
         public Guid m_LinkedUuid = Guid.Empty;
         public uint m_nLinkedMID = 0;

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 namespace CommonLib.Control
 {
     [Serializable]
-    public class MediaServerConfig : BaseCommand
+    public partial class MediaServerConfig : BaseCommand
     {
         /// <summary>
         /// The JSON names say Rs while the fields say Ms; the JSON names are what go on the wire.

@@ -7,7 +7,7 @@ namespace CommonLib
     /// A request on the manager bus, and its response once answered. Each manager that sends it on
     /// pushes its own type on the requestor stack, so the answer finds its way back hop by hop.
     /// </summary>
-    public class RequestObj
+    public partial class RequestObj
     {
         public REQ_TYPE m_nCommand;
         public SUB_REQ_TYPE m_nSubCommand;

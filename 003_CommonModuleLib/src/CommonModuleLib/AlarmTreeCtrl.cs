@@ -1599,7 +1599,7 @@ namespace CommonModuleLib
 
                             if (unit == null)
                             {
-                                LogLib.LogManager.OutputDebugString(LogLib.LOG_TYPE.LOG_SYSTEM, this, string.Format("Site Assginment {0} : parent uid not found.", ch.m_Uuid), LogLib.SUB_LOG_TYPE.DEBUG);
+                                LogLib.LogManager.OutputDebugString(7, this, string.Format("Site Assginment {0} : parent uid not found.", ch.m_Uuid), LogLib.SUB_LOG_TYPE.DEBUG);
                                 continue;
                             }
 

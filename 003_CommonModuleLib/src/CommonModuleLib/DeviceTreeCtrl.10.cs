@@ -100,7 +100,7 @@ namespace CommonModuleLib
                         LogManager.OutputDebugString(7, this, "CameraUID: " + ((BaseObj)((Camera)CameraInfo)).Uuid + " / CameraStatus: " + CameraInfo.Status + " / CameraCap: " + CameraInfo.Capability, LogLib.SUB_LOG_TYPE.FILE);
                         // A camera flagged DELETED is removed from the tree, and no status or name
                         // update follows for it.
-                        if ((CameraInfo.Capability & (long)CAP_UNIT.DELETED) != 0)
+                        if (((long)CameraInfo.Capability & (long)CAP_UNIT.DELETED) != 0)
                         {
                             DeleteCameraNode((Camera)CameraInfo);
                         }
@@ -116,7 +116,7 @@ namespace CommonModuleLib
                                 // uid pair. Cameras stay out of the tree while in POS search mode.
                                 if (FindedNode == null)
                                 {
-                                    if ((_camera.Status & (long)STATUS_UNIT.CONNECTED) != 0)
+                                    if (((long)_camera.Status & (long)STATUS_UNIT.CONNECTED) != 0)
                                     {
                                         Dickey key = new Dickey();
                                         key.m_nPID = _camera.ParentUuid;
@@ -170,7 +170,7 @@ namespace CommonModuleLib
                             continue;
                         // Here DELETED must match as a whole mask. For cameras above, any
                         // overlapping bit is enough.
-                        if ((Info.Capability & (long)CAP_UNIT.DELETED) == (long)CAP_UNIT.DELETED)
+                        if (((long)Info.Capability & (long)CAP_UNIT.DELETED) == (long)CAP_UNIT.DELETED)
                         {
                             Delete_Camera_Tree(Info.Uuid);
                         }
@@ -182,7 +182,7 @@ namespace CommonModuleLib
                                 TreeNode FindedNode = GetSiteCameraNode(Info.Uuid);
                                 if (FindedNode == null)
                                 {
-                                    if ((Info.Status & (long)STATUS_UNIT.CONNECTED) != 0)
+                                    if (((long)Info.Status & (long)STATUS_UNIT.CONNECTED) != 0)
                                     {
                                         Dickey key = new Dickey();
                                         key.m_nPID = Info.ParentUuid;
@@ -337,7 +337,7 @@ namespace CommonModuleLib
                 TreeNodeInfo taginfo = (TreeNodeInfo)UpdateNode.Tag;
                 // If any of the lowest three bits of the PTZ capability is set, the node becomes a
                 // PTZ camera. Nothing in this method sets the type back when the bits clear.
-                if ((((Camera)Unit_Info).m_nPtzCap & 0x7) != 0)
+                if (((int)((Camera)Unit_Info).m_nPtzCap & 0x7) != 0)
                 {
                     taginfo.NodeType = NODETYPE.PTZCAM;
                 }
@@ -345,7 +345,7 @@ namespace CommonModuleLib
 
                 // Base state: CONNECTED gives Normal. Otherwise a disabled unit gives Disable and
                 // the rest give Disconnect.
-                if ((Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)//접속 상태 일때
+                if (((long)Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)//접속 상태 일때
                 {
                     taginfo.NodeStatus = NODESTATUS.Normal;
                 }
@@ -363,7 +363,7 @@ namespace CommonModuleLib
                             if (_pdevice != null && _pdevice.GetType() == typeof(Recorder))
                             {
                                 //recorder가 접속 상태인 경우
-                                if ((_pdevice.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)
+                                if (((long)_pdevice.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)
                                 {
                                     taginfo.NodeStatus = NODESTATUS.DisableOfDegree;
                                 }
@@ -379,7 +379,7 @@ namespace CommonModuleLib
                             if (_pdevice != null && _pdevice.GetType() == typeof(Recorder))
                             {
                                 //recorder가 접속 상태인 경우
-                                if ((_pdevice.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)
+                                if (((long)_pdevice.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)
                                 {
                                     taginfo.NodeStatus = NODESTATUS.ConnectOfDegree;
                                 }
@@ -391,11 +391,11 @@ namespace CommonModuleLib
 
                 // PTZ_SUPPORT overrides every base state above, including Disconnect. The sensor
                 // manager checks below can still turn it into NotSupport.
-                if ((Unit_Info.Capability & (long)CAP_UNIT.PTZ_SUPPORT) == (long)CAP_UNIT.PTZ_SUPPORT) //지원가능 이디
+                if (((long)Unit_Info.Capability & (long)CAP_UNIT.PTZ_SUPPORT) == (long)CAP_UNIT.PTZ_SUPPORT) //지원가능 이디
                 {
                     taginfo.NodeStatus = NODESTATUS.Morethanspec;
                 }
-                if ((Unit_Info.Status & (long)STATUS_UNIT.RECORDING) == (long)STATUS_UNIT.RECORDING)//녹화 상태일때
+                if (((long)Unit_Info.Status & (long)STATUS_UNIT.RECORDING) == (long)STATUS_UNIT.RECORDING)//녹화 상태일때
                 {
                     taginfo.NowRecording = true;
 
@@ -409,7 +409,7 @@ namespace CommonModuleLib
                     // Support checks apply only in the sensor manager, and only to cameras that
                     // are reachable: connected themselves, or under a connected recorder.
                     if (m_parent.ParentMan_Type == MAN_TYPE.SENSOR_MANAGER &&
-                        ((Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED ||
+                        (((long)Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED ||
                         taginfo.NodeStatus == NODESTATUS.ConnectOfDegree ||
                         taginfo.NodeStatus == NODESTATUS.DisableOfDegree))
                     {
@@ -472,7 +472,7 @@ namespace CommonModuleLib
                 // connected unit keeps its previous status.
                 if (m_parent.nSearchMode == SEARCH_MODE.POS)
                 {
-                    if ((Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)//접속 상태 일때
+                    if (((long)Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)//접속 상태 일때
                     {
                         //POS가 지원하는 녹화기만 추가 가능 하도록.
                         if (Unit_Info is Recorder)
@@ -508,7 +508,7 @@ namespace CommonModuleLib
 
 
 
-                    if ((Unit_Info.Status & (long)STATUS_UNIT.RECORDING) == (long)STATUS_UNIT.RECORDING)//녹화 상태일때
+                    if (((long)Unit_Info.Status & (long)STATUS_UNIT.RECORDING) == (long)STATUS_UNIT.RECORDING)//녹화 상태일때
                     {
                         inode.NowRecording = true;
                     }
@@ -522,7 +522,7 @@ namespace CommonModuleLib
                 #endregion
                 else if (m_parent.ParentMan_Type == MAN_TYPE.SENSOR_MANAGER)
                 {
-                    if ((Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)//접속 상태 일때
+                    if (((long)Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)//접속 상태 일때
                     {
                         // Precondition: in this branch a non-camera unit must be a Recorder. The
                         // cast below throws InvalidCastException otherwise, and callers only catch
@@ -590,7 +590,7 @@ namespace CommonModuleLib
                         }
                     }
 
-                    if ((Unit_Info.Status & (long)STATUS_UNIT.RECORDING) == (long)STATUS_UNIT.RECORDING)//녹화 상태일때
+                    if (((long)Unit_Info.Status & (long)STATUS_UNIT.RECORDING) == (long)STATUS_UNIT.RECORDING)//녹화 상태일때
                     {
                         inode.NowRecording = true;
                     }
@@ -610,7 +610,7 @@ namespace CommonModuleLib
                     {
                         return;
                     }
-                    if ((Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)
+                    if (((long)Unit_Info.Status & (long)STATUS_UNIT.CONNECTED) == (long)STATUS_UNIT.CONNECTED)
                     {
                         inode.NodeStatus = NODESTATUS.Normal;
                     }
@@ -626,7 +626,7 @@ namespace CommonModuleLib
                         }
                     }
 
-                    if ((Unit_Info.Status & (long)STATUS_UNIT.RECORDING) == (long)STATUS_UNIT.RECORDING)//녹화 상태일때
+                    if (((long)Unit_Info.Status & (long)STATUS_UNIT.RECORDING) == (long)STATUS_UNIT.RECORDING)//녹화 상태일때
                     {
                         inode.NowRecording = true;
                     }

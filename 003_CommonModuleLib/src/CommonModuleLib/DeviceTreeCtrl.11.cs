@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using XScreenCtrl;
-using DirectXLib;
 using System.Runtime.InteropServices;
 using CommonLib.Channels;
 using CommonLib.Control;
-using CommonLib.Message;
 using CommonLib;
 using CommonCustomControlLib.CustomTreeView;
 using CommonMessageForms;
-using CommonMessageForms.MessageForms;
 
 
 namespace CommonModuleLib

@@ -14,7 +14,6 @@ using XScreenCtrl;
 using CommonLib;
 using CommonLib.Channels;
 using CommonMessageForms;
-using CommonLib.Channels.Sites;
 
 namespace CommonModuleLib
 {
@@ -60,7 +59,7 @@ namespace CommonModuleLib
                     else if (m_nViewCameraNameOfDevice == 1)
                         cameraNode.Text = string.Format("{0}({1})", channel.Name2, channel.PeerAddress);
                     // Any PTZ capability bit, not all of them, is enough to show the PTZ icon.
-                    if ((channel.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
+                    if (((int)channel.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
                         nInfo.NodeType = CustomTreeView.NODETYPE.CAMERA_PTZ;
                     else
                         nInfo.NodeType = CustomTreeView.NODETYPE.CAMERA;
@@ -80,7 +79,7 @@ namespace CommonModuleLib
                             if (recorder != null && recorder.GetType() == typeof(Recorder))
                             {
                                 Recorder recorder_Value = (Recorder)recorder;
-                                if ((recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH ||
+                                if (((uint)recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH ||
                                     recorder_Value.RecorderType == RECORDER_TYPE.VMSX_RECORDER)
                                     nInfo.NodeStatus = CustomTreeView.NODESTATUS.POINTER;
                                 else
@@ -89,7 +88,7 @@ namespace CommonModuleLib
                         }
                         else
                         {
-                            if ((channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH &&
+                            if (((uint)channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH &&
                                     m_parent.ParentMan_Type == MAN_TYPE.VMSX)
                                 nInfo.NodeStatus = CustomTreeView.NODESTATUS.POINTER;
                             else
@@ -103,7 +102,7 @@ namespace CommonModuleLib
                         // only when no status bit is set at all.
                         if (channel.Disable)
                             nInfo.NodeStatus = CustomTreeView.NODESTATUS.POLICY_OFF;
-                        else if ((channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_DISABLE) != 0)
+                        else if (((uint)channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_DISABLE) != 0)
                             nInfo.NodeStatus = CustomTreeView.NODESTATUS.ADMIN_OFF;
                         else if ((int)channel.Status == 0)
                             nInfo.NodeStatus = CustomTreeView.NODESTATUS.ALERT;
@@ -459,9 +458,9 @@ namespace CommonModuleLib
                         {
                             if(m_parent.nSearchMode == SEARCH_MODE.POS)
                             {
-                                if (((recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH
-                                 || ((recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_RECORDING_TYPE_FAILOVER) != (uint)DEVICE_CONFIG_CAP.CAP_RECORDING_TYPE_FAILOVER
-                                 && (recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_RECORDING_TYPE_NVR) != (uint)DEVICE_CONFIG_CAP.CAP_RECORDING_TYPE_NVR)) && m_parent.ParentMan_Type == MAN_TYPE.VMSX)
+                                if ((((uint)recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH
+                                 || (((uint)recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_RECORDING_TYPE_FAILOVER) != (uint)DEVICE_CONFIG_CAP.CAP_RECORDING_TYPE_FAILOVER
+                                 && ((uint)recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_RECORDING_TYPE_NVR) != (uint)DEVICE_CONFIG_CAP.CAP_RECORDING_TYPE_NVR)) && m_parent.ParentMan_Type == MAN_TYPE.VMSX)
                                 {
                                     nInfo.NodeStatus = CustomTreeView.NODESTATUS.POINTER;
 
@@ -473,7 +472,7 @@ namespace CommonModuleLib
                             }
                             else if(m_parent.nSearchMode == SEARCH_MODE.MOTION)
                             {
-                                if ((recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH ||
+                                if (((uint)recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH ||
                                     recorder_Value.RecorderType == RECORDER_TYPE.VMSX_RECORDER)
                                     nInfo.NodeStatus = CustomTreeView.NODESTATUS.POINTER;
                                 else
@@ -481,7 +480,7 @@ namespace CommonModuleLib
                             }
                             else
                             {
-                                if ((recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH &&
+                                if (((uint)recorder_Value.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH &&
                                     m_parent.ParentMan_Type == MAN_TYPE.VMSX)
                                     nInfo.NodeStatus = CustomTreeView.NODESTATUS.POINTER;
                                 else
@@ -512,7 +511,7 @@ namespace CommonModuleLib
                     Camera channel = (Camera)channelUnit;
 
                     // Cameras that have the metadata clip capability get no node.
-                    if ((channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_METADATA_CLIP) != (uint)DEVICE_CONFIG_CAP.CAP_METADATA_CLIP)
+                    if (((uint)channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_METADATA_CLIP) != (uint)DEVICE_CONFIG_CAP.CAP_METADATA_CLIP)
                     {
                         TreeNode pNode = null;
                         // The search runs from the end, so the most recently added device node
@@ -546,7 +545,7 @@ namespace CommonModuleLib
                         cameraNode.Name = channelNode.m_Uuid.ToString();
 
                         CustomTreeView.NodeInfo nInfo = new CustomTreeView.NodeInfo();
-                        if ((channel.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
+                        if (((int)channel.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
                             nInfo.NodeType = CustomTreeView.NODETYPE.CAMERA_PTZ;
                         else
                             nInfo.NodeType = CustomTreeView.NODETYPE.CAMERA;
@@ -560,7 +559,7 @@ namespace CommonModuleLib
                                 {
                                     // This cast throws if the parent is some other BaseUnit type.
                                     Recorder o_recorder = (Recorder)recorder;
-                                    if((o_recorder.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH)
+                                    if(((uint)o_recorder.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH)
                                         nInfo.NodeStatus = CustomTreeView.NODESTATUS.POINTER;
                                     else
                                         nInfo.NodeStatus = CustomTreeView.NODESTATUS.CAM;
@@ -568,7 +567,7 @@ namespace CommonModuleLib
                             }
                             else
                             {
-                                if ((channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH &&
+                                if (((uint)channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH) != (uint)DEVICE_CONFIG_CAP.CAP_CAMERA_SEARCH &&
                                     m_parent.ParentMan_Type == MAN_TYPE.VMSX)
                                     nInfo.NodeStatus = CustomTreeView.NODESTATUS.POINTER;
                                 else
@@ -579,7 +578,7 @@ namespace CommonModuleLib
                         {
                             if (channel.Disable)
                                 nInfo.NodeStatus = CustomTreeView.NODESTATUS.POLICY_OFF;
-                            else if ((channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_DISABLE) != 0)
+                            else if (((uint)channel.Capability & (uint)DEVICE_CONFIG_CAP.CAP_DISABLE) != 0)
                                 nInfo.NodeStatus = CustomTreeView.NODESTATUS.ADMIN_OFF;
                             else if ((channel.Status & 0) > 0)
                                 nInfo.NodeStatus = CustomTreeView.NODESTATUS.ALERT;
@@ -647,7 +646,7 @@ namespace CommonModuleLib
                 {
                     Epos Epos_info = UnitInfo as Epos;
 
-                    if ((Epos_info.Capability & (uint)DEVICE_CONFIG_CAP.CAP_METADATA_CLIP) != (uint)DEVICE_CONFIG_CAP.CAP_METADATA_CLIP)
+                    if (((uint)Epos_info.Capability & (uint)DEVICE_CONFIG_CAP.CAP_METADATA_CLIP) != (uint)DEVICE_CONFIG_CAP.CAP_METADATA_CLIP)
                     {
                         TreeNode pNode = null;
                         // The parent device node is looked up from the end, the same way as for
@@ -744,17 +743,17 @@ namespace CommonModuleLib
             switch (channelInfo.ChannelSubType)
             {
                 case CHANNEL_SUB_TYPE.CHANNEL1:
-                    if ((channelInfo.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
+                    if (((int)channelInfo.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
                         return CustomTreeView.NODESUBTYPE.FRONT_FISHEYE_PTZ;
                     else
                         return CustomTreeView.NODESUBTYPE.FRONT_FISHEYE;
                 case CHANNEL_SUB_TYPE.CHANNEL2:
-                    if ((channelInfo.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
+                    if (((int)channelInfo.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
                         return CustomTreeView.NODESUBTYPE.SIDE_FISHEYE_PTZ;
                     else
                         return CustomTreeView.NODESUBTYPE.SIDE_FISHEYE;
                 case CHANNEL_SUB_TYPE.RING:
-                    if ((channelInfo.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
+                    if (((int)channelInfo.m_nPtzCap & (int)PTZ_CAP.ALL_CAP) != (int)PTZ_CAP.PTZ_CAP_NONE)
                         return CustomTreeView.NODESUBTYPE.RING_PTZ;
                     else
                         return CustomTreeView.NODESUBTYPE.RING;

@@ -472,7 +472,7 @@ namespace CommonModuleLib
             {
                 // Every HTTP branch uses B's port. Only the REDSYNC_ON capability and proxy or
                 // relay connections also use B's address.
-                if ((deviceInfo.Capability & (UInt64)SYSTEM_CAP.REDSYNC_ON) == (UInt64)SYSTEM_CAP.REDSYNC_ON) // Sanyo NVR server 
+                if (((UInt64)deviceInfo.Capability & (UInt64)SYSTEM_CAP.REDSYNC_ON) == (UInt64)SYSTEM_CAP.REDSYNC_ON) // Sanyo NVR server 
                     url = string.Format("http://{0}:{1}", pri_IP, pri_Port);
                 else if ((deviceInfo.NetInfo.m_nConnectType == CONNECT_TYPE.TYPE_PROXY) ||
                     (deviceInfo.NetInfo.m_nConnectType == CONNECT_TYPE.TYPE_RELAY))

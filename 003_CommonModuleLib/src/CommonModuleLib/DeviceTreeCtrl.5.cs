@@ -4,12 +4,10 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using CommonLib;
 using CommonLib.Channels;
-using CommonLib.Data;
 using CommonCustomControlLib;
 using CommonMessageForms;
 using System.Security.Cryptography;
 using CommonModuleLib;
-using CommonLib.Log;
 
 
 

@@ -1,19 +1,14 @@
 using CommonCustomControlLib.CustomTreeView;
+using TreeNodeInfo = CommonCustomControlLib.CustomTreeView.NodeInfo;
 using CommonLib;
 using CommonLib.Channels;
-using CommonModuleLib.Functions.DeviceTree;
-using LogLib.LogFactory;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Management;
 using System.Windows.Forms;
 
-using CommonCustomControlLib.CommonCustomControl;
-using CommonModuleLib.Functions.DeviceInfoView;
-using CommonCustomControlLib.CustomLabel;
 using CommonLib.Control;
-using CommonCustomControlLib.CustomComboBox;
 using CommonMessageForms;
 using CommonCustomControlLib;
 
@@ -57,7 +52,7 @@ namespace CommonModuleLib
                     case RES_CODE.SUCCESS:
                         if (resobj.m_nSubCommand == SUB_REQ_TYPE.AUTH_GET_SREAM)
                         {
-                            NodeInfo lower_nodeInfo = (NodeInfo)find_Lower[0].Tag;
+                            TreeNodeInfo lower_nodeInfo = (TreeNodeInfo)find_Lower[0].Tag;
                             int nCheckedCameraCount = 0;
                             // m_nTotal_DeviceAuthoCount is raised only when a node moves from no
                             // authority to authority, so a repeated success reply is not counted
@@ -95,7 +90,7 @@ namespace CommonModuleLib
                                             // full-count warning is shown.
                                             foreach (TreeNode node in find_Lower[0].Nodes)
                                             {
-                                                NodeInfo nodeinfo = (NodeInfo)node.Tag;
+                                                TreeNodeInfo nodeinfo = (TreeNodeInfo)node.Tag;
                                                 if (nodeinfo.NodeStatus != NODESTATUS.EVENT &&
                                                     nodeinfo.NodeStatus != NODESTATUS.IPEVENT &&
                                                     nodeinfo.NodeStatus != NODESTATUS.BACKUPEVENT)
@@ -156,7 +151,7 @@ namespace CommonModuleLib
                                 else
                                 {
                                     find_Lower[i].Checked = false;
-                                    NodeInfo ninfo = (NodeInfo)find_Lower[i].Tag;
+                                    TreeNodeInfo ninfo = (TreeNodeInfo)find_Lower[i].Tag;
 
                                     // Mirrors the increment in the success path, so the device
                                     // authority count is lowered only for nodes that held
@@ -166,9 +161,9 @@ namespace CommonModuleLib
                                     ninfo.Authority = false;
                                     find_Lower[i].Tag = ninfo;
 
-                                    if (((NodeInfo)find_Lower[i].Tag).NodeType == NODETYPE.CHANNEL
-                                        || ((NodeInfo)find_Lower[i].Tag).NodeType == NODETYPE.CAMERA
-                                        || ((NodeInfo)find_Lower[i].Tag).NodeType == NODETYPE.IPCAMERA)
+                                    if (((TreeNodeInfo)find_Lower[i].Tag).NodeType == NODETYPE.CHANNEL
+                                        || ((TreeNodeInfo)find_Lower[i].Tag).NodeType == NODETYPE.CAMERA
+                                        || ((TreeNodeInfo)find_Lower[i].Tag).NodeType == NODETYPE.IPCAMERA)
                                     {
                                         if (nTotal_CheckedCamera > 0)
                                         {
@@ -185,7 +180,7 @@ namespace CommonModuleLib
                                             if (parenteUuid == g2.ToString())
                                             {
                                                 find_Upper[j].Checked = false;
-                                                NodeInfo ninfo2 = (NodeInfo)find_Upper[j].Tag;
+                                                TreeNodeInfo ninfo2 = (TreeNodeInfo)find_Upper[j].Tag;
                                                 ninfo2.Authority = false;
                                                 find_Upper[j].Tag = ninfo2;
                                                 if (find_Upper[j].Nodes.Count > 0)
@@ -217,7 +212,7 @@ namespace CommonModuleLib
                     case RES_CODE.CM_UNEXPECTED_ERROR:
                         for (int i = 0; i < find_Lower.Count(); i++)
                         {
-                            NodeInfo lower_nodeInfo = (NodeInfo)find_Lower[0].Tag;
+                            TreeNodeInfo lower_nodeInfo = (TreeNodeInfo)find_Lower[0].Tag;
                             int nCheckedCameraCount = 0;
 
                             if (lower_nodeInfo.NodeType == NODETYPE.DEVICE)
@@ -256,7 +251,7 @@ namespace CommonModuleLib
                         for (int i = 0; i < find_Lower.Count(); i++)
                         {
                             find_Lower[i].Checked = false;
-                            NodeInfo ninfo = (NodeInfo)find_Lower[i].Tag;
+                            TreeNodeInfo ninfo = (TreeNodeInfo)find_Lower[i].Tag;
                             ninfo.Authority = false;
                             find_Lower[i].Tag = ninfo;
                             if (find_Lower[i].Nodes.Count > 0)
@@ -369,7 +364,7 @@ namespace CommonModuleLib
                         for (int i = 0; i < find_Lower.Count(); i++)
                         {
                             find_Lower[i].Checked = false;
-                            NodeInfo ninfo = (NodeInfo)find_Lower[i].Tag;
+                            TreeNodeInfo ninfo = (TreeNodeInfo)find_Lower[i].Tag;
                             ninfo.Authority = false;
                             find_Lower[i].Tag = ninfo;
 
@@ -464,7 +459,7 @@ namespace CommonModuleLib
                     if (find_Upper[0].Checked == true)
                     {
                         Guid parent_uuid = GetParentSiteNodeUID(find_Upper[0]);
-                        Request_Authority(recorder.Uuid, ((NodeInfo)find_Upper[0].Tag).Authority, true, recorder.Uuid, parent_uuid);
+                        Request_Authority(recorder.Uuid, ((TreeNodeInfo)find_Upper[0].Tag).Authority, true, recorder.Uuid, parent_uuid);
                     }
                     else
                     {
@@ -473,7 +468,7 @@ namespace CommonModuleLib
                             if (find_Upper[0].Nodes[i].Checked == true)
                             {
                                 Guid parent_uuid = GetParentSiteNodeUID(find_Upper[0]);
-                                Request_Authority(recorder.Uuid, ((NodeInfo)find_Upper[0].Tag).Authority, true, Guid.Parse(find_Upper[0].Nodes[i].Name), parent_uuid);
+                                Request_Authority(recorder.Uuid, ((TreeNodeInfo)find_Upper[0].Tag).Authority, true, Guid.Parse(find_Upper[0].Nodes[i].Name), parent_uuid);
                                 break;
                             }
                         }
@@ -576,7 +571,7 @@ namespace CommonModuleLib
             // NodeInfo is read, changed and then written back into Tag. If NodeInfo is a value
             // type, the change is lost unless Tag is reassigned.
             ChildNode.Checked = bCheck;
-            NodeInfo child_info = (NodeInfo)ChildNode.Tag;
+            TreeNodeInfo child_info = (TreeNodeInfo)ChildNode.Tag;
             child_info.Authority = bAuthority;
             ChildNode.Tag = child_info;
         }
@@ -625,7 +620,7 @@ namespace CommonModuleLib
 
             try
             {
-                NodeInfo treeNode_Info = (NodeInfo)node.Tag;
+                TreeNodeInfo treeNode_Info = (TreeNodeInfo)node.Tag;
                 // CLIENT nodes are looked up by NodeInfo.UID. All other nodes are looked up by
                 // their Name, which must parse as a Guid.
                 if (treeNode_Info.NodeType == NODETYPE.CLIENT)
@@ -646,13 +641,13 @@ namespace CommonModuleLib
         /// </summary>
         private bool DeviceAlreadyAuthority(TreeNode DeviceNode)
         {
-            if (((NodeInfo)DeviceNode.Tag).Authority)
-                return ((NodeInfo)DeviceNode.Tag).Authority;
+            if (((TreeNodeInfo)DeviceNode.Tag).Authority)
+                return ((TreeNodeInfo)DeviceNode.Tag).Authority;
 
             for (int i = 0; i < DeviceNode.Nodes.Count; i++)
             {
-                if (((NodeInfo)DeviceNode.Nodes[i].Tag).Authority)
-                    return ((NodeInfo)DeviceNode.Nodes[i].Tag).Authority;
+                if (((TreeNodeInfo)DeviceNode.Nodes[i].Tag).Authority)
+                    return ((TreeNodeInfo)DeviceNode.Nodes[i].Tag).Authority;
 
                 if (DeviceNode.Nodes[i].Nodes.Count > 0)
                     DeviceAlreadyAuthority(DeviceNode.Nodes[i]);
@@ -700,7 +695,7 @@ namespace CommonModuleLib
             Guid siteUid = Guid.Empty;
             if (node != null)
             {
-                if (((NodeInfo)node.Tag).NodeType == NODETYPE.SITE)
+                if (((TreeNodeInfo)node.Tag).NodeType == NODETYPE.SITE)
                 {
                     siteUid = Guid.Parse(node.Name);
                     return siteUid;
@@ -708,7 +703,7 @@ namespace CommonModuleLib
 
                 for (TreeNode prntNode = node; prntNode.Parent != null; prntNode = prntNode.Parent)
                 {
-                    if (((NodeInfo)prntNode.Parent.Tag).NodeType == NODETYPE.SITE)
+                    if (((TreeNodeInfo)prntNode.Parent.Tag).NodeType == NODETYPE.SITE)
                     {
                         siteUid = Guid.Parse(prntNode.Parent.Name);
                         break;
@@ -732,17 +727,17 @@ namespace CommonModuleLib
                 return Guid.Empty;
 
             TreeNode node = find_Upper[0];
-            if (((NodeInfo)node.Tag).NodeType == NODETYPE.DEVICE)
+            if (((TreeNodeInfo)node.Tag).NodeType == NODETYPE.DEVICE)
             {
-                if (((NodeInfo)node.Tag).Authority)
+                if (((TreeNodeInfo)node.Tag).Authority)
                     return Guid.Parse(node.Name);
                 else
                     return Guid.Empty;
             }
-            else if (((NodeInfo)node.Tag).NodeType == NODETYPE.CHANNEL
-                || ((NodeInfo)node.Tag).NodeType == NODETYPE.CAMERA)
+            else if (((TreeNodeInfo)node.Tag).NodeType == NODETYPE.CHANNEL
+                || ((TreeNodeInfo)node.Tag).NodeType == NODETYPE.CAMERA)
             {
-                if (((NodeInfo)node.Parent.Tag).Authority)
+                if (((TreeNodeInfo)node.Parent.Tag).Authority)
                     return Guid.Parse((node.Parent.Name));
                 else
                     return Guid.Parse((node.Parent.Name));

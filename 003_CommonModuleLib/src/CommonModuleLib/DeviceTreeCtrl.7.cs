@@ -8,6 +8,7 @@ using System.Diagnostics;
 
 
 using CommonCustomControlLib.CustomTreeView;
+using TreeNodeInfo = CommonCustomControlLib.CustomTreeView.NodeInfo;
 using CommonLib;
 using CommonLib.Channels;
 
@@ -43,7 +44,7 @@ namespace CommonModuleLib {
                                 while (ConverterEnum.MoveNext()) {
                                     var tt = ConverterEnum.Current;
 
-                                    NodeInfo dicValInfo = tt.Value.Tag as NodeInfo;
+                                    TreeNodeInfo dicValInfo = tt.Value.Tag as TreeNodeInfo;
 
                                     // Only nodes whose UID resolves to a Recorder are considered;
                                     // a UID that Guid.Parse rejects throws, and the catch then
@@ -89,7 +90,7 @@ namespace CommonModuleLib {
                                         lock (m_LockTreeDic) {
                                             foreach (KeyValuePair<Guid, TreeNode> kvpSiteEpos in m_dicSiteCameraNodes) {
 
-                                                NodeInfo eposNodeInfo = kvpSiteEpos.Value.Tag as NodeInfo;
+                                                TreeNodeInfo eposNodeInfo = kvpSiteEpos.Value.Tag as TreeNodeInfo;
                                                 if (eposNodeInfo.NodeType != NODETYPE.SITE && eposNodeInfo.Authority == true) {  //epos
                                                     if (kvpSite.Key == Guid.Parse(eposNodeInfo.NodePID)) {
                                                         // Collected nodes copy Checked from the tree, so
@@ -165,8 +166,8 @@ namespace CommonModuleLib {
                                 // Sites are containers, and nodes without Authority are skipped,
                                 // so only authorised device or camera nodes lead to their parent's
                                 // list.
-                                if ((((NodeInfo)dicVal.Value.Tag).NodeType == NODETYPE.SITE)
-                                    || ((NodeInfo)dicVal.Value.Tag).Authority == false) continue;
+                                if ((((TreeNodeInfo)dicVal.Value.Tag).NodeType == NODETYPE.SITE)
+                                    || ((TreeNodeInfo)dicVal.Value.Tag).Authority == false) continue;
 
                                 // While any unchecked node is already collected, later authorised
                                 // nodes add nothing, so a parent's device list is copied at most
@@ -177,7 +178,7 @@ namespace CommonModuleLib {
 
                                 if (eposParent == null) {//Height Node가 없다면
                                     Dictionary<Guid, TreeNode> kvpDic = new Dictionary<Guid, TreeNode>();
-                                    bool bgetValue = m_dicDeviceNoedsDic.TryGetValue(Guid.Parse((dicVal.Value.Tag as NodeInfo).NodePID), out kvpDic);
+                                    bool bgetValue = m_dicDeviceNoedsDic.TryGetValue(Guid.Parse((dicVal.Value.Tag as TreeNodeInfo).NodePID), out kvpDic);
                                     if (bgetValue) {
                                         foreach (KeyValuePair<Guid, TreeNode> kvpData in kvpDic) {
                                             // These are the tree's own nodes, not copies, so
@@ -236,7 +237,7 @@ namespace CommonModuleLib {
 
                 // NodeInfo is cast unconditionally; a node whose Tag is not a NodeInfo throws
                 // here.
-                NodeInfo Changed_Info = (NodeInfo)TargetNode.Tag;
+                TreeNodeInfo Changed_Info = (TreeNodeInfo)TargetNode.Tag;
                 Changed_Info.Authority = false;
                 TargetNode.Tag = Changed_Info;
 
@@ -274,19 +275,19 @@ namespace CommonModuleLib {
                     if (Nodes[i].Nodes.Count > 0)
                         ReleaseAllDevcieAuthority(Nodes[i].Nodes);
 
-                    if (((NodeInfo)Nodes[i].Tag).NodeType == NODETYPE.RECORDER) {
-                        if (((NodeInfo)Nodes[i].Tag).Authority) {
+                    if (((TreeNodeInfo)Nodes[i].Tag).NodeType == NODETYPE.RECORDER) {
+                        if (((TreeNodeInfo)Nodes[i].Tag).Authority) {
                             Guid parentUID = GetParentSiteNodeUID(Nodes[i]);
-                            Request_Authority(Guid.Parse(Nodes[i].Name), ((NodeInfo)Nodes[i].Tag).Authority, false, Guid.Parse(Nodes[i].Name), parentUID);
+                            Request_Authority(Guid.Parse(Nodes[i].Name), ((TreeNodeInfo)Nodes[i].Tag).Authority, false, Guid.Parse(Nodes[i].Name), parentUID);
                             nTotal_CheckedCamera--;
                         }
                     }
-                    else if (((NodeInfo)Nodes[i].Tag).NodeType == NODETYPE.LIVE_CAMERA || ((NodeInfo)Nodes[i].Tag).NodeType == NODETYPE.VMD_LIVE_CAMERA) {
-                        if (((NodeInfo)Nodes[i].Tag).Authority) {
+                    else if (((TreeNodeInfo)Nodes[i].Tag).NodeType == NODETYPE.LIVE_CAMERA || ((TreeNodeInfo)Nodes[i].Tag).NodeType == NODETYPE.VMD_LIVE_CAMERA) {
+                        if (((TreeNodeInfo)Nodes[i].Tag).Authority) {
                             Guid parentUID = GetParentSiteNodeUID(Nodes[i]);
                             // For a camera the device id is its parent node's Name, while the
                             // camera's own Name is passed as the target.
-                            Request_Authority(Guid.Parse(Nodes[i].Parent.Name), ((NodeInfo)Nodes[i].Tag).Authority, false, Guid.Parse(Nodes[i].Name), parentUID);
+                            Request_Authority(Guid.Parse(Nodes[i].Parent.Name), ((TreeNodeInfo)Nodes[i].Tag).Authority, false, Guid.Parse(Nodes[i].Name), parentUID);
                             nTotal_CheckedCamera--;
                         }
                     }
@@ -338,7 +339,7 @@ namespace CommonModuleLib {
                     case SEARCH_MODE.POS:
                         break;
                     case SEARCH_MODE.MOTION:
-                        if (((NodeInfo)node.Tag).NodeType == NODETYPE.RECORDER) {
+                        if (((TreeNodeInfo)node.Tag).NodeType == NODETYPE.RECORDER) {
                             Recorder Rinfo = null;
                             BaseUnit Binfo = m_parent.m_DataCenter.GetChannel(Guid.Parse(node.Name));
                             if (Binfo != null && Binfo.GetType() == typeof(CommonLib.Channels.Recorder)) {
@@ -352,16 +353,16 @@ namespace CommonModuleLib {
                             }
 
                             for (int i = 0; i < node.Nodes.Count; i++) {
-                                if (((NodeInfo)node.Nodes[i].Tag).Authority) node.Nodes[i].Checked = false;
+                                if (((TreeNodeInfo)node.Nodes[i].Tag).Authority) node.Nodes[i].Checked = false;
                             }
-                            if (((NodeInfo)node.Tag).Authority) node.Checked = false;
+                            if (((TreeNodeInfo)node.Tag).Authority) node.Checked = false;
                         }
                         break;
                     case SEARCH_MODE.SMART:
                     case SEARCH_MODE.VIDEO_SUMMARY:
                     case SEARCH_MODE.HEATMAP:
                         //smart/video_summary/heatmap mode에서는 해당 모드처리가 가능한 mp7과 camera만 활성화시킨다.
-                        if (((NodeInfo)node.Tag).NodeType == NODETYPE.RECORDER) {
+                        if (((TreeNodeInfo)node.Tag).NodeType == NODETYPE.RECORDER) {
                             Recorder Rinfo = null;
                             BaseUnit Binfo = m_parent.m_DataCenter.GetChannel(Guid.Parse(node.Name));
                             if (Binfo != null && Binfo.GetType() == typeof(CommonLib.Channels.Recorder)) {
@@ -372,21 +373,21 @@ namespace CommonModuleLib {
                                 // Every capability flag must be present; a recorder that cannot be
                                 // resolved stays checked.
                                 if (Rinfo != null && ((Rinfo.Capability & CommonLib.RecorderCapa.SMART_ANALYSIS) != CommonLib.RecorderCapa.SMART_ANALYSIS)) {
-                                    if (((NodeInfo)node.Tag).Authority) node.Checked = false;
+                                    if (((TreeNodeInfo)node.Tag).Authority) node.Checked = false;
                                 }
                             }
                             else if (SearchMode == SEARCH_MODE.VIDEO_SUMMARY) {
                                 if (Rinfo != null && ((Rinfo.Capability & CommonLib.RecorderCapa.VIDEOSUMMARY_ANALYSIS) != CommonLib.RecorderCapa.VIDEOSUMMARY_ANALYSIS)) {
-                                    if (((NodeInfo)node.Tag).Authority) node.Checked = false;
+                                    if (((TreeNodeInfo)node.Tag).Authority) node.Checked = false;
                                 }
                             }
                             else if (SearchMode == SEARCH_MODE.HEATMAP) {
                                 if (Rinfo != null && ((Rinfo.Capability & CommonLib.RecorderCapa.HEATMAP_ANALYSIS) != CommonLib.RecorderCapa.HEATMAP_ANALYSIS)) {
-                                    if (((NodeInfo)node.Tag).Authority) node.Checked = false;
+                                    if (((TreeNodeInfo)node.Tag).Authority) node.Checked = false;
                                 }
                             }
                         }
-                        else if (((NodeInfo)node.Tag).NodeType == NODETYPE.LIVE_CAMERA || ((NodeInfo)node.Tag).NodeType == NODETYPE.VMD_LIVE_CAMERA) {
+                        else if (((TreeNodeInfo)node.Tag).NodeType == NODETYPE.LIVE_CAMERA || ((TreeNodeInfo)node.Tag).NodeType == NODETYPE.VMD_LIVE_CAMERA) {
                             CommonLib.Channels.Camera Cinfo = null;
                             BaseUnit CBinfo = m_parent.m_DataCenter.GetChannel(Guid.Parse(node.Name));
                             if (CBinfo != null && CBinfo is CommonLib.Channels.Camera) {
@@ -395,7 +396,7 @@ namespace CommonModuleLib {
 
                             if (SearchMode == SEARCH_MODE.SMART) {
                                 if (Cinfo != null && ((Cinfo.Capability & CommonLib.RecorderCapa.SMART_ANALYSIS) != CommonLib.RecorderCapa.SMART_ANALYSIS)) {
-                                    if (((NodeInfo)node.Tag).Authority) node.Checked = false;
+                                    if (((TreeNodeInfo)node.Tag).Authority) node.Checked = false;
                                 }
                             }
                             else if (SearchMode == SEARCH_MODE.VIDEO_SUMMARY) {
@@ -404,12 +405,12 @@ namespace CommonModuleLib {
                                 bool bVideosummary = (Cinfo != null && (Cinfo.Capability & CommonLib.RecorderCapa.VIDEOSUMMARY_ANALYSIS) == CommonLib.RecorderCapa.VIDEOSUMMARY_ANALYSIS) ? true : false;
 
                                 if (Cinfo != null && !bVideosummary) {
-                                    if (((NodeInfo)node.Tag).Authority) node.Checked = false;
+                                    if (((TreeNodeInfo)node.Tag).Authority) node.Checked = false;
                                 }
                             }
                             else if (SearchMode == SEARCH_MODE.HEATMAP) {
                                 if (Cinfo != null && ((Cinfo.Capability & CommonLib.RecorderCapa.HEATMAP_ANALYSIS) != CommonLib.RecorderCapa.HEATMAP_ANALYSIS)) {
-                                    if (((NodeInfo)node.Tag).Authority) node.Checked = false;
+                                    if (((TreeNodeInfo)node.Tag).Authority) node.Checked = false;
                                 }
                             }
                         }
@@ -448,11 +449,11 @@ namespace CommonModuleLib {
             // The first node that is neither a container nor a recorder ends the whole search with
             // false, even when checked recorders follow among its siblings.
             for (int i = 0; i < Nodes.Count; i++) {
-                if (((NodeInfo)Nodes[i].Tag).NodeType == NODETYPE.SITE || ((NodeInfo)Nodes[i].Tag).NodeType == NODETYPE.POS_GROUP_DEVICE) {
+                if (((TreeNodeInfo)Nodes[i].Tag).NodeType == NODETYPE.SITE || ((TreeNodeInfo)Nodes[i].Tag).NodeType == NODETYPE.POS_GROUP_DEVICE) {
                     bool bCheck = IsCheckedDeviceExist(Nodes[i].Nodes);
                     if (bCheck) return true;
                 }
-                else if (((NodeInfo)Nodes[i].Tag).NodeType == NODETYPE.RECORDER) {
+                else if (((TreeNodeInfo)Nodes[i].Tag).NodeType == NODETYPE.RECORDER) {
 
                     if (Nodes[i].Checked) return true;
                 }
@@ -467,7 +468,7 @@ namespace CommonModuleLib {
         /// </summary>
         private bool IsCheckedDeviceExist(TreeNode node) {
             for (int i = 0; i < node.Nodes.Count; i++) {
-                if (((NodeInfo)node.Nodes[i].Tag).NodeType == NODETYPE.RECORDER) //CameraList의 경우
+                if (((TreeNodeInfo)node.Nodes[i].Tag).NodeType == NODETYPE.RECORDER) //CameraList의 경우
                 {
                     if (node.Nodes[i].Checked) {
 
@@ -475,7 +476,7 @@ namespace CommonModuleLib {
                     }
 
                 }
-                else if (((NodeInfo)node.Nodes[i].Tag).NodeType == NODETYPE.SITE) {
+                else if (((TreeNodeInfo)node.Nodes[i].Tag).NodeType == NODETYPE.SITE) {
                     if (IsCheckedDeviceExist(node.Nodes[i])) return true;
                 }
             }
@@ -494,7 +495,7 @@ namespace CommonModuleLib {
 
             // Only children from index onward are tested; an index past the end returns false.
             for (int i = index; i < Node.Nodes.Count; i++) {
-                if (((NodeInfo)Node.Nodes[i].Tag).NodeStatus == NODESTATUS.CONNECT) return true;
+                if (((TreeNodeInfo)Node.Nodes[i].Tag).NodeStatus == NODESTATUS.CONNECT) return true;
             }
 
             return false;
@@ -579,7 +580,7 @@ namespace CommonModuleLib {
             // data center rather than taken from the tree.
             if (trNode != null) {
                 foreach (TreeNode node in trNode.Nodes) {
-                    NodeInfo SelectedNodeInfo = (NodeInfo)node.Tag;
+                    TreeNodeInfo SelectedNodeInfo = (TreeNodeInfo)node.Tag;
 
                     if (SelectedNodeInfo.NodeType == NODETYPE.SITE) {//device + epos group region
                         GetUnderSiteAllNode(node, ref lstBaseObj);
@@ -609,7 +610,7 @@ namespace CommonModuleLib {
 
             // SelectedNode is dereferenced with no null check; the request stays empty unless the
             // selection is a recorder.
-            if (((NodeInfo)((TreeView)m_parent.CustomDeviceTreeview.treeView).SelectedNode.Tag).NodeType == NODETYPE.RECORDER) {
+            if (((TreeNodeInfo)((TreeView)m_parent.CustomDeviceTreeview.treeView).SelectedNode.Tag).NodeType == NODETYPE.RECORDER) {
                 selected_node = ((TreeView)m_parent.CustomDeviceTreeview.treeView).SelectedNode;
             }
 

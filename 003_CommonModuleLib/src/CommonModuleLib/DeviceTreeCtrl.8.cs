@@ -6,15 +6,14 @@ using System.Linq;
 
 using CommonLib;
 using CommonLib.Channels;
-using CommonLib.List_Manager;
 using CommonLib.Control;
 using CommonMessageForms;
 
 using ControllerResource = System.Resources.ResourceManager;
-using CommonLib.Data;
 
 using CommonCustomControlLib.CustomTreeView;
 using TreeNodeInfo = CommonCustomControlLib.CustomTreeView.NodeInfo;
+using ScreenMode = CommonLib.SCREEN_MODE;
 
 namespace CommonModuleLib
 {

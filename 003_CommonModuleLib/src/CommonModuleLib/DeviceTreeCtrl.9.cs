@@ -391,9 +391,8 @@ namespace CommonModuleLib
                 TreeNode newNode = new TreeNode("System:" + federationSiteInfo.Uuid.ToString());
                 newNode.Text = federationSiteInfo.Name;
                 newNode.Name = federationSiteInfo.Uuid.ToString();
-                // default() works because TreeNodeInfo is a struct; fields not set here keep their
-                // zero values.
-                TreeNodeInfo siteTag = default(TreeNodeInfo);
+                // Fields not set here keep their zero values.
+                TreeNodeInfo siteTag = new TreeNodeInfo();
                 siteTag.NodeType = NODETYPE.SYSTEM;
                 siteTag.NodeStatus = GetFedetationSiteStatus(federationSiteInfo);
                 siteTag.NodeOvered = false;

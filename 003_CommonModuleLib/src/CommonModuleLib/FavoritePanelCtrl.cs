@@ -7,7 +7,6 @@ using CommonMessageForms;
 using CommonLib;
 using CommonLib.Channels;
 
-using XTile;
 using CommonCustomControlLib.CustomTreeView;
 using CustomControls;
 using XScreenCtrl;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using CommonLib;
 using CommonLib.Control;
 using CommonLib.Channels.Entities;
-using CommonLib.Messages;
 
 namespace CommonModuleLib
 {

@@ -5,9 +5,7 @@ using System.Windows.Forms;
 
 using DxLibDirect3D;
 using CommonLib;
-using CommonLib.Configs;
 using CommonCustomControlLib;
-using CommonLib.Utilities;
 using CommonLib.Channels.Entities;
 
 namespace CommonModuleLib

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using CustomControls;
-using CommonLib.Function;
 
 
 namespace CustomControls

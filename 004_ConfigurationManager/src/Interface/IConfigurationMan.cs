@@ -30,5 +30,6 @@ namespace ConfigurationManager.Interface
         bool IsParentMediaServer(Guid guid);
         bool IsParentRecordingServerConfigurable(Guid guid);
         BaseUnit GetPanoramaDevice();
+        BaseConfig GetSystemInfo();
     }
 }

@@ -106,10 +106,10 @@ namespace ConfigurationManager.Model
                 {
                     // Devices with a network address show "name (address)"; other unit types show
                     // only their name.
-                    if (this.unit.ChannelType == Channel.CHANNELTYPE.RECORDER
-                        || this.unit.ChannelType == Channel.CHANNELTYPE.CAMERA
-                        || this.unit.ChannelType == Channel.CHANNELTYPE.DIGITAL_IO
-                        || this.unit.ChannelType == Channel.CHANNELTYPE.BRIDGE)
+                    if (this.unit.ChannelType == CHANNEL_TYPE.RECORDER
+                        || this.unit.ChannelType == CHANNEL_TYPE.CAMERA
+                        || this.unit.ChannelType == CHANNEL_TYPE.DIGITAL_IO
+                        || this.unit.ChannelType == CHANNEL_TYPE.BRIDGE)
                     {
                         string strName = string.Empty;
                         if (!App.GetUseDeviceName()) //기본값 System의 DeviceName으로 설정
@@ -120,8 +120,8 @@ namespace ConfigurationManager.Model
                         {
                             // With the option on, only recorders and cameras have Name2; other
                             // listed types keep Name.
-                            strName = this.unit.ChannelType == Channel.CHANNELTYPE.RECORDER ? ((Recorder)this.unit).Name2
-                            : this.unit.ChannelType == Channel.CHANNELTYPE.CAMERA ? ((Camera)this.unit).Name2
+                            strName = this.unit.ChannelType == CHANNEL_TYPE.RECORDER ? ((Recorder)this.unit).Name2
+                            : this.unit.ChannelType == CHANNEL_TYPE.CAMERA ? ((Camera)this.unit).Name2
                             : this.unit.Name;
                         }
 
@@ -143,11 +143,11 @@ namespace ConfigurationManager.Model
                     // would not show back.
                     if (App.GetUseDeviceName()) //Option - DeviceName 대신 DeviceName2 사용시
                     {
-                        if (this.unit.ChannelType == Channel.CHANNELTYPE.RECORDER)
+                        if (this.unit.ChannelType == CHANNEL_TYPE.RECORDER)
                         {
                             ((Recorder)this.unit).Name2 = value;
                         }
-                        else if (this.unit.ChannelType == Channel.CHANNELTYPE.CAMERA)
+                        else if (this.unit.ChannelType == CHANNEL_TYPE.CAMERA)
                         {
                             ((Camera)this.unit).Name2 = value;
                         }

@@ -213,7 +213,7 @@ namespace ConfigurationManager.View
             if (pSelectedPTZCamera == null)
             {
                 OneBtnMessageViewModel popupViewModel = new OneBtnMessageViewModel();
-                popupViewModel.Message = Language.GetInstance().GetText("IDS_CMS_PANORAMA_PTZ_SCAN");
+                popupViewModel.Message = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_PTZ_SCAN");
                 popupViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
 
                 dialog.ShowDialog(DataContext, popupViewModel);
@@ -305,18 +305,18 @@ namespace ConfigurationManager.View
                     String errMsg = "";
 
                     if (((int)eErrCode & (int)PanoramaLayoutMediator.PanoramaInfoErrorCode.PAN_ANGLE_ERR) == (int)PanoramaLayoutMediator.PanoramaInfoErrorCode.PAN_ANGLE_ERR)
-                        errMsg += "Pan " + Language.GetInstance().GetText("IDS_CMS_PANORAMA_ANGLE");
+                        errMsg += "Pan " + CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_ANGLE");
                     else if (((int)eErrCode & (int)PanoramaLayoutMediator.PanoramaInfoErrorCode.PAN_INTERVAL_ERR) == (int)PanoramaLayoutMediator.PanoramaInfoErrorCode.PAN_INTERVAL_ERR)
-                        errMsg += " Pan " + Language.GetInstance().GetText("IDS_CMS_PANORAMA_INTERVAL");
+                        errMsg += " Pan " + CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_INTERVAL");
                     else if (((int)eErrCode & (int)PanoramaLayoutMediator.PanoramaInfoErrorCode.TILT_ANGLE_ERR) == (int)PanoramaLayoutMediator.PanoramaInfoErrorCode.TILT_ANGLE_ERR)
-                        errMsg += " Tilt " + Language.GetInstance().GetText("IDS_CMS_PANORAMA_ANGLE");
+                        errMsg += " Tilt " + CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_ANGLE");
                     else if (((int)eErrCode & (int)PanoramaLayoutMediator.PanoramaInfoErrorCode.TILT_INTERVAL_ERR) == (int)PanoramaLayoutMediator.PanoramaInfoErrorCode.TILT_INTERVAL_ERR)
-                        errMsg += " Tilt " + Language.GetInstance().GetText("IDS_CMS_PANORAMA_INTERVAL");
+                        errMsg += " Tilt " + CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_INTERVAL");
 
-                    errMsg += " " + Language.GetInstance().GetText("IDS_CMS_PANORAMA_IMAGE_SETTING_INFO_ERR_MSG");
+                    errMsg += " " + CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_IMAGE_SETTING_INFO_ERR_MSG");
 
                     OneBtnMessageViewModel popupViewModel = new OneBtnMessageViewModel();
-                    popupViewModel.Message = Language.GetInstance().GetText("IDS_CMS_PANORAMA_IMAGE_SETTING_INFO_ERR") + "\n" + errMsg;
+                    popupViewModel.Message = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_IMAGE_SETTING_INFO_ERR") + "\n" + errMsg;
                     popupViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
 
                     dialog.ShowDialog(DataContext, popupViewModel);
@@ -328,7 +328,7 @@ namespace ConfigurationManager.View
                     ProgressWindow.ProgressValue = 0;
                     ProgressWindow.OKBtnIsEnabled = false;
                     ProgressWindow.CancelBtnIsEnabled = true;
-                    ProgressWindow.Status = Language.GetInstance().GetText("IDS_CMS_PANORAMA_LAYOUT_CREATED");
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_LAYOUT_CREATED");
 
                     panoramaLayoutMediator.StartCreatePanoramaLayout(pPanoramaSetupInfo, tileStatus.m_nImgWidth, tileStatus.m_nImgHeight);
 
@@ -371,21 +371,21 @@ namespace ConfigurationManager.View
 
                 if (panoProgInfo.progressStat == PanoProgressInfo.ProgressStatus.FOCAL_CALCULATING)
                 {
-                    ProgressWindow.Status = Language.GetInstance().GetText("IDS_CMS_PANORAMA_FOCAL_CALCULATING");
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_FOCAL_CALCULATING");
                 }
                 else if (panoProgInfo.progressStat == PanoProgressInfo.ProgressStatus.ADDING_IMAGES)
                 {
                     // Shown as, for example, "( 3/12)".
                     string currentStatus = "( " + panoProgInfo.nCurrentImageIndex + "/" + panoProgInfo.nTotalImageCount + ")";
-                    ProgressWindow.Status = Language.GetInstance().GetText("IDS_CMS_PANORAMA_ADDING_IMAGES") + currentStatus;
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_ADDING_IMAGES") + currentStatus;
                 }
                 else if (panoProgInfo.progressStat == PanoProgressInfo.ProgressStatus.CREATING_IMAGES)
                 {
-                    ProgressWindow.Status = Language.GetInstance().GetText("IDS_CMS_PANORAMA_CREATING_IMAGES");
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_CREATING_IMAGES");
                 }
                 else if (panoProgInfo.progressStat == PanoProgressInfo.ProgressStatus.IMAGE_CREATED) //구성완료.
                 {
-                    ProgressWindow.Status = Language.GetInstance().GetText("IDS_CMS_PANORAMA_IMAGE_CREATED");
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_IMAGE_CREATED");
                     ProgressWindow.OKBtnIsEnabled = true;
                     ProgressWindow.CancelBtnIsEnabled = false;
                 }
@@ -397,19 +397,19 @@ namespace ConfigurationManager.View
             {
                 if (panoProgInfo.ErrorCode == PanoProgressInfo.ERROR_CODE.FOCAL_LENGTH_CALCULATE_FAIL)
                 {
-                    ProgressWindow.Status = Language.GetInstance().GetText("IDS_CMS_PANORAMA_FOCAL_LENGTH_CALCULATE_FAIL");
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_FOCAL_LENGTH_CALCULATE_FAIL");
                 }
                 else if (panoProgInfo.ErrorCode == PanoProgressInfo.ERROR_CODE.INIT_PANORAMA_FAIL)
                 {
-                    ProgressWindow.Status = Language.GetInstance().GetText("IDS_CMS_PANORAMA_INIT_PANORAMA_FAIL");
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_INIT_PANORAMA_FAIL");
                 }
                 else if (panoProgInfo.ErrorCode == PanoProgressInfo.ERROR_CODE.ADD_IMAGE_FAIL)
                 {
-                    ProgressWindow.Status = Language.GetInstance().GetText("IDS_CMS_PANORAMA_ADD_IMAGE_FAIL");
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_ADD_IMAGE_FAIL");
                 }
                 else if (panoProgInfo.ErrorCode == PanoProgressInfo.ERROR_CODE.GET_PANORAMA_IMAGE_FAIL)
                 {
-                    ProgressWindow.Status = Language.GetInstance().GetText("IDS_CMS_PANORAMA_GET_PANORAMA_IMAGE_FAIL");
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_GET_PANORAMA_IMAGE_FAIL");
                 }
 
                 // Any error also swaps the buttons, so the dialog can be closed with OK.

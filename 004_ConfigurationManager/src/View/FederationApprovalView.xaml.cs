@@ -213,17 +213,17 @@ namespace ConfigurationManager.View
 					return "SSM";
 
 				case LOG_TYPE.MSG_DEVICE_ERROR_ETC:
-					return Language.GetInstance().GetText("IDS_CMS_DEVICE");
+					return CommonLib.Language.GetInstance().GetText("IDS_CMS_DEVICE");
 
 				case LOG_TYPE.MSG_CHANNEL_MONITORING_ERROR:
-					return Language.GetInstance().GetText("IDS_CMS_CAMERA");
+					return CommonLib.Language.GetInstance().GetText("IDS_CMS_CAMERA");
 
 				case LOG_TYPE.MSG_EVENT_ALARM_OCCURRENCE:
 				case LOG_TYPE.MSG_EVENT_ALARM_RECOVERY:
-					return Language.GetInstance().GetText("IDS_CMS_SENSOR");
+					return CommonLib.Language.GetInstance().GetText("IDS_CMS_SENSOR");
 
 				case LOG_TYPE.MSG_SENSOR_ALARM_OUT_CYCLE:
-					return Language.GetInstance().GetText("IDS_CMS_ALARM_OUT");
+					return CommonLib.Language.GetInstance().GetText("IDS_CMS_ALARM_OUT");
 
 				case LOG_TYPE.MSG_EVENT_ACCESS_CONTROL:
 					return "Access Control";

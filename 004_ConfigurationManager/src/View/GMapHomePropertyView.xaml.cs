@@ -126,9 +126,9 @@ namespace ConfigurationManager.View
             // Hemisphere is taken from the sign of the degrees, so a value between -1 and 0
             // (degrees 0) shows as north.
             if (dms.Latitude.Degrees < 0)
-                xComboBoxLatType.Text = Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE");
+                xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE");
             else
-                xComboBoxLatType.Text = Language.GetInstance().GetText("IDS_CMS_NORTH_LATITUDE");
+                xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_NORTH_LATITUDE");
 
 
             xTextBoxDMSLatD.Text = dms.Latitude.Degrees.ToString();
@@ -136,9 +136,9 @@ namespace ConfigurationManager.View
             xTextBoxDMSLatS.Text = dms.Latitude.Seconds.ToString();
 
             if (dms.Longitude.Degrees < 0)
-                xComboBoxLngType.Text = Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE");
+                xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE");
             else
-                xComboBoxLngType.Text = Language.GetInstance().GetText("IDS_CMS_EAST_LONGITUDE");
+                xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_EAST_LONGITUDE");
 
             xTextBoxDMSLngD.Text = dms.Longitude.Degrees.ToString();
             xTextBoxDMSLngM.Text = dms.Longitude.Minutes.ToString();
