@@ -10,7 +10,7 @@ namespace CommonLib
     /// type, and "TypeName" tells JsonObjectConverter which class to create.
     /// </summary>
     [Serializable]
-    public class BaseObj
+    public partial class BaseObj
     {
         const MessageType ALL_MESSAGE = MessageType.Command | MessageType.Status | MessageType.Attribute | MessageType.Configuration
             | MessageType.VideoSet | MessageType.LinkInformation | MessageType.PosCommand | MessageType.Response
@@ -65,7 +65,7 @@ namespace CommonLib
     /// A unit of the system tree: a site, a server component or a channel.
     /// </summary>
     [Serializable]
-    public class BaseUnit : BaseObj
+    public partial class BaseUnit : BaseObj
     {
         protected CHANNEL_TYPE m_nChannelType = CHANNEL_TYPE.NONE;
         protected ENTITY_CAPABILITY m_nCapability = ENTITY_CAPABILITY.NONE;
@@ -128,7 +128,7 @@ namespace CommonLib
 
         [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
         [JsonProperty("ExtUuid")]
-        public Guid ExtUuid { get; set; } = Guid.Empty;
+        public string ExtUuid { get; set; } = string.Empty;
 
         [MessageDistributor(MessageType.Attribute | MessageType.Configuration)]
         [JsonProperty("Disable")]

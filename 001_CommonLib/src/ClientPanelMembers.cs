@@ -87,14 +87,13 @@ namespace CommonLib.Channels
 
     public partial class FederationSiteInfo
     {
-        public string Name = "";
         public SyncInfo syncObj = new SyncInfo();
 
         /// <summary>
         /// Whether the last synchronisation with the site's server succeeded.
         /// </summary>
         [Serializable]
-        public class SyncInfo
+        public partial class SyncInfo
         {
             public bool lastSyncStatus = true;
         }

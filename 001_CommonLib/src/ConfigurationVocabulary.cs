@@ -184,6 +184,15 @@ namespace CommonLib
     }
 
     /// <summary>
+    /// What a video screen is used for.
+    /// </summary>
+    public enum SCREEN_TYPE
+    {
+        MAIN_VIEW,
+        MAIN_CONFIG,
+    }
+
+    /// <summary>
     /// A federation request's state on this site.
     /// </summary>
     public enum FederationStatus

@@ -9,7 +9,7 @@ namespace CommonLib
     /// How a unit is reached: its addresses and ports by kind, how it connects, and its MAC address.
     /// </summary>
     [Serializable]
-    public class NetworkInfo
+    public partial class NetworkInfo
     {
         [MessageDistributor(MessageType.Configuration)]
         [JsonProperty("AddressList")]

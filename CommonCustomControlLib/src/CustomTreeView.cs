@@ -85,7 +85,6 @@ namespace CommonCustomControlLib.CustomTreeView
         Morethanspec,
         Wrongless,
         NS_NONE,
-        NS_CONNECTED,
         NS_OPEN_SITE,
         NS_CLOSE_SITE,
         NS_TRANSFER_NOTHING,
@@ -101,6 +100,7 @@ namespace CommonCustomControlLib.CustomTreeView
         Disable = DISABLE,
         NotSupport = NOT_SUPPORT,
         RETRYING = CONNECT_TRY,
+        NS_CONNECTED = NORMAL,
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ namespace CommonLib
     /// MediaServerConfig.m_strXmlData (XmlLib.XMLSerializeManager). Their callers import CommonLib,
     /// so they live in that namespace.
     /// </summary>
+    [System.Serializable]
     public partial class ObjectList
     {
         public MsCamera[] MsCamera;
@@ -17,6 +18,7 @@ namespace CommonLib
     /// <summary>
     /// A camera on a recording server: the video profile number used for each purpose.
     /// </summary>
+    [System.Serializable]
     public partial class MsCamera
     {
         public string DbGuid;
@@ -31,6 +33,7 @@ namespace CommonLib
     /// A record schedule on a recording server; UID is the server's own number for the entry
     /// (0 for a new one), ScheduleGUID the time schedule of each recording slot.
     /// </summary>
+    [System.Serializable]
     public class MsSchedule
     {
         public string GUID;
@@ -39,6 +42,7 @@ namespace CommonLib
         public string[] ScheduleGUID;
     }
 
+    [System.Serializable]
     public class MsUnit
     {
         public uint UID;
@@ -47,12 +51,14 @@ namespace CommonLib
     /// <summary>
     /// Whether the time schedule GUID follows its holiday schedule (1) or not (0).
     /// </summary>
+    [System.Serializable]
     public class Holiday
     {
         public string GUID;
         public uint Use;
     }
 
+    [System.Serializable]
     public partial class RecordInfo
     {
         public string RecEncryptKey;
@@ -61,12 +67,14 @@ namespace CommonLib
     /// <summary>
     /// UseSSL is 1 or 0; CertFileSize is the byte count of the certificate sent beside the XML.
     /// </summary>
+    [System.Serializable]
     public class MsSSLCfg
     {
         public uint UseSSL;
         public uint CertFileSize;
     }
 
+    [System.Serializable]
     public partial class SystemSettingInfo
     {
         public uint EventDiscardDuration;
@@ -75,18 +83,21 @@ namespace CommonLib
     /// <summary>
     /// A software upgrade of the camera DbGuid; OID names the camera for the file transfer.
     /// </summary>
+    [System.Serializable]
     public class MsSwUpgrade
     {
         public string DbGuid;
         public string OID;
     }
 
+    [System.Serializable]
     public class MsCamCfgImport
     {
         public string DbGuid;
         public string OID;
     }
 
+    [System.Serializable]
     public class MsCamCfgExport
     {
         public string DbGuid;
@@ -96,6 +107,7 @@ namespace CommonLib
     /// <summary>
     /// A device search on the recording server's network.
     /// </summary>
+    [System.Serializable]
     public class AutoScan
     {
         public int ScanWaitTime;
@@ -106,6 +118,7 @@ namespace CommonLib
     /// <summary>
     /// New network settings for the device with the MAC address MACAddress.
     /// </summary>
+    [System.Serializable]
     public class MsDeviceIpInstall
     {
         public string MACAddress;

@@ -10,14 +10,6 @@ namespace CommonLib
         public DiskInfo[] DiskInfo;
         public MsArchivingSchedule[] MsArchivingSchedule;
         public MsVendor[] MsVendor;
-
-        /// <summary>
-        /// A copy through the XML form, so it shares nothing with this list.
-        /// </summary>
-        public T Copy<T>() where T : ObjectList
-        {
-            return XmlCopy.Of((T)this);
-        }
     }
 
     public partial class MsCamera
@@ -33,10 +25,34 @@ namespace CommonLib
         /// </summary>
         public uint Disk;
 
-        public MsCamera Copy()
-        {
-            return XmlCopy.Of(this);
-        }
+        /// <summary>
+        /// How the camera records: on/off switches are 1 or 0, frame rates are frames per second,
+        /// the MPEG frame types 0 (all frames) or 1 (key frames only), durations are seconds (0:
+        /// off) and the retention is days (0: unlimited).
+        /// </summary>
+        public uint AudioRecording;
+        public uint NormalMpegFrame;
+        public uint NormalMjpegFps;
+        public uint EventMpegFrame;
+        public uint EventMjpegFps;
+        public uint RetentionDays;
+        public uint MotionPreRec;
+        public uint MotionPostRec;
+        public uint SensorPreRec;
+        public uint SensorPostRec;
+        public uint VAPreRec;
+        public uint VAPostRec;
+        public uint AudioPreRec;
+        public uint AudioPostRec;
+        public uint VideoLossPreRec;
+        public uint EdgeStorageBackup;
+        public uint RecordingEncryption;
+        public uint EventRecordingProfile;
+        /// <summary>
+        /// 1 when the camera has audio, or video analytics.
+        /// </summary>
+        public uint HasAudio;
+        public uint HasVA;
     }
 
     public partial class RecordInfo
@@ -63,26 +79,24 @@ namespace CommonLib
     /// <summary>
     /// A disk of a recording server and its state.
     /// </summary>
+    [System.Serializable]
     public class DiskInfo
     {
         public string DbParentGuid;
         public string DiskName;
         public uint DiskStatus;
-        public uint disk_id;
+        public string disk_id;
         public string disk_letter;
         public string vol_name;
         public byte control_disk;
         public uint state;
 
-        public DiskInfo Copy()
-        {
-            return (DiskInfo)MemberwiseClone();
-        }
     }
 
     /// <summary>
     /// The disks of the recording server DbParentGuid.
     /// </summary>
+    [System.Serializable]
     public class DiskInfoList
     {
         public string DbParentGuid;
@@ -92,11 +106,12 @@ namespace CommonLib
     /// <summary>
     /// A vendor of devices the recording server can register, and how it reaches them.
     /// </summary>
+    [System.Serializable]
     public class MsVendor
     {
         public string VendorName;
         public string DeviceName;
-        public string DeviceSpId;
+        public int DeviceSpId;
         public string Ip;
         public string Url;
         public string DalberexDdns;
@@ -107,6 +122,7 @@ namespace CommonLib
     /// <summary>
     /// An archiving schedule of a recording server: its task and the cameras it copies.
     /// </summary>
+    [System.Serializable]
     public class MsArchivingSchedule
     {
         public uint uid;
@@ -114,13 +130,9 @@ namespace CommonLib
         public string DbParentGuid;
         public MsArchivingTask[] MsArchivingTask;
         public MsArchivingCameraUid[] MsArchivingCameraUid;
-
-        public MsArchivingSchedule Copy()
-        {
-            return XmlCopy.Of(this);
-        }
     }
 
+    [System.Serializable]
     public class MsArchivingTask
     {
         public string name;
@@ -129,6 +141,7 @@ namespace CommonLib
         public string target_disk;
     }
 
+    [System.Serializable]
     public class MsArchivingCameraUid
     {
         public string DbCamGuid;
@@ -150,23 +163,6 @@ namespace CommonLib
     {
         DRIVE_DISABLED,
         DRIVE_ENABLED,
-    }
-
-    /// <summary>
-    /// Copies an XML object through its XML text.
-    /// </summary>
-    internal static class XmlCopy
-    {
-        public static T Of<T>(T obj)
-        {
-            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(T));
-            using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
-            {
-                serializer.Serialize(stream, obj);
-                stream.Position = 0;
-                return (T)serializer.Deserialize(stream);
-            }
-        }
     }
 }
 

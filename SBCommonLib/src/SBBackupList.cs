@@ -52,7 +52,7 @@ namespace CommonLib
         public bool m_bUse;
         public Guid m_nScheduleUuID;
         public int m_nTimeCycle;
-        public int m_nStartDateOfWeek;
+        public uint m_nStartDateOfWeek;
         public DateTime m_dtStartTime;
         public int m_nFileBackupType;
         public string m_strBackupLocation = string.Empty;

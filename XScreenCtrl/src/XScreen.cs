@@ -14,7 +14,7 @@ namespace XScreenCtrl
     /// tile keeps a TileStatus naming the camera opened on it; one tile is the selected one. Map
     /// layouts keep the map they show. The channels come from DataCenter.GetInstance().
     /// </summary>
-    public class XScreen : UserControl
+    public partial class XScreen : UserControl
     {
         public delegate void DeleSelectedTileStatus(XScreen screen, TileStatus tile, bool bSelected);
 
@@ -99,12 +99,18 @@ namespace XScreenCtrl
         }
 
         /// <summary>
-        /// Shows the map the command names (SelectedMID of Uuid).
+        /// Shows the map the command names (SelectedMID of Uuid). The queries answer instead:
+        /// LIST gives the map shown, SELECTED the layout on screen.
         /// </summary>
-        public void RequestMapSet(MapLayout mapInfo)
+        public object RequestMapSet(MapLayout mapInfo)
         {
+            if (mapInfo.m_MapCommand == MAP_SETUP_COMMAND.LIST)
+                return m_MapInfo;
+            if (mapInfo.m_MapCommand == MAP_SETUP_COMMAND.SELECTED)
+                return GetLayout();
             m_MapInfo = mapInfo;
             Invalidate();
+            return mapInfo;
         }
 
         /// <summary>
@@ -294,6 +300,8 @@ namespace XScreenCtrl
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            if (!m_bIsDoRender)
+                return;
             for (int i = 0; i < m_lstTile.Count; i++)
             {
                 Rectangle rc = TileBounds(i);

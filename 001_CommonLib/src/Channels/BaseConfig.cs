@@ -9,7 +9,7 @@ namespace CommonLib.Channels
     /// A configuration object of the system: stored in the DataCenter's config tree under its parent.
     /// </summary>
     [Serializable]
-    public class BaseConfig : BaseObj
+    public partial class BaseConfig : BaseObj
     {
         protected CONFIGURATION_TYPE m_nConfigType = CONFIGURATION_TYPE.NONE;
 
@@ -96,10 +96,6 @@ namespace CommonLib.Channels
     [Serializable]
     public partial class User : BaseConfig
     {
-        [MessageDistributor(MessageType.Configuration)]
-        [JsonProperty("Name")]
-        public string Name { get; set; } = string.Empty;
-
         [MessageDistributor(MessageType.Configuration)]
         [JsonProperty("ServerInfo")]
         public List<Guid> m_lstServerInfo = new List<Guid>();

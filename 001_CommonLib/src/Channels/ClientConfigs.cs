@@ -60,7 +60,7 @@ namespace CommonLib.Channels
     /// The settings a client keeps on its media gateway.
     /// </summary>
     [Serializable]
-    public class ClientConfig : BaseConfig
+    public partial class ClientConfig : BaseConfig
     {
         public ClientConfig(Guid uuid, Guid parent_uuid)
             : base(uuid, parent_uuid, CONFIGURATION_TYPE.NONE)

@@ -151,12 +151,111 @@ namespace CommonLib.Channels
         }
     }
 
+    public partial class Recorder
+    {
+        public Recorder(Guid uuid)
+            : this(uuid, Guid.Empty)
+        {
+        }
+    }
+
     /// <summary>
-    /// How events combine in an event action table.
+    /// Which user group owns a layout, and the kind of layout it is.
+    /// </summary>
+    public partial class Layout
+    {
+        public Guid m_nOwnerShip = Guid.Empty;
+        public uint m_nLayoutType;
+    }
+
+    /// <summary>
+    /// How the client logs in and whether it keeps the devices' events.
+    /// </summary>
+    public partial class ClientConfig
+    {
+        public bool m_bLoginLock;
+        /// <summary>
+        /// Minutes the log-in stays locked after too many failures.
+        /// </summary>
+        public int m_nLogInLockTime;
+        public bool m_bKeepDeviceEvent;
+    }
+
+    /// <summary>
+    /// How this site reaches a federated site's server, and its synchronisation job there.
+    /// </summary>
+    public partial class FederationSiteInfo
+    {
+        public string m_strServerIP = string.Empty;
+        public int m_nPortNum;
+        public string m_strUsername = string.Empty;
+        public string m_strPassword = string.Empty;
+        public string m_strReqID = string.Empty;
+
+        public partial class SyncInfo
+        {
+            public string siteGUID = string.Empty;
+            public string jobID = string.Empty;
+            public string jobName = string.Empty;
+            public bool isEnabled;
+            public int timeInterval;
+            public string lastSync = string.Empty;
+            public string status = string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// How an event action table's events combine.
     /// </summary>
     public enum COMPOSITE_EVENT_TYPE
     {
         AND,
         OR,
+    }
+}
+
+namespace CommonLib
+{
+    /// <summary>
+    /// The device's password, vendor and the protocols its video and media go over.
+    /// </summary>
+    public partial class NetworkInfo
+    {
+        public string m_strPassword = string.Empty;
+        public string m_strVendorName = string.Empty;
+        public DEVICE_PROTOCOL_TYPE m_nDevProtocolType;
+        public MEDIA_PROTOCOL_TYPE m_nMedProtocolType;
+
+        public void SetAddress(ADDRESS_TYPE type, string strAddress, ushort nPort)
+        {
+            SetAddress(type, strAddress);
+            SetPort(type, nPort);
+        }
+    }
+}
+
+namespace CommonLib.Control
+{
+    /// <summary>
+    /// The objects placed on a map.
+    /// </summary>
+    public partial class MapLayout
+    {
+        /// <summary>
+        /// An object of a map: the unit it stands for and its kind.
+        /// </summary>
+        [Serializable]
+        public class MapEntry
+        {
+            public Guid m_nEntryGUID;
+            public MAP_OBJECT_TYPE m_nEntryType;
+        }
+
+        public List<MapEntry> m_lstEntry = new List<MapEntry>();
+
+        public MapLayout Copy()
+        {
+            return ObjectCopy.Copy(this);
+        }
     }
 }

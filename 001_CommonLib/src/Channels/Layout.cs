@@ -15,8 +15,6 @@ namespace CommonLib.Channels
         /// </summary>
         public const int MAX_TILE = 64;
 
-        public string Name = "";
-        public string Description = "";
         public uint m_nScreenID;
         public LAYOUT_PATTERN m_nPattern;
         public Guid[] m_lstCamGUID = new Guid[MAX_TILE];
@@ -39,6 +37,25 @@ namespace CommonLib.Channels
         [Serializable]
         public class Panorama
         {
+            public bool m_bPanoramaLayout;
+            /// <summary>
+            /// The PTZ camera whose shots make the panorama.
+            /// </summary>
+            public Guid m_nPanoramaCamGUID = Guid.Empty;
+            public int m_nStartPanAngle;
+            public int m_nEndPanAngle;
+            public int m_nStartTiltAngle;
+            public int m_nEndTiltAngle;
+            /// <summary>
+            /// Degrees between two shots.
+            /// </summary>
+            public int m_nPanMoveValue;
+            public int m_nTiltMoveValue;
+            /// <summary>
+            /// The camera's horizontal and vertical field of view, in degrees.
+            /// </summary>
+            public float m_fHorFov;
+            public float m_fVerFov;
         }
     }
 

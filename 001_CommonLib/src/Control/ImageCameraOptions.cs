@@ -13,23 +13,23 @@ namespace CommonLib.Control
     {
         [JsonProperty("CompensationModeAction")]
         [Json.MessageDistributor(Json.MessageType.Command)]
-        public CAMERA_SETTING_ACTION m_nCompensationModeAction;
+        public int m_nCompensationModeAction;
 
         [JsonProperty("WDRLevelAction")]
         [Json.MessageDistributor(Json.MessageType.Command)]
-        public CAMERA_SETTING_ACTION m_nWDRLevelAction;
+        public int m_nWDRLevelAction;
 
         [JsonProperty("PIRISPositionAction")]
         [Json.MessageDistributor(Json.MessageType.Command)]
-        public CAMERA_SETTING_ACTION m_nPIRISPositionAction;
+        public int m_nPIRISPositionAction;
 
         [JsonProperty("DayNightModeAction")]
         [Json.MessageDistributor(Json.MessageType.Command)]
-        public CAMERA_SETTING_ACTION m_nDayNightModeAction;
+        public int m_nDayNightModeAction;
 
         [JsonProperty("CompensationModeRange")]
         [Json.MessageDistributor(Json.MessageType.Command)]
-        public IMAGE_CAMERA_COMPENSATION_MODE m_nCompensationModeRange;
+        public int m_nCompensationModeRange;
 
         /// <summary>
         /// Bounds for ImageCameraExposure.m_nPIRISPosition; keep Min no greater than Max when
@@ -45,7 +45,7 @@ namespace CommonLib.Control
 
         [JsonProperty("DayNightModeRange")]
         [Json.MessageDistributor(Json.MessageType.Command)]
-        public IMAGE_CAMERA_DAYNIGHT_MODE m_nDayNightModeRange;
+        public int m_nDayNightModeRange;
 
         /// <summary>
         /// Fields stay at their enum and numeric defaults until filled.

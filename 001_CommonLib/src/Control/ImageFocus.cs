@@ -15,11 +15,11 @@ namespace CommonLib.Control
     {
         [JsonProperty("ZoomAction")]
         [Json.MessageDistributor(Json.MessageType.Command)]
-        public CAMERA_SETTING_ACTION m_nZoomAction;
+        public int m_nZoomAction;
 
         [JsonProperty("FocusAction")]
         [Json.MessageDistributor(Json.MessageType.Command)]
-        public CAMERA_SETTING_ACTION m_nFocusAction;
+        public int m_nFocusAction;
 
         [JsonProperty("ZoomControlLevelList")]
         [Json.MessageDistributor(Json.MessageType.Command)]

@@ -9,7 +9,7 @@ namespace CommonLib.Control
     /// two in agreement.
     /// </summary>
     [Serializable]
-    public class MapLayout : BaseObj
+    public partial class MapLayout : BaseObj
     {
         public enum TEXT_LOCATION
         {

@@ -1415,7 +1415,7 @@ namespace CommonModuleLib
                     Dictionary<Dickey, NodeInfo> siteorderinfo = new Dictionary<Dickey, NodeInfo>();
                     foreach (CommonLib.Channels.SiteTable.ChannelNode ch in childNode.m_lstChild)
                     {
-                        if (ch.m_nChannelType == CommonLib.CHANNEL_TYPE.CHANNEL)
+                        if (ch.m_nChannelType == CommonLib.CHANNEL_TYPE.RELAY)
                         {
                             CommonLib.BaseUnit unit = m_parent.m_DataCenter.GetParentChannel(ch.m_Uuid);
                             CommonLib.BaseUnit chUnit = m_parent.m_DataCenter.GetChannel(ch.m_Uuid);
@@ -1592,7 +1592,7 @@ namespace CommonModuleLib
                     foreach (CommonLib.Channels.SiteTable.ChannelNode ch in childNode.m_lstChild)
                     {
                         hasChildNode = true;
-                        if (ch.m_nChannelType == CommonLib.CHANNEL_TYPE.CHANNEL)
+                        if (ch.m_nChannelType == CommonLib.CHANNEL_TYPE.RELAY)
                         {
                             CommonLib.BaseUnit unit = m_parent.m_DataCenter.GetParentChannel(ch.m_Uuid);
                             CommonLib.BaseUnit chUnit = m_parent.m_DataCenter.GetChannel(ch.m_Uuid);
@@ -1751,7 +1751,7 @@ namespace CommonModuleLib
                             case CommonLib.CHANNEL_TYPE.RECORDER:
                                 Add_DeviceNodes(nodeInfo);
                                 break;
-                            case CommonLib.CHANNEL_TYPE.CHANNEL:
+                            case CommonLib.CHANNEL_TYPE.RELAY:
                                 {
                                     Add_AlarmNodes(nodeInfo);
                                     break;
@@ -1935,7 +1935,7 @@ namespace CommonModuleLib
 
         private void Add_AlarmNodes(NodeInfo UpdateInfo)
         {
-            if (UpdateInfo.m_ChannelType == CommonLib.CHANNEL_TYPE.CHANNEL)
+            if (UpdateInfo.m_ChannelType == CommonLib.CHANNEL_TYPE.RELAY)
             {
                 TreeNode parent_Node = GetSiteAlarmNode(UpdateInfo.m_nPPID);
                 if (parent_Node == null) return;
@@ -2106,7 +2106,7 @@ namespace CommonModuleLib
                     {
                         foreach (CommonLib.Channels.SiteTable.ChannelNode ch in childNode.m_lstChild)
                         {
-                            if (ch.m_nChannelType == CommonLib.CHANNEL_TYPE.CHANNEL)
+                            if (ch.m_nChannelType == CommonLib.CHANNEL_TYPE.RELAY)
                                 AddDeviceAlarmNode(siteChild, ch, 0);
                         }
                     }
@@ -2190,7 +2190,7 @@ namespace CommonModuleLib
                 }
             }
 
-            if (channelNode.m_nChannelType == CommonLib.CHANNEL_TYPE.CHANNEL)
+            if (channelNode.m_nChannelType == CommonLib.CHANNEL_TYPE.RELAY)
             {
                 CommonLib.BaseUnit AlarmInfo = m_parent.m_DataCenter.GetChannel(channelNode.m_Uuid);
 

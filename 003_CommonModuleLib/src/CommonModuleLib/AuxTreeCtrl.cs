@@ -1698,7 +1698,7 @@ namespace CommonModuleLib
                 #endregion [DYNAMIC TEST MODE 2012.05.25]
                 else if (m_nPropertie >= 0 && m_parent.CustomAuxTreeview.Context_Camera.Items[m_nPropertie].Selected)
                 {
-                    Guid nDeviceUid = m_parent.Selected_DeviceNode_UID();
+                    Guid nDeviceUid = Guid.Parse(m_parent.CustomAuxTreeview.treeView.SelectedNode.Name);
 
                     // A screen ID beyond the list falls back to the first screen. nScreenID is
                     // always at least 1 at this point.

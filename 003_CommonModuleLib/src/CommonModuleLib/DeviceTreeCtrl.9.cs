@@ -472,7 +472,7 @@ namespace CommonModuleLib
         }
 
         /// <summary>
-        /// Node.Name must parse as a Guid for every node, or Guid.Parse throws. Camera nodes also
+        /// Node.Name must parse as a Guid for every node, or Guid.Parse throws. Device nodes also
         /// need a parent node with a Guid name.
         /// </summary>
         void Init_TreeNodeDictionary(TreeNodeCollection Nodes)
@@ -487,8 +487,8 @@ namespace CommonModuleLib
 
                 TreeNodeInfo nodeInfo = (TreeNodeInfo)node.Tag;
                 // SYSTEM nodes are indexed for lookup but not counted as checked cameras; sites,
-                // PTZ and FIRE nodes are counted when checked.
-                if ((int)nodeInfo.NodeType == (int)NODETYPE.SYSTEM || nodeInfo.NodeType == NODETYPE.SITE || nodeInfo.NodeType == NODETYPE.PTZ_CAMERA || (int)nodeInfo.NodeType == (int)NODETYPE.FIRE)
+                // cameras, PTZ and FIRE nodes are counted when checked. Devices are indexed by site.
+                if ((int)nodeInfo.NodeType == (int)NODETYPE.SYSTEM || nodeInfo.NodeType == NODETYPE.SITE || nodeInfo.NodeType == NODETYPE.CAMERA || nodeInfo.NodeType == NODETYPE.PTZ_CAMERA || (int)nodeInfo.NodeType == (int)NODETYPE.FIRE)
                 {
                     if (!((int)nodeInfo.NodeType == (int)NODETYPE.SYSTEM))
                     {
@@ -498,7 +498,7 @@ namespace CommonModuleLib
                     if (!m_dicSiteCameraNodes.ContainsKey(Guid.Parse(node.Name)))
                         m_dicSiteCameraNodes.Add(Guid.Parse(node.Name), node);
                 }
-                else if (nodeInfo.NodeType == NODETYPE.CAMERA)
+                else if (nodeInfo.NodeType == NODETYPE.DEVICE)
                 {
                     Dictionary<Guid, TreeNode> treeNodeParentLink = null;
 
@@ -516,7 +516,7 @@ namespace CommonModuleLib
                         }
                         else
                         {
-                            // A camera seen again under the same parent keeps its first node.
+                            // A device seen again under the same site keeps its first node.
                             if (!treeNodeParentLink.ContainsKey(Guid.Parse(node.Parent.Name)))
                                 treeNodeParentLink.Add(Guid.Parse(node.Parent.Name), node);
                         }

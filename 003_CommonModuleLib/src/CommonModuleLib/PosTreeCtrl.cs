@@ -789,7 +789,7 @@ namespace CommonModuleLib
             // 디바이스 정보
             else if (m_parent.CustomPosTreeview.Context_Device.Items[2].Selected)
             {
-                Guid DeviceUID = m_parent.Selected_AlarmDeviceNode_UID();
+                Guid DeviceUID = Guid.Parse(m_parent.CustomPosTreeview.treeView.SelectedNode.Name);
 
                 // Screen IDs are 1-based. Out-of-range IDs fall back to the first screen. Example:
                 // ID 2 opens arrScreen[1].

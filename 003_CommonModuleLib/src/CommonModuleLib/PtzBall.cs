@@ -193,13 +193,13 @@ namespace CommonModuleLib
 			else if( PtzAction == PTZ_ACTION.Pan_Right )
 				PtzBallPIc.Location		= new Point((int)(MainCenterX - BallHalfX) + 30, (int)(MainCenterY - BallHalfY));
 			else if( PtzAction == PTZ_ACTION.Pan_R_Down )
-				PtzBallPIc.Location		= new Point((int)(MainCenterX - BallHalfX) + 30, (int)(MainCenterY - BallHalfY) - 30);
+				PtzBallPIc.Location		= new Point((int)(MainCenterX - BallHalfX) + 30, (int)(MainCenterY - BallHalfY) + 30);
 			else if( PtzAction == PTZ_ACTION.Pan_L_Up )
 				PtzBallPIc.Location		= new Point((int)(MainCenterX - BallHalfX) - 30, (int)(MainCenterY - BallHalfY) -30);
 			else if( PtzAction == PTZ_ACTION.Pan_L_Down )
 				PtzBallPIc.Location		= new Point((int)(MainCenterX - BallHalfX) - 30, (int)(MainCenterY - BallHalfY) + 30);
 			else if( PtzAction == PTZ_ACTION.Pan_R_Up )
-				PtzBallPIc.Location		= new Point((int)(MainCenterX - BallHalfX) + 30, (int)(MainCenterY - BallHalfY) + 30);
+				PtzBallPIc.Location		= new Point((int)(MainCenterX - BallHalfX) + 30, (int)(MainCenterY - BallHalfY) - 30);
 		}
 
 		//point값 변환해서 보내준다.

@@ -1020,23 +1020,23 @@ namespace ConfigurationManager.Business
 								{
 									if (u is Camera)
 									{
-										if ((((BaseUnit)(BaseChannel)u).Capability & 0x1) == 0x1)
+										if ((((BaseUnit)(BaseChannel)u).Capability & ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER) == ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER)
 											return true;
 									}
 									else if (u.GetType() == typeof(Sensor))
 									{
-										if ((((BaseUnit)(BaseChannel)u).Capability & 0x1) == 0x1)
+										if ((((BaseUnit)(BaseChannel)u).Capability & ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER) == ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER)
 											return true;
 
 									}
 									else if (u.GetType() == typeof(Relay))
 									{
-										if ((((BaseUnit)(BaseChannel)u).Capability & 0x1) == 0x1)
+										if ((((BaseUnit)(BaseChannel)u).Capability & ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER) == ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER)
 											return true;
 									}
 									else if (u.GetType() == typeof(Epos))
 									{
-										if ((((BaseUnit)(BaseChannel)u).Capability & 0x1) == 0x1)
+										if ((((BaseUnit)(BaseChannel)u).Capability & ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER) == ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER)
 											return true;
 									}
 
@@ -1713,7 +1713,7 @@ namespace ConfigurationManager.Business
                                 // whose stored state differs from assigned is re-added. Example:
                                 // Capability 0x1 is removed, and Capability 0x0 with a stored
                                 // inactive state is re-added.
-                                Boolean isAssigned = ((((BaseUnit)(BaseChannel)obj).Capability & 0x1) != 0x1);
+                                Boolean isAssigned = ((((BaseUnit)(BaseChannel)obj).Capability & ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER) != ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER);
                                 if (!isAssigned)
                                 {
                                     lstDelete.Add(obj);
@@ -1812,7 +1812,7 @@ namespace ConfigurationManager.Business
                                 // This is the same assignment rule as UNIT_UPDATE, except that a
                                 // device is removed or re-added only when its stored active state
                                 // differs.
-                                Boolean isAssigned = ((((BaseUnit)(BaseChannel)unit).Capability & 0x1) != 0x1);
+                                Boolean isAssigned = ((((BaseUnit)(BaseChannel)unit).Capability & ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER) != ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER);
                                 if (isAssigned != isOnline)
                                 {
                                     if (!isAssigned)
@@ -1866,7 +1866,7 @@ namespace ConfigurationManager.Business
 
                                 if (u is Camera || u.GetType() == typeof(Sensor) || u.GetType() == typeof(Relay) || u.GetType() == typeof(Epos))
                                 {
-                                    if ((((BaseUnit)(BaseChannel)u).Capability & 0x1) != 0x1)
+                                    if ((((BaseUnit)(BaseChannel)u).Capability & ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER) != ENTITY_CAPABILITY.RUNNING_FROM_OFF_SERVER)
                                         return true;
                                 }
                                 return false;

@@ -39,6 +39,11 @@ namespace ConfigurationManager.Model
 
         public ObservableCollection<EventInfoModel> Children { get; private set; }
 
+        /// <summary>
+        /// The row's own id; an event made from the row may take it as its key.
+        /// </summary>
+        public System.Guid EventID { get; } = System.Guid.NewGuid();
+
         public CommonLib.Control.EventInfo EventInfo
         {
             get { return m_EventInfo; }

@@ -11,6 +11,8 @@ using ConfigurationManager.Model;
 
 using Unity;
 
+using CommonLib;
+
 using System.Windows.Threading;
 
 namespace ConfigurationManager.ViewModel

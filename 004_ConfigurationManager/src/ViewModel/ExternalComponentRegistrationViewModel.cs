@@ -605,7 +605,7 @@ namespace ConfigurationManager.ViewModel
                 new EnhancedTreeViewItem(),
                 new List<Type> { typeof(Recorder), typeof(Camera), typeof(Sensor) ,typeof(Relay) },
                 x => (x.UnitType == typeof(Recorder) && (x.BaseUnit as Recorder).Extension && (x.BaseUnit as Recorder).RecorderType != RECORDER_TYPE.NVR_TRANSACTION && !x.IsParentTransactionServer),
-                selectFirst: true);
+                isClear: true);
 
             CMCommUtil.GetLinearUnitModelsFromRootUnitModels(Devices, ref linearDevices);
 
@@ -633,7 +633,7 @@ namespace ConfigurationManager.ViewModel
                 new EnhancedTreeViewItem(),
                 new List<Type> { typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay) },
                 x => addingUnits.Exists(y => y.Uuid == x.ParentUuid) == false,
-                selectFirst: true);
+                isClear: true);
 
             // The index is extended before the nodes are attached, so OnUpdateUnitList can find
             // them as soon as this returns.
@@ -667,7 +667,7 @@ namespace ConfigurationManager.ViewModel
                 new EnhancedTreeViewItem(),
                 new List<Type> { typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay) },
                 x => deletedUnits.Exists(y => y.Uuid == x.ParentUuid) == false,
-                selectFirst: true);
+                isClear: true);
 
             Action MainThreadMethod = () =>
             {

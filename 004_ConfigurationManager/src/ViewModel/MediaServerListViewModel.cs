@@ -167,10 +167,10 @@ namespace ConfigurationManager.ViewModel
             {
                 if (oldRootModel != null)
                 {
-                    while (oldRootModel.modelType != MODEL_TYPE.ROOT) // root를 찾아감
+                    while (oldRootModel.modelType != MediaServerModel.ModelType.ROOT) // root를 찾아감
                         oldRootModel = oldRootModel.Parent as MediaServerModel;
                 }
-                while (newRootModel.modelType != MODEL_TYPE.ROOT) // root를 찾아감
+                while (newRootModel.modelType != MediaServerModel.ModelType.ROOT) // root를 찾아감
                     newRootModel = newRootModel.Parent as MediaServerModel;
 
                 // The first selection, with no old value, also counts as a change.
@@ -466,7 +466,7 @@ namespace ConfigurationManager.ViewModel
                 {
                     List<MediaServerModel> copied = new List<MediaServerModel>();
 
-                    foreach (var item in mediaServerModel.Children)
+                    foreach (MediaServerModel item in mediaServerModel.Children)
                     {
                         copied.Add(item.Copy());
                     }

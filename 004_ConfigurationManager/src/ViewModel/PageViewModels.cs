@@ -1,3 +1,7 @@
+using System.Collections.ObjectModel;
+using ConfigurationManager.Infrastructure;
+using ConfigurationManager.Model;
+
 namespace ConfigurationManager.ViewModel
 {
     /// <summary>
@@ -6,6 +10,41 @@ namespace ConfigurationManager.ViewModel
     public class DeviceRegistrationViewModel : ConfigViewModel
     {
         static DeviceRegistrationViewModel instance;
+        private bool isDoLoading;
+        private UnitModel selectedUnit;
+
+        /// <summary>
+        /// The device registration popups count the IP install requests they sent (form) and the
+        /// replies that came back (res); a discarded registration is not applied.
+        /// </summary>
+        public bool isDiscard;
+        public int m_IPInstallFormCnt;
+        public int m_IPInstallResCnt;
+
+        /// <summary>
+        /// The device tree of the page.
+        /// </summary>
+        public ObservableCollection<EnhancedTreeViewItem> Devices { get; set; } = new ObservableCollection<EnhancedTreeViewItem>();
+
+        public UnitModel SelectedUnit
+        {
+            get { return selectedUnit; }
+            set { selectedUnit = value; RaisePropertyChanged("SelectedUnit"); }
+        }
+
+        public bool IsDoLoading
+        {
+            get { return isDoLoading; }
+            set { isDoLoading = value; RaisePropertyChanged("IsDoLoading"); }
+        }
+
+        /// <summary>
+        /// A reply ends the loading the page waits in.
+        /// </summary>
+        public void OnResponse(Message message)
+        {
+            IsDoLoading = false;
+        }
 
         public static DeviceRegistrationViewModel Instance
         {

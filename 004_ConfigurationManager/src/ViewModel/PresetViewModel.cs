@@ -756,7 +756,7 @@ namespace ConfigurationManager.ViewModel
             if (this.AssignmentSiteViewModel.SelectedUnit.UnitType == typeof(Camera))
             {
                 // 선택한 카메라가 Online 상태가 아니라면 리턴한다.
-                if (!((this.AssignmentSiteViewModel.SelectedUnit.BaseUnit.Status & (uint)UNIT_STATUS.STATUS_ONLINE) == (uint)UNIT_STATUS.STATUS_ONLINE))
+                if (!(((uint)this.AssignmentSiteViewModel.SelectedUnit.BaseUnit.Status & (uint)UNIT_STATUS.STATUS_ONLINE) == (uint)UNIT_STATUS.STATUS_ONLINE))
                     return;
                 // Reached only for online cameras. An offline camera returns above, keeping the
                 // previous SelectedCamera and skipping InitCameraSettingControls. Resetting the

@@ -160,7 +160,7 @@ namespace ConfigurationManager.ViewModel
         {
             // Any Camera, including subclasses, is kept. Recorders are kept only when the exact
             // type matches and they are not backup DVRs.
-            var list = from e in message.Payload
+            var list = from e in (IEnumerable<BaseObj>)message.Payload
                        where e is Camera ||
                            (e.GetType() == typeof(Recorder) && ((Recorder)e).RecorderType != RECORDER_TYPE.ELMEBEX_BACKUP_DVR)
                        select e;

@@ -18,7 +18,7 @@ namespace ConfigurationManager.ViewModel
 
                 // Bit 0 of STATUS set means the unit is disconnected; the other bits are ignored
                 // here.
-                if((selectedUnit.STATUS & 1) == 1)
+                if(((uint)selectedUnit.STATUS & 1) == 1)
                     isConnected = false;
                 else
                     isConnected = true;

@@ -1,3 +1,4 @@
+using CommonLib;
 using CommonLib.Channels;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;

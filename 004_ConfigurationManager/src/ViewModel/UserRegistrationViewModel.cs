@@ -598,7 +598,7 @@ namespace ConfigurationManager.ViewModel
                     {
                         // The group is looked up only among top-level items. Its users are deleted
                         // in a separate request sent before the group's own delete.
-                        UnitModel rootUnitModel = Users.ToList().Find(u => ((UnitModel)u).UID == SelectedUnit.UID);
+                        UnitModel rootUnitModel = (UnitModel)Users.ToList().Find(u => ((UnitModel)u).UID == SelectedUnit.UID);
                         if (rootUnitModel != null)
                         {
                             if (rootUnitModel.Children.Count > 0)

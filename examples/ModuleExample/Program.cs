@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CommonLib;
+using CommonLib.Channels;
+using CommonLib.IManager;
+using CommonLib.Json;
+using CommonModuleLib;
+using MenuServer;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using XScreenCtrl;
+
+namespace ModuleExample
+{
+    /// <summary>
+    /// Shows the control named on the command line, on a menu whose DataCenter is filled from
+    /// Sites.json; the menu's requests go over the bus to the stand-in of stubs/MenuServer, which
+    /// answers from the same data and prints what it is asked. The window closes after the given
+    /// seconds, or when closed.
+    ///   device | alarm | aux | pos | bit | layout | favorite | panes   (the menu with that panel)
+    ///   search | ptz | preset | access | lists                         (the control on its own)
+    ///   sound FILE | talk FILE                                         (plays, or encodes, the file)
+    ///   followed by [seconds]
+    /// </summary>
+    static class Program
+    {
+        [STAThread]
+        static void Main(string[] args)
+        {
+            int nSeconds;
+            string strControl = args.Length > 0 ? args[0] : "device";
+            Form form = new Form { Text = "ModuleExample: " + strControl, Size = new Size(900, 600) };
+            MenuHost host = Show(form, strControl, args.Skip(1).FirstOrDefault());
+            if (host != null)
+                host.m_Server.m_Log = Console.Out;
+            if (int.TryParse(args.LastOrDefault(), out nSeconds))
+            {
+                Timer timer = new Timer { Interval = nSeconds * 1000 };
+                timer.Tick += (s, e) => form.Close();
+                timer.Start();
+            }
+            Application.Run(form);
+        }
+
+        /// <summary>
+        /// Puts the control on the form; the menu panels come with their host.
+        /// </summary>
+        static MenuHost Show(Form form, string strControl, string strFile)
+        {
+            string[] arrPanel = { "device", "alarm", "aux", "pos", "bit", "layout", "favorite", "panes" };
+            if (arrPanel.Contains(strControl))
+            {
+                MAN_TYPE nType = strControl == "pos" ? MAN_TYPE.EVENTOR : MAN_TYPE.MON;
+                MenuHost host = new MenuHost(nType, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sites.json"));
+                host.m_Menu.Dock = DockStyle.Left;
+                host.m_Menu.Width = 320;
+                XScreen screen = host.m_Menu.m_lstScreen[0];
+                screen.Dock = DockStyle.Fill;
+                form.Controls.Add(screen);
+                form.Controls.Add(host.m_Menu);
+                form.Shown += (s, e) =>
+                {
+                    host.Start();
+                    CtrlGroupPaneBarEx bar = (CtrlGroupPaneBarEx)host.m_Menu.Controls[0];
+                    for (int i = 0; i < bar.groupPane.Count; i++)
+                        bar.groupPane[i].Expanded = strControl == "panes" || i == Array.IndexOf(arrPanel, strControl);
+                };
+                return host;
+            }
+            switch (strControl)
+            {
+                case "search":
+                    form.Controls.Add(new EventSearchPanel { Dock = DockStyle.Fill });
+                    form.Controls.Add(new CommonModuleLib.Controls.SearchModePanel { Dock = DockStyle.Top });
+                    break;
+                case "ptz":
+                    PTZPanel ptz = new PTZPanel { Location = new Point(10, 10) };
+                    ptz.PtzMove += pt => Console.WriteLine("ptz move {0}", pt);
+                    PTZSpeedTrack speed = new PTZSpeedTrack { Location = new Point(200, 10) };
+                    speed.OnChangedValue += n => Console.WriteLine("ptz speed {0}", n);
+                    ZoomSpeedSlide zoom = new ZoomSpeedSlide { Location = new Point(10, 200) };
+                    zoom.ValueChanged += (s, f) => Console.WriteLine("zoom speed {0}", f);
+                    form.Controls.AddRange(new Control[] { ptz, speed, zoom });
+                    break;
+                case "preset":
+                    form.Shown += (s, e) => new PresetForm().Show(form);
+                    break;
+                case "access":
+                    form.Controls.Add(new TSEventDetailControl { Dock = DockStyle.Fill });
+                    break;
+                case "lists":
+                    form.Controls.Add(new CustomControls.CustomLayoutList { Dock = DockStyle.Left, Width = 250 });
+                    form.Controls.Add(new CustomControls.CustomScrollBar.CustomScrollablePanel { Dock = DockStyle.Fill });
+                    break;
+                case "sound":
+                    new SoundConverter().PlaySound(strFile);
+                    break;
+            }
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// The viewer manager that hosts the menu, as a viewer of the client does: it owns the
+    /// MenuComponent and its panels, sends their requests on its DATABASE port, and hands every
+    /// answer and event to the panels. The data is read from the JSON file into the DataCenter,
+    /// which the stand-in server answers from.
+    /// </summary>
+    public class MenuHost : BaseMan
+    {
+        public MenuComponent m_Menu;
+        public MenuServerPeer m_Server;
+        public DeviceTreeCtrl m_DeviceTree;
+        public AlarmTreeCtrl m_AlarmTree;
+        public AuxTreeCtrl m_AuxTree;
+        public PosTreeCtrl m_PosTree;
+        public BitTreeCtrl m_BitTree;
+        public LayoutPanelCtrl m_LayoutPanel;
+        public FavoritePanelCtrl m_FavoritePanel;
+        public UserGroup m_UserGroup;
+
+        public MenuHost(MAN_TYPE nManType, string strJson)
+        {
+            m_nManType = nManType;
+            m_UserGroup = Load(strJson, DataCenter.GetInstance());
+            m_Server = new MenuServerPeer(DataCenter.GetInstance());
+            AddInput(new IManInput { m_nManType = nManType, m_nDestManType = MAN_TYPE.DATABASE, m_BaseMan = this });
+            m_Server.AcceptInput(GetInput(MAN_TYPE.DATABASE));
+
+            m_Menu = new MenuComponent(this, nManType);
+            m_Menu.m_lstScreen.Add(new XScreen { nScreenID = 1, bSelectedScreen = true });
+            m_DeviceTree = new DeviceTreeCtrl(m_Menu);
+            m_AlarmTree = new AlarmTreeCtrl(m_Menu);
+            m_AuxTree = new AuxTreeCtrl(m_Menu);
+            m_PosTree = new PosTreeCtrl(m_Menu);
+            m_BitTree = new BitTreeCtrl(m_Menu);
+            m_LayoutPanel = new LayoutPanelCtrl(m_Menu);
+            m_FavoritePanel = new FavoritePanelCtrl(m_Menu);
+        }
+
+        /// <summary>
+        /// What the client's system manager sends the panels once the user is logged in: the
+        /// units (the trees build from the site table), the user and the user's layouts.
+        /// </summary>
+        public void Start()
+        {
+            Raise(EVENT_TYPE.DEVICE_ADD);
+            Raise(EVENT_TYPE.EVT_NET);
+            m_PosTree.MakeEposTree();
+            Raise(EVENT_TYPE.USER, new User(Guid.NewGuid(), m_UserGroup.Uuid));
+            Raise(EVENT_TYPE.EVENT_NotifyLayoutList, m_UserGroup);
+            m_Menu.CustomDeviceTreeview.treeView.ExpandAll();
+        }
+
+        void Raise(EVENT_TYPE nEvent, params BaseObj[] arrData)
+        {
+            EventObj EvtObj = new EventObj(nEvent) { m_nResCode = RES_CODE.SUCCESS };
+            EvtObj.m_lstData.AddRange(arrData);
+            OnEvent(EvtObj);
+        }
+
+        public override int Request(ref RequestObj ReqObj)
+        {
+            return RequestEx(ref ReqObj, MAN_TYPE.DATABASE);
+        }
+
+        public override int OnResponse(RequestObj ResObj)
+        {
+            m_DeviceTree.OnResponse(ResObj);
+            m_AlarmTree.OnResponse(ResObj);
+            m_AuxTree.OnResponse(ResObj);
+            m_PosTree.OnResponse(ResObj);
+            m_BitTree.OnResponse(ResObj);
+            m_LayoutPanel.OnResponse(ResObj);
+            return m_FavoritePanel.OnResponse(ResObj);
+        }
+
+        public override int OnEvent(EventObj EvtObj)
+        {
+            m_DeviceTree.OnEvent(EvtObj);
+            m_AlarmTree.OnEvent(EvtObj);
+            m_AuxTree.OnEvent(EvtObj);
+            m_PosTree.OnEvent(EvtObj);
+            m_BitTree.OnEvent(EvtObj);
+            m_LayoutPanel.OnEvent(EvtObj);
+            return m_FavoritePanel.OnEvent(EvtObj);
+        }
+
+        /// <summary>
+        /// Reads the sites, the units (through JsonObjectConverter, by their TypeName), the user
+        /// group and its layouts into the DataCenter, with the site table that assigns each
+        /// recorder's channels to the recorder's site. Returns the user group.
+        /// </summary>
+        public static UserGroup Load(string strJson, DataCenter dataCenter)
+        {
+            JObject json = JObject.Parse(File.ReadAllText(strJson));
+            JsonSerializer reader = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new JsonObjectConverter() } });
+            dataCenter.Clear();
+            List<Site> lstSite = json["Sites"].ToObject<List<Site>>();
+            List<BaseUnit> lstUnit = json["Units"].ToObject<List<BaseObj>>(reader).Cast<BaseUnit>().Concat(lstSite).ToList();
+            dataCenter.AddChannels(ref lstUnit);
+
+            SiteTable siteTable = new SiteTable(Guid.NewGuid(), Guid.Empty);
+            foreach (Site site in lstSite)
+                siteTable.AddNode(site);
+            foreach (BaseUnit unit in lstUnit.Where(u => u is BaseChannel || u is Camera))
+                siteTable.AddNode(unit.Uuid, dataCenter.GetParentUuid(unit.ParentUuid), unit.Order, unit.ChannelType);
+            foreach (CONFIGURATION_TYPE nType in new[] { CONFIGURATION_TYPE.SITE_TABLE, CONFIGURATION_TYPE.ALL_SITE_TABLE })
+            {
+                BaseConfig config = new BaseConfig(Guid.NewGuid(), Guid.Empty, nType);
+                dataCenter.AddConfig(ref config);
+                dataCenter.AddSiteTable(config.Uuid, siteTable);
+            }
+
+            BaseConfig group = json["UserGroup"].ToObject<UserGroup>();
+            dataCenter.AddConfig(ref group);
+            LayoutTable layoutTable = new LayoutTable(Guid.NewGuid(), group.Uuid);
+            foreach (Layout layout in json["Layouts"].ToObject<List<Layout>>())
+            {
+                BaseConfig config = layout;
+                dataCenter.AddConfig(ref config);
+                layoutTable.AddNode(layout.Uuid, layout.ParentUuid, layout.m_nScreenMode);
+            }
+            dataCenter.AddLayoutList(group.Uuid, layoutTable);
+            return (UserGroup)group;
+        }
+    }
+}
