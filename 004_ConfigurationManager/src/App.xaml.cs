@@ -1,13 +1,21 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using CommonLib.Channels;
+using ConfigurationManager.Business;
+using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
+using ConfigurationManager.View;
+using ConfigurationManager.ViewModel;
 using Unity;
 
 namespace ConfigurationManager
 {
     /// <summary>
-    /// The configuration program: the container its screens resolve their services from.
+    /// The configuration program: the container its screens resolve their services from. At the
+    /// start the services go into it in the order their constructors need them, then the main
+    /// window shows.
     /// </summary>
     public partial class App : Application
     {
@@ -32,6 +40,61 @@ namespace ConfigurationManager
             IConfigurationMan configMan = m_Container.IsRegistered<IConfigurationMan>() ? m_Container.Resolve<IConfigurationMan>() : null;
             SystemInfo systemInfo = configMan != null ? configMan.GetSystemInfo() as SystemInfo : null;
             return systemInfo != null && systemInfo.m_bViewCamName2;
+        }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+
+            IMessengerService messenger = new MessengerService();
+            m_Container.RegisterInstance<IMessengerService>(messenger);
+
+            DialogService dialog = new DialogService();
+            dialog.Register(typeof(OneBtnMessageViewModel), typeof(OneBtnMessageView));
+            dialog.Register(typeof(TwoBtnMessageViewModel), typeof(TwoBtnMessageView));
+            dialog.Register(typeof(FindObjectViewModel), typeof(FindObjectView));
+            m_Container.RegisterInstance<IDialogService>(dialog);
+
+            // The back end captures the dispatcher of the thread that makes it: this, the UI thread.
+            ConfigurationMan configMan = new ConfigurationMan(messenger);
+            m_Container.RegisterInstance<IConfigurationMan>(configMan);
+
+            m_Container.RegisterInstance(new HeaderViewModel());
+            m_Container.RegisterInstance(new MainMenuViewModel(CreateMenu(), messenger));
+
+            MainWindowViewModel mainWindowViewModel = new MainWindowViewModel(messenger, dialog);
+            m_Container.RegisterInstance<IMainWindowViewModel>(mainWindowViewModel);
+            mainWindowViewModel.SetInterface(configMan);
+
+            MainWindow = new MainWindow { DataContext = mainWindowViewModel };
+            MainWindow.Show();
+        }
+
+        /// <summary>
+        /// The menu tree: the names MainWindowViewModel maps to its pages.
+        /// </summary>
+        private static IEnumerable<MainMenuModel> CreateMenu()
+        {
+            return new[]
+            {
+                Menu("Registration", "DeviceRegistration", "SiteRegistration", "UserGroupRegistration", "ExternalComponentRegistration", "LivePanoramaCameraManagement"),
+                Menu("Assignment", "SiteAssignment", "DeviceAssignment"),
+                Menu("Camera Management", "Setup", "Preset"),
+                Menu("Layout Management", "Map / Layout", "Map / Layout Assignment"),
+                Menu("Schedule Management Top", "Schedule Management Sub"),
+                Menu("Backup Management", "Backup List", "BackupAssignment"),
+                Menu("Event Management Top", "Event Management", "Event Action"),
+                Menu("Recording Management", "Media Server List", "Camera Assignment", "Recording Schedule List", "Recording Schedule Assignment",
+                    "Camera Setup", "Archiving Schedule List", "Archiving Schedule Assignment"),
+                Menu("System Manager", "LDAPRegistration", "SSL", "LicenseView", "ServerOption"),
+                Menu("GMap Management", "GMap Server Register", "GMap Layer Setup"),
+                Menu("Federation", "Federation Configuration", "Federation Approval"),
+            };
+        }
+
+        private static MainMenuModel Menu(string strName, params string[] arrSubMenu)
+        {
+            return new MainMenuModel(strName, arrSubMenu.Select(s => new MainMenuModel(s, new List<MainMenuModel>())).ToList());
         }
     }
 }

@@ -148,8 +148,9 @@ namespace ModuleExample
         /// </summary>
         public void Start()
         {
-            Raise(EVENT_TYPE.DEVICE_ADD);
-            Raise(EVENT_TYPE.EVT_NET);
+            BaseObj[] arrUnit = m_Menu.m_DataCenter.GetAllChannelList().ToArray();
+            Raise(EVENT_TYPE.DEVICE_ADD, arrUnit);
+            Raise(EVENT_TYPE.EVT_NET, arrUnit);
             m_PosTree.MakeEposTree();
             Raise(EVENT_TYPE.USER, new User(Guid.NewGuid(), m_UserGroup.Uuid));
             Raise(EVENT_TYPE.EVENT_NotifyLayoutList, m_UserGroup);
@@ -193,7 +194,8 @@ namespace ModuleExample
         /// <summary>
         /// Reads the sites, the units (through JsonObjectConverter, by their TypeName), the user
         /// group and its layouts into the DataCenter, with the site table that assigns each
-        /// recorder's channels to the recorder's site. Returns the user group.
+        /// recorder's channels to the recorder's site, and the user's layouts. Returns the user
+        /// group.
         /// </summary>
         public static UserGroup Load(string strJson, DataCenter dataCenter)
         {
@@ -206,7 +208,7 @@ namespace ModuleExample
 
             SiteTable siteTable = new SiteTable(Guid.NewGuid(), Guid.Empty);
             foreach (Site site in lstSite)
-                siteTable.AddNode(site);
+                siteTable.AddNode(site.Uuid, site.ParentUuid, site.Order, CHANNEL_TYPE.SITE);
             foreach (BaseUnit unit in lstUnit.Where(u => u is BaseChannel || u is Camera))
                 siteTable.AddNode(unit.Uuid, dataCenter.GetParentUuid(unit.ParentUuid), unit.Order, unit.ChannelType);
             foreach (CONFIGURATION_TYPE nType in new[] { CONFIGURATION_TYPE.SITE_TABLE, CONFIGURATION_TYPE.ALL_SITE_TABLE })
@@ -224,6 +226,7 @@ namespace ModuleExample
                 BaseConfig config = layout;
                 dataCenter.AddConfig(ref config);
                 layoutTable.AddNode(layout.Uuid, layout.ParentUuid, layout.m_nScreenMode);
+                siteTable.AddNode(layout.Uuid, layout.ParentUuid, 0, CHANNEL_TYPE.NONE);
             }
             dataCenter.AddLayoutList(group.Uuid, layoutTable);
             return (UserGroup)group;

@@ -222,6 +222,7 @@ namespace CommonModuleLib
                 int Num1 = Compare_Priority(Priority);
                 groupPaneBar.InsertAt(Num1, Temp);
                 groupPane.Insert(Num1, Temp);
+                groupPaneExpanded.Insert(Num1, false);
                 // Text is the key Search_Pane matches on, so it must equal CtrlName.
                 groupPane[Num1].Text = CtrlName;
                 groupPane[Num1].Priority = Priority;

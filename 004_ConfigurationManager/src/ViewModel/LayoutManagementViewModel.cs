@@ -369,7 +369,7 @@ namespace ConfigurationManager.ViewModel
             SelectedUnit = null;
             linearDevices = new Dictionary<Guid, List<UnitModel>>();
             // The tree is built before the UID index, because the index is read from the tree.
-            Layouts = (message.Payload as IEnumerable<BaseObj>).SortUnitListAsUnitModelsForLayoutTree(rootItem);
+            Layouts = CMCommUtil.SortUnitListAsUnitModelsForLayoutTree(message.Payload as IEnumerable<BaseObj>, rootItem);
             CMCommUtil.GetLinearUnitModelsFromRootUnitModels(Layouts, ref linearDevices);
             // PTZ-subtype cameras are left out of the site tree used for assignment.
             IEnumerable<BaseUnit> onlyDevices = (message.Payload as IEnumerable<BaseObj>)
@@ -492,7 +492,7 @@ namespace ConfigurationManager.ViewModel
 
             ObservableCollection<EnhancedTreeViewItem> oldRootModel = new ObservableCollection<EnhancedTreeViewItem>();
             List<Type> layoutUnitTypes = new List<Type> { typeof(CamLayout) };
-            oldRootModel = deletedUnits.SortUnitListAsUnitModels(new EnhancedTreeViewItem(), layoutUnitTypes, x => x.UnitType == typeof(CamLayout), null, null, true);
+            oldRootModel = CMCommUtil.SortUnitListAsUnitModels(deletedUnits, new EnhancedTreeViewItem(), layoutUnitTypes, x => x.UnitType == typeof(CamLayout), null, null, true);
 
 
             for (int i = 0; i < deletedUnitList.Count; i++)

@@ -591,7 +591,7 @@ namespace ConfigurationManager.ViewModel
                             }
                             else if (SelectedConfigViewModel.GetType() == typeof(FederationApprovalViewModel))
                             {
-                                fullMenuNameOfFirstDepth = "Federation Configuration";
+                                fullMenuNameOfFirstDepth = "Federation";
                                 fullMenuNameOfSecondDepth = "Federation Approval";
                             }
                             // The menu entry of the kept page is looked up here. The menu has

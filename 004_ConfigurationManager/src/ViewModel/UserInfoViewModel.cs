@@ -11,7 +11,6 @@ namespace ConfigurationManager.ViewModel
     /// </summary>
     public class UserInfoViewModel : DeviceConnectionInfoBaseViewModel
     {
-        private readonly IDialogService dialog;
         private readonly IConfigurationMan configMan;
         private string password = string.Empty;
         private string confirmPassword = string.Empty;
@@ -19,7 +18,6 @@ namespace ConfigurationManager.ViewModel
         public UserInfoViewModel(UnitModel selectedUnit, IDialogService dialog, IConfigurationMan configMan)
             : base(selectedUnit)
         {
-            this.dialog = dialog;
             this.configMan = configMan;
             password = ((User)selectedUnit.BaseConfig).m_strPassword ?? string.Empty;
         }
@@ -78,12 +76,9 @@ namespace ConfigurationManager.ViewModel
     /// </summary>
     public class UserGroupInfoViewModel : DeviceConnectionInfoBaseViewModel
     {
-        private readonly IDialogService dialog;
-
         public UserGroupInfoViewModel(UnitModel selectedUnit, IDialogService dialog)
             : base(selectedUnit)
         {
-            this.dialog = dialog;
         }
     }
 }
