@@ -1329,7 +1329,6 @@ namespace CommonLib
 		CONFIG,
 		CONFIG_MAN,
 		CONN,
-		DAT,
 		DATA,
 		DATABASE,
 		DEVICE_MAN,
@@ -1390,7 +1389,6 @@ namespace CommonLib
 		MAN_VMD,
 		MAN_WORK,
 		MASTER,
-		MED,
 		MEDIA_GW,
 		MEDIA_MAN,
 		MEDIA_PLAY,
@@ -1423,7 +1421,6 @@ namespace CommonLib
 		SYSTEM_SETTING_CENTER,
 		TIME_LINE,
 		TRANSACTION_MAN,
-		TSM,
 		UI_INPUT,
 		UI_MAN,
 		VIDEO_EXPORT,
@@ -1482,6 +1479,9 @@ namespace CommonLib
 		CON = VIEW,
 		MANAGER_TYPE_VIDEO_RENDERER = VIEW,
 		MEDIA = VIEW,
+		DAT = DATABASE,
+		MED = MEDIA_MAN,
+		TSM = TRANSACTION_MAN,
 	}
 
 	public enum MAP_COORD_TYPE

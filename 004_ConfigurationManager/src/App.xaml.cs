@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using ClientPeers;
+using CommonLib;
 using CommonLib.Channels;
 using ConfigurationManager.Business;
 using ConfigurationManager.Infrastructure;
@@ -8,6 +10,9 @@ using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 using ConfigurationManager.View;
 using ConfigurationManager.ViewModel;
+using DllDataMan;
+using DllMediaMan;
+using ScheduleBackupService;
 using Unity;
 
 namespace ConfigurationManager
@@ -54,6 +59,15 @@ namespace ConfigurationManager
             dialog.Register(typeof(TwoBtnMessageViewModel), typeof(TwoBtnMessageView));
             dialog.Register(typeof(FindObjectViewModel), typeof(FindObjectView));
             m_Container.RegisterInstance<IDialogService>(dialog);
+
+            // Where the management server, the recording servers and the scheduled-backup service
+            // are not there, their stand-ins run in this process.
+            if (SystemConfig.GetValue("USE_LOCAL_SERVER_STANDIN", false))
+            {
+                DataMan.s_Server = new ManagementServerPeer(ServerStore.NewSystem("admin", "4321"));
+                MediaMan.s_Server = new RecordingServerPeer();
+                new SchedulerService().Start();
+            }
 
             // The back end captures the dispatcher of the thread that makes it: this, the UI thread.
             ConfigurationMan configMan = new ConfigurationMan(messenger);

@@ -51,9 +51,9 @@ namespace DllSystemMan
 
         /// <summary>
         /// Sets the manager type to SERVER_FIRE and the status to stopped, and reads the INI
-        /// settings before building members. VIEW and CHANNEL inputs are always registered. CC adds
-        /// MEDIA_PLAY, MEDIA_GW and CONFIG; XM adds MEDIA_GW; XPLUS adds DRIVER and MEDIA_GW. Any
-        /// other model gets only the first two.
+        /// settings before building members. The configuration program (COMMON) gets DAT, MED and
+        /// TSM, every other model VIEW and CHANNEL. CC adds MEDIA_PLAY, MEDIA_GW and CONFIG; XM adds
+        /// MEDIA_GW; XPLUS adds DRIVER and MEDIA_GW.
         /// </summary>
         public void Init(DataCenter center)
         {
@@ -66,8 +66,17 @@ namespace DllSystemMan
             m_AuthStatus = new DeviceAuthStatus();
             m_MedProvider = new MediaProvider(this, m_DataCenter);
             m_CtrlHistory = new ControlHistory();
-            AddInput(new ISystemInput(this, MAN_TYPE.VIEW));
-            AddInput(new ISystemInput(this, MAN_TYPE.CHANNEL));
+            if (CommUtil.GetModelType() == MODEL_TYPE.COMMON)    // ConfigurationManager
+            {
+                AddInput(new ISystemInput(this, MAN_TYPE.DAT));
+                AddInput(new ISystemInput(this, MAN_TYPE.MED));
+                AddInput(new ISystemInput(this, MAN_TYPE.TSM));
+            }
+            else
+            {
+                AddInput(new ISystemInput(this, MAN_TYPE.VIEW));
+                AddInput(new ISystemInput(this, MAN_TYPE.CHANNEL));
+            }
 
             if (CommUtil.GetModelType() == MODEL_TYPE.CC)    // Enterprise CC
             {
@@ -209,8 +218,10 @@ namespace DllSystemMan
         }
 
         /// <summary>
-        /// Dispatches a request by command. Unlisted commands, unmatched stream types and handlers
-        /// whose result is ignored all end at return 0, so 0 does not mean the request was handled.
+        /// Dispatches a request by command. Unlisted commands (the configuration program's) go to the
+        /// management server through the data manager, REQ_MS to the media servers through the media
+        /// manager. Unmatched stream types and handlers whose result is ignored end at return 0, so 0
+        /// does not mean the request was handled.
         /// </summary>
         public override int Request(ref RequestObj ReqObj)
         {
@@ -441,6 +452,10 @@ namespace DllSystemMan
                             Fire_UpdateMouseTick();
                         break;
                     }
+                case REQ_TYPE.REQ_MS:
+                    return RequestEx(ref ReqObj, MAN_TYPE.MED);
+                default:
+                    return RequestEx(ref ReqObj, MAN_TYPE.DAT);
             }
 
             return 0;

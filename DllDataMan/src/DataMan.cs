@@ -10,10 +10,18 @@ namespace DllDataMan
     /// </summary>
     public class DataMan : BaseMan
     {
+        /// <summary>
+        /// Where the management server are not there, their stand-in in this process (the program's
+        /// start sets it): each new DataMan's DATABASE port is joined to it.
+        /// </summary>
+        public static BaseMan s_Server;
+
         public DataMan()
         {
             m_nManType = MAN_TYPE.DAT;
             AddInput(new IManInput { m_nManType = MAN_TYPE.DAT, m_nDestManType = MAN_TYPE.DATABASE, m_BaseMan = this });
+            if (s_Server != null)
+                s_Server.AcceptInput(GetInput(MAN_TYPE.DATABASE));
         }
 
         public override int StartService()

@@ -10,10 +10,18 @@ namespace DllMediaMan
     /// </summary>
     public class MediaMan : BaseMan
     {
+        /// <summary>
+        /// Where the recording servers are not there, their stand-in in this process (the program's
+        /// start sets it): each new MediaMan's MAN_MEDIA_SVR port is joined to it.
+        /// </summary>
+        public static BaseMan s_Server;
+
         public MediaMan()
         {
             m_nManType = MAN_TYPE.MED;
             AddInput(new IManInput { m_nManType = MAN_TYPE.MED, m_nDestManType = MAN_TYPE.MAN_MEDIA_SVR, m_BaseMan = this });
+            if (s_Server != null)
+                s_Server.AcceptInput(GetInput(MAN_TYPE.MAN_MEDIA_SVR));
         }
 
         public override int StartService()

@@ -1,13 +1,19 @@
 // Stands in for the management server and its database as the client's system manager reaches them
-// on the bus: the peer managers behind its DB ports (DATABASE, which DB_ACCESS, DB_MAN and DATAMAN
-// alias, and MAN_LOG, COMMAND_MAN). A ServerStore holds what the server holds: its users with their
-// passwords (a wrong password is refused), the client's local DB (system info and configs), the
-// objects the clients add, the event-type table and the log. Recorders are connected through the
-// DeviceTable of the network. One peer is joined to each port; all answer from the same store.
+// on the bus: the peer managers behind its DB ports (DATABASE, which DB_ACCESS, DB_MAN, DATAMAN and
+// the configuration program's DataMan (DAT) alias, and MAN_LOG, COMMAND_MAN). A ServerStore holds
+// what the server holds: its users with their passwords (a wrong password is refused), the client's
+// local DB (system info and configs), the objects the clients add (units, configs, layouts,
+// schedules, event actions, users and groups), the layouts assigned to each user group, the
+// event-type table and the log. Recorders are connected through the DeviceTable of the network. One
+// peer is joined to each port; all answer from the same store. The configuration program logs in
+// (CONN), loads everything (GET ALL) and adds, updates and deletes objects; each other session it
+// has logged in hears of the change (UNIT_ADD, UNIT_UPDATE, UNIT_DELETE), and the sessions of a
+// user changed or deleted by someone else are logged out (LOGOUT).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Control;
@@ -32,6 +38,14 @@ namespace ClientPeers
         public EventTable m_EventTable = new EventTable();
         public List<Log> m_lstLog = new List<Log>();
         public DeviceTable m_Devices;
+        /// <summary>
+        /// The layouts assigned to each user group.
+        /// </summary>
+        public Dictionary<Guid, HashSet<Guid>> m_dicLayoutAssign = new Dictionary<Guid, HashSet<Guid>>();
+        /// <summary>
+        /// The failed log-ins of each user ID since its last log-in.
+        /// </summary>
+        public Dictionary<string, uint> m_dicLogInFail = new Dictionary<string, uint>();
 
         public ServerStore(DeviceTable devices)
         {
@@ -39,9 +53,35 @@ namespace ClientPeers
             m_EventTable.Init();
         }
 
+        /// <summary>
+        /// A new system: the management server, its top site, and the administrators' group with
+        /// its user.
+        /// </summary>
+        public static ServerStore NewSystem(string strAdminID, string strAdminPassword)
+        {
+            ServerStore store = new ServerStore(new DeviceTable());
+            store.m_dicObject[DEF_VALUE.DEFAULT_MGMT_UID] = new ManagementServer(DEF_VALUE.DEFAULT_MGMT_UID, Guid.Empty) { Name = "ManagementServer" };
+            store.m_dicObject[DEF_VALUE.DEFAULT_SITE_UID] = new Site(DEF_VALUE.DEFAULT_SITE_UID, DEF_VALUE.DEFAULT_MGMT_UID) { Name = "Site" };
+            UserGroup group = new UserGroup(DEF_VALUE.DEFAULT_USER_GROUP_UID, DEF_VALUE.DEFAULT_MGMT_UID) { Name = "Administrators" };
+            store.AddUser(strAdminID, strAdminPassword, new User(Guid.NewGuid(), group.Uuid) { Name = strAdminID, m_strPassword = strAdminPassword }, group);
+            return store;
+        }
+
+        /// <summary>
+        /// The user logs in with the ID and password; user and group are objects of the server too.
+        /// </summary>
         public void AddUser(string strID, string strPassword, User user, UserGroup group)
         {
+            RemoveUser(user.Uuid);
             m_dicUser[strID] = Tuple.Create(strPassword, user, group);
+            m_dicObject[group.Uuid] = group;
+            m_dicObject[user.Uuid] = user;
+        }
+
+        public void RemoveUser(Guid UserUuid)
+        {
+            foreach (string strID in m_dicUser.Where(kv => kv.Value.Item2.Uuid == UserUuid).Select(kv => kv.Key).ToList())
+                m_dicUser.Remove(strID);
         }
 
         /// <summary>
@@ -81,6 +121,10 @@ namespace ClientPeers
     public class ManagementServerPeer : BaseMan
     {
         readonly ServerStore m_Store;
+        /// <summary>
+        /// The configuration program's sessions: the user logged in through each joined port.
+        /// </summary>
+        readonly Dictionary<MAN_TYPE, User> m_dicSession = new Dictionary<MAN_TYPE, User>();
 
         public ManagementServerPeer(ServerStore store)
         {
@@ -88,9 +132,20 @@ namespace ClientPeers
             m_Store = store;
         }
 
+        /// <summary>
+        /// A port of the type of one joined before (its manager made anew) takes that one's place.
+        /// </summary>
+        public override int AcceptInput(IManInput Input)
+        {
+            DeleteInputSink(Input.ManType);
+            m_dicSession.Remove(Input.ManType);
+            return base.AcceptInput(Input);
+        }
+
         public override int Request(ref RequestObj ReqObj)
         {
-            BaseObj data = (ReqObj.m_lstData.Count > 0) ? ReqObj.m_lstData[0] : null;
+            // The configuration program logs out with no data list.
+            BaseObj data = (ReqObj.m_lstData != null && ReqObj.m_lstData.Count > 0) ? ReqObj.m_lstData[0] : null;
             lock (m_Store)
             {
                 switch (ReqObj.m_nCommand)
@@ -164,8 +219,101 @@ namespace ClientPeers
                     case REQ_TYPE.CONFIG_IMPORT:
                         m_Store.Import(((CfgImport)data).m_strFileName);
                         return Answer(ReqObj, RES_CODE.SUCCESS);
+                    case REQ_TYPE.CONN:
+                        return LogIn(ReqObj, (LogInInfo)data);
+                    case REQ_TYPE.DISCONN:
+                        m_dicSession.Remove(ReqObj.PeekLastManType());
+                        return Answer(ReqObj, RES_CODE.SUCCESS);
+                    case REQ_TYPE.GET:
+                    case REQ_TYPE.ADD:
+                    case REQ_TYPE.UPDATE:
+                    case REQ_TYPE.DELETE:
+                        if (!m_dicSession.ContainsKey(ReqObj.PeekLastManType()))
+                            return Answer(ReqObj, RES_CODE.UNAUTHORIZED);
+                        if (ReqObj.m_nCommand != REQ_TYPE.GET)
+                            return Change(ReqObj);
+                        if (ReqObj.m_nSubCommand != SUB_REQ_TYPE.ALL)
+                            return 0;
+                        ReqObj.m_lstData.AddRange(m_Store.m_lstConfig.Concat(m_Store.m_dicObject.Values).Select(obj => obj.Copy()));
+                        return Answer(ReqObj, RES_CODE.SUCCESS);
                 }
             }
+            return 0;
+        }
+
+        /// <summary>
+        /// The answer carries the failed log-ins of the ID; a log-in opens the session of the port
+        /// it came through, which then gets the user and the group (LOGIN).
+        /// </summary>
+        int LogIn(RequestObj ReqObj, LogInInfo info)
+        {
+            BaseConfig[] arrAccount = m_Store.CheckUser(info.m_strID, info.m_strPassword);
+            uint nFail;
+            m_Store.m_dicLogInFail.TryGetValue(info.m_strID, out nFail);
+            m_Store.m_dicLogInFail[info.m_strID] = info.m_nLogInFailCnt = (arrAccount == null) ? nFail + 1 : 0;
+            if (arrAccount == null)
+                return Answer(ReqObj, RES_CODE.RES_ILLEGAL_AUTHENTICATION);
+
+            MAN_TYPE nSession = ReqObj.PeekLastManType();
+            m_dicSession[nSession] = (User)arrAccount[0];
+            Answer(ReqObj, RES_CODE.SUCCESS);
+            EventObj EvtObj = new EventObj(EVENT_TYPE.LOGIN);
+            EvtObj.m_lstData.AddRange(arrAccount.Select(config => config.Copy()));
+            return OnEventEx(EvtObj, new List<MAN_TYPE> { nSession });
+        }
+
+        /// <summary>
+        /// Adds, updates or deletes the objects (a new user ID must be free; a LayoutTableInfo
+        /// assigns layouts to its user group or takes them away), answers, then tells the other
+        /// sessions and logs out those of a user someone else changed or deleted.
+        /// </summary>
+        int Change(RequestObj ReqObj)
+        {
+            MAN_TYPE nSender = ReqObj.PeekLastManType();
+            List<User> lstUser = ReqObj.m_lstData.OfType<User>().ToList();
+            if (ReqObj.m_nCommand == REQ_TYPE.ADD && lstUser.Any(user => m_Store.m_dicObject.Values.OfType<User>().Any(u => u.Name == user.Name)))
+                return Answer(ReqObj, RES_CODE.DUPLICATED_ID);
+
+            foreach (BaseObj obj in ReqObj.m_lstData)
+            {
+                LayoutTableInfo info = obj as LayoutTableInfo;
+                if (info != null)
+                {
+                    HashSet<Guid> setLayout;
+                    if (!m_Store.m_dicLayoutAssign.TryGetValue(info.Uuid, out setLayout))
+                        m_Store.m_dicLayoutAssign[info.Uuid] = setLayout = new HashSet<Guid>();
+                    foreach (LayoutTableInfo.LayoutAssignInfo assign in info.LayoutAssignList)
+                    {
+                        if (info.Operation == LayoutTableInfo.OPERATION.ADD)
+                            setLayout.Add(assign.NodeGuid);
+                        else
+                            setLayout.Remove(assign.NodeGuid);
+                    }
+                }
+                else if (ReqObj.m_nCommand == REQ_TYPE.DELETE)
+                {
+                    m_Store.m_dicObject.Remove(obj.Uuid);
+                    m_Store.RemoveUser(obj.Uuid);
+                }
+                else if (obj is User)
+                    m_Store.AddUser(obj.Name, ((User)obj).m_strPassword, ((User)obj).Copy(), (UserGroup)m_Store.m_dicObject[obj.ParentUuid]);
+                else
+                    m_Store.m_dicObject[obj.Uuid] = obj.Copy();
+            }
+            Answer(ReqObj, RES_CODE.SUCCESS);
+
+            EventObj EvtObj = new EventObj(ReqObj.m_nCommand == REQ_TYPE.ADD ? EVENT_TYPE.UNIT_ADD :
+                (ReqObj.m_nCommand == REQ_TYPE.UPDATE ? EVENT_TYPE.UNIT_UPDATE : EVENT_TYPE.UNIT_DELETE), SUB_EVENT_TYPE.NONE);
+            EvtObj.m_lstData.AddRange(ReqObj.m_lstData);
+            OnEventEx(EvtObj, m_dicSession.Keys.Where(nType => nType != nSender).ToList());
+
+            if (ReqObj.m_nCommand == REQ_TYPE.ADD)
+                return 0;
+            List<MAN_TYPE> lstLogOut = m_dicSession.Where(kv => kv.Key != nSender && lstUser.Any(u => u.Uuid == kv.Value.Uuid)).Select(kv => kv.Key).ToList();
+            EventObj LogOut = new EventObj(EVENT_TYPE.LOGOUT);
+            LogOut.m_lstData.Add(new Log { m_strUser = m_dicSession[nSender].Name });
+            OnEventEx(LogOut, lstLogOut);
+            lstLogOut.ForEach(nType => m_dicSession.Remove(nType));
             return 0;
         }
 

@@ -1,8 +1,10 @@
 // Stand-in for the product's DirectInput wrapper DxInput: the joystick device the PTZ panel
 // polls. It reads a Linux joystick device file (/dev/input/js*: 8-byte events of time, value,
 // type, number) on a thread; axes 0, 1, 2 are X, Y, Z scaled to -100..100, pressed buttons read
-// 0x80, as DirectInput gives them.
+// 0x80, as DirectInput gives them. The device file is the appSetting JOYSTICK_DEVICE, by default
+// /dev/input/js0.
 using System;
+using System.Configuration;
 using System.IO;
 using System.Threading;
 
@@ -53,19 +55,21 @@ namespace DxInput
         private volatile bool m_bLost;
         private JoystickState m_State = new JoystickState();
 
-        public Device(string strPath)
+        public Device()
         {
-            m_strPath = strPath;
+            m_strPath = ConfigurationManager.AppSettings["JOYSTICK_DEVICE"] ?? "/dev/input/js0";
         }
 
         /// <summary>
-        /// Opens the device file; a missing or unreadable device throws InputException.
+        /// Opens the device file (again, after it was lost); a missing or unreadable device throws
+        /// InputException.
         /// </summary>
         public void Acquire()
         {
+            Dispose();
             try
             {
-                m_Stream = new FileStream(m_strPath, FileMode.Open, FileAccess.Read);
+                m_Stream = new FileStream(m_strPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             }
             catch (Exception ex)
             {

@@ -1,14 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using CommonLib;
 using CommonLib.Channels;
+using CommonLib.Channels.Entities;
 using CommonLib.Control;
 using CustomControls;
+using NAudio.Wave;
 using Xunit;
 
 namespace CommonModuleLib.Tests
@@ -147,6 +154,159 @@ namespace CommonModuleLib.Tests
             Assert.Equal(new object[] { 2u, false, true }, new object[] { layouts.MonitorScreenID, lstScreen[0].bSelectedScreen, lstScreen[1].bSelectedScreen });
             layouts.ChangeMonitor("Left", lstScreen);
             Assert.Equal(1u, layouts.MonitorScreenID);
+        }
+
+        /// <summary>
+        /// 300 ms of a 440 Hz tone, 16-bit mono at the given rate.
+        /// </summary>
+        static string Tone(string strFile, int nRate)
+        {
+            using (WaveFileWriter writer = new WaveFileWriter(strFile, new WaveFormat(nRate, 16, 1)))
+                for (int i = 0; i < nRate * 3 / 10; i++)
+                    writer.WriteSample((float)(0.25 * Math.Sin(2 * Math.PI * 440 * i / nRate)));
+            return Path.GetFullPath(strFile);
+        }
+
+        /// <summary>
+        /// A WAV and an MP3 file each play to their end at their rate on the sound device (the
+        /// stand-in of stubs/WinMM, which records what it plays into WAVEOUT_FILE): the WAV's
+        /// samples as they are, the MP3 decoded (stubs/Msacm32) to the tone it holds.
+        /// </summary>
+        [Fact]
+        public void Sound_WavAndMp3PlayToTheDevice()
+        {
+            string strWav = Tone("tone.wav", 44100), strPlayed = Path.GetFullPath("played.raw");
+            File.Delete(strPlayed);
+            Environment.SetEnvironmentVariable("WAVEOUT_FILE", strPlayed);
+            SoundConverter sound = new SoundConverter();
+            foreach (string strFile in new[] { strWav, Path.GetFullPath("tone.mp3") })
+            {
+                Stopwatch watch = Stopwatch.StartNew();
+                sound.PlaySound(strFile);
+                MenuTests.Pump(() => sound.waveOut.PlaybackState == PlaybackState.Stopped);
+                Assert.InRange(watch.ElapsedMilliseconds, 280, 2000);
+            }
+            sound.StopWavOut();
+            Environment.SetEnvironmentVariable("WAVEOUT_FILE", null);
+            byte[] arrPlayed = File.ReadAllBytes(strPlayed), arrWav = File.ReadAllBytes(strWav).Skip(44).ToArray();
+            Assert.Equal(arrWav, arrPlayed.Take(arrWav.Length));
+            int nPeak = Enumerable.Range(0, (arrPlayed.Length - arrWav.Length) / 2).Max(i => Math.Abs((int)BitConverter.ToInt16(arrPlayed, arrWav.Length + 2 * i)));
+            Assert.InRange(nPeak, 6000, 11000);
+        }
+
+        /// <summary>
+        /// A WAV file for the talk to a camera: converted to 8 kHz (stubs/Msacm32), cut into
+        /// frames of 2048 bytes (the first 44 read as a header), each encoded to G.711
+        /// (stubs/DecoderLib) and handed on with the camera list; at the end the stop is called.
+        /// AudioCapture is internal and nothing in 003 creates it: the test makes it through
+        /// reflection with the arguments of its file constructor.
+        /// </summary>
+        [Fact]
+        public void Talk_WavFileEncodedAndHandedOnInFrames()
+        {
+            List<Camera> lstCamera = new List<Camera> { new Camera(Guid.NewGuid(), Guid.NewGuid()) };
+            List<byte[]> lstFrame = new List<byte[]>();
+            bool bStopped = false;
+            Del_TalkMediaData OnTalk = (lstCam, btFrame, nReq, nControl) => { if (lstCam == lstCamera && nReq == REQ_TYPE.REQ_SEND_DATA) lstFrame.Add(btFrame); };
+            TalkEntity talk = new TalkEntity(Guid.NewGuid()) { m_nCodec = CODEC_TYPE.CODEC_AUDIO_G711U, m_nSampleRate = 8000, m_nBitsPerSample = 16, m_nChannel = 1 };
+            object[] args = { OnTalk, (Del_StopSound)(() => bStopped = true), new List<string> { Tone("talk.wav", 16000) }, lstCamera, 0, talk };
+            using ((IDisposable)Activator.CreateInstance(typeof(SoundConverter).Assembly.GetType("CommonModuleLib.AudioCapture"), args))
+                MenuTests.Pump(() => bStopped);
+            Assert.Equal(new[] { 1024, 1024, 330 }, lstFrame.Select(f => f.Length));
+            Assert.True(lstFrame[0].Distinct().Count() > 10);
+        }
+
+        static void Stick(FileStream stick, int nAxis, short nValue)
+        {
+            byte[] arrEvent = new byte[8];
+            BitConverter.GetBytes(nValue).CopyTo(arrEvent, 4);
+            arrEvent[6] = 2;
+            arrEvent[7] = (byte)nAxis;
+            stick.Write(arrEvent, 0, 8);
+            stick.Flush();
+        }
+
+        /// <summary>
+        /// The PTZ panel's joystick (the DxInput stand-in reading a pipe in place of
+        /// /dev/input/js0, named by JOYSTICK_DEVICE in App.config): the stick pushed right moves
+        /// the ball right and pans right; released, it sends the stop.
+        /// </summary>
+        [Fact]
+        public void Joystick_StickMovesTheBallAndPans()
+        {
+            string strDevice = ConfigurationManager.AppSettings["JOYSTICK_DEVICE"];
+            File.Delete(strDevice);
+            Process.Start("mkfifo", strDevice).WaitForExit();
+            Task<FileStream> stick = Task.Run(() => new FileStream(strDevice, FileMode.Open, FileAccess.Write));
+            try
+            {
+                PTZPanel panel = Show(new PTZPanel());
+                List<Point> lstMove = new List<Point>();
+                panel.PtzMove += pt => lstMove.Add(pt);
+                panel.m_JoysticCtrl.Active_Joystic(true, PTZ_CAP_TYPE.PTZ);
+                MenuTests.Pump(() => stick.IsCompleted);
+                Stick(stick.Result, 0, 32767);
+                MenuTests.Pump(() => lstMove.Count > 0);
+                Stick(stick.Result, 0, 0);
+                MenuTests.Pump(() => lstMove.Contains(Point.Empty));
+                Assert.True(lstMove[0].X > 0 && lstMove[0].Y == 0, lstMove[0].ToString());
+                Assert.Equal(Point.Empty, lstMove.Last());
+            }
+            finally
+            {
+                m_Form.Close();
+                if (stick.IsCompleted)
+                    stick.Result.Dispose();
+                File.Delete(strDevice);
+            }
+        }
+
+        [DllImport("libX11.so.6")]
+        static extern IntPtr XOpenDisplay(IntPtr strName);
+        [DllImport("libX11.so.6")]
+        static extern byte XKeysymToKeycode(IntPtr pDisplay, IntPtr nKeysym);
+        [DllImport("libX11.so.6")]
+        static extern int XFlush(IntPtr pDisplay);
+        [DllImport("libXtst.so.6")]
+        static extern int XTestFakeKeyEvent(IntPtr pDisplay, uint nKeycode, bool bPress, IntPtr nDelay);
+
+        List<uint> m_lstPreset = new List<uint>();
+
+        public void OnPreset(PTZ_COMMAND nCommand, PTZ_ACTION nAction, uint nIndex)
+        {
+            if (nCommand == PTZ_COMMAND.COM_PRESET && nAction == PTZ_ACTION.Preset_Go)
+                m_lstPreset.Add(nIndex);
+        }
+
+        /// <summary>
+        /// The preset hot key, in the application's message filter: with Num Lock on, Ctrl held
+        /// down on keypad 1, 2 and Enter goes to preset 12. The keys are pressed on the X
+        /// server's keyboard (XTest); the User32 stand-in reads Ctrl's state back from it.
+        /// WinMsgHandler is internal and nothing in 003 creates it: the test makes it through
+        /// reflection.
+        /// </summary>
+        [Fact]
+        public void PresetHotKey_CtrlKeypadDigitsEnterGoesToThePreset()
+        {
+            Type type = typeof(PresetForm).Assembly.GetType("CommonModuleLib.WinMsgHandler");
+            IMessageFilter filter = (IMessageFilter)Activator.CreateInstance(type, new UserControl());
+            type.GetProperty("bActivate").SetValue(filter, true);
+            FieldInfo request = type.GetField("deleFunction_Request");
+            request.SetValue(filter, Delegate.CreateDelegate(request.FieldType, this, "OnPreset"));
+            Application.AddMessageFilter(filter);
+            Show(new TextBox()).Focus();
+            m_Form.Activate();
+            IntPtr pDisplay = XOpenDisplay(IntPtr.Zero);
+            // Keysyms: Num_Lock, Control_L, KP_1, KP_2, Return; negative is the release.
+            foreach (int nKey in new[] { 0xFF7F, -0xFF7F, 0xFFE3, 0xFFB1, -0xFFB1, 0xFFB2, -0xFFB2, 0xFF0D, -0xFF0D, -0xFFE3 })
+            {
+                XTestFakeKeyEvent(pDisplay, XKeysymToKeycode(pDisplay, (IntPtr)Math.Abs(nKey)), nKey > 0, IntPtr.Zero);
+                XFlush(pDisplay);
+                for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 100; )
+                    Application.DoEvents();
+            }
+            Application.RemoveMessageFilter(filter);
+            Assert.Equal(new uint[] { 12 }, m_lstPreset);
         }
     }
 }

@@ -71,6 +71,11 @@ namespace CommonModuleLib
 
         public PTZJoysticCtrl()
         {
+            // The first tick acquires the device; the timer starts at the idle polling rate.
+            m_DiDevice = new Device();
+            m_tmrGetJoyStatus = new Timer { Interval = STOP_INTERVER };
+            m_tmrGetJoyStatus.Tick += tmrGetJoyStatus_Tick;
+            m_tmrGetJoyStatus.Start();
         }
 
         public void Dispose()
@@ -391,11 +396,13 @@ namespace CommonModuleLib
         {
             if (bDown)
             {
-                StickBtnDown(nBtnIndex);
+                if (StickBtnDown != null)
+                    StickBtnDown(nBtnIndex);
             }
             else
             {
-                StickBtnUp(nBtnIndex);
+                if (StickBtnUp != null)
+                    StickBtnUp(nBtnIndex);
             }
         }
         #endregion

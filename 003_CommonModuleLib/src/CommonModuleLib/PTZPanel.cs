@@ -6,7 +6,7 @@ namespace CommonModuleLib
     /// <summary>
     /// The PTZ panel around the on-screen ball: while the ball is held off centre, PtzMove gets its
     /// offset from the centre (Y up) as the pan/tilt direction and speed; releasing it gives (0, 0),
-    /// the stop. A joystick control, when the host has one, moves the ball with the stick.
+    /// the stop. Its joystick control moves the ball with the stick, the same way.
     /// </summary>
     public class PTZPanel : UserControl
     {
@@ -21,7 +21,18 @@ namespace CommonModuleLib
         {
             Size = m_PtzBall.Size;
             Controls.Add(m_PtzBall);
+            m_JoysticCtrl = new PTZJoysticCtrl();
+            m_JoysticCtrl.SyncMove += m_PtzBall.Evt_JoysticCtrl_SyncMove;
+            m_JoysticCtrl.StickMove += Occur_MoveEvent;
+            m_JoysticCtrl.StickUP += Occur_UpEvent;
             m_PtzBall.SendParent(this);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                m_JoysticCtrl.Dispose();
+            base.Dispose(disposing);
         }
 
         public void Occur_DownEvent(object sender, Point ptBall)

@@ -844,9 +844,9 @@ namespace ConfigurationManager.Business
 						// One LAYOUT_ASSIGN update is sent for each user group that holds the
 						// layout's group. An empty group list sends nothing.
 						List<Guid> lstUserGroupGuid = m_Repository.GetUserGroupGuidListbyLayoutGroupUID(layout.ParentUuid, layout.Uuid);
-						LayoutTableInfo layoutTableInfo = new LayoutTableInfo();
 						for (int i = 0; i < lstUserGroupGuid.Count; i++)
 						{
+							LayoutTableInfo layoutTableInfo = new LayoutTableInfo();
 							layoutTableInfo.Operation = LayoutTableInfo.OPERATION.ADD;
 							layoutTableInfo.Uuid = lstUserGroupGuid[i];
 

@@ -175,7 +175,7 @@ namespace ConfigurationManager.Business
                 lock (m_lstChannel)
                 {
                     UnitNode node = new UnitNode(kv);
-                    UnitNode nodeParent = GetChannelNode(kv.Uuid);
+                    UnitNode nodeParent = GetChannelNode(kv.ParentUuid);
                     if (nodeParent != null)
                         nodeParent.m_lstChild.Add(node);
 
@@ -218,7 +218,7 @@ namespace ConfigurationManager.Business
                             }
 
                             ConfigNode node = new ConfigNode(conf);
-                            ConfigNode nodeParent = GetConfigNode(conf.Uuid);
+                            ConfigNode nodeParent = GetConfigNode(conf.ParentUuid);
                             if (nodeParent != null)
                                 nodeParent.m_lstChild.Add(node);
 
@@ -885,6 +885,9 @@ namespace ConfigurationManager.Business
             }
 
         }
+        /// <summary>
+        /// The units of a system: those at or below a site or a server component of that system.
+        /// </summary>
         public List<BaseUnit> GetUnitsBySystemUID(Guid systemguid)
         {
             List<BaseUnit> outBaseUnitList = null;
@@ -893,9 +896,21 @@ namespace ConfigurationManager.Business
                 // The list returned is a snapshot taken under the lock, so callers may iterate it
                 // while the store changes.
                 outBaseUnitList = m_lstChannel.Select(kv => kv.Value.m_Unit)
+                                                .Where(u => IsUnitOfSystem(u, systemguid))
                                                 .ToList();
             }
             return outBaseUnitList;
+        }
+
+        private bool IsUnitOfSystem(BaseUnit unit, Guid systemguid)
+        {
+            for (UnitNode node = GetChannelNode(unit.Uuid); node != null; node = GetChannelNode(node.m_Unit.ParentUuid))
+            {
+                if ((node.m_Unit is Site && ((Site)node.m_Unit).SystemGuid == systemguid)
+                    || (node.m_Unit is BaseComponent && ((BaseComponent)node.m_Unit).SystemUuid == systemguid))
+                    return true;
+            }
+            return false;
         }
 
         private UnitNode GetChannelNode(Guid guid)
@@ -2071,7 +2086,7 @@ namespace ConfigurationManager.Business
             string strNewName = "";
             List<BaseUnit> lstUnit = new List<BaseUnit>();
 
-            lock (m_lstConfig)
+            lock (m_lstChannel)
             {
                 if (childObj is Camera)
                 {

@@ -450,14 +450,14 @@ namespace ConfigurationManager.Business
 
         /// <summary>
         /// Only GET_STATUS replies are forwarded. Each status entry is copied into a
-        /// SCHEDULE_BACKUP_STATUS_RECV request for the caller.
+        /// GET/BACKUP_STATUS_START answer for the caller.
         /// </summary>
         public void CallBackFunc(SBRequest sbReq)
         {
             if (sbReq.m_nCmdType == SB_CMD_TYPE.GET_STATUS)
             {
-                RequestObj reqObj = new RequestObj(REQ_TYPE.SCHEDULE_BACKUP);
-                reqObj.m_nSubCommand = SUB_REQ_TYPE.SCHEDULE_BACKUP_STATUS_RECV;
+                RequestObj reqObj = new RequestObj(REQ_TYPE.GET);
+                reqObj.m_nSubCommand = SUB_REQ_TYPE.BACKUP_STATUS_START;
 
                 for (int i = 0; i < sbReq.m_SBStatusList.Count; i++)
                 {

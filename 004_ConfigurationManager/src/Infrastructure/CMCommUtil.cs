@@ -400,9 +400,7 @@ namespace ConfigurationManager.Infrastructure
                     break;
                 case LANGUAGE_TYPE.JP:
                     {
-                        // The reverse lookup expects a different string for JP, so this value does
-                        // not map back to JP.
-                        langCode = "ja";
+                        langCode = "ja-JP";
                     }
                     break;
                 case LANGUAGE_TYPE.KR:
@@ -412,9 +410,7 @@ namespace ConfigurationManager.Infrastructure
                     break;
                 case LANGUAGE_TYPE.NO:
                     {
-                        // This code is not the one the reverse lookup accepts for NO, so a round
-                        // trip through both methods does not give NO back.
-                        langCode = "no-nyn";
+                        langCode = "nn-NO";
                     }
                     break;
                 case LANGUAGE_TYPE.PL:
@@ -509,7 +505,7 @@ namespace ConfigurationManager.Infrastructure
                    curtureCode.Equals("el-GR") ? LANGUAGE_TYPE.GR :
                    curtureCode.Equals("hu-HU") ? LANGUAGE_TYPE.HU :
                    curtureCode.Equals("it-IT") ? LANGUAGE_TYPE.IT :
-                   curtureCode.Equals("jp-JP") ? LANGUAGE_TYPE.JP :
+                   curtureCode.Equals("ja-JP") ? LANGUAGE_TYPE.JP :
                    curtureCode.Equals("ko-KR") ? LANGUAGE_TYPE.KR :
                    curtureCode.Equals("nn-NO") ? LANGUAGE_TYPE.NO :
                    curtureCode.Equals("pl-PL") ? LANGUAGE_TYPE.PL :

@@ -92,8 +92,7 @@ namespace ConfigurationManager.Model
                     this.backup.m_nBackupListUID = (uint) value;
                 else
                     this.unit.Uuid = (Guid)value;
-                // Notifies "UID", not "UuID", so bindings on UuID are not refreshed.
-                RaisePropertyChanged("UID");
+                RaisePropertyChanged("UuID");
             }
         }
 

@@ -161,9 +161,7 @@ namespace ConfigurationManager.Model
             set
             {
                 ((Email)baseConfig).m_nSendInterval = value + 1;
-                // Raises SendInterval, not this property's own name, so a control bound to this
-                // index hears no change notice when it is set.
-                RaisePropertyChanged("SendInterval");
+                RaisePropertyChanged("EventDiscardDurationSelectedIdx");
             }
         }
 

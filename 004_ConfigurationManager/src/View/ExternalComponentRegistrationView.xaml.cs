@@ -80,6 +80,17 @@ namespace ConfigurationManager.View
 			this.ExternalDeviceConnectionInfoBaseView.ExternalDeviceConnectionInfoView.IPInputBoxHost.IsEnabled = false;
 		}
 
+		/// <summary>
+		/// The device, camera, input or output chosen in the tree is the one the page edits.
+		/// </summary>
+		private void Tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+		{
+			ExternalComponentRegistrationViewModel viewModel = DataContext as ExternalComponentRegistrationViewModel;
+			UnitModel unit = e.NewValue as UnitModel;
+			if (viewModel != null && unit != null)
+				viewModel.SelectedUnit = unit;
+		}
+
 		private void btnCloseAddDevice_Click(object sender, RoutedEventArgs e)
 		{
 			this.chkAddDevice.IsChecked = false;

@@ -97,17 +97,7 @@ namespace ConfigurationManager.View {
                          new Action<Message>(OnUpdateUnitList));
 
                 messenger.Messenger.DeRegister("UseDevicesName",
-                        new Action<Message>(x =>
-                        {
-                            editLayoutView.xScreen.SetParam(
-                                editLayoutView.xScreen.Params.nDisplayOSD,
-                                editLayoutView.xScreen.Params.nDateFormat, editLayoutView.xScreen.Params.nTimeFormat,
-                                (bool)x.Payload,
-                                editLayoutView.xScreen.Params.bKeepAspectRatio,
-                                editLayoutView.xScreen.Params.nEventSingleMode,
-                                editLayoutView.xScreen.Params.nLowProfileTileNum, editLayoutView.xScreen.Params.nFullDecTileNum, editLayoutView.xScreen.Params.nDeblockingTileNum,
-                                editLayoutView.xScreen.Params.nBufferingSec, false);
-                        }));
+                        new Action<Message>(OnUseDevicesName));
 
                 messenger.Messenger.DeRegister("OnLogoutResponse",
                  new Action<Message>(editLayoutView.OnLogoutResponse));
@@ -118,6 +108,21 @@ namespace ConfigurationManager.View {
                 messenger.Messenger.DeRegister("OnPTZControlEvent",
                  new Action<Message>(editLayoutView.OnPTZControlEvent));
             }
+        }
+
+        /// <summary>
+        /// The screen shows the second device names (or the first) as the system says.
+        /// </summary>
+        private void OnUseDevicesName(Message x)
+        {
+            editLayoutView.xScreen.SetParam(
+                editLayoutView.xScreen.Params.nDisplayOSD,
+                editLayoutView.xScreen.Params.nDateFormat, editLayoutView.xScreen.Params.nTimeFormat,
+                (bool)x.Payload,
+                editLayoutView.xScreen.Params.bKeepAspectRatio,
+                editLayoutView.xScreen.Params.nEventSingleMode,
+                editLayoutView.xScreen.Params.nLowProfileTileNum, editLayoutView.xScreen.Params.nFullDecTileNum, editLayoutView.xScreen.Params.nDeblockingTileNum,
+                editLayoutView.xScreen.Params.nBufferingSec, false);
         }
         #endregion
         #region event handlers
@@ -156,17 +161,7 @@ namespace ConfigurationManager.View {
                                 new Action<Message>(OnUpdateUnitList));
 
                         messenger.Messenger.Register<Message>("UseDevicesName",
-                              x =>
-                              {
-                                  editLayoutView.xScreen.SetParam(
-                                      editLayoutView.xScreen.Params.nDisplayOSD,
-                                      editLayoutView.xScreen.Params.nDateFormat, editLayoutView.xScreen.Params.nTimeFormat,
-                                      (bool)x.Payload,
-                                      editLayoutView.xScreen.Params.bKeepAspectRatio,
-                                      editLayoutView.xScreen.Params.nEventSingleMode,
-                                      editLayoutView.xScreen.Params.nLowProfileTileNum, editLayoutView.xScreen.Params.nFullDecTileNum, editLayoutView.xScreen.Params.nDeblockingTileNum,
-                                      editLayoutView.xScreen.Params.nBufferingSec, false);
-                              });
+                              new Action<Message>(OnUseDevicesName));
 
                         messenger.Messenger.Register<Message>("OnLogoutResponse",
                             new Action<Message>(editLayoutView.OnLogoutResponse));
@@ -241,6 +236,11 @@ namespace ConfigurationManager.View {
                     tmpLayout.m_nScreenMode = SCREEN_MODE.SCREEN_MODE_LAYOUT_ONLY;
                     editLayoutView.xScreen.SetLayout(tmpLayout, false);
                 }
+
+                // The chosen unit is the one the page and its editor work on.
+                LayoutManagementViewModel viewModel = DataContext as LayoutManagementViewModel;
+                if (viewModel != null)
+                    viewModel.SelectedUnit = ((EnhancedTreeView)sender).SelectedItem as UnitModel;
             }
         }
 

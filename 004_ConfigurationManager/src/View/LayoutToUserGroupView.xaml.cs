@@ -1,6 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
+using ConfigurationManager.Model;
+using ConfigurationManager.ViewModel;
 
 namespace ConfigurationManager.View
 {
@@ -11,9 +13,22 @@ namespace ConfigurationManager.View
     {
         public LayoutToUserGroupView()
         {
-            // Assignment of layouts to user groups is done by the AssignmentUserGroupView placed
-            // in the markup.
+            // The user groups and their layouts are shown by the AssignmentUserGroupView placed
+            // in the markup, beside the layouts to assign.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The layout chosen is the one Assign gives to the chosen user group.
+        /// </summary>
+        private void Layouts_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            LayoutToUserGroupViewModel viewModel = DataContext as LayoutToUserGroupViewModel;
+            UnitModel unit = e.NewValue as UnitModel;
+            if (viewModel == null || unit == null)
+                return;
+            viewModel.SelectedUnits.Clear();
+            viewModel.SelectedUnits.Add(unit);
         }
     }
 }

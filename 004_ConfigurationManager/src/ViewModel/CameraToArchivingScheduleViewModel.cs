@@ -47,7 +47,7 @@ namespace ConfigurationManager.ViewModel
             set
             {
                 this.mediaServerArchivingScheduleViewModel = value;
-                RaisePropertyChanged("AssignmentMediaServerViewModel");
+                RaisePropertyChanged("MediaServerArchivingScheduleViewModel");
             }
         }
 

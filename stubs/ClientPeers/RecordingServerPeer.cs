@@ -1,0 +1,55 @@
+// Stands in for the recording servers as the configuration program's media manager reaches them on
+// its MAN_MEDIA_SVR port (REQ_MS). Each server keeps its configuration as the recording-server XML
+// classes hold it (an ObjectList: its disks, record settings, cameras); a request reads it or
+// changes it and the answer carries the XML back in the request's MediaServerConfig. A server that
+// is not in the table does not answer.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CommonLib;
+using CommonLib.Control;
+using CommonLib.IManager;
+using XmlLib;
+
+namespace ClientPeers
+{
+    public class RecordingServerPeer : BaseMan
+    {
+        public Dictionary<Guid, ObjectList> m_dicServer = new Dictionary<Guid, ObjectList>();
+
+        public RecordingServerPeer()
+        {
+            m_nManType = MAN_TYPE.MAN_MEDIA_SVR;
+        }
+
+        /// <summary>
+        /// Answers the whole configuration (GET_MEDIASERVER) and the disk list, and changes one
+        /// disk (found by name); other requests go unanswered.
+        /// </summary>
+        public override int Request(ref RequestObj ReqObj)
+        {
+            MediaServerConfig config = (ReqObj.m_lstData.Count > 0) ? ReqObj.m_lstData[0] as MediaServerConfig : null;
+            ObjectList server;
+            lock (m_dicServer)
+            {
+                if (config == null || !m_dicServer.TryGetValue(config.Uuid, out server))
+                    return 0;
+                MediaServerConfig.CommandType nCommand = (MediaServerConfig.CommandType)config.m_nMsCommand;
+                MediaServerConfig.SUB_COMMAND nSubCommand = (MediaServerConfig.SUB_COMMAND)config.m_nMsSubCommand;
+                if (nCommand == MediaServerConfig.CommandType.MS_GET_INFO && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_GET_MEDIASERVER)
+                    config.m_strXmlData = XMLSerializeManager.SerializeString(server);
+                else if (nCommand == MediaServerConfig.CommandType.MS_GET_INFO && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_DISK_INFO)
+                    config.m_strXmlData = XMLSerializeManager.SerializeString(new DiskInfoList { DbParentGuid = server.DbGuid, DiskInfo = server.DiskInfo });
+                else if (nCommand == MediaServerConfig.CommandType.MS_UPDATE_DB && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_DISK_INFO)
+                {
+                    DiskInfo disk = XMLSerializeManager.DeserializeObject<DiskInfo>(config.m_strXmlData);
+                    server.DiskInfo = server.DiskInfo.Select(d => d.DiskName == disk.DiskName ? disk : d).ToArray();
+                }
+                else
+                    return 0;
+            }
+            ReqObj.m_nResCode = RES_CODE.SUCCESS;
+            return OnResponseEx(ReqObj);
+        }
+    }
+}

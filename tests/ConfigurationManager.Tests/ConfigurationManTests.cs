@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CommonLib;
+using CommonLib.Channels;
+using CommonLib.Control;
+using ConfigurationManager.Infrastructure;
+using Microsoft.Win32;
+using Xunit;
+
+// The back end, its stand-ins and the DataCenter are process-wide, so the tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ConfigurationManager.Tests
+{
+    public class ConfigurationManTests
+    {
+        static Recorder NewRecorder(Guid ParentUuid, RECORDER_TYPE nType = RECORDER_TYPE.RECORDER)
+        {
+            Recorder rec = new Recorder(Guid.NewGuid(), ParentUuid, nType) { Name = "NVR" };
+            rec.NetInfo.m_strMacAddress = "00:16:6c:12:34:56";
+            return rec;
+        }
+
+        [Fact]
+        public void LogInFillsTheStoreAndLogOutEnds()
+        {
+            using (BackEnd b = new BackEnd())
+            {
+                List<object> lstLogIn = b.Record("LogInRespone");
+                b.LogIn("wrong");
+                Assert.Equal(new object[] { (int)RES_CODE.RES_ILLEGAL_AUTHENTICATION, 0, 1 }, (object[])lstLogIn.Single());
+                Assert.Null(b.m_ConfigMan.GetLoginUser());
+
+                b.LogIn();
+                Assert.Equal("admin", b.m_ConfigMan.GetLoginUser().Name);
+                Assert.Equal(RES_CODE.SUCCESS, ((object[])lstLogIn.Last())[0]);
+                Assert.Contains(b.m_ConfigMan.GetUnitWithSubUnits(DEF_VALUE.DEFAULT_MGMT_UID), unit => unit.Uuid == DEF_VALUE.DEFAULT_SITE_UID);
+                Assert.True(b.m_ConfigMan.IsDuplicateUserID("admin2"));
+
+                // Another administrator changes this user: the server logs this session out.
+                List<object> lstForced = b.Record("OnForceLogoutResponse");
+                List<object> lstClose = b.Record("OnMainWindowCloseByLogoutResponse");
+                new OtherClient(b).Send(REQ_TYPE.UPDATE, b.m_ConfigMan.GetLoginUser());
+                b.Pump();
+                Assert.Equal("admin2", ((User)((EventObj)lstForced.Single()).m_lstData[0]).m_strUserName);
+                Assert.Single(lstClose);
+
+                // Logged in again, the user changes its own account and logs out.
+                List<object> lstLogOut = b.Record("OnLogoutResponse");
+                b.LogIn();
+                b.Send(REQ_TYPE.UPDATE, SUB_REQ_TYPE.USER, b.m_ConfigMan.GetLoginUser());
+                b.Pump();
+                Assert.Equal(RES_CODE.USER_INFO_CHANGED, lstLogOut.Single());
+            }
+        }
+
+        [Fact]
+        public void ConfigurationIsAddedUpdatedAndDeletedAfterTheChecks()
+        {
+            using (BackEnd b = new BackEnd())
+            {
+                b.LogIn();
+                Recorder rec = NewRecorder(DEF_VALUE.DEFAULT_SITE_UID);
+                Camera cam1 = new Camera(Guid.NewGuid(), rec.Uuid) { Name = "Camera1", m_strShortCut = "7" };
+                Camera cam2 = new Camera(Guid.NewGuid(), rec.Uuid) { Name = "Camera2" };
+                UserGroup group = new UserGroup(Guid.NewGuid(), DEF_VALUE.DEFAULT_MGMT_UID) { Name = "Guards" };
+                User user = new User(Guid.NewGuid(), group.Uuid) { Name = "guard", m_strPassword = "Gu4rd#Night" };
+                Layout layout = new Layout(Guid.NewGuid(), Guid.Empty) { Name = "Layout1" };
+                b.Send(REQ_TYPE.ADD, SUB_REQ_TYPE.NONE, new Site(Guid.NewGuid(), DEF_VALUE.DEFAULT_SITE_UID) { Name = "Floor1" }, layout,
+                    new EventActionTable(Guid.NewGuid(), Guid.Empty), new ScheduleInfo(Guid.NewGuid(), Guid.Empty));
+                b.Send(REQ_TYPE.ADD, SUB_REQ_TYPE.DEVICE, rec, cam1, cam2);
+                b.Send(REQ_TYPE.ADD, SUB_REQ_TYPE.RES_USER_GROUP, group);
+
+                // The user screen's checks: a free ID, a strong password, then the server's own.
+                Assert.False(b.m_ConfigMan.IsDuplicateUserID("guard"));
+                Assert.NotEqual(SecurityManager.PasswordStrength.OK, SecurityManager.CheckPasswordStrength("guard"));
+                Assert.Equal(SecurityManager.PasswordStrength.OK, SecurityManager.CheckPasswordStrength(user.m_strPassword));
+                b.Send(REQ_TYPE.ADD, SUB_REQ_TYPE.USER, user);
+                Assert.True(b.m_ConfigMan.IsDuplicateUserID("guard"));
+                User twin = new User(Guid.NewGuid(), group.Uuid) { Name = "guard" };
+                b.Send(REQ_TYPE.ADD, SUB_REQ_TYPE.USER, twin);
+                Assert.Null(b.m_ConfigMan.GetConfigWithUID(twin.Uuid));
+
+                // The device screens' checks, and the camera shortcut the back end checks itself.
+                Assert.True(CMCommUtil.IsValidIP("10.0.0.7") && CMCommUtil.IsValidMAC(rec.NetInfo.m_strMacAddress));
+                Assert.False(CMCommUtil.IsValidIP("10.0.0.300") || CMCommUtil.IsValidMAC("00:16:6c"));
+                List<object> lstResponse = b.Record("OnResponse");
+                cam2.m_strShortCut = "7";
+                b.Send(REQ_TYPE.UPDATE, SUB_REQ_TYPE.CAMERA, cam2);
+                Assert.Equal(RES_CODE.DUPLICATE_SHORTCUT, ((RequestObj)lstResponse.Single()).m_nResCode);
+                Assert.Equal("", ((Camera)b.m_Store.m_dicObject[cam2.Uuid]).m_strShortCut);
+
+                layout.Name = "Entrance";
+                b.Send(REQ_TYPE.UPDATE, SUB_REQ_TYPE.NONE, layout);
+                Assert.Equal("Entrance", b.m_ConfigMan.GetConfigWithUID(layout.Uuid).Name);
+                b.Send(REQ_TYPE.DELETE, SUB_REQ_TYPE.DEVICE, rec);
+                Assert.Null(b.m_ConfigMan.GetUnitWithUID(cam1.Uuid));
+                Assert.False(b.m_Store.m_dicObject.ContainsKey(rec.Uuid));
+            }
+        }
+
+        [Fact]
+        public void ServerPushesKeepTheStoreInStep()
+        {
+            using (BackEnd b = new BackEnd())
+            {
+                b.LogIn();
+                OtherClient other = new OtherClient(b);
+                Recorder rec = NewRecorder(DEF_VALUE.DEFAULT_SITE_UID);
+                other.Send(REQ_TYPE.ADD, rec);
+                b.Pump();
+                Assert.Equal("NVR", b.m_ConfigMan.GetUnitWithUID(rec.Uuid).Name);
+
+                rec.Name = "NVR-B";
+                other.Send(REQ_TYPE.UPDATE, rec);
+                b.Pump();
+                Assert.Equal("NVR-B", b.m_ConfigMan.GetUnitWithUID(rec.Uuid).Name);
+
+                other.Send(REQ_TYPE.DELETE, rec);
+                b.Pump();
+                Assert.Null(b.m_ConfigMan.GetUnitWithUID(rec.Uuid));
+            }
+        }
+
+        [Fact]
+        public void ScheduledBackupListsOptionsAndStatus()
+        {
+            using (BackEnd b = new BackEnd())
+            {
+                List<object> lstList = b.Record("GetBackupScheduleList");
+                List<object> lstStatus = b.Record("GetBackupStatus");
+                b.Send(REQ_TYPE.CONFIGURATION, SUB_REQ_TYPE.BACKUP_OPTION);
+                b.Send(REQ_TYPE.GET, SUB_REQ_TYPE.BACKUP);
+                SBBackupList job = new SBBackupList { m_strBackupListName = "Night", m_bUse = true };
+                job.m_lstSBAssignTable.Add(new SBBackupList.SBAssignTable { m_nDeviceUID = Guid.NewGuid(), m_strMACAddress = "00:16:6c:12:34:56", m_lstCHUID = { Guid.NewGuid() } });
+                b.Send(REQ_TYPE.ADD, SUB_REQ_TYPE.BACKUP, job);
+
+                // The list is read back from the XML file; the options go to theirs and make the
+                // scheduler run the list.
+                b.Send(REQ_TYPE.GET, SUB_REQ_TYPE.BACKUP);
+                Assert.Equal("Night", ((List<SBBackupList>)lstList.Last()).Single().m_strBackupListName);
+                b.Send(REQ_TYPE.UPDATE, SUB_REQ_TYPE.BACKUP_OPTION, new SBOption());
+
+                b.Send(REQ_TYPE.GET, SUB_REQ_TYPE.BACKUP_STATUS_START, new SystemInfo { m_bViewCamName2 = true });
+                b.PumpUntil(lstStatus);
+                SBStatusList row = (SBStatusList)((List<BaseObj>)lstStatus.Single()).Single();
+                Assert.Equal(new[] { "Night", "00:16:6c:12:34:56", "Scheduled" }, new[] { row.m_strListName, row.m_strCameraName, row.m_strStatus });
+            }
+        }
+
+        [Fact]
+        public void LocalStoreQueriesAndDefaultNames()
+        {
+            Recorder rec = NewRecorder(DEF_VALUE.DEFAULT_SITE_UID);
+            using (BackEnd b = new BackEnd(rec, new Camera(Guid.NewGuid(), rec.Uuid) { Name = "Camera12" },
+                new Camera(Guid.NewGuid(), rec.Uuid) { Name = "Camera3" }, new Layout(Guid.NewGuid(), Guid.Empty) { Name = "Layout4" }))
+            {
+                b.LogIn();
+                Assert.Equal("Camera13", b.m_ConfigMan.GetChildNewName(rec, new Camera(Guid.NewGuid(), rec.Uuid)));
+                Assert.Equal("Layout5", b.m_ConfigMan.GetNewName(new Layout(Guid.NewGuid(), Guid.Empty)));
+                Assert.Equal(3, b.m_ConfigMan.GetUnitWithSubUnits(rec.Uuid).Count);
+                Assert.True(b.m_ConfigMan.IsDuplicatedDevice(NewRecorder(DEF_VALUE.DEFAULT_SITE_UID)));
+
+                List<object> lstUnits = b.Record("GetUnitList");
+                b.Send(REQ_TYPE.GET, SUB_REQ_TYPE.SEARCH_UNIT);
+                Assert.Contains((List<BaseObj>)lstUnits.Single(), obj => obj.Uuid == rec.Uuid);
+            }
+        }
+
+        [Fact]
+        public void DeletingAFederationSiteDeletesOnlyItsUnits()
+        {
+            FederationSiteInfo fed = new FederationSiteInfo(Guid.NewGuid(), DEF_VALUE.DEFAULT_MGMT_UID);
+            Site site = new Site(Guid.NewGuid(), DEF_VALUE.DEFAULT_MGMT_UID) { SystemGuid = fed.Uuid };
+            Recorder fedRec = NewRecorder(site.Uuid);
+            Recorder localRec = NewRecorder(DEF_VALUE.DEFAULT_SITE_UID);
+            using (BackEnd b = new BackEnd(fed, site, fedRec, localRec))
+            {
+                b.LogIn();
+                b.Send(REQ_TYPE.DELETE, SUB_REQ_TYPE.FEDERATION_UNIT, fed);
+                Assert.Null(b.m_ConfigMan.GetUnitWithUID(fedRec.Uuid));
+                Assert.NotNull(b.m_ConfigMan.GetUnitWithUID(localRec.Uuid));
+            }
+        }
+
+        [Fact]
+        public void RecordingServerConfigurationThroughReqMs()
+        {
+            Recorder rs = NewRecorder(DEF_VALUE.DEFAULT_SITE_UID, RECORDER_TYPE.XNS_MEDIASERVER);
+            rs.Status = ENTITY_STATUS.ONLINE;
+            string strRs = rs.Uuid.ToString();
+            using (BackEnd b = new BackEnd(rs))
+            {
+                b.m_RecordingServers.m_dicServer[rs.Uuid] = new ObjectList { DbGuid = strRs,
+                    DiskInfo = new[] { new DiskInfo { DbParentGuid = strRs, DiskName = "D1" }, new DiskInfo { DbParentGuid = strRs, DiskName = "D2" } } };
+                // The online recording server's configuration is fetched after GET ALL.
+                b.LogIn();
+                b.Pump();
+                Assert.Equal(2, b.m_ConfigMan.GetMSObjectList(rs.Uuid).Single().DiskInfo.Length);
+
+                List<object> lstDisk = b.Record("GetMediaServerDiskInfo");
+                b.Send(REQ_TYPE.GET, SUB_REQ_TYPE.MEDIASERVER_DISK_INFO, rs);
+                Assert.Equal(new[] { "D1", "D2" }, ((DiskInfoList)lstDisk.Single()).DiskInfo.Select(disk => disk.DiskName));
+
+                b.m_ConfigMan.RequestCall(REQ_TYPE.UPDATE, SUB_REQ_TYPE.MEDIASERVER_DISK_INFO, (object)new DiskInfo { DbParentGuid = strRs, DiskName = "D2", DiskStatus = 2 });
+                b.Pump();
+                Assert.Equal(2u, b.m_RecordingServers.m_dicServer[rs.Uuid].DiskInfo[1].DiskStatus);
+                Assert.Equal(2u, b.m_ConfigMan.GetMSObjectList(rs.Uuid).Single().DiskInfo[1].DiskStatus);
+            }
+        }
+
+        [Fact]
+        public void LayoutIsAssignedToEachUserGroupOfItsGroup()
+        {
+            UserGroup[] arrGroup = Enumerable.Range(0, 3).Select(i => new UserGroup(Guid.NewGuid(), DEF_VALUE.DEFAULT_MGMT_UID)).ToArray();
+            Layout layoutGroup = new Layout(Guid.NewGuid(), Guid.Empty);
+            Layout layout = new Layout(Guid.NewGuid(), layoutGroup.Uuid);
+            using (BackEnd b = new BackEnd(arrGroup.Concat(new BaseObj[] { layoutGroup, layout }).ToArray()))
+            {
+                b.LogIn();
+                // The first two groups have the layout group (as the system manager keeps it).
+                foreach (UserGroup group in arrGroup)
+                {
+                    LayoutTable table = new LayoutTable(group.Uuid, Guid.Empty);
+                    if (group != arrGroup[2])
+                        table.AddNode(layoutGroup.Uuid, Guid.Empty, SCREEN_MODE.USER_AREA);
+                    DataCenter.GetInstance().AddLayoutList(group.Uuid, table);
+                }
+
+                List<object> lstAnswer = b.Record("UpdateUnitList");
+                b.Send(REQ_TYPE.LAYOUT_USERGROUP_ASSIGN, SUB_REQ_TYPE.NONE, layout);
+                List<LayoutTableInfo> lstInfo = lstAnswer.Select(answer => (LayoutTableInfo)((List<BaseObj>)answer).Single()).ToList();
+                Assert.Equal(arrGroup.Take(2).Select(group => group.Uuid), lstInfo.Select(info => info.Uuid));
+                Assert.All(lstInfo, info => Assert.Equal(layout.Uuid, info.LayoutAssignList.Single().NodeGuid));
+                Assert.Equal(new[] { layout.Uuid }, b.m_Store.m_dicLayoutAssign[arrGroup[1].Uuid]);
+                Assert.False(b.m_Store.m_dicLayoutAssign.ContainsKey(arrGroup[2].Uuid));
+            }
+        }
+
+        [Fact]
+        public void VendorSupportIsReadFromTheRegistry()
+        {
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Quavilor\Velnelor\TSM-2100\XNS\Vendor\Acme").Close();
+            using (BackEnd b = new BackEnd())
+            {
+                Assert.True(b.m_ConfigMan.GetSupportVendor("Acme"));
+                Assert.False(b.m_ConfigMan.GetSupportVendor("Other"));
+            }
+        }
+
+        [Fact]
+        public void LegacyNvrDevicesAreMigrated()
+        {
+            string strFile = Path.GetTempFileName();
+            File.WriteAllText(strFile, "Acme\tNVR\tNVR-16\tLobby NVR\t1\t00:16:6c:12:34:56\t10.0.0.7\t554\t80\tadmin\tpw\tddns1\n");
+            using (MigrateDB db = new MigrateDB(strFile, (int)NvrType.NVR_TYPE_NIV20))
+            {
+                Recorder rec = db.LoadDeviceList().Single();
+                Assert.Equal(new[] { "Lobby NVR", "00:16:6c:12:34:56", "10.0.0.7", "pw" },
+                    new[] { rec.Name, rec.NetInfo.m_strMacAddress, rec.NetInfo.m_lstAddress[ADDRESS_TYPE.ADDRESS_TYPE_IPV4], rec.NetInfo.m_strPassword });
+                Assert.Equal(554, (int)rec.NetInfo.m_lstPort[ADDRESS_TYPE.ADDRESS_TYPE_IPV4]);
+            }
+            File.Delete(strFile);
+        }
+    }
+}
