@@ -2,7 +2,7 @@
 // polls. It reads a Linux joystick device file (/dev/input/js*: 8-byte events of time, value,
 // type, number) on a thread; axes 0, 1, 2 are X, Y, Z scaled to -100..100, pressed buttons read
 // 0x80, as DirectInput gives them. The device file is the appSetting JOYSTICK_DEVICE, by default
-// /dev/input/js0.
+// /dev/input/js0; a plain file of such events may stand for it.
 using System;
 using System.Configuration;
 using System.IO;
@@ -108,10 +108,18 @@ namespace DxInput
         {
             FileStream stream = m_Stream;
             byte[] btEvent = new byte[8];
+            int nRead;
             try
             {
-                while (stream.Read(btEvent, 0, 8) == 8)
+                while ((nRead = stream.Read(btEvent, 0, 8)) == 8 || (nRead == 0 && stream.CanSeek))
                 {
+                    // A plain file stands for a device with nothing more to report yet: events
+                    // appended to it are read as they come.
+                    if (nRead == 0)
+                    {
+                        Thread.Sleep(10);
+                        continue;
+                    }
                     int nValue = BitConverter.ToInt16(btEvent, 4), nType = btEvent[6] & 0x7F, nNumber = btEvent[7];
                     lock (m_State)
                     {

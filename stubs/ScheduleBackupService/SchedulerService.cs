@@ -34,6 +34,8 @@ namespace ScheduleBackupService
         public SchedulerService(int nPort = 19372)
         {
             m_Listener = new TcpListener(IPAddress.Loopback, nPort);
+            // A service started again takes the port while the last one's links still close.
+            m_Listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
         }
 
         public void Start()

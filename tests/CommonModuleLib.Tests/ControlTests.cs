@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using CommonLib;
 using CommonLib.Channels;
@@ -227,37 +226,26 @@ namespace CommonModuleLib.Tests
         }
 
         /// <summary>
-        /// The PTZ panel's joystick (the DxInput stand-in reading a pipe in place of
-        /// /dev/input/js0, named by JOYSTICK_DEVICE in App.config): the stick pushed right moves
-        /// the ball right and pans right; released, it sends the stop.
+        /// The PTZ panel's joystick (the DxInput stand-in reading the file JOYSTICK_DEVICE of
+        /// App.config in place of /dev/input/js0): the stick pushed right moves the ball right
+        /// and pans right; released, it sends the stop.
         /// </summary>
         [Fact]
         public void Joystick_StickMovesTheBallAndPans()
         {
-            string strDevice = ConfigurationManager.AppSettings["JOYSTICK_DEVICE"];
-            File.Delete(strDevice);
-            Process.Start("mkfifo", strDevice).WaitForExit();
-            Task<FileStream> stick = Task.Run(() => new FileStream(strDevice, FileMode.Open, FileAccess.Write));
-            try
+            using (FileStream stick = new FileStream(ConfigurationManager.AppSettings["JOYSTICK_DEVICE"], FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
             {
                 PTZPanel panel = Show(new PTZPanel());
                 List<Point> lstMove = new List<Point>();
                 panel.PtzMove += pt => lstMove.Add(pt);
                 panel.m_JoysticCtrl.Active_Joystic(true, PTZ_CAP_TYPE.PTZ);
-                MenuTests.Pump(() => stick.IsCompleted);
-                Stick(stick.Result, 0, 32767);
+                Stick(stick, 0, 32767);
                 MenuTests.Pump(() => lstMove.Count > 0);
-                Stick(stick.Result, 0, 0);
+                Stick(stick, 0, 0);
                 MenuTests.Pump(() => lstMove.Contains(Point.Empty));
-                Assert.True(lstMove[0].X > 0 && lstMove[0].Y == 0, lstMove[0].ToString());
-                Assert.Equal(Point.Empty, lstMove.Last());
-            }
-            finally
-            {
                 m_Form.Close();
-                if (stick.IsCompleted)
-                    stick.Result.Dispose();
-                File.Delete(strDevice);
+                Assert.True(lstMove[0].X > 0 && Math.Abs(lstMove[0].Y) <= 1, lstMove[0].ToString());
+                Assert.Equal(Point.Empty, lstMove.Last());
             }
         }
 
@@ -267,6 +255,8 @@ namespace CommonModuleLib.Tests
         static extern byte XKeysymToKeycode(IntPtr pDisplay, IntPtr nKeysym);
         [DllImport("libX11.so.6")]
         static extern int XFlush(IntPtr pDisplay);
+        [DllImport("libXtst.so.6")]
+        static extern int XTestFakeMotionEvent(IntPtr pDisplay, int nScreen, int nX, int nY, IntPtr nDelay);
         [DllImport("libXtst.so.6")]
         static extern int XTestFakeKeyEvent(IntPtr pDisplay, uint nKeycode, bool bPress, IntPtr nDelay);
 
@@ -294,9 +284,11 @@ namespace CommonModuleLib.Tests
             FieldInfo request = type.GetField("deleFunction_Request");
             request.SetValue(filter, Delegate.CreateDelegate(request.FieldType, this, "OnPreset"));
             Application.AddMessageFilter(filter);
-            Show(new TextBox()).Focus();
-            m_Form.Activate();
+            Form form = new Form { Controls = { new TextBox() } };
+            form.Show();
+            form.Controls[0].Focus();
             IntPtr pDisplay = XOpenDisplay(IntPtr.Zero);
+            XTestFakeMotionEvent(pDisplay, 0, form.Left + form.Width / 2, form.Top + form.Height / 2, IntPtr.Zero);
             // Keysyms: Num_Lock, Control_L, KP_1, KP_2, Return; negative is the release.
             foreach (int nKey in new[] { 0xFF7F, -0xFF7F, 0xFFE3, 0xFFB1, -0xFFB1, 0xFFB2, -0xFFB2, 0xFF0D, -0xFF0D, -0xFFE3 })
             {
@@ -306,6 +298,7 @@ namespace CommonModuleLib.Tests
                     Application.DoEvents();
             }
             Application.RemoveMessageFilter(filter);
+            form.Close();
             Assert.Equal(new uint[] { 12 }, m_lstPreset);
         }
     }

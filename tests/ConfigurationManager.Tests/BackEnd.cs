@@ -41,7 +41,15 @@ namespace ConfigurationManager.Tests
             m_Scheduler.Start();
             DataMan.s_Server = new ManagementServerPeer(m_Store);
             MediaMan.s_Server = m_RecordingServers;
-            m_ConfigMan = new ConfigurationMan(m_Messenger);
+            try
+            {
+                m_ConfigMan = new ConfigurationMan(m_Messenger);
+            }
+            catch
+            {
+                m_Scheduler.Stop();
+                throw;
+            }
         }
 
         /// <summary>
@@ -54,10 +62,18 @@ namespace ConfigurationManager.Tests
             return lstPayload;
         }
 
+        /// <summary>
+        /// Runs what is queued on the dispatcher. Mono's frame ends only when one more item wakes it.
+        /// </summary>
         public void Pump()
         {
+            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
             DispatcherFrame frame = new DispatcherFrame();
-            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+            dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+            {
+                frame.Continue = false;
+                dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => { }));
+            }));
             Dispatcher.PushFrame(frame);
         }
 

@@ -1145,7 +1145,7 @@ namespace ConfigurationManager.Business
 							if (pCurrentLoginUser.Uuid == m_LoginUser.Uuid)
 							{
 								RequestCall(REQ_TYPE.DISCONN, SUB_REQ_TYPE.NONE, (IEnumerable<BaseObj>)null);
-								m_mainThreadDispatcher.BeginInvoke((Action)(() =>
+								m_mainThreadDispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
 								{
 									this.m_Messenger.OnLogoutResponse(RES_CODE.USER_INFO_CHANGED);
 									this.m_Messenger.OnMainWindowCloseByLogoutResponse(RES_CODE.USER_INFO_CHANGED);
@@ -1543,8 +1543,9 @@ namespace ConfigurationManager.Business
 			// Server replies arrive on a service thread. They are queued onto the dispatcher
 			// captured at construction, so Response always runs on that thread and may touch
 			// UI-bound state. BeginInvoke does not wait, so the return value says nothing about
-			// how the reply was handled.
-			m_mainThreadDispatcher.BeginInvoke((Action)(() =>
+			// how the reply was handled. The calls name the priority (Normal, the default): that
+			// overload is the one Mono's WindowsBase implements.
+			m_mainThreadDispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
 			{
 				Response(ResObj);
 
@@ -1576,7 +1577,7 @@ namespace ConfigurationManager.Business
 					break;
 				case EVENT_TYPE.LOGOUT:
 					{
-						m_mainThreadDispatcher.BeginInvoke((Action) (() =>
+						m_mainThreadDispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
 						{
                             // An exceeded user license and other forced logouts both close the
                             // main window. Only the payload passed to the UI differs.
@@ -1918,7 +1919,7 @@ namespace ConfigurationManager.Business
 					{
 						if (EvtObj.m_nSubCommand == SUB_EVENT_TYPE.UNAUTHORIZED)
 						{
-							m_mainThreadDispatcher.BeginInvoke((Action)(() =>
+							m_mainThreadDispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
 							{
                                 // An unauthorized event during a software upgrade is shown as an
                                 // upgrade cancellation. The window is still closed with
@@ -1967,7 +1968,7 @@ namespace ConfigurationManager.Business
 		{
 			// Events are marshalled the same way as replies. Event always runs on the constructing
 			// thread, in the order the events were posted.
-			m_mainThreadDispatcher.BeginInvoke((Action)(() =>
+			m_mainThreadDispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
 			{
 				this.Event(EvtObj);
 
