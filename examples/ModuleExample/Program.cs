@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using CommonLib;
 using CommonLib.Channels;
+using CommonLib.Channels.Entities;
 using CommonLib.IManager;
 using CommonLib.Json;
 using CommonModuleLib;
@@ -24,6 +26,8 @@ namespace ModuleExample
     ///   device | alarm | aux | pos | bit | layout | favorite | panes   (the menu with that panel)
     ///   search | ptz | preset | access | lists                         (the control on its own)
     ///   sound FILE | talk FILE                                         (plays, or encodes, the file)
+    /// AudioCapture (talk) and WinMsgHandler (the preset hot key) are internal to 003 and nothing
+    /// there creates them: they are made through reflection.
     ///   followed by [seconds]
     /// </summary>
     static class Program
@@ -82,12 +86,20 @@ namespace ModuleExample
                     ptz.PtzMove += pt => Console.WriteLine("ptz move {0}", pt);
                     PTZSpeedTrack speed = new PTZSpeedTrack { Location = new Point(200, 10) };
                     speed.OnChangedValue += n => Console.WriteLine("ptz speed {0}", n);
+                    ptz.m_JoysticCtrl.Active_Joystic(true, PTZ_CAP_TYPE.PTZ);
+                    ptz.m_JoysticCtrl.StickBtnDown += n => Console.WriteLine("stick button {0}", n);
                     ZoomSpeedSlide zoom = new ZoomSpeedSlide { Location = new Point(10, 200) };
                     zoom.ValueChanged += (s, f) => Console.WriteLine("zoom speed {0}", f);
                     form.Controls.AddRange(new Control[] { ptz, speed, zoom });
                     break;
                 case "preset":
                     form.Shown += (s, e) => new PresetForm().Show(form);
+                    Type hotKey = typeof(PresetForm).Assembly.GetType("CommonModuleLib.WinMsgHandler");
+                    IMessageFilter filter = (IMessageFilter)Activator.CreateInstance(hotKey, new UserControl());
+                    hotKey.GetProperty("bActivate").SetValue(filter, true);
+                    FieldInfo request = hotKey.GetField("deleFunction_Request");
+                    request.SetValue(filter, Delegate.CreateDelegate(request.FieldType, typeof(Program).GetMethod("PrintPreset", BindingFlags.Static | BindingFlags.NonPublic)));
+                    Application.AddMessageFilter(filter);
                     break;
                 case "access":
                     form.Controls.Add(new TSEventDetailControl { Dock = DockStyle.Fill });
@@ -99,8 +111,23 @@ namespace ModuleExample
                 case "sound":
                     new SoundConverter().PlaySound(strFile);
                     break;
+                case "talk":
+                    Del_TalkMediaData OnTalk = (lstCam, btFrame, nReq, nControl) => Console.WriteLine("talk {0} to {1} camera(s): {2} bytes", nReq, lstCam.Count, btFrame.Length);
+                    TalkEntity talk = new TalkEntity(Guid.NewGuid()) { m_nCodec = CODEC_TYPE.CODEC_AUDIO_G711U, m_nSampleRate = 8000, m_nBitsPerSample = 16, m_nChannel = 1 };
+                    object[] args = { OnTalk, (Del_StopSound)(() => Console.WriteLine("talk stopped")), new List<string> { strFile }, new List<Camera> { new Camera(Guid.NewGuid(), Guid.Empty) }, 0, talk };
+                    IDisposable capture = (IDisposable)Activator.CreateInstance(typeof(SoundConverter).Assembly.GetType("CommonModuleLib.AudioCapture"), args);
+                    form.FormClosed += (s, e) => capture.Dispose();
+                    break;
             }
             return null;
+        }
+
+        /// <summary>
+        /// What the preset hot key asks the PTZ camera for.
+        /// </summary>
+        static void PrintPreset(PTZ_COMMAND nCommand, PTZ_ACTION nAction, uint nIndex)
+        {
+            Console.WriteLine("preset {0} {1} {2}", nCommand, nAction, nIndex);
         }
     }
 

@@ -123,7 +123,10 @@ uint32_t acmStreamReset(ACMSTREAM* has, uint32_t fdwReset)
 	return MMSYSERR_NOERROR;
 }
 
-/* The most bytes the other side can take: PCM by the rates; MP3 by its bit rate, with room for a frame. */
+/*
+ * The most bytes the other side can take: PCM by the rates; MP3 by its bit rate, with room for a
+ * frame.
+ */
 uint32_t acmStreamSize(ACMSTREAM* has, uint32_t cbInput, uint32_t* pdwOutputBytes, uint32_t fdwSize)
 {
 	const WAVEFORMATEX* pIn = (fdwSize & ACM_STREAMSIZEF_DESTINATION) ? &has->dst : &has->src;
@@ -155,7 +158,10 @@ static int ReadSample(const WAVEFORMATEX* pwfx, const uint8_t* pFrame, int nChan
 	return pwfx->wBitsPerSample == 8 ? (p[0] - 128) << 8 : (int16_t)(p[0] | (p[1] << 8));
 }
 
-/* PCM to PCM: each output frame takes the input frame at its time (rates in 32.32 fixed point); mono from stereo is the mean of the two. */
+/*
+ * PCM to PCM: each output frame takes the input frame at its time (rates in 32.32 fixed point);
+ * mono from stereo is the mean of the two.
+ */
 static void ConvertPcm(ACMSTREAM* has, ACMSTREAMHEADER* pash)
 {
 	const WAVEFORMATEX* pSrc = &has->src;
@@ -188,7 +194,10 @@ static void ConvertPcm(ACMSTREAM* has, ACMSTREAMHEADER* pash)
 	pash->cbDstLengthUsed = nOutFrames * pDst->nBlockAlign;
 }
 
-/* MP3: the input is fed to the decoder whole; what it decodes, up to the destination's size, is the output. */
+/*
+ * MP3: the input is fed to the decoder whole; what it decodes, up to the destination's size, is
+ * the output.
+ */
 static uint32_t ConvertMp3(ACMSTREAM* has, ACMSTREAMHEADER* pash)
 {
 	size_t nDone = 0, nTotal = 0;

@@ -70,6 +70,7 @@ typedef struct
 	uint32_t nCallback;
 	void* pCallback;
 	uintptr_t dwInstance;
+	void* pDomain;
 	WAVEHDR* pHead;
 	uint32_t nHeadPlayed;
 	uint32_t nPosition;
@@ -82,20 +83,22 @@ typedef struct
 	pthread_t thread;
 } WAVEOUT;
 
-/* Posts a message to a Windows Forms window: System.Windows.Forms.XplatUI.PostMessage, called through Mono's embedding API. */
-static void PostToWindow(void* hWnd, uint32_t uMsg, void* wParam, void* lParam)
+/*
+ * Posts a message to a Windows Forms window: System.Windows.Forms.XplatUI.PostMessage, called
+ * through Mono's embedding API in the application domain of the device's opener.
+ */
+static void PostToWindow(void* pDomain, void* hWnd, uint32_t uMsg, void* wParam, void* lParam)
 {
-	void* (*get_root_domain)(void) = dlsym(RTLD_DEFAULT, "mono_get_root_domain");
 	void* (*thread_attach)(void*) = dlsym(RTLD_DEFAULT, "mono_thread_attach");
 	void* (*image_loaded)(const char*) = dlsym(RTLD_DEFAULT, "mono_image_loaded");
 	void* (*class_from_name)(void*, const char*, const char*) = dlsym(RTLD_DEFAULT, "mono_class_from_name");
 	void* (*get_method)(void*, const char*, int) = dlsym(RTLD_DEFAULT, "mono_class_get_method_from_name");
 	void* (*runtime_invoke)(void*, void*, void**, void**) = dlsym(RTLD_DEFAULT, "mono_runtime_invoke");
-	void* args[4] = { &hWnd, &uMsg, &wParam, &lParam };
-	if (get_root_domain == NULL || runtime_invoke == NULL)
+	void* arrArgs[4] = { &hWnd, &uMsg, &wParam, &lParam };
+	if (pDomain == NULL)
 		return;
-	thread_attach(get_root_domain());
-	runtime_invoke(get_method(class_from_name(image_loaded("System.Windows.Forms"), "System.Windows.Forms", "XplatUI"), "PostMessage", 4), NULL, args, NULL);
+	thread_attach(pDomain);
+	runtime_invoke(get_method(class_from_name(image_loaded("System.Windows.Forms"), "System.Windows.Forms", "XplatUI"), "PostMessage", 4), NULL, arrArgs, NULL);
 }
 
 static void Notify(WAVEOUT* pDev, uint32_t uMsg, WAVEHDR* pHdr)
@@ -103,10 +106,13 @@ static void Notify(WAVEOUT* pDev, uint32_t uMsg, WAVEHDR* pHdr)
 	if (pDev->nCallback == CALLBACK_FUNCTION)
 		((WAVECALLBACK)pDev->pCallback)(pDev, uMsg, pDev->dwInstance, pHdr, NULL);
 	else if (pDev->nCallback == CALLBACK_WINDOW)
-		PostToWindow(pDev->pCallback, uMsg, pDev, pHdr);
+		PostToWindow(pDev->pDomain, pDev->pCallback, uMsg, pDev, pHdr);
 }
 
-/* The device: plays the head buffer a step at a time, in real time; a buffer played to its end leaves the queue and is reported done. */
+/*
+ * The device: plays the head buffer a step at a time, in real time; a buffer played to its end
+ * leaves the queue and is reported done.
+ */
 static void* PlayThread(void* pArg)
 {
 	WAVEOUT* pDev = (WAVEOUT*)pArg;
@@ -154,6 +160,7 @@ uint32_t waveOutOpen(WAVEOUT** phwo, uintptr_t uDeviceID, const WAVEFORMAT* pwfx
 {
 	WAVEOUT* pDev;
 	const char* strRecord = getenv("WAVEOUT_FILE");
+	void* (*domain_get)(void) = dlsym(RTLD_DEFAULT, "mono_domain_get");
 	if (pwfx == NULL || pwfx->nAvgBytesPerSec == 0 || pwfx->nBlockAlign == 0)
 		return WAVERR_BADFORMAT;
 	if (fdwOpen & WAVE_FORMAT_QUERY)
@@ -166,6 +173,7 @@ uint32_t waveOutOpen(WAVEOUT** phwo, uintptr_t uDeviceID, const WAVEFORMAT* pwfx
 	pDev->nCallback = fdwOpen & CALLBACK_TYPEMASK;
 	pDev->pCallback = dwCallback;
 	pDev->dwInstance = dwInstance;
+	pDev->pDomain = domain_get != NULL ? domain_get() : NULL;
 	pDev->nVolume = 0xFFFFFFFF;
 	pDev->pRecord = strRecord != NULL && *strRecord != 0 ? fopen(strRecord, "ab") : NULL;
 	pthread_mutex_init(&pDev->lock, NULL);

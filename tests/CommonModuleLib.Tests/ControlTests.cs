@@ -187,7 +187,9 @@ namespace CommonModuleLib.Tests
             }
             sound.StopWavOut();
             Environment.SetEnvironmentVariable("WAVEOUT_FILE", null);
-            byte[] arrPlayed = File.ReadAllBytes(strPlayed), arrWav = File.ReadAllBytes(strWav).Skip(44).ToArray();
+            byte[] arrPlayed = File.ReadAllBytes(strPlayed), arrWav;
+            using (WaveFileReader reader = new WaveFileReader(strWav))
+                reader.Read(arrWav = new byte[reader.Length], 0, arrWav.Length);
             Assert.Equal(arrWav, arrPlayed.Take(arrWav.Length));
             int nPeak = Enumerable.Range(0, (arrPlayed.Length - arrWav.Length) / 2).Max(i => Math.Abs((int)BitConverter.ToInt16(arrPlayed, arrWav.Length + 2 * i)));
             Assert.InRange(nPeak, 6000, 11000);

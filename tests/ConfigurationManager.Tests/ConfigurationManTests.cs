@@ -242,11 +242,12 @@ namespace ConfigurationManager.Tests
         [Fact]
         public void VendorSupportIsReadFromTheRegistry()
         {
-            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Quavilor\Velnelor\TSM-2100\XNS\Vendor\Acme").Close();
+            // Mono keeps registry key names in lower case.
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Quavilor\Velnelor\TSM-2100\XNS\Vendor\acme").Close();
             using (BackEnd b = new BackEnd())
             {
-                Assert.True(b.m_ConfigMan.GetSupportVendor("Acme"));
-                Assert.False(b.m_ConfigMan.GetSupportVendor("Other"));
+                Assert.True(b.m_ConfigMan.GetSupportVendor("acme"));
+                Assert.False(b.m_ConfigMan.GetSupportVendor("other"));
             }
         }
 

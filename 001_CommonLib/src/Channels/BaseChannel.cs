@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonLib.Channels.Entities;
@@ -10,6 +11,7 @@ namespace CommonLib.Channels
     /// Channel base type: sets the data type to CHANNEL and keeps a map of linked entities keyed by
     /// entity uuid.
     /// </summary>
+    [Serializable]
     public class BaseChannel : BaseUnit
     {
         protected CHANNEL_SUB_TYPE m_nChannelSubType;

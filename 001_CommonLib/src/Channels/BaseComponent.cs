@@ -8,6 +8,7 @@ namespace CommonLib.Channels
     /// Base type for server components: sets the data type to COMPONENT and adds a system uuid and
     /// time zone.
     /// </summary>
+    [Serializable]
     public class BaseComponent : BaseUnit
     {
         #region member variable

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using CommonLib.Json;
@@ -6,6 +7,7 @@ using CommonLib.Channels.Entities;
 
 namespace CommonLib.Channels
 {
+    [Serializable]
     public class Camera : BaseChannel
     {
         #region member variable

@@ -6,6 +6,7 @@ using CommonLib.Json;
 
 namespace CommonLib.Channels
 {
+    [Serializable]
     public class Epos : BaseChannel
     {
         #region member variable

@@ -8,6 +8,7 @@ namespace CommonLib.Channels
     /// Management server policy values with their defaults: 5 for event discard, 90 days for logs,
     /// 3 login failures, and password expiry on at 30 days.
     /// </summary>
+    [Serializable]
     public class ManagementServer : BaseComponent
     {
         #region member variable

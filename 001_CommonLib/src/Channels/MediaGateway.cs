@@ -7,6 +7,7 @@ namespace CommonLib.Channels
     /// <summary>
     /// The transcoder license is sent as a License message, while the usage settings are JSON only.
     /// </summary>
+    [Serializable]
     public class MediaGateway : BaseComponent
     {
         #region member variable

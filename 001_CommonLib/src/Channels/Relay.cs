@@ -5,6 +5,7 @@ using CommonLib.Json;
 
 namespace CommonLib.Channels
 {
+    [Serializable]
     public class Relay : BaseChannel
     {
         #region member variable

@@ -5,6 +5,7 @@ using CommonLib.Json;
 
 namespace CommonLib.Channels
 {
+    [Serializable]
     public class Sensor : BaseChannel
     {
         #region member variable
