@@ -51,7 +51,6 @@ namespace ConfigurationManager.Tests
                 List<object> lstLogOut = b.Record("OnLogoutResponse");
                 b.LogIn();
                 b.Send(REQ_TYPE.UPDATE, SUB_REQ_TYPE.USER, b.m_ConfigMan.GetLoginUser());
-                b.Pump();
                 Assert.Equal(RES_CODE.USER_INFO_CHANGED, lstLogOut.Single());
             }
         }
@@ -197,7 +196,6 @@ namespace ConfigurationManager.Tests
                     DiskInfo = new[] { new DiskInfo { DbParentGuid = strRs, DiskName = "D1" }, new DiskInfo { DbParentGuid = strRs, DiskName = "D2" } } };
                 // The online recording server's configuration is fetched after GET ALL.
                 b.LogIn();
-                b.Pump();
                 Assert.Equal(2, b.m_ConfigMan.GetMSObjectList(rs.Uuid).Single().DiskInfo.Length);
 
                 List<object> lstDisk = b.Record("GetMediaServerDiskInfo");
