@@ -1,3 +1,4 @@
+extern alias Module;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -14,8 +15,10 @@ using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 using CommonLib.Control;
 using CustomControls;
+using CustomControls.CustomScrollBar;
 using NAudio.Wave;
 using Xunit;
+using CustomListItem = Module::CustomControls.CustomListItem;
 
 namespace CommonModuleLib.Tests
 {
@@ -67,7 +70,8 @@ namespace CommonModuleLib.Tests
         /// <summary>
         /// The ball dragged up and right gives a positive pan and tilt, released gives the stop;
         /// the keys move the ball the way they name (right-down goes down); the zoom slide
-        /// reports the value of where it is pressed, and the stop on release.
+        /// reports the value of where it is pressed, and the stop on release; the speed track
+        /// reports each new value pressed or dragged to, 10 at the top down to 1 at the bottom.
         /// </summary>
         [Fact]
         public void Ptz_BallSpeedAndZoomValues()
@@ -94,6 +98,14 @@ namespace CommonModuleLib.Tests
             Call(zoom, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 1000, 10, 0));
             Assert.Equal(100f, fZoom);
             Assert.True(zoom.bPtzStop);
+
+            PTZSpeedTrack speed = Show(new PTZSpeedTrack());
+            List<int> lstSpeed = new List<int>();
+            speed.OnChangedValue += n => lstSpeed.Add(n);
+            Call(speed, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 0, 0));
+            Call(speed, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 1, 10, 30, 0));
+            Call(speed, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 1, 10, 200, 0));
+            Assert.Equal(new[] { 10, 8, 1 }, lstSpeed);
         }
 
         /// <summary>
@@ -153,6 +165,39 @@ namespace CommonModuleLib.Tests
             Assert.Equal(new object[] { 2u, false, true }, new object[] { layouts.MonitorScreenID, lstScreen[0].bSelectedScreen, lstScreen[1].bSelectedScreen });
             layouts.ChangeMonitor("Left", lstScreen);
             Assert.Equal(1u, layouts.MonitorScreenID);
+        }
+
+        /// <summary>
+        /// The scroll list shows its bar once the layouts overflow and scrolls them by its value;
+        /// deleting the selected layout selects the next and shifts the monitors' indexes; when
+        /// they fit again the bar goes and the list is back at the top. The scroll panel moves
+        /// its content to the end and back to the beginning.
+        /// </summary>
+        [Fact]
+        public void ScrollListAndPanel_ScrollTheirContent()
+        {
+            CustomScrollList list = Show(new CustomScrollList { Dock = DockStyle.None, Size = new Size(280, 219) });
+            CustomListItem[] arrItem = Enumerable.Range(0, 12).Select(i => new CustomListItem(new Layout { Uuid = Guid.NewGuid(), Name = "L" + i })).ToArray();
+            foreach (CustomListItem item in arrItem)
+                list.Add(item);
+            list.vScrollBar.Value = 50;
+            Assert.Equal(new object[] { true, -50 }, new object[] { list.vScrollBar.Visible, list.LayoutListControl.Top });
+            list.SelectedIndex = 1;
+            int[] arrMonitor = { 1, 5, -1, -1 };
+            Assert.Equal(2, list.Delete(arrItem[1], arrMonitor));
+            Assert.Equal(new[] { -1, 4, -1, -1 }, arrMonitor);
+            foreach (CustomListItem item in arrItem.Skip(2).Take(5))
+                list.Delete(item, arrMonitor);
+            Assert.Equal(new object[] { false, 0 }, new object[] { list.vScrollBar.Visible, list.LayoutListControl.Top });
+
+            CustomScrollablePanel panel = Show(new CustomScrollablePanel { AutoScroll = true, Size = new Size(200, 200) });
+            Panel content = new Panel { Size = new Size(100, 500) };
+            panel.Controls.Add(content);
+            panel.Height = 210;
+            panel.MoveVScrollEnd();
+            Assert.Equal(-290, content.Top);
+            panel.MoveVScrollBegin();
+            Assert.Equal(0, content.Top);
         }
 
         /// <summary>

@@ -228,8 +228,8 @@ namespace CommonModuleLib
                 // Centers the button on the cursor.
                 btnPositionY = e.Y - btnImage.Height / 2;
 
-                // Keeps the button a quarter of its height inside each end. With a 12-px button on
-                // an 88-px background, Y stays within 3..73.
+                // Keeps the button a quarter of its height inside each end. With a 20-px button on
+                // a 104-px background, Y stays within 5..79.
                 if (btnPositionY < (btnImage.Height / 4))
                     btnPositionY = btnImage.Height / 4;
                 else if (btnPositionY > (bgImage.Height - btnImage.Height - (btnImage.Height / 4)))
