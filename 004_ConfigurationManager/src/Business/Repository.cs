@@ -1752,6 +1752,7 @@ namespace ConfigurationManager.Business
 
                 foreach (var cam in lstCamera)
                 {
+                    if (camera.Uuid == cam.Uuid) continue;
                     if (camera.NetInfo.m_strMacAddress.ToLower() == ((Camera)cam).NetInfo.m_strMacAddress.ToLower())
                     {
                         return true;
