@@ -199,9 +199,9 @@ namespace CommonMessageForms
             for (int i = 0; i < PresetScrollList.ListControl.Items.Count; i++)
             {
                 CustomControls.CustomListItem Item = (CustomControls.CustomListItem)PresetScrollList.ListControl.Items[i];
-                // Rows with UIDs outside 1..254 do not mark any slot. For example, existing UIDs
+                // Rows with UIDs outside 1..255 do not mark any slot. For example, existing UIDs
                 // 0, 1, 2 and 4 leave UID 3 as the one assigned.
-                if (Item.UID > 0 && Item.UID < MAX_PRESET)
+                if (Item.UID > 0 && Item.UID <= MAX_PRESET)
                     UID_Finder[(int)Item.UID - 1] = 0;
             }
 

@@ -794,6 +794,7 @@ namespace CommonMessageForms
             PasswordChangeForm pwdChangeForm = new PasswordChangeForm(System.Windows.Forms.Screen.FromControl(this));
             pwdChangeForm.TopMost = true;
             pwdChangeForm.SetID(this.m_txtID.Text);
+            pwdChangeForm.SetLogInUserID(this.m_txtID.Text);
             if (DialogResult.OK == pwdChangeForm.ShowDialog())
             {
                 m_strServerIP = m_remoteSetForm.GetServerIP();
