@@ -34,20 +34,6 @@ namespace CommonLib
         public static bool SETUP_FPS_FRAMERATE = false;
     }
 
-    public static partial class LicenseHandler
-    {
-        /// <summary>
-        /// The product the licence in force is for.
-        /// </summary>
-        public static LICENSE_FEATURE_ID GetLicenseFeatureID()
-        {
-            lock (m_setCap)
-            {
-                return m_nFeatureID;
-            }
-        }
-    }
-
     public static partial class PTZ_CAP
     {
         public const PTZ_CAP_TYPE PTZ_CAP_AF = PTZ_CAP_TYPE.AF;

@@ -6,7 +6,7 @@ namespace CommonLib
     /// The licence capabilities in force in this process. Only a licence check that succeeded sets
     /// one; nothing is active until then.
     /// </summary>
-    public static partial class LicenseHandler
+    public static class LicenseHandler
     {
         static LICENSE_FEATURE_ID m_nFeatureID;
         static readonly HashSet<LICENSE_CAP> m_setCap = new HashSet<LICENSE_CAP>();
@@ -25,6 +25,17 @@ namespace CommonLib
             lock (m_setCap)
             {
                 m_setCap.Remove(nCap);
+            }
+        }
+
+        /// <summary>
+        /// The product the licence in force is for.
+        /// </summary>
+        public static LICENSE_FEATURE_ID GetLicenseFeatureID()
+        {
+            lock (m_setCap)
+            {
+                return m_nFeatureID;
             }
         }
 
