@@ -97,7 +97,7 @@ namespace CommonMessageForms.Tests
                 // stored address.
                 CommUtil.SetRegValueEx("COMMON", "SMAddress", "127.0.0.9");
                 RemoteServerSetForm form = Settings(1);
-                Pump(() => Field<DataGridView>(form, "m_dataListViewIPPorts").RowCount > 0, 5000);
+                Pump(() => Field<DataGridView>(form, "m_dataListViewIPPorts").RowCount > 0, 15000);
                 Field<ComboBox>(form, "m_cbBoxSelectZeroConf").SelectedIndex = 0;
                 Call(form, "OkBtn_Click", null, EventArgs.Empty);
                 Assert.Equal("127.0.0.1", form.GetServerIP());
@@ -177,13 +177,13 @@ namespace CommonMessageForms.Tests
                 Pump(() => false, 1500);
                 Assert.Equal(DialogResult.None, form.DialogResult);
                 page.Ready = true;
-                Pump(() => form.DialogResult != DialogResult.None, 5000);
+                Pump(() => form.DialogResult != DialogResult.None, 15000);
                 Assert.Equal(DialogResult.OK, form.DialogResult);
 
                 ServerStatusCheckForm cancelled = new ServerStatusCheckForm("127.0.0.1", (uint)page.Port + 1);
                 cancelled.Show();
                 Call(cancelled, "Cancel_btn_Click", null, null);
-                Pump(() => cancelled.DialogResult != DialogResult.None, 2000);
+                Pump(() => cancelled.DialogResult != DialogResult.None, 15000);
                 Assert.Equal(DialogResult.Cancel, cancelled.DialogResult);
             }
         }

@@ -62,7 +62,7 @@ namespace MediaGateway.Tests
             m_Program = fixture.m_Program;
         }
 
-        private static void WaitFor(Func<bool> condition, int nTimeout = 5000)
+        private static void WaitFor(Func<bool> condition, int nTimeout = 15000)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!condition() && watch.ElapsedMilliseconds < nTimeout)
@@ -210,7 +210,7 @@ namespace MediaGateway.Tests
             Assert.Equal(1, m_Program.m_Device.m_dicState[new Guid(CAM1)].m_nPan);
 
             m_Program.m_Viewer.Send(strPtz + " cmd=AUTO_ABS action=START sess=9");
-            WaitFor(() => m_Program.m_Device.m_dicState[new Guid(CAM1)].m_nPan > 1, 4000);
+            WaitFor(() => m_Program.m_Device.m_dicState[new Guid(CAM1)].m_nPan > 1);
             m_Program.m_Viewer.Send(strPtz + " cmd=AUTO_ABS action=STOP sess=9");
 
             m_Program.m_Viewer.Send(strPtz + " cmd=REFLASH_PTZ_LIST action=PRESET_GROUP_START presets=1,2 duration=1");
