@@ -208,6 +208,52 @@ namespace CommonMessageForms
                 DeviceInfoList.Items.Add(temp);
 
             }
+            else
+            {
+                string strConnectType = " - ";
+                string strDevName = " - ";
+
+                switch (DeviceInfo.NetInfo.m_nConnectType)
+                {
+                    case CONNECT_TYPE.IP: strConnectType = "IP"; break;
+                    case CONNECT_TYPE.DALBEREX_DDNS: strConnectType = "DALBEREX DDNS"; break;
+                    case CONNECT_TYPE.S1_DDNS: strConnectType = "S1 DDNS"; break;
+                    case CONNECT_TYPE.QUAVILOR_DDNS: strConnectType = "QUAVILOR DDNS"; break;
+                    case CONNECT_TYPE.URL: strConnectType = "URL"; break;
+                }
+
+                if (m_bViewName2)
+                {
+                    strDevName = DeviceInfo.Name2 + " (" + DeviceInfo.PeerAddress + ")";
+                }
+                else
+                {
+                    strDevName = DeviceInfo.Name + " (" + DeviceInfo.PeerAddress + ")";
+                }
+
+                string description = DeviceInfo.Description;
+                description = RemoveEnterString(description);
+
+                CustomInfoListBoxItem name = new CustomInfoListBoxItem(sbName, strDevName, Color.Black, false, 153, 23);
+                CustomInfoListBoxItem desc = new CustomInfoListBoxItem(sbDescription, description, Color.Black, true, 153, 83);
+                CustomInfoListBoxItem model = new CustomInfoListBoxItem(sbModel, DeviceInfo.NetInfo.m_strModelName, Color.Black, false, 153, 23);
+                CustomInfoListBoxItem addtype = new CustomInfoListBoxItem(sbADDType, strConnectType, Color.Black, false, 153, 23);
+                CustomInfoListBoxItem ipaddress = new CustomInfoListBoxItem(sbsbIPAddress, DeviceInfo.NetInfo.m_nConnectType == CONNECT_TYPE.IP || DeviceInfo.NetInfo.m_nConnectType == CONNECT_TYPE.URL ? DeviceInfo.NetInfo.GetAddress(ADDRESS_TYPE.LAN_V4) : DeviceInfo.PeerAddress, Color.Black, false, 153, 23);
+                CustomInfoListBoxItem deviceport = new CustomInfoListBoxItem(sbDevicePort, DeviceInfo.NetInfo.GetPort(ADDRESS_TYPE.LAN_V4).ToString(), Color.Black, false, 153, 23);
+                CustomInfoListBoxItem httpport = new CustomInfoListBoxItem(sbHTTPPort, DeviceInfo.NetInfo.GetPort(ADDRESS_TYPE.LAN_HTTP).ToString(), Color.Black, false, 153, 23);
+                CustomInfoListBoxItem userid = new CustomInfoListBoxItem(sbUserID, DeviceInfo.NetInfo.m_strID, Color.Black, false, 153, 23);
+                CustomInfoListBoxItem temp = new CustomInfoListBoxItem("Temp", "Temp", Color.Black, false, 153, 23);
+
+                DeviceInfoList.Items.Add(name);
+                DeviceInfoList.Items.Add(desc);
+                DeviceInfoList.Items.Add(model);
+                DeviceInfoList.Items.Add(addtype);
+                DeviceInfoList.Items.Add(ipaddress);
+                DeviceInfoList.Items.Add(deviceport);
+                DeviceInfoList.Items.Add(httpport);
+                DeviceInfoList.Items.Add(userid);
+                DeviceInfoList.Items.Add(temp);
+            }
         }
 
         private string RemoveEnterString(string m_strDescription)

@@ -74,6 +74,9 @@ namespace DllSystemMan
         /// </summary>
         public void Release()
         {
+            // Environment.Exit below runs the finalizers; this one would call Release again and
+            // wait there until the runtime gives up on it.
+            GC.SuppressFinalize(this);
             m_nStatus = SERVICE_STATUS.STOP;
 
             try

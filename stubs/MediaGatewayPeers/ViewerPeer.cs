@@ -208,6 +208,8 @@ namespace MediaGatewayPeers
                 return str + " media " + ((MediaReq)obj).m_nMediaID + " agent " + ((MediaReq)obj).m_nAgentMID;
             if (obj is MediaCtrl)
                 return str + " media " + ((MediaCtrl)obj).m_nMediaID + " " + ((MediaCtrl)obj).m_nControl;
+            if (obj is VideoProfile)
+                return str + " profiles " + string.Join(", ", ((VideoProfile)obj).m_lstProfile.Select(info => string.Format("{0} {1} {2} fps flags {3}", info.m_nProfile, info.m_nVideoCodec, info.m_nFrameRateCap, info.Capability)));
             if (obj is SearchTime)
                 return str + " DST " + ((SearchTime)obj).m_tStart.bDST + "/" + ((SearchTime)obj).m_tEnd.bDST;
             return str;

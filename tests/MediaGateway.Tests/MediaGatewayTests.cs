@@ -103,6 +103,20 @@ namespace MediaGateway.Tests
         }
 
         [Fact]
+        public void StopEndsTheProcess()
+        {
+            ProcessStartInfo info = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, "MediaGatewayService.exe")
+                { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            using (Process service = Process.Start(info))
+            {
+                service.BeginOutputReadLine();
+                service.StandardInput.WriteLine("STOP NONE");
+                Assert.True(service.WaitForExit(15000));
+                Assert.Equal(0, service.ExitCode);
+            }
+        }
+
+        [Fact]
         public void LiveMediaIsSharedAndReopened()
         {
             MediaReq first = Media(m_Program.m_Viewer.Send("OPEN_MEDIA NONE " + CAM1 + " profile=1 sess=1"));
