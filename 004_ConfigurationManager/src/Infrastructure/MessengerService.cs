@@ -93,6 +93,7 @@ namespace ConfigurationManager.Infrastructure
         public void ResGetBrodcastFilePath(object payload) { m_Messenger.Send("ResGetBrodcastFilePath", payload); }
         public void ResGetIPAddrForExModify(object payload) { m_Messenger.Send("ResGetIPAddrForExModify", payload); }
         public void ResGetIPAddrForExRegister(object payload) { m_Messenger.Send("ResGetIPAddrForExRegister", payload); }
+        public void ResGetIPAddrForRegister(object payload) { m_Messenger.Send("ResGetIPAddrForRegister", payload); }
         public void ResGetSSLOption(object payload) { m_Messenger.Send("ResGetSSLOption", payload); }
         public void ResImageSettings(object payload) { m_Messenger.Send("ResImageSettings", payload); }
         public void ResSSLFileInstall(object payload) { m_Messenger.Send("ResSSLFileInstall", payload); }

@@ -88,6 +88,7 @@ namespace ConfigurationManager.Interface
         void ResGetBrodcastFilePath(object payload);
         void ResGetIPAddrForExModify(object payload);
         void ResGetIPAddrForExRegister(object payload);
+        void ResGetIPAddrForRegister(object payload);
         void ResGetSSLOption(object payload);
         void ResImageSettings(object payload);
         void ResSSLFileInstall(object payload);
