@@ -19,8 +19,8 @@ namespace ConfigurationManager
 {
     /// <summary>
     /// The configuration program: the container its screens resolve their services from. At the
-    /// start the services go into it in the order their constructors need them, then the main
-    /// window shows.
+    /// start the services go into it in the order their constructors need them, then the log-in
+    /// window shows, and the main window after it.
     /// </summary>
     public partial class App : Application
     {
@@ -80,7 +80,14 @@ namespace ConfigurationManager
             m_Container.RegisterInstance<IMainWindowViewModel>(mainWindowViewModel);
             mainWindowViewModel.SetInterface(configMan);
 
-            MainWindow = new MainWindow { DataContext = mainWindowViewModel };
+            // The log-in comes first; the main window follows once the server has accepted it and
+            // the store is loaded.
+            MainWindow = new LogInView(configMan, messenger, () =>
+            {
+                mainWindowViewModel.SetLogInUser(configMan.GetLoginUser().Name);
+                MainWindow = new MainWindow { DataContext = mainWindowViewModel };
+                MainWindow.Show();
+            });
             MainWindow.Show();
         }
 

@@ -39,9 +39,9 @@ namespace ClientPeers
         public List<Log> m_lstLog = new List<Log>();
         public DeviceTable m_Devices;
         /// <summary>
-        /// The layouts assigned to each user group.
+        /// The layouts assigned to each user group, each with the node it hangs under.
         /// </summary>
-        public Dictionary<Guid, HashSet<Guid>> m_dicLayoutAssign = new Dictionary<Guid, HashSet<Guid>>();
+        public Dictionary<Guid, Dictionary<Guid, Guid>> m_dicLayoutAssign = new Dictionary<Guid, Dictionary<Guid, Guid>>();
         /// <summary>
         /// The failed log-ins of each user ID since its last log-in.
         /// </summary>
@@ -93,6 +93,25 @@ namespace ClientPeers
             if (!m_dicUser.TryGetValue(strID, out account) || account.Item1 != strPassword)
                 return null;
             return new BaseConfig[] { account.Item2, account.Item3 };
+        }
+
+        /// <summary>
+        /// Each user group's layout table as the clients load it, made anew from its assigned
+        /// layouts (a LayoutTable cannot be copied); layouts the server does not hold are left out.
+        /// </summary>
+        public IEnumerable<LayoutTable> GetLayoutTables()
+        {
+            foreach (UserGroup group in m_dicObject.Values.OfType<UserGroup>())
+            {
+                LayoutTable table = new LayoutTable(group.Uuid, group.ParentUuid);
+                Dictionary<Guid, Guid> dicLayout;
+                if (m_dicLayoutAssign.TryGetValue(group.Uuid, out dicLayout))
+                {
+                    foreach (KeyValuePair<Guid, Guid> kv in dicLayout.Where(assign => m_dicObject.ContainsKey(assign.Key)))
+                        table.AddNode(kv.Key, kv.Value, ((Layout)m_dicObject[kv.Key]).m_nScreenMode);
+                }
+                yield return table;
+            }
         }
 
         public SystemInfo SysInfo
@@ -235,6 +254,7 @@ namespace ClientPeers
                         if (ReqObj.m_nSubCommand != SUB_REQ_TYPE.ALL)
                             return 0;
                         ReqObj.m_lstData.AddRange(m_Store.m_lstConfig.Concat(m_Store.m_dicObject.Values).Select(obj => obj.Copy()));
+                        ReqObj.m_lstData.AddRange(m_Store.GetLayoutTables());
                         return Answer(ReqObj, RES_CODE.SUCCESS);
                 }
             }
@@ -279,15 +299,15 @@ namespace ClientPeers
                 LayoutTableInfo info = obj as LayoutTableInfo;
                 if (info != null)
                 {
-                    HashSet<Guid> setLayout;
-                    if (!m_Store.m_dicLayoutAssign.TryGetValue(info.Uuid, out setLayout))
-                        m_Store.m_dicLayoutAssign[info.Uuid] = setLayout = new HashSet<Guid>();
+                    Dictionary<Guid, Guid> dicLayout;
+                    if (!m_Store.m_dicLayoutAssign.TryGetValue(info.Uuid, out dicLayout))
+                        m_Store.m_dicLayoutAssign[info.Uuid] = dicLayout = new Dictionary<Guid, Guid>();
                     foreach (LayoutTableInfo.LayoutAssignInfo assign in info.LayoutAssignList)
                     {
                         if (info.Operation == LayoutTableInfo.OPERATION.ADD)
-                            setLayout.Add(assign.NodeGuid);
+                            dicLayout[assign.NodeGuid] = assign.ParentNodeGuid;
                         else
-                            setLayout.Remove(assign.NodeGuid);
+                            dicLayout.Remove(assign.NodeGuid);
                     }
                 }
                 else if (ReqObj.m_nCommand == REQ_TYPE.DELETE)

@@ -95,9 +95,14 @@ namespace ConfigurationManager.Tests
             Pump();
         }
 
+        /// <summary>
+        /// As the log-in window does: the log-in is kept (SetLoginInfo), then sent (CONN).
+        /// </summary>
         public void LogIn(string strPassword = "4321")
         {
-            Send(REQ_TYPE.CONN, SUB_REQ_TYPE.NONE, new LogInInfo { m_strID = "admin", m_strPassword = strPassword });
+            LogInInfo info = new LogInInfo { m_strID = "admin", m_strPassword = strPassword };
+            m_Messenger.Messenger.Send("SetLoginInfo", info);
+            Send(REQ_TYPE.CONN, SUB_REQ_TYPE.NONE, info);
         }
 
         public void Dispose()

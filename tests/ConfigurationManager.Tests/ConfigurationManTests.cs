@@ -28,14 +28,26 @@ namespace ConfigurationManager.Tests
         {
             using (BackEnd b = new BackEnd())
             {
+                // The log-in window is filled with the log-in saved in the local DB.
+                string strDB = Path.Combine(Path.GetTempPath(), "config-test-db", "db.xml");
+                CommUtil.SetRegValueEx("COMMON", "DBFilePath", strDB);
+                new XMLManager(strDB).InsertLogInInfo(new LogInInfo { m_strID = "admin", m_strPassword = "wrong" });
+                List<object> lstSaved = b.Record("OnGetLogInInfo");
+                b.Send(REQ_TYPE.GET, SUB_REQ_TYPE.SYSTEM_INFO);
+                Assert.Equal(new[] { "admin", "wrong" }, new[] { ((LogInInfo)lstSaved.Single()).m_strID, ((LogInInfo)lstSaved.Single()).m_strPassword });
+
+                // Refused: the code, the lock time and the failed log-ins the window shows.
                 List<object> lstLogIn = b.Record("LogInRespone");
                 b.LogIn("wrong");
                 Assert.Equal(new object[] { (int)RES_CODE.RES_ILLEGAL_AUTHENTICATION, 0, 1 }, (object[])lstLogIn.Single());
                 Assert.Null(b.m_ConfigMan.GetLoginUser());
 
+                // Accepted: the server's answer, then the loaded store's, after which the window
+                // opens the main window.
                 b.LogIn();
                 Assert.Equal("admin", b.m_ConfigMan.GetLoginUser().Name);
-                Assert.Equal(RES_CODE.SUCCESS, ((object[])lstLogIn.Last())[0]);
+                Assert.Equal(new object[] { (int)RES_CODE.SUCCESS, RES_CODE.SUCCESS }, lstLogIn.Skip(1).Select(param => ((object[])param)[0]));
+                Assert.Equal("4321", b.m_ConfigMan.GetLoginInfo().m_strPassword);
                 Assert.Contains(b.m_ConfigMan.GetUnitWithSubUnits(DEF_VALUE.DEFAULT_MGMT_UID), unit => unit.Uuid == DEF_VALUE.DEFAULT_SITE_UID);
                 Assert.True(b.m_ConfigMan.IsDuplicateUserID("admin2"));
 
@@ -217,22 +229,18 @@ namespace ConfigurationManager.Tests
             Layout layout = new Layout(Guid.NewGuid(), layoutGroup.Uuid);
             using (BackEnd b = new BackEnd(arrGroup.Concat(new BaseObj[] { layoutGroup, layout }).ToArray()))
             {
+                // The server has the layout group assigned to the first two groups; the log-in
+                // brings each group's layout table.
+                foreach (UserGroup group in arrGroup.Take(2))
+                    b.m_Store.m_dicLayoutAssign[group.Uuid] = new Dictionary<Guid, Guid> { { layoutGroup.Uuid, DEF_VALUE.DEFAULT_MGMT_UID } };
                 b.LogIn();
-                // The first two groups have the layout group (as the system manager keeps it).
-                foreach (UserGroup group in arrGroup)
-                {
-                    LayoutTable table = new LayoutTable(group.Uuid, Guid.Empty);
-                    if (group != arrGroup[2])
-                        table.AddNode(layoutGroup.Uuid, Guid.Empty, SCREEN_MODE.USER_AREA);
-                    DataCenter.GetInstance().AddLayoutList(group.Uuid, table);
-                }
 
                 List<object> lstAnswer = b.Record("UpdateUnitList");
                 b.Send(REQ_TYPE.LAYOUT_USERGROUP_ASSIGN, SUB_REQ_TYPE.NONE, layout);
                 List<LayoutTableInfo> lstInfo = lstAnswer.Select(answer => (LayoutTableInfo)((List<BaseObj>)answer).Single()).ToList();
                 Assert.Equal(arrGroup.Take(2).Select(group => group.Uuid), lstInfo.Select(info => info.Uuid));
                 Assert.All(lstInfo, info => Assert.Equal(layout.Uuid, info.LayoutAssignList.Single().NodeGuid));
-                Assert.Equal(new[] { layout.Uuid }, b.m_Store.m_dicLayoutAssign[arrGroup[1].Uuid]);
+                Assert.Equal(layoutGroup.Uuid, b.m_Store.m_dicLayoutAssign[arrGroup[1].Uuid][layout.Uuid]);
                 Assert.False(b.m_Store.m_dicLayoutAssign.ContainsKey(arrGroup[2].Uuid));
             }
         }

@@ -1213,6 +1213,12 @@ namespace ConfigurationManager.Business
 							List<BaseObj> lstConfig = ResObj.m_lstData.Where(c => c is BaseConfig).ToList();
 							List<BaseEntity> lstEntity = m_DataCenter.GetAllEntityList();
 							m_Repository.AddObjectAll3(lstBaseObj, lstConfig, lstEntity);
+							// The user groups' layout tables replace the DataCenter's, where the layout
+							// assignment reads them.
+							foreach (LayoutTable layoutTable in m_DataCenter.GetAllLayoutList())
+								m_DataCenter.DeleteLayoutList(layoutTable.Uuid);
+							foreach (LayoutTable layoutTable in ResObj.m_lstData.OfType<LayoutTable>())
+								m_DataCenter.AddLayoutList(layoutTable.Uuid, layoutTable);
 
 							// Having no more units than INIT_SM_UNIT_CNT counts as an empty site,
 							// and the login is answered with NO_CHANNEL.
