@@ -58,6 +58,8 @@ namespace ConfigurationManager
             dialog.Register(typeof(OneBtnMessageViewModel), typeof(OneBtnMessageView));
             dialog.Register(typeof(TwoBtnMessageViewModel), typeof(TwoBtnMessageView));
             dialog.Register(typeof(FindObjectViewModel), typeof(FindObjectView));
+            dialog.Register(typeof(ServerSettingViewModel), typeof(ServerSettingView));
+            dialog.Register(typeof(SetIniValueViewModel), typeof(SetIniValueView));
             m_Container.RegisterInstance<IDialogService>(dialog);
 
             // Where the management server, the recording servers and the scheduled-backup service

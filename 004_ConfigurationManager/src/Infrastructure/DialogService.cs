@@ -48,12 +48,9 @@ namespace ConfigurationManager.Infrastructure
 
         private Window CreateWindow(object ownerViewModel, object viewModel)
         {
-            // An unregistered view model takes the window named after it (ServerSettingViewModel:
-            // View.ServerSettingView) where there is one; else it is shown in a plain window around it.
+            // A view model with no window of its own is shown in a plain window around it.
             Type windowType;
-            if (!m_dicViewOfViewModel.TryGetValue(viewModel.GetType(), out windowType))
-                windowType = GetType().Assembly.GetType("ConfigurationManager.View." + viewModel.GetType().Name.Replace("ViewModel", "View"));
-            Window window = typeof(Window).IsAssignableFrom(windowType)
+            Window window = m_dicViewOfViewModel.TryGetValue(viewModel.GetType(), out windowType)
                 ? (Window)Activator.CreateInstance(windowType)
                 : new Window { Content = viewModel, SizeToContent = SizeToContent.WidthAndHeight };
             window.DataContext = viewModel;
