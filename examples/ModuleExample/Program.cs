@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;
+using CommonLib.Control;
 using CommonLib.IManager;
 using CommonLib.Json;
 using CommonModuleLib;
@@ -30,8 +31,13 @@ namespace ModuleExample
     /// there creates them: they are made through reflection.
     ///   followed by [seconds]
     /// </summary>
-    static class Program
+    public static class Program
     {
+        /// <summary>
+        /// The port of the access-control snapshot server (stubs/SnapshotServer) on 127.0.0.1.
+        /// </summary>
+        const int SNAPSHOT_PORT = 19481;
+
         [STAThread]
         static void Main(string[] args)
         {
@@ -53,7 +59,7 @@ namespace ModuleExample
         /// <summary>
         /// Puts the control on the form; the menu panels come with their host.
         /// </summary>
-        static MenuHost Show(Form form, string strControl, string strFile)
+        public static MenuHost Show(Form form, string strControl, string strFile)
         {
             string[] arrPanel = { "device", "alarm", "aux", "pos", "bit", "layout", "favorite", "panes" };
             if (arrPanel.Contains(strControl))
@@ -82,18 +88,38 @@ namespace ModuleExample
                     form.Controls.Add(new CommonModuleLib.Controls.SearchModePanel { Dock = DockStyle.Top });
                     break;
                 case "ptz":
+                    MenuHost.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sites.json"), DataCenter.GetInstance());
+                    Camera camera = DataCenter.GetInstance().GetAllChannelList().OfType<Camera>().First(c => c.m_nPtzCap != PTZ_CAP_TYPE.NONE);
+                    Console.WriteLine("ptz camera {0}: {1}", camera.Name, camera.m_nPtzCap);
                     PTZPanel ptz = new PTZPanel { Location = new Point(10, 10) };
                     ptz.PtzMove += pt => Console.WriteLine("ptz move {0}", pt);
-                    PTZSpeedTrack speed = new PTZSpeedTrack { Location = new Point(200, 10) };
+                    ptz.m_PtzBall.ActivatePTZcontrol(camera.m_nPtzCap);
+                    Dictionary<Control, PTZ_ACTION> dicKey = new Dictionary<Control, PTZ_ACTION>
+                    {
+                        { ptz.m_PtzBall.btnUp, PTZ_ACTION.Tilt_Up }, { ptz.m_PtzBall.btnDown, PTZ_ACTION.Tilt_Down },
+                        { ptz.m_PtzBall.btnLeft, PTZ_ACTION.Pan_Left }, { ptz.m_PtzBall.btnRight, PTZ_ACTION.Pan_Right }
+                    };
+                    foreach (KeyValuePair<Control, PTZ_ACTION> key in dicKey)
+                    {
+                        key.Key.MouseDown += (s, e) => { ptz.m_PtzBall.Set_Key_SyncMove(key.Value); Console.WriteLine("ptz key {0}", key.Value); };
+                        key.Key.MouseUp += (s, e) => { ptz.m_PtzBall.InitCtrl(); Console.WriteLine("ptz key stop"); };
+                    }
+                    PTZSpeedTrack speed = new PTZSpeedTrack { Location = new Point(200, 10), Enabled = (camera.m_nPtzCap & PTZ_CAP_TYPE.PTZ) == PTZ_CAP_TYPE.PTZ };
                     speed.OnChangedValue += n => Console.WriteLine("ptz speed {0}", n);
-                    ptz.m_JoysticCtrl.Active_Joystic(true, PTZ_CAP_TYPE.PTZ);
+                    ptz.m_JoysticCtrl.Active_Joystic(true, camera.m_nPtzCap);
                     ptz.m_JoysticCtrl.StickBtnDown += n => Console.WriteLine("stick button {0}", n);
-                    ZoomSpeedSlide zoom = new ZoomSpeedSlide { Location = new Point(10, 200) };
+                    ZoomSpeedSlide zoom = new ZoomSpeedSlide { Location = new Point(10, 200), Enabled = (camera.m_nPtzCap & PTZ_CAP_TYPE.ZOOM) != 0 };
                     zoom.ValueChanged += (s, f) => Console.WriteLine("zoom speed {0}", f);
                     form.Controls.AddRange(new Control[] { ptz, speed, zoom });
                     break;
                 case "preset":
-                    form.Shown += (s, e) => new PresetForm().Show(form);
+                    PresetForm presets = new PresetForm();
+                    PtzCtrl presetList = new PtzCtrl();
+                    presetList.m_lstItem.Add(new PtzCtrl.ListItem { m_nIndex = 1, m_strName = "Entrance" });
+                    presetList.m_lstItem.Add(new PtzCtrl.ListItem { m_nIndex = 2, m_strName = "Stairs" });
+                    RequestObj answer = new RequestObj(REQ_TYPE.PTZCTRL_LISTPOS_NOTITY);
+                    answer.m_lstData.Add(presetList);
+                    form.Shown += (s, e) => { presets.Show(form); presets.OnResponse(answer); };
                     Type hotKey = typeof(PresetForm).Assembly.GetType("CommonModuleLib.WinMsgHandler");
                     IMessageFilter filter = (IMessageFilter)Activator.CreateInstance(hotKey, new UserControl());
                     hotKey.GetProperty("bActivate").SetValue(filter, true);
@@ -102,11 +128,31 @@ namespace ModuleExample
                     Application.AddMessageFilter(filter);
                     break;
                 case "access":
-                    form.Controls.Add(new TSEventDetailControl { Dock = DockStyle.Fill });
+                    SnapshotServer.SnapshotServer snapshots = new SnapshotServer.SnapshotServer(SNAPSHOT_PORT, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Snapshots"));
+                    form.FormClosed += (s, e) => snapshots.Dispose();
+                    MQ_Event mqEvent = new MQ_Event();
+                    mqEvent.Parameter[ParseMqEvent.ImageURL] = string.Format("http://127.0.0.1:{0}/door.png", SNAPSHOT_PORT);
+                    mqEvent.Parameter[ParseMqEvent.ioStatausName] = "Door 1 open";
+                    mqEvent.Parameter[ParseMqEvent.CardNo] = "0042";
+                    mqEvent.Parameter[ParseMqEvent.cardHolderName] = "Alice";
+                    mqEvent.Parameter[ParseMqEvent.cardHolderDepartment] = "Security";
+                    mqEvent.Parameter[ParseMqEvent.cardHolderNo] = "E-1007";
+                    mqEvent.Parameter[ParseMqEvent.inputName] = "Door contact";
+                    form.Controls.Add(new TSEventDetailControl(new Log { m_evtExtraInfo = mqEvent }) { Dock = DockStyle.Fill });
                     break;
                 case "lists":
-                    form.Controls.Add(new CustomControls.CustomLayoutList { Dock = DockStyle.Left, Width = 250 });
-                    form.Controls.Add(new CustomControls.CustomScrollBar.CustomScrollablePanel { Dock = DockStyle.Fill });
+                    CustomControls.CustomLayoutList layouts = new CustomControls.CustomLayoutList { Dock = DockStyle.Left, Width = 250 };
+                    List<XScreen> lstScreen = Enumerable.Range(1, 3).Select(n => new XScreen { nScreenID = (uint)n, bSelectedScreen = n == 1, Dock = DockStyle.Left, Width = 200 }).ToList();
+                    layouts.SetMantype(MAN_TYPE.MRS);
+                    layouts.OnChangeMonitorBtn_Click += strButton =>
+                    {
+                        layouts.ChangeMonitor(strButton, lstScreen);
+                        Console.WriteLine("monitor {0} selected", layouts.MonitorScreenID);
+                    };
+                    CustomControls.CustomScrollBar.CustomScrollablePanel monitors = new CustomControls.CustomScrollBar.CustomScrollablePanel { Dock = DockStyle.Fill };
+                    monitors.Controls.AddRange(lstScreen.ToArray());
+                    form.Controls.Add(layouts);
+                    form.Controls.Add(monitors);
                     break;
                 case "sound":
                     new SoundConverter().PlaySound(strFile);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -23,15 +22,41 @@ using CustomListItem = Module::CustomControls.CustomListItem;
 namespace CommonModuleLib.Tests
 {
     /// <summary>
-    /// The controls of 003 that stand on their own, driven through their handlers.
+    /// The controls of 003 that stand on their own, as the example hosts them, driven through
+    /// their handlers; what the example prints is read back.
     /// </summary>
     public class ControlTests : IDisposable
     {
         Form m_Form = new Form { Size = new Size(600, 600) };
+        StringWriter m_Printed = new StringWriter();
+
+        public ControlTests()
+        {
+            Console.SetOut(m_Printed);
+        }
 
         public void Dispose()
         {
             m_Form.Close();
+            Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        }
+
+        /// <summary>
+        /// The example puts the control on the form as on its own window, and the form is shown.
+        /// </summary>
+        void Example(string strControl, string strFile)
+        {
+            ModuleExample.Program.Show(m_Form, strControl, strFile);
+            m_Form.Show();
+        }
+
+        /// <summary>
+        /// The lines the example has printed.
+        /// </summary>
+        string[] Printed()
+        {
+            lock (Console.Out)
+                return m_Printed.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         T Show<T>(T control) where T : Control
@@ -68,103 +93,106 @@ namespace CommonModuleLib.Tests
         }
 
         /// <summary>
-        /// The ball dragged up and right gives a positive pan and tilt, released gives the stop;
-        /// the keys move the ball the way they name (right-down goes down); the zoom slide
-        /// reports the value of where it is pressed, and the stop on release; the speed track
-        /// reports each new value pressed or dragged to, 10 at the top down to 1 at the bottom.
+        /// The example's PTZ panel for its PTZ camera: the Up arrow moves the ball up and prints
+        /// the key, its release the stop; the ball dragged up and right gives a positive pan and
+        /// tilt, released the stop; right-down goes down; the speed track and the zoom slide are
+        /// enabled and print each new value pressed or dragged to, the zoom its stop on release.
         /// </summary>
         [Fact]
-        public void Ptz_BallSpeedAndZoomValues()
+        public void Ptz_KeysBallSpeedAndZoomFromTheExample()
         {
-            PTZPanel panel = Show(new PTZPanel());
+            Example("ptz", null);
+            PTZPanel panel = m_Form.Controls.OfType<PTZPanel>().Single();
             List<Point> lstMove = new List<Point>();
             panel.PtzMove += pt => lstMove.Add(pt);
             PtzBall ball = panel.m_PtzBall;
+            PictureBox pic = (PictureBox)MenuTests.GetField(ball, "PtzBallPIc");
+            int nCenterY = pic.Top;
+            Call(ball.btnUp, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Assert.Equal(nCenterY - 30, pic.Top);
+            Call(ball.btnUp, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Assert.Equal(nCenterY, pic.Top);
+            ball.Set_Key_SyncMove(PTZ_ACTION.Pan_R_Down);
+            Assert.Equal(nCenterY + 30, pic.Top);
             Call(ball, "PtzBallCtrl_MouseDown", ball, new MouseEventArgs(MouseButtons.Left, 1, ball.Width / 2 + 20, ball.Height / 2 - 20, 0));
             Call(ball, "PtzBallCtrl_MouseUp", ball, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
             Assert.True(lstMove[0].X > 0 && lstMove[0].Y > 0);
             Assert.Equal(Point.Empty, lstMove[1]);
-            PictureBox pic = (PictureBox)MenuTests.GetField(ball, "PtzBallPIc");
-            int nCenterY = pic.Top;
-            ball.Set_Key_SyncMove(PTZ_ACTION.Pan_R_Down);
-            Assert.Equal(nCenterY + 30, pic.Top);
-            ball.Set_Key_SyncMove(PTZ_ACTION.Pan_R_Up);
-            Assert.Equal(nCenterY - 30, pic.Top);
 
-            ZoomSpeedSlide zoom = Show(new ZoomSpeedSlide());
-            float fZoom = 0;
-            zoom.ValueChanged += (s, f) => fZoom = f;
-            Call(zoom, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 1000, 10, 0));
-            Call(zoom, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 1000, 10, 0));
-            Assert.Equal(100f, fZoom);
-            Assert.True(zoom.bPtzStop);
-
-            PTZSpeedTrack speed = Show(new PTZSpeedTrack());
-            List<int> lstSpeed = new List<int>();
-            speed.OnChangedValue += n => lstSpeed.Add(n);
+            PTZSpeedTrack speed = m_Form.Controls.OfType<PTZSpeedTrack>().Single();
             Call(speed, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 0, 0));
             Call(speed, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 1, 10, 30, 0));
             Call(speed, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 1, 10, 200, 0));
-            Assert.Equal(new[] { 10, 8, 1 }, lstSpeed);
+            ZoomSpeedSlide zoom = m_Form.Controls.OfType<ZoomSpeedSlide>().Single();
+            Call(zoom, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 1000, 10, 0));
+            Call(zoom, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 1000, 10, 0));
+            Assert.True(zoom.bPtzStop);
+            string[] arrExpected = { "ptz key " + PTZ_ACTION.Tilt_Up, "ptz key stop", "ptz speed 10", "ptz speed 8", "ptz speed 1", "zoom speed 100" };
+            Assert.Equal(arrExpected, Printed().Where(s => s.StartsWith("ptz key") || s.Contains("speed")));
         }
 
         /// <summary>
-        /// The presets of a PTZ answer are listed, padded with grey "PRESET nn" up to 20.
+        /// The example hands its preset form the PTZ camera's preset answer: the presets are
+        /// listed, padded with grey "PRESET nn" up to 20. Its preset hot key, in the application's
+        /// message filter: with Num Lock on, Ctrl held down on keypad 1, 2 and Enter goes to preset
+        /// 12. The keys are pressed on the X server's keyboard (XTest); the User32 stand-in reads
+        /// Ctrl's state back from it.
         /// </summary>
         [Fact]
-        public void Presets_ListedFromThePtzAnswer()
+        public void Preset_ListedFromTheAnswerAndHotKeyGoesToThePreset()
         {
-            PresetForm form = new PresetForm();
-            PtzCtrl ptz = new PtzCtrl();
-            ptz.m_lstItem.Add(new PtzCtrl.ListItem { m_nIndex = 1, m_strName = "Door" });
-            RequestObj answer = new RequestObj(REQ_TYPE.PTZCTRL_LISTPOS_NOTITY);
-            answer.m_lstData.Add(ptz);
-            form.OnResponse(answer);
+            Example("preset", null);
+            MenuTests.Pump(() => Application.OpenForms.OfType<PresetForm>().Any());
+            PresetForm form = Application.OpenForms.OfType<PresetForm>().Single();
             ListView list = (ListView)MenuTests.GetField(form, "PresetList");
             Assert.Equal(20, list.Items.Count);
-            Assert.Equal(new[] { "Door", "PRESET 02" }, list.Items.Cast<ListViewItem>().Take(2).Select(i => i.Text).ToArray());
-
+            Assert.Equal(new[] { "Entrance", "Stairs", "PRESET 03" }, list.Items.Cast<ListViewItem>().Take(3).Select(i => i.Text).ToArray());
+            list.Focus();
+            IntPtr pDisplay = XOpenDisplay(IntPtr.Zero);
+            XTestFakeMotionEvent(pDisplay, 0, form.Left + form.Width / 2, form.Top + form.Height / 2, IntPtr.Zero);
+            // Keysyms: Num_Lock, Control_L, KP_1, KP_2, Return; negative is the release.
+            foreach (int nKey in new[] { 0xFF7F, -0xFF7F, 0xFFE3, 0xFFB1, -0xFFB1, 0xFFB2, -0xFFB2, 0xFF0D, -0xFF0D, -0xFFE3 })
+            {
+                XTestFakeKeyEvent(pDisplay, XKeysymToKeycode(pDisplay, (IntPtr)Math.Abs(nKey)), nKey > 0, IntPtr.Zero);
+                XFlush(pDisplay);
+                for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 100; )
+                    Application.DoEvents();
+            }
+            Assert.Equal(new[] { string.Format("preset {0} {1} 12", PTZ_COMMAND.COM_PRESET, PTZ_ACTION.Preset_Go) }, Printed());
         }
 
         /// <summary>
-        /// An access event's card holder and door in the list, and its snapshot fetched from the
-        /// access-control web server.
+        /// The example's access event: its card holder and door in the list, and its snapshot
+        /// fetched from the snapshot server the example starts.
         /// </summary>
         [Fact]
         public void AccessEventDetail_ListsTheEventAndFetchesItsSnapshot()
         {
-            string strFolder = Path.Combine(Path.GetTempPath(), "module-test-snapshots");
-            Directory.CreateDirectory(strFolder);
-            using (Bitmap bmp = new Bitmap(8, 6))
-                bmp.Save(Path.Combine(strFolder, "door.png"), ImageFormat.Png);
-            using (new SnapshotServer.SnapshotServer(19480, strFolder))
-            {
-                MQ_Event mq = new MQ_Event();
-                mq.Parameter[ParseMqEvent.ImageURL] = "http://127.0.0.1:19480/door.png";
-                mq.Parameter[ParseMqEvent.cardHolderName] = "Alice";
-                mq.Parameter[ParseMqEvent.ioStatausName] = "Door open";
-                TSEventDetailControl detail = Show(new TSEventDetailControl(new Log { m_evtExtraInfo = mq }));
-                detail.SetData(new Log { m_evtExtraInfo = mq });
-                PictureBox picture = (PictureBox)MenuTests.GetField(detail, "pictureBox1");
-                MenuTests.Pump(() => picture.Image != null);
-                Assert.Equal(new Size(8, 6), picture.Image.Size);
-                DataGridView rows = (DataGridView)MenuTests.GetField(detail, "m_dataListView");
-                Assert.Contains("Alice", rows.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Select(c => c.Value as string));
-            }
+            Example("access", null);
+            TSEventDetailControl detail = m_Form.Controls.OfType<TSEventDetailControl>().Single();
+            PictureBox picture = (PictureBox)MenuTests.GetField(detail, "pictureBox1");
+            MenuTests.Pump(() => picture.Image != null);
+            Assert.Equal(new Size(220, 150), picture.Image.Size);
+            DataGridView rows = (DataGridView)MenuTests.GetField(detail, "m_dataListView");
+            Assert.Contains("Alice", rows.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Select(c => c.Value as string));
         }
 
         /// <summary>
-        /// The layout list's arrows select the next and previous monitor.
+        /// The example's layout list names its monitors; a click on its right arrow selects the
+        /// next monitor, on its left arrow the one before. The clicks are made on the X server
+        /// (XTest), where the monitor's name lies beside the arrows, not over them.
         /// </summary>
         [Fact]
         public void LayoutList_ArrowsSelectTheMonitor()
         {
-            CustomLayoutList layouts = Show(new CustomLayoutList());
-            List<XScreenCtrl.XScreen> lstScreen = new List<XScreenCtrl.XScreen> { new XScreenCtrl.XScreen { nScreenID = 1, bSelectedScreen = true }, new XScreenCtrl.XScreen { nScreenID = 2 } };
-            layouts.ChangeMonitor("Right", lstScreen);
-            Assert.Equal(new object[] { 2u, false, true }, new object[] { layouts.MonitorScreenID, lstScreen[0].bSelectedScreen, lstScreen[1].bSelectedScreen });
-            layouts.ChangeMonitor("Left", lstScreen);
-            Assert.Equal(1u, layouts.MonitorScreenID);
+            Example("lists", null);
+            CustomLayoutList layouts = m_Form.Controls.OfType<CustomLayoutList>().Single();
+            Label label = (Label)MenuTests.GetField(layouts, "label_Monitor");
+            Assert.Equal("IDS_CMS_LIVEVIEWER", label.Text);
+            Click((Control)MenuTests.GetField(layouts, "btn_Right"));
+            Assert.Equal("IDS_CMS_MULTIMONITOR 1", label.Text);
+            Click((Control)MenuTests.GetField(layouts, "btn_Left"));
+            Assert.Equal(new[] { "monitor 2 selected", "monitor 1 selected" }, Printed());
         }
 
         /// <summary>
@@ -201,12 +229,12 @@ namespace CommonModuleLib.Tests
         }
 
         /// <summary>
-        /// 300 ms of a 440 Hz tone, 16-bit mono at the given rate.
+        /// A 440 Hz tone of the given samples, 16-bit mono at the given rate.
         /// </summary>
-        static string Tone(string strFile, int nRate)
+        static string Tone(string strFile, int nRate, int nSamples)
         {
             using (WaveFileWriter writer = new WaveFileWriter(strFile, new WaveFormat(nRate, 16, 1)))
-                for (int i = 0; i < nRate * 3 / 10; i++)
+                for (int i = 0; i < nSamples; i++)
                     writer.WriteSample((float)(0.25 * Math.Sin(2 * Math.PI * 440 * i / nRate)));
             return Path.GetFullPath(strFile);
         }
@@ -219,7 +247,7 @@ namespace CommonModuleLib.Tests
         [Fact]
         public void Sound_WavAndMp3PlayToTheDevice()
         {
-            string strWav = Tone("tone.wav", 44100), strPlayed = Path.GetFullPath("played.raw");
+            string strWav = Tone("tone.wav", 44100, 13230), strPlayed = Path.GetFullPath("played.raw");
             File.Delete(strPlayed);
             Environment.SetEnvironmentVariable("WAVEOUT_FILE", strPlayed);
             SoundConverter sound = new SoundConverter();
@@ -241,25 +269,17 @@ namespace CommonModuleLib.Tests
         }
 
         /// <summary>
-        /// A WAV file for the talk to a camera: converted to 8 kHz (stubs/Msacm32), cut into
-        /// frames of 2048 bytes (the first 44 read as a header), each encoded to G.711
-        /// (stubs/DecoderLib) and handed on with the camera list; at the end the stop is called.
-        /// AudioCapture is internal and nothing in 003 creates it: the test makes it through
-        /// reflection with the arguments of its file constructor.
+        /// A WAV file for the talk to a camera, as the example starts it: 1.5 s of 8 kHz, 12000
+        /// samples, cut into frames of 2048 bytes, each encoded to G.711 (stubs/DecoderLib) and
+        /// handed on; every sample comes out, one byte each, and the stop comes after the last frame.
         /// </summary>
         [Fact]
-        public void Talk_WavFileEncodedAndHandedOnInFrames()
+        public void Talk_EverySampleHandedOnInFramesThenTheStop()
         {
-            List<Camera> lstCamera = new List<Camera> { new Camera(Guid.NewGuid(), Guid.NewGuid()) };
-            List<byte[]> lstFrame = new List<byte[]>();
-            bool bStopped = false;
-            Del_TalkMediaData OnTalk = (lstCam, btFrame, nReq, nControl) => { if (lstCam == lstCamera && nReq == REQ_TYPE.REQ_SEND_DATA) lstFrame.Add(btFrame); };
-            TalkEntity talk = new TalkEntity(Guid.NewGuid()) { m_nCodec = CODEC_TYPE.CODEC_AUDIO_G711U, m_nSampleRate = 8000, m_nBitsPerSample = 16, m_nChannel = 1 };
-            object[] args = { OnTalk, (Del_StopSound)(() => bStopped = true), new List<string> { Tone("talk.wav", 16000) }, lstCamera, 0, talk };
-            using ((IDisposable)Activator.CreateInstance(typeof(SoundConverter).Assembly.GetType("CommonModuleLib.AudioCapture"), args))
-                MenuTests.Pump(() => bStopped);
-            Assert.Equal(new[] { 1024, 1024, 330 }, lstFrame.Select(f => f.Length));
-            Assert.True(lstFrame[0].Distinct().Count() > 10);
+            Example("talk", Tone("talk.wav", 8000, 12000));
+            MenuTests.Pump(() => Printed().Contains("talk stopped"));
+            string[] arrFrame = Enumerable.Repeat("talk REQ_SEND_DATA to 1 camera(s): 1024 bytes", 11).Concat(new[] { "talk REQ_SEND_DATA to 1 camera(s): 736 bytes", "talk stopped" }).ToArray();
+            Assert.Equal(arrFrame, Printed());
         }
 
         static void Stick(FileStream stick, int nAxis, short nValue)
@@ -273,19 +293,18 @@ namespace CommonModuleLib.Tests
         }
 
         /// <summary>
-        /// The PTZ panel's joystick (the DxInput stand-in reading the file JOYSTICK_DEVICE of
-        /// App.config in place of /dev/input/js0): the stick pushed right moves the ball right
-        /// and pans right; released, it sends the stop.
+        /// The example's PTZ panel with its joystick (the DxInput stand-in reading the file
+        /// JOYSTICK_DEVICE of App.config in place of /dev/input/js0): the stick pushed right moves
+        /// the ball right and pans right; released, it sends the stop.
         /// </summary>
         [Fact]
         public void Joystick_StickMovesTheBallAndPans()
         {
             using (FileStream stick = new FileStream(ConfigurationManager.AppSettings["JOYSTICK_DEVICE"], FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
             {
-                PTZPanel panel = Show(new PTZPanel());
+                Example("ptz", null);
                 List<Point> lstMove = new List<Point>();
-                panel.PtzMove += pt => lstMove.Add(pt);
-                panel.m_JoysticCtrl.Active_Joystic(true, PTZ_CAP_TYPE.PTZ);
+                m_Form.Controls.OfType<PTZPanel>().Single().PtzMove += pt => lstMove.Add(pt);
                 Stick(stick, 0, 32767);
                 MenuTests.Pump(() => lstMove.Count > 0);
                 Stick(stick, 0, 0);
@@ -294,6 +313,21 @@ namespace CommonModuleLib.Tests
                 Assert.True(lstMove[0].X > 0 && Math.Abs(lstMove[0].Y) <= 1, lstMove[0].ToString());
                 Assert.Equal(Point.Empty, lstMove.Last());
             }
+        }
+
+        /// <summary>
+        /// The left button pressed and released on the middle of the control.
+        /// </summary>
+        static void Click(Control control)
+        {
+            Point pt = control.PointToScreen(new Point(control.Width / 2, control.Height / 2));
+            IntPtr pDisplay = XOpenDisplay(IntPtr.Zero);
+            XTestFakeMotionEvent(pDisplay, 0, pt.X, pt.Y, IntPtr.Zero);
+            XTestFakeButtonEvent(pDisplay, 1, true, IntPtr.Zero);
+            XTestFakeButtonEvent(pDisplay, 1, false, IntPtr.Zero);
+            XFlush(pDisplay);
+            for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 300; )
+                Application.DoEvents();
         }
 
         [DllImport("libX11.so.6")]
@@ -306,47 +340,7 @@ namespace CommonModuleLib.Tests
         static extern int XTestFakeMotionEvent(IntPtr pDisplay, int nScreen, int nX, int nY, IntPtr nDelay);
         [DllImport("libXtst.so.6")]
         static extern int XTestFakeKeyEvent(IntPtr pDisplay, uint nKeycode, bool bPress, IntPtr nDelay);
-
-        List<uint> m_lstPreset = new List<uint>();
-
-        public void OnPreset(PTZ_COMMAND nCommand, PTZ_ACTION nAction, uint nIndex)
-        {
-            if (nCommand == PTZ_COMMAND.COM_PRESET && nAction == PTZ_ACTION.Preset_Go)
-                m_lstPreset.Add(nIndex);
-        }
-
-        /// <summary>
-        /// The preset hot key, in the application's message filter: with Num Lock on, Ctrl held
-        /// down on keypad 1, 2 and Enter goes to preset 12. The keys are pressed on the X
-        /// server's keyboard (XTest); the User32 stand-in reads Ctrl's state back from it.
-        /// WinMsgHandler is internal and nothing in 003 creates it: the test makes it through
-        /// reflection.
-        /// </summary>
-        [Fact]
-        public void PresetHotKey_CtrlKeypadDigitsEnterGoesToThePreset()
-        {
-            Type type = typeof(PresetForm).Assembly.GetType("CommonModuleLib.WinMsgHandler");
-            IMessageFilter filter = (IMessageFilter)Activator.CreateInstance(type, new UserControl());
-            type.GetProperty("bActivate").SetValue(filter, true);
-            FieldInfo request = type.GetField("deleFunction_Request");
-            request.SetValue(filter, Delegate.CreateDelegate(request.FieldType, this, "OnPreset"));
-            Application.AddMessageFilter(filter);
-            Form form = new Form { Controls = { new TextBox() } };
-            form.Show();
-            form.Controls[0].Focus();
-            IntPtr pDisplay = XOpenDisplay(IntPtr.Zero);
-            XTestFakeMotionEvent(pDisplay, 0, form.Left + form.Width / 2, form.Top + form.Height / 2, IntPtr.Zero);
-            // Keysyms: Num_Lock, Control_L, KP_1, KP_2, Return; negative is the release.
-            foreach (int nKey in new[] { 0xFF7F, -0xFF7F, 0xFFE3, 0xFFB1, -0xFFB1, 0xFFB2, -0xFFB2, 0xFF0D, -0xFF0D, -0xFFE3 })
-            {
-                XTestFakeKeyEvent(pDisplay, XKeysymToKeycode(pDisplay, (IntPtr)Math.Abs(nKey)), nKey > 0, IntPtr.Zero);
-                XFlush(pDisplay);
-                for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 100; )
-                    Application.DoEvents();
-            }
-            Application.RemoveMessageFilter(filter);
-            form.Close();
-            Assert.Equal(new uint[] { 12 }, m_lstPreset);
-        }
+        [DllImport("libXtst.so.6")]
+        static extern int XTestFakeButtonEvent(IntPtr pDisplay, uint nButton, bool bPress, IntPtr nDelay);
     }
 }

@@ -660,15 +660,12 @@ namespace CommonModuleLib
                     else
                         fileStreamOri = new NAudio.Wave.Mp3FileReader(strFileName);
 
-                    Byte[] headerBuffer = new Byte[44];
-
                     using (NAudio.Wave.WaveFormatConversionStream fileStreamConverter = new NAudio.Wave.WaveFormatConversionStream(wavFormat, fileStreamOri))
                     {
                         Byte[] btWaveData = new byte[4000];
 
                         BinaryReader br = new BinaryReader(fileStreamConverter);
 
-                        headerBuffer = br.ReadBytes(44);
                         btWaveData = new Byte[m_nWaveLength];
                         // Reads one frame of converted PCM per pass. The last frame of a file may
                         // be shorter, and an empty read ends the file.
@@ -699,8 +696,10 @@ namespace CommonModuleLib
                             }
                             Thread.Sleep(10);
                         }
-                        // A one-second pause follows each file before the next file starts or the
-                        // stop callback runs.
+                        // The frames still queued are handed on first; then a one-second pause
+                        // follows each file before the next file starts or the stop callback runs.
+                        while (m_bCapturing && m_AudioQueue.Count > 0)
+                            Thread.Sleep(10);
                         Thread.Sleep(1000);
                         br.Close();
                     }

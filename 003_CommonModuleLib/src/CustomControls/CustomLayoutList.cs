@@ -137,6 +137,9 @@ namespace CustomControls
             sTree_LayoutTree.Location = new Point(0, this.panel_Monitors.Bounds.Bottom);
             
             label_Monitor.Font = new Font(CommUtil.GetDefaultFont(), 9f);
+            // The label grows to the right with its text; behind the arrows, a monitor name wider
+            // than the gap between them does not cover the right arrow.
+            label_Monitor.SendToBack();
             
             label_Monitor.Text = MonitorName[MonitorScreenID - 1];
             m_nSelectedMonitorScreenID = MonitorScreenID;
