@@ -155,7 +155,9 @@ namespace ModuleExample
                     form.Controls.Add(monitors);
                     break;
                 case "sound":
-                    new SoundConverter().PlaySound(strFile);
+                    SoundConverter sound = new SoundConverter();
+                    sound.PlaySound(strFile);
+                    form.FormClosed += (s, e) => sound.StopWavOut();
                     break;
                 case "talk":
                     Del_TalkMediaData OnTalk = (lstCam, btFrame, nReq, nControl) => Console.WriteLine("talk {0} to {1} camera(s): {2} bytes", nReq, lstCam.Count, btFrame.Length);
