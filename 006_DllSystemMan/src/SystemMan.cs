@@ -428,6 +428,7 @@ namespace DllSystemMan
                 case REQ_TYPE.IMAGE_CAMERA_GET_STATUS:
                 case REQ_TYPE.IMAGE_CAMERA_STATUS_CONVERT:
                 case REQ_TYPE.IMAGE_CAMERA_IMG_SET:
+                case REQ_TYPE.IMAGEFOCUSING_CONTROL:
                     {
                         return Req_ImageCameraControl(ref ReqObj);
                     }

@@ -103,9 +103,9 @@ namespace DllSystemMan
                 BaseUnit obj = (BaseUnit)ReqObj.m_lstData[0];
                 List<BaseUnit> chlist = null;
 
-                // A null channel list means the unit is not in the channel table. The request is
+                // An empty channel list means the unit is not in the channel table. The request is
                 // answered at once with UNAVAILABLE_UNIT and is not forwarded.
-                if ((chlist = m_DataCenter.GetChannelWithSubChannels(obj.Uuid)) == null)
+                if ((chlist = m_DataCenter.GetChannelWithSubChannels(obj.Uuid)).Count == 0)
                 {
                     ReqObj.m_nResCode = RES_CODE.UNAVAILABLE_UNIT;
                     return OnResponseEx(ReqObj);

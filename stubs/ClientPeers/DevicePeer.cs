@@ -109,6 +109,7 @@ namespace ClientPeers
                         break;
                     case REQ_TYPE.PTZ_CONTROL:
                     case REQ_TYPE.IMAGE_CAMERA_IMG_SET:
+                    case REQ_TYPE.IMAGEFOCUSING_CONTROL:
                         m_Table.m_dicControl[data.Uuid] = (BaseCommand)data;
                         break;
                     case REQ_TYPE.ALARM_OUT:

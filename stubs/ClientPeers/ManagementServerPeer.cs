@@ -155,10 +155,22 @@ namespace ClientPeers
                         ReqObj.m_lstData.AddRange(m_Store.m_lstConfig);
                         return 0;
                     case REQ_TYPE.EVENT_TABLE:
-                        if (ReqObj.m_nSubCommand != SUB_REQ_TYPE.EVENT_GET_TABLE)
+                    case REQ_TYPE.EVENT_TABLE_ADD:
+                    case REQ_TYPE.EVENT_TABLE_DEL:
+                        if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.EVENT_GET_TABLE)
+                        {
+                            ReqObj.m_lstData.Add(m_Store.m_EventTable);
                             return 0;
-                        ReqObj.m_lstData.Add(m_Store.m_EventTable);
-                        return 0;
+                        }
+                        // The entries sent are set (EVENT_TABLE), added or deleted.
+                        foreach (EventInfo info in ((EventTable)data).GetList())
+                        {
+                            if (ReqObj.m_nCommand == REQ_TYPE.EVENT_TABLE_DEL)
+                                m_Store.m_EventTable.Delete(info.m_nLogType);
+                            else if (!m_Store.m_EventTable.Add(info))
+                                m_Store.m_EventTable.Update(info.m_nLogType, info.m_nUseType, info.m_nPriority, info.m_Color, info.m_strName, info.m_strDescription, info.m_bDefaultDescription, info.m_strExtKey);
+                        }
+                        return Answer(ReqObj, RES_CODE.SUCCESS);
                     case REQ_TYPE.LOGIN:
                     case REQ_TYPE.UI_UNLOCK:
                         {

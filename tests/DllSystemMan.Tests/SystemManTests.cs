@@ -6,6 +6,7 @@ using CommonLib.Channels;
 using CommonLib.Control;
 using CommonLib.IManager;
 using DllSystemMan;
+using SystemManExample;
 using Xunit;
 
 // The model type is process-wide (CommUtil), so the tests run one after another.
@@ -20,7 +21,24 @@ namespace DllSystemMan.Tests
             return new MediaReq { Uuid = CamUuid, m_nMediaID = nMediaID, m_nStreamType = STREAM_TYPE.STREAM_LIVE };
         }
 
-        static string Commands(Probe Peer)
+        /// <summary>
+        /// A recorder on the network (under media gateway MgUuid) with a camera and a relay,
+        /// registered by the UI; the recorder's uuid, then the camera's and the relay's.
+        /// </summary>
+        static Guid[] AddRecorder(Client c, Guid MgUuid)
+        {
+            Recorder rec = new Recorder(Guid.NewGuid(), MgUuid, RECORDER_TYPE.RECORDER) { Status = ENTITY_STATUS.CONNECTED };
+            Camera cam = new Camera(Guid.NewGuid(), rec.Uuid) { Status = ENTITY_STATUS.CONNECTED,
+                Capability = ENTITY_CAPABILITY.ENTITY_CAPABILITY_POSSIBLE_PLAY | ENTITY_CAPABILITY.UCAP_LIVE };
+            Relay relay = new Relay(Guid.NewGuid(), rec.Uuid) { Status = ENTITY_STATUS.CONNECTED };
+            c.m_Devices.Add(rec);
+            c.m_Devices.Add(cam);
+            c.m_Devices.Add(relay);
+            c.m_UI.Send(REQ_TYPE.OBJECT_ADD, SUB_REQ_TYPE.OBJECT_RECORDER, new Recorder(rec.Uuid, MgUuid, RECORDER_TYPE.RECORDER));
+            return new[] { rec.Uuid, cam.Uuid, relay.Uuid };
+        }
+
+        static string Commands(ViewerMan Peer)
         {
             return string.Join(",", Peer.m_lstReq.Select(r => r.m_nCommand));
         }
@@ -68,7 +86,7 @@ namespace DllSystemMan.Tests
         {
             using (Client c = new Client())
             {
-                Probe other = c.AddUI(MAN_TYPE.MAN_VM);
+                ViewerMan other = c.UI(MAN_TYPE.MAN_VM);
                 c.LogIn();
                 c.m_UI.Send(new RequestObj(REQ_TYPE.UI_LOCK) { m_nParam = 1 });
                 Assert.Equal(SERVICE_STATUS.LOCK, c.m_Sys.m_nStatus);
@@ -86,7 +104,7 @@ namespace DllSystemMan.Tests
         {
             using (Client c = new Client())
             {
-                Probe other = c.AddUI(MAN_TYPE.MAN_VM);
+                ViewerMan other = c.UI(MAN_TYPE.MAN_VM);
                 User bob = new User(Guid.NewGuid(), Guid.Empty) { Name = "bob" };
                 c.m_UI.Send(REQ_TYPE.OBJECT_ADD, SUB_REQ_TYPE.OBJECT_USER, bob);
                 Assert.Same(bob, c.m_DataCenter.GetConfig(bob.Uuid));
@@ -111,8 +129,8 @@ namespace DllSystemMan.Tests
         {
             using (Client c = new Client())
             {
-                Probe other = c.AddUI(MAN_TYPE.MAN_VM);
-                Guid[] arrUuid = c.AddRecorder(Guid.NewGuid());
+                ViewerMan other = c.UI(MAN_TYPE.MAN_VM);
+                Guid[] arrUuid = AddRecorder(c, Guid.NewGuid());
                 BaseUnit rec = c.m_DataCenter.GetChannel(arrUuid[0]);
                 BaseUnit cam = c.m_DataCenter.GetChannel(arrUuid[1]);
                 Assert.Equal(ENTITY_STATUS.CONNECTED, cam.Status);
@@ -120,6 +138,9 @@ namespace DllSystemMan.Tests
                 c.m_UI.Send(REQ_TYPE.DEVICE_DISCONN, SUB_REQ_TYPE.NONE, new Recorder(rec.Uuid, rec.ParentUuid, RECORDER_TYPE.RECORDER));
                 Assert.Equal(ENTITY_STATUS.CONNFAIL, rec.Status);
                 Assert.DoesNotContain(rec.Uuid, c.m_Devices.m_setSession);
+                // A recorder the client does not hold is refused, not sent to the device.
+                c.m_UI.Send(REQ_TYPE.DEVICE_DISCONN, SUB_REQ_TYPE.NONE, new Recorder(Guid.NewGuid(), rec.ParentUuid, RECORDER_TYPE.RECORDER));
+                Assert.Equal(RES_CODE.UNAVAILABLE_UNIT, c.m_UI.m_lstRes.Last().m_nResCode);
 
                 // The recorder's stream reports the NVR gone: its units fail.
                 c.m_dicPeer[MAN_TYPE.DEVICE_MAN].OnEventEx(new EventObj(EVENT_TYPE.EVT_STREAM_CONNECT, SUB_EVENT_TYPE.EVT_NVR_DISCONNECT) { m_Uuid = rec.Uuid });
@@ -137,8 +158,8 @@ namespace DllSystemMan.Tests
         {
             using (Client c = new Client())
             {
-                Probe other = c.AddUI(MAN_TYPE.MAN_VM);
-                Guid CamUuid = c.AddRecorder(Guid.NewGuid())[1];
+                ViewerMan other = c.UI(MAN_TYPE.MAN_VM);
+                Guid CamUuid = AddRecorder(c, Guid.NewGuid())[1];
                 c.m_UI.Send(REQ_TYPE.MEDIA_OPEN, SUB_REQ_TYPE.NONE, Live(CamUuid));
                 other.Send(REQ_TYPE.MEDIA_OPEN, SUB_REQ_TYPE.NONE, Live(CamUuid));
                 uint nMine = ((MediaReq)c.m_UI.m_lstRes.Last().m_lstData[0]).m_nMediaID;
@@ -167,7 +188,7 @@ namespace DllSystemMan.Tests
         {
             using (Client c = new Client())
             {
-                Guid[] arrUuid = c.AddRecorder(Guid.NewGuid());
+                Guid[] arrUuid = AddRecorder(c, Guid.NewGuid());
                 PtzCtrl ptz = new PtzCtrl { Uuid = arrUuid[1], m_nCommand = PTZ_COMMAND.PTZ_PAN_TILT, m_nAction = PTZ_ACTION.PTZ_UP };
                 c.m_UI.Send(REQ_TYPE.PTZ_CONTROL, SUB_REQ_TYPE.NONE, ptz);
                 Assert.Same(ptz, c.m_Devices.m_dicControl[arrUuid[1]]);
@@ -175,6 +196,9 @@ namespace DllSystemMan.Tests
                 ImageCamera image = new ImageCamera { Uuid = arrUuid[1] };
                 c.m_UI.Send(REQ_TYPE.IMAGE_CAMERA_IMG_SET, SUB_REQ_TYPE.NONE, image);
                 Assert.Same(image, c.m_Devices.m_dicControl[arrUuid[1]]);
+                ImageFocusControl focus = new ImageFocusControl { Uuid = arrUuid[1], m_nParameter = IMAGE_FOCUS_PARAM.CONTROL_PARAM_ZOOM };
+                c.m_UI.Send(REQ_TYPE.IMAGEFOCUSING_CONTROL, SUB_REQ_TYPE.NONE, focus);
+                Assert.Same(focus, c.m_Devices.m_dicControl[arrUuid[1]]);
 
                 c.m_UI.Send(REQ_TYPE.ALARM_OUT, SUB_REQ_TYPE.NONE, new AlarmOutCtrl { Uuid = arrUuid[2], m_nStatus = 1 });
                 Assert.Equal(1, c.m_Devices.m_dicRelay[arrUuid[2]]);
@@ -194,8 +218,8 @@ namespace DllSystemMan.Tests
         {
             using (Client c = new Client())
             {
-                Probe other = c.AddUI(MAN_TYPE.MAN_VM);
-                Guid RecUuid = c.AddRecorder(Guid.NewGuid())[0];
+                ViewerMan other = c.UI(MAN_TYPE.MAN_VM);
+                Guid RecUuid = AddRecorder(c, Guid.NewGuid())[0];
                 Func<SearchAuthority> Auth = () => new SearchAuthority { Uuid = RecUuid, m_nStreamType = STREAM_TYPE.STREAM_NOMALREC };
                 c.m_UI.Send(REQ_TYPE.SEARCH_AUTHORITY, SUB_REQ_TYPE.DISCONNECT_MEDIA_SPECIFIC_COMMAND, Auth());
                 Assert.Equal(RES_CODE.NO_ERROR, c.m_UI.m_lstRes.Last().m_nResCode);
@@ -231,11 +255,9 @@ namespace DllSystemMan.Tests
         {
             using (Client c = new Client())
             {
-                ViewerForm form = null;
-                c.m_Sys.Fire_CreateViewMan += nManType => form = new ViewerForm(nManType);
                 c.m_UI.Send(REQ_TYPE.SHOW_VIEWER, SUB_REQ_TYPE.NONE, new ShowViewer { m_nManType = MAN_TYPE.PLAYBACK_MAN, m_bShow = true });
+                ViewerForm form = (ViewerForm)c.m_Sys.GetInputSink(MAN_TYPE.PLAYBACK_MAN).DestMan;
                 Assert.True(form.Visible);
-                Assert.Same(form, c.m_Sys.GetInputSink(MAN_TYPE.PLAYBACK_MAN).DestMan);
 
                 c.m_UI.Send(REQ_TYPE.SHOW_VIEWER, SUB_REQ_TYPE.NONE, new ShowViewer { m_nManType = MAN_TYPE.PLAYBACK_MAN, m_bShow = false });
                 Assert.True(form.IsDisposed);
@@ -248,8 +270,8 @@ namespace DllSystemMan.Tests
         {
             using (Client c = new Client())
             {
-                Probe events = c.AddUI(MAN_TYPE.EVENT_MAN);
-                Guid CamUuid = c.AddRecorder(Guid.NewGuid())[1];
+                ViewerMan events = c.UI(MAN_TYPE.EVENT_MAN);
+                Guid CamUuid = AddRecorder(c, Guid.NewGuid())[1];
                 BaseUnit cam = c.m_DataCenter.GetChannel(CamUuid);
                 BaseMan device = c.m_dicPeer[MAN_TYPE.SVR_EVENT];
 
@@ -328,7 +350,7 @@ namespace DllSystemMan.Tests
         {
             using (Client c = new Client())
             {
-                Guid[] arrUuid = c.AddRecorder(Guid.NewGuid());
+                Guid[] arrUuid = AddRecorder(c, Guid.NewGuid());
                 c.m_UI.Send(REQ_TYPE.MEDIA_OPEN, SUB_REQ_TYPE.NONE, Live(arrUuid[1]));
                 uint nOldStream = c.m_Devices.m_dicStream.Keys.Single();
 
