@@ -114,6 +114,26 @@ namespace ClientPeers
             }
         }
 
+        /// <summary>
+        /// The site tables the clients load: the system's, under the default site's uuid, holding
+        /// that site and every unit below it, and an empty one for each user group (no site is
+        /// assigned to a group here).
+        /// </summary>
+        public IEnumerable<SiteTable> GetSiteTables()
+        {
+            SiteTable table = new SiteTable(DEF_VALUE.DEFAULT_SITE_UID, DEF_VALUE.DEFAULT_MGMT_UID);
+            List<BaseUnit> lstLevel = m_dicObject.Values.OfType<BaseUnit>().Where(unit => unit.Uuid == DEF_VALUE.DEFAULT_SITE_UID).ToList();
+            while (lstLevel.Count > 0)
+            {
+                // Parents first, so that each node finds its parent's node.
+                lstLevel.ForEach(table.AddNode);
+                lstLevel = m_dicObject.Values.OfType<BaseUnit>().Where(unit => lstLevel.Any(parent => parent.Uuid == unit.ParentUuid)).ToList();
+            }
+            yield return table;
+            foreach (UserGroup group in m_dicObject.Values.OfType<UserGroup>())
+                yield return new SiteTable(group.Uuid, group.ParentUuid);
+        }
+
         public SystemInfo SysInfo
         {
             get { return (SystemInfo)m_lstConfig.Find(cfg => cfg is SystemInfo); }
@@ -254,6 +274,7 @@ namespace ClientPeers
                         if (ReqObj.m_nSubCommand != SUB_REQ_TYPE.ALL)
                             return 0;
                         ReqObj.m_lstData.AddRange(m_Store.m_lstConfig.Concat(m_Store.m_dicObject.Values).Select(obj => obj.Copy()));
+                        ReqObj.m_lstData.AddRange(m_Store.GetSiteTables());
                         ReqObj.m_lstData.AddRange(m_Store.GetLayoutTables());
                         return Answer(ReqObj, RES_CODE.SUCCESS);
                 }

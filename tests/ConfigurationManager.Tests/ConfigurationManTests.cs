@@ -222,10 +222,10 @@ namespace ConfigurationManager.Tests
         }
 
         [Fact]
-        public void LayoutIsAssignedToEachUserGroupOfItsGroup()
+        public void LayoutsAreAssignedToUserGroups()
         {
             UserGroup[] arrGroup = Enumerable.Range(0, 3).Select(i => new UserGroup(Guid.NewGuid(), DEF_VALUE.DEFAULT_MGMT_UID)).ToArray();
-            Layout layoutGroup = new Layout(Guid.NewGuid(), Guid.Empty);
+            Layout layoutGroup = new Layout(Guid.NewGuid(), DEF_VALUE.DEFAULT_MGMT_UID);
             Layout layout = new Layout(Guid.NewGuid(), layoutGroup.Uuid);
             using (BackEnd b = new BackEnd(arrGroup.Concat(new BaseObj[] { layoutGroup, layout }).ToArray()))
             {
@@ -235,13 +235,35 @@ namespace ConfigurationManager.Tests
                     b.m_Store.m_dicLayoutAssign[group.Uuid] = new Dictionary<Guid, Guid> { { layoutGroup.Uuid, DEF_VALUE.DEFAULT_MGMT_UID } };
                 b.LogIn();
 
+                // The Map / Layout Assignment page: the layouts for its left tree; the user groups
+                // with their site and layout tables for its right tree and the system's site table
+                // from the DataCenter.
+                List<object> lstUnits = b.Record("GetUnitList");
+                b.Send(REQ_TYPE.GET, SUB_REQ_TYPE.W_USER_GROUP_W_LAYOUT_TABLE);
+                Assert.Subset(new HashSet<Guid>(((List<BaseObj>)lstUnits.Single()).Select(obj => obj.Uuid)), new HashSet<Guid>(arrGroup.Select(group => group.Uuid).Concat(new[] { layoutGroup.Uuid, layout.Uuid })));
+                DataCenter dataCenter = DataCenter.GetInstance();
+                Assert.All(arrGroup, group =>
+                {
+                    Assert.Contains(dataCenter.GetConfigList(CONFIGURATION_TYPE.UserGroup), config => config.Uuid == group.Uuid);
+                    Assert.NotNull(dataCenter.GetSiteTable(group.Uuid));
+                });
+                Assert.NotNull(dataCenter.GetSiteTable(DEF_VALUE.DEFAULT_SITE_UID).GetNode(DEF_VALUE.DEFAULT_SITE_UID));
+                Assert.Equal(DEF_VALUE.DEFAULT_MGMT_UID, dataCenter.GetLayoutList(arrGroup[0].Uuid).GetNode(layoutGroup.Uuid).m_parentUuid);
+
+                // Its Assign command with the layout group chosen for the third user group; the
+                // server keeps it, and the next log-in brings it.
+                LayoutTableInfo assign = new LayoutTableInfo { Operation = LayoutTableInfo.OPERATION.Add, Uuid = arrGroup[2].Uuid };
+                assign.LayoutAssignList.Add(new LayoutTableInfo.LayoutAssignInfo { NodeGuid = layoutGroup.Uuid, ParentNodeGuid = DEF_VALUE.DEFAULT_MGMT_UID });
+                b.Send(REQ_TYPE.ADD, SUB_REQ_TYPE.W_LAYOUT_TABLE_INFO, assign);
+                b.LogIn();
+                Assert.NotNull(dataCenter.GetLayoutList(arrGroup[2].Uuid).GetNode(layoutGroup.Uuid));
+
                 List<object> lstAnswer = b.Record("UpdateUnitList");
                 b.Send(REQ_TYPE.LAYOUT_USERGROUP_ASSIGN, SUB_REQ_TYPE.NONE, layout);
                 List<LayoutTableInfo> lstInfo = lstAnswer.Select(answer => (LayoutTableInfo)((List<BaseObj>)answer).Single()).ToList();
-                Assert.Equal(arrGroup.Take(2).Select(group => group.Uuid), lstInfo.Select(info => info.Uuid));
+                Assert.Equal(arrGroup.Select(group => group.Uuid).OrderBy(uuid => uuid), lstInfo.Select(info => info.Uuid).OrderBy(uuid => uuid));
                 Assert.All(lstInfo, info => Assert.Equal(layout.Uuid, info.LayoutAssignList.Single().NodeGuid));
-                Assert.Equal(layoutGroup.Uuid, b.m_Store.m_dicLayoutAssign[arrGroup[1].Uuid][layout.Uuid]);
-                Assert.False(b.m_Store.m_dicLayoutAssign.ContainsKey(arrGroup[2].Uuid));
+                Assert.Equal(layoutGroup.Uuid, b.m_Store.m_dicLayoutAssign[arrGroup[2].Uuid][layout.Uuid]);
             }
         }
 

@@ -1213,12 +1213,25 @@ namespace ConfigurationManager.Business
 							List<BaseObj> lstConfig = ResObj.m_lstData.Where(c => c is BaseConfig).ToList();
 							List<BaseEntity> lstEntity = m_DataCenter.GetAllEntityList();
 							m_Repository.AddObjectAll3(lstBaseObj, lstConfig, lstEntity);
-							// The user groups' layout tables replace the DataCenter's, where the layout
-							// assignment reads them.
+							// The answer fills the DataCenter as the system manager fills it from the
+							// server's objects: units, configs, site tables, and the user groups' layout
+							// tables, which replace the DataCenter's. The layout assignment reads the user
+							// groups and these tables there.
 							foreach (LayoutTable layoutTable in m_DataCenter.GetAllLayoutList())
 								m_DataCenter.DeleteLayoutList(layoutTable.Uuid);
-							foreach (LayoutTable layoutTable in ResObj.m_lstData.OfType<LayoutTable>())
-								m_DataCenter.AddLayoutList(layoutTable.Uuid, layoutTable);
+							foreach (BaseObj RcvObj in ResObj.m_lstData)
+							{
+								BaseUnit pBaseUnit = RcvObj as BaseUnit;
+								BaseConfig pBaseConfig = RcvObj as BaseConfig;
+								if (pBaseUnit != null)
+									m_DataCenter.AddChannel(ref pBaseUnit);
+								else if (pBaseConfig != null)
+									m_DataCenter.AddConfig(ref pBaseConfig);
+								else if (RcvObj is SiteTable)
+									m_DataCenter.AddSiteTable(RcvObj.Uuid, (SiteTable)RcvObj);
+								else if (RcvObj is LayoutTable)
+									m_DataCenter.AddLayoutList(RcvObj.Uuid, (LayoutTable)RcvObj);
+							}
 
 							// Having no more units than INIT_SM_UNIT_CNT counts as an empty site,
 							// and the login is answered with NO_CHANNEL.
