@@ -48,7 +48,10 @@ namespace CommonCustomControlLib
             Controls.Add(pnlMain);
 
             Context_Device = Menu(Device_item1 = Item(), Device_item2 = Item(), Device_item3 = Item(), Device_item4 = Item(), Device_item5 = Item());
-            Context_Camera = Menu(Camera_item1 = Item(), Camera_item2 = Item(), Camera_item3 = Item(), Camera_item4 = Item());
+            // The device tree removes up to three of the four camera items for its host and then
+            // sets Items[0] to [3] of what is left, so three more, hidden, items follow them.
+            Context_Camera = Menu(Camera_item1 = Item(), Camera_item2 = Item(), Camera_item3 = Item(), Camera_item4 = Item(),
+                new ToolStripMenuItem("") { Visible = false }, new ToolStripMenuItem("") { Visible = false }, new ToolStripMenuItem("") { Visible = false });
             Context_AlarmIn = Menu(AlarmIn_item1 = Item());
             Context_AlarmOut = Menu(AlarmOut_item1 = Item(), AlarmOut_item2 = Item());
             Context_Group = Menu(Group_item1 = Item(), Group_item2 = Item(), Group_item3 = Item());

@@ -158,7 +158,8 @@ namespace CommonCustomControlLib.CustomTreeView
 
     /// <summary>
     /// The tree of the panels. A click raises OnNodeClick with the bounds of the node on the row
-    /// clicked (empty bounds when there is none), and dragging a node raises OnNodeDrag.
+    /// clicked (empty bounds when there is none), and dragging a node selects it and raises
+    /// OnNodeDrag.
     /// bExpandAll / bCollapseAll are raised by the owner while it expands or collapses the whole
     /// tree, so per-node work can wait for the end.
     /// </summary>
@@ -197,6 +198,9 @@ namespace CommonCustomControlLib.CustomTreeView
         protected override void OnItemDrag(ItemDragEventArgs e)
         {
             base.OnItemDrag(e);
+            // The node dragged becomes the selected one: the panels drag what is selected.
+            if (e.Item is TreeNode)
+                SelectedNode = (TreeNode)e.Item;
             if (OnNodeDrag != null && e.Item is TreeNode)
                 OnNodeDrag((TreeNode)e.Item);
         }

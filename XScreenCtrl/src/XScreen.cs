@@ -40,6 +40,7 @@ namespace XScreenCtrl
         public XScreen()
         {
             DoubleBuffered = true;
+            AllowDrop = true;
             BackColor = Color.Black;
             SetTileCount(1);
         }
@@ -295,6 +296,37 @@ namespace XScreenCtrl
                 NotifySelectedTileStatus(GetSelectedTile(), true);
             }
             base.OnMouseDown(e);
+        }
+
+        /// <summary>
+        /// Takes what the panels drag: a RequestObj holding the cameras (MediaReq) of the device
+        /// tree or the layout (Layout) of the layout tree.
+        /// </summary>
+        protected override void OnDragEnter(DragEventArgs e)
+        {
+            e.Effect = e.Data.GetDataPresent(typeof(RequestObj)) ? DragDropEffects.Copy : DragDropEffects.None;
+            base.OnDragEnter(e);
+        }
+
+        /// <summary>
+        /// A dropped layout is shown; the first dropped camera opens on the tile it is dropped on,
+        /// the others on the empty tiles.
+        /// </summary>
+        protected override void OnDragDrop(DragEventArgs e)
+        {
+            base.OnDragDrop(e);
+            RequestObj reqObj = e.Data.GetData(typeof(RequestObj)) as RequestObj;
+            if (reqObj == null)
+                return;
+            Layout layout = reqObj.m_lstData.Find(obj => obj is Layout) as Layout;
+            if (layout != null)
+                SetLayout(layout, false);
+            List<MediaReq> lstMedia = reqObj.m_lstData.FindAll(obj => obj is MediaReq).ConvertAll(obj => (MediaReq)obj);
+            int nIndex = TileAt(PointToClient(new Point(e.X, e.Y)));
+            if (nIndex >= 0)
+                SelectTile(nIndex);
+            MediaOpen_FromSelectedTile(ref lstMedia);
+            MediaOpen_FromEmptyTile(ref lstMedia);
         }
 
         protected override void OnPaint(PaintEventArgs e)

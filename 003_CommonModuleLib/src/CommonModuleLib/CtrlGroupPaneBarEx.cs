@@ -560,6 +560,8 @@ namespace CommonModuleLib
             // 
             // Context_vScrollBar
             // 
+            this.Context_vScrollBar.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            vScrollBar_item1, vScrollBar_item2, vScrollBar_item3, vScrollBar_item4, vScrollBar_item5, vScrollBar_item6, vScrollBar_item7});
             this.Context_vScrollBar.Name = "Context_vScrollBar";
             this.Context_vScrollBar.Size = new System.Drawing.Size(61, 4);
             this.Context_vScrollBar.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.Context_vScrollBar_ItemClicked);

@@ -73,19 +73,19 @@ namespace CommonModuleLib
 							m_parent.CustomDeviceTreeview.Context_Device.Items[2].Enabled = true;
 							m_parent.CustomDeviceTreeview.Context_Device.Items[3].Enabled = true;
 
-							// Connection state decides connect (item 0) and disconnect (item 1). A
-							// disabled or no-disk-power device can only be disconnected, a
-							// connected one can only be disconnected from again via item 0, and a
-							// disconnected one allows both.
+							// Connection state decides connect (item 0) and disconnect (item 1), as in
+							// the other trees: a disabled device can only be connected, a connected one
+							// only disconnected, a disconnected one allows both, and a no-disk-power
+							// device can only be disconnected.
 							if(( tNode.Tag as CustomTreeView.NodeInfo).NodeStatus == CustomTreeView.NODESTATUS.DISABLE)
-							{
-								m_parent.CustomDeviceTreeview.Context_Device.Items[0].Enabled = false;
-								m_parent.CustomDeviceTreeview.Context_Device.Items[1].Enabled = true;
-							}
-							else if(( tNode.Tag as CustomTreeView.NodeInfo).NodeStatus == CustomTreeView.NODESTATUS.CONNECTED)
 							{
 								m_parent.CustomDeviceTreeview.Context_Device.Items[0].Enabled = true;
 								m_parent.CustomDeviceTreeview.Context_Device.Items[1].Enabled = false;
+							}
+							else if(( tNode.Tag as CustomTreeView.NodeInfo).NodeStatus == CustomTreeView.NODESTATUS.CONNECTED)
+							{
+								m_parent.CustomDeviceTreeview.Context_Device.Items[0].Enabled = false;
+								m_parent.CustomDeviceTreeview.Context_Device.Items[1].Enabled = true;
 							}
 							else if(( tNode.Tag as CustomTreeView.NodeInfo).NodeStatus == CustomTreeView.NODESTATUS.DISCONNECTED)
 							{

@@ -117,6 +117,12 @@ namespace CommonModuleLib
                 m_PaneBar.InsertPane(i, arrPane[i], arrTitle[i]);
             }
             m_PaneBar.Init_Language();
+            // Check boxes where the panels handle checks: the device tree asks search authority
+            // for checked units in a search, the POS and alarm trees pass a check on to the
+            // nodes above and below in the event viewer and in the monitor client.
+            CustomDeviceTreeview.treeView.CheckBoxes = nParentManType == MAN_TYPE.SEARCH;
+            CustomPosTreeview.treeView.CheckBoxes = nParentManType == MAN_TYPE.EVENTOR;
+            CustomAlarmTreeview.treeView.CheckBoxes = nParentManType == MAN_TYPE.MONITOR;
         }
 
         /// <summary>
