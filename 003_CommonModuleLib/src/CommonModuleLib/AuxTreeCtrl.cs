@@ -529,8 +529,33 @@ namespace CommonModuleLib
                 NodeInfoList.Add((CommonCustomControlLib.CustomTreeView.NodeInfo)Nodes[i].Tag);
             }
         }
+        /// <summary>
+        /// Each camera among the objects gets a node under the node of its recorder, with its AUX
+        /// outputs below it; units already in the tree keep their node.
+        /// </summary>
         public void Add_Object_Tree(List<BaseObj> Object_info, EVENT_TYPE Event_Type)
         {
+            TreeNodeCollection Nodes = m_parent.CustomAuxTreeview.treeView.Nodes;
+            foreach (Camera camera in Object_info.FindAll(obj => obj is Camera))
+            {
+                BaseUnit recorder = m_parent.m_DataCenter.GetParentChannel(camera.Uuid);
+                if (recorder == null || Nodes.Find(camera.Uuid.ToString(), true).Length > 0)
+                    continue;
+                TreeNode[] wDeviceNode = Nodes.Find(recorder.Uuid.ToString(), false);
+                TreeNode DeviceNode = wDeviceNode.Length > 0 ? wDeviceNode[0] : AddUnitNode(Nodes, recorder, CommonCustomControlLib.CustomTreeView.NODETYPE.DEVICE);
+                Add_AuxNodes(camera, AddUnitNode(DeviceNode.Nodes, camera, camera.m_nPtzCap != PTZ_CAP_TYPE.NONE ?
+                    CommonCustomControlLib.CustomTreeView.NODETYPE.PTZCAMERA : CommonCustomControlLib.CustomTreeView.NODETYPE.IPCAMERA));
+            }
+        }
+
+        /// <summary>
+        /// A node named by the unit's Uuid and showing its name and address.
+        /// </summary>
+        private TreeNode AddUnitNode(TreeNodeCollection Nodes, BaseUnit Unit_Info, CommonCustomControlLib.CustomTreeView.NODETYPE nType)
+        {
+            TreeNode wNode = Nodes.Add(Unit_Info.Uuid.ToString(), string.Format("{0}({1})", Unit_Info.Name, Unit_Info.PeerAddress));
+            wNode.Tag = new CommonCustomControlLib.CustomTreeView.NodeInfo { UID = Unit_Info.Uuid.ToString(), NodePID = Unit_Info.ParentUuid.ToString(), NodeType = nType };
+            return wNode;
         }
         private void DrawDeviceTree()
         {
@@ -1155,9 +1180,26 @@ namespace CommonModuleLib
                     m_parent.CustomAuxTreeview.Context_Ground.Show(m_parent.CustomAuxTreeview, pos);
             }
         }
+        /// <summary>
+        /// A right click on a node opens the menu of its kind: the ON/OFF menu on an AUX output,
+        /// the camera menu with its day/night item on a camera, the device menu on a recorder.
+        /// </summary>
         void treeView_NodeMouseClick(object sender, MouseEventArgs e)
         {
+            TreeNode Selected_Node = m_parent.CustomAuxTreeview.treeView.GetNodeAt(e.X, e.Y);
+            if (e.Button != MouseButtons.Right || Selected_Node == null)
+                return;
 
+            CommonCustomControlLib.CustomTreeView.NODETYPE nType = ((CommonCustomControlLib.CustomTreeView.NodeInfo)Selected_Node.Tag).NodeType;
+            if (nType == CommonCustomControlLib.CustomTreeView.NODETYPE.AUXOUT)
+                m_parent.CustomAuxTreeview.Context_AlarmOut.Show(m_parent.CustomAuxTreeview, e.Location);
+            else if (nType == CommonCustomControlLib.CustomTreeView.NODETYPE.IPCAMERA || nType == CommonCustomControlLib.CustomTreeView.NODETYPE.PTZCAMERA)
+            {
+                m_parent.CustomAuxTreeview.DAY_NIGHT_CTRL_item.Visible = m_parent.CustomAuxTreeview.DAY_NIGHT_CTRL_item.Enabled = true;
+                m_parent.CustomAuxTreeview.Context_Camera.Show(m_parent.CustomAuxTreeview, e.Location);
+            }
+            else if (nType == CommonCustomControlLib.CustomTreeView.NODETYPE.DEVICE)
+                m_parent.CustomAuxTreeview.Context_Device.Show(m_parent.CustomAuxTreeview, e.Location);
         }
         void pnlMain_MouseClick(object sender, MouseEventArgs e)
         {

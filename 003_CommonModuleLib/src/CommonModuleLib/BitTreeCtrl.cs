@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using CommonLib;
+using CommonCustomControlLib.CustomTreeView;
 using CommonMessageForms;
 
 namespace CommonModuleLib
@@ -125,9 +126,17 @@ namespace CommonModuleLib
 
 
 
+        /// <summary>
+        /// One node a device of the monitoring reply, named by its Uuid and showing its name and
+        /// address; its status is the node's.
+        /// </summary>
         private void AddTreeNode(List<BaseObj> Objectlist)
         {
-     
+            foreach (BaseUnit device in Objectlist.FindAll(obj => obj is BaseUnit))
+            {
+                TreeNode node = m_parent.m_BitTree.treeView.Nodes.Add(device.Uuid.ToString(), string.Format("{0}({1})", device.Name, device.PeerAddress));
+                node.Tag = new NodeInfo { UID = device.Uuid.ToString(), NodeType = NODETYPE.DEVICE, NodeStatus = (device.Status & ENTITY_STATUS.CONNECTED) != 0 ? NODESTATUS.CONNECT : NODESTATUS.DISCONNECT };
+            }
         }
 
         private void UpdateBitDevice(List<BaseObj> Objectlist)

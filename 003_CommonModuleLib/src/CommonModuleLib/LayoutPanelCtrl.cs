@@ -139,9 +139,13 @@ namespace CommonModuleLib
             m_Parent.LayoutPanels.sTree_LayoutTree.GroundMenu_HideDevice.Visible = false;
         }
 
+        /// <summary>
+        /// A right click opens the sort menu that Init_Context prepares.
+        /// </summary>
         void treeView_MouseClick(object sender, MouseEventArgs e)
         {
-
+            if (e.Button == MouseButtons.Right)
+                m_Parent.LayoutPanels.sTree_LayoutTree.Context_Ground.Show(m_Parent.LayoutPanels.sTree_LayoutTree.treeView, e.Location);
         }
 
         void GroundMenu_SortUID_Click(object sender, EventArgs e)
