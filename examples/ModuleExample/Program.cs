@@ -10,6 +10,7 @@ using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 using CommonLib.IManager;
 using CommonLib.Json;
+using CommonCustomControlLib;
 using CommonModuleLib;
 using MenuServer;
 using Newtonsoft.Json;
@@ -23,7 +24,8 @@ namespace ModuleExample
     /// Sites.json; the menu's requests go over the bus to the stand-in of stubs/MenuServer, which
     /// answers from the same data and prints what it is asked. The window closes after the given
     /// seconds, or when closed.
-    ///   device | alarm | aux | pos | bit | layout | favorite | panes   (the menu with that panel)
+    ///   device | alarm | aux | pos | bit | layout | favorite | panes   (the menu with that panel,
+    ///         then the host's MAN_TYPE if not MON, or EVENTOR for pos: SEARCH shows check boxes)
     ///   search | ptz | preset | access | lists                         (the control on its own)
     ///   sound FILE | talk FILE                                         (plays, or encodes, the file)
     /// AudioCapture (talk) and WinMsgHandler (the preset hot key) are internal to 003 and nothing
@@ -59,13 +61,10 @@ namespace ModuleExample
             if (arrPanel.Contains(strControl))
             {
                 MAN_TYPE nType = strControl == "pos" ? MAN_TYPE.EVENTOR : MAN_TYPE.MON;
+                if (Enum.IsDefined(typeof(MAN_TYPE), strFile ?? ""))
+                    nType = (MAN_TYPE)Enum.Parse(typeof(MAN_TYPE), strFile);
                 MenuHost host = new MenuHost(nType, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sites.json"));
-                host.m_Menu.Dock = DockStyle.Left;
-                host.m_Menu.Width = 320;
-                XScreen screen = host.m_Menu.m_lstScreen[0];
-                screen.Dock = DockStyle.Fill;
-                form.Controls.Add(screen);
-                form.Controls.Add(host.m_Menu);
+                host.Show(form);
                 form.Shown += (s, e) =>
                 {
                     host.Start();
@@ -149,12 +148,24 @@ namespace ModuleExample
         public LayoutPanelCtrl m_LayoutPanel;
         public FavoritePanelCtrl m_FavoritePanel;
         public UserGroup m_UserGroup;
+        public User m_User;
 
+        /// <summary>
+        /// The client's settings give each camera two AUX outputs and the day/night control; the
+        /// user is logged in as a member of the data's user group.
+        /// </summary>
         public MenuHost(MAN_TYPE nManType, string strJson)
         {
             m_nManType = nManType;
-            m_UserGroup = Load(strJson, DataCenter.GetInstance());
-            m_Server = new MenuServerPeer(DataCenter.GetInstance());
+            INI_VALUE.nAUXCount = 2;
+            INI_VALUE.bDayNightEnable = true;
+            DataCenter dataCenter = DataCenter.GetInstance();
+            m_UserGroup = Load(strJson, dataCenter);
+            BaseConfig user = m_User = new User(Guid.NewGuid(), m_UserGroup.Uuid);
+            dataCenter.AddConfig(ref user);
+            dataCenter.UserUuid = user.Uuid;
+            dataCenter.UserGroupUuid = m_UserGroup.Uuid;
+            m_Server = new MenuServerPeer(dataCenter);
             AddInput(new IManInput { m_nManType = nManType, m_nDestManType = MAN_TYPE.DATABASE, m_BaseMan = this });
             m_Server.AcceptInput(GetInput(MAN_TYPE.DATABASE));
 
@@ -167,21 +178,47 @@ namespace ModuleExample
             m_BitTree = new BitTreeCtrl(m_Menu);
             m_LayoutPanel = new LayoutPanelCtrl(m_Menu);
             m_FavoritePanel = new FavoritePanelCtrl(m_Menu);
+            m_DeviceTree.Init_Language();
+            m_AlarmTree.Init_Language();
+            m_AuxTree.Init_Language();
+            m_PosTree.Init_Language();
+            m_LayoutPanel.Init_Context();
+            // The panels are controls without a place on the form: their window, which Invoke
+            // and DoDragDrop need, is made here.
+            foreach (Control panel in new Control[] { m_DeviceTree, m_AlarmTree, m_AuxTree, m_PosTree, m_BitTree, m_LayoutPanel, m_FavoritePanel })
+                panel.CreateControl();
+        }
+
+        /// <summary>
+        /// The menu on the left of the form, its screen beside it.
+        /// </summary>
+        public void Show(Form form)
+        {
+            m_Menu.Dock = DockStyle.Left;
+            m_Menu.Width = 320;
+            m_Menu.m_lstScreen[0].Dock = DockStyle.Fill;
+            form.Controls.Add(m_Menu.m_lstScreen[0]);
+            form.Controls.Add(m_Menu);
         }
 
         /// <summary>
         /// What the client's system manager sends the panels once the user is logged in: the
-        /// units (the trees build from the site table), the user and the user's layouts.
+        /// units (the trees build from the site table), the user and the user's layouts; then
+        /// the devices' state is asked for the BIT tree.
         /// </summary>
         public void Start()
         {
             BaseObj[] arrUnit = m_Menu.m_DataCenter.GetAllChannelList().ToArray();
             Raise(EVENT_TYPE.DEVICE_ADD, arrUnit);
             Raise(EVENT_TYPE.EVT_NET, arrUnit);
+            Raise(EVENT_TYPE.OBJECT_ADD, arrUnit);
             m_PosTree.MakeEposTree();
-            Raise(EVENT_TYPE.USER, new User(Guid.NewGuid(), m_UserGroup.Uuid));
+            Raise(EVENT_TYPE.USER, m_User);
             Raise(EVENT_TYPE.EVENT_NotifyLayoutList, m_UserGroup);
-            m_Menu.CustomDeviceTreeview.treeView.ExpandAll();
+            RequestObj ReqObj = new RequestObj(REQ_TYPE.REQ_GET_DEVICE_INFO_CONFIGURE, SUB_REQ_TYPE.SUB_REQ_GET_ALL);
+            Request(ref ReqObj);
+            foreach (CustomScrollTree tree in new[] { m_Menu.CustomDeviceTreeview, m_Menu.CustomAlarmTreeview, m_Menu.CustomAuxTreeview, m_Menu.CustomPosTreeview })
+                tree.treeView.ExpandAll();
         }
 
         void Raise(EVENT_TYPE nEvent, params BaseObj[] arrData)
@@ -221,8 +258,10 @@ namespace ModuleExample
         /// <summary>
         /// Reads the sites, the units (through JsonObjectConverter, by their TypeName), the user
         /// group and its layouts into the DataCenter, with the site table that assigns each
-        /// recorder's channels to the recorder's site, and the user's layouts. Returns the user
-        /// group.
+        /// recorder's channels to the recorder's site, and the user's layouts. As in the server's
+        /// data, the system itself is the one federation site (named after the management
+        /// server), and a channel listed without an address is reached at its recorder's.
+        /// Returns the user group.
         /// </summary>
         public static UserGroup Load(string strJson, DataCenter dataCenter)
         {
@@ -232,6 +271,10 @@ namespace ModuleExample
             List<Site> lstSite = json["Sites"].ToObject<List<Site>>();
             List<BaseUnit> lstUnit = json["Units"].ToObject<List<BaseObj>>(reader).Cast<BaseUnit>().Concat(lstSite).ToList();
             dataCenter.AddChannels(ref lstUnit);
+            BaseConfig system = new FederationSiteInfo(Guid.NewGuid(), Guid.Empty) { Name = lstUnit.OfType<ManagementServer>().Select(u => u.Name).FirstOrDefault() ?? "" };
+            dataCenter.AddConfig(ref system);
+            foreach (BaseUnit unit in lstUnit.Where(u => u is BaseChannel && u.PeerAddress == ""))
+                unit.PeerAddress = dataCenter.GetParentChannel(unit.Uuid)?.PeerAddress ?? "";
 
             SiteTable siteTable = new SiteTable(Guid.NewGuid(), Guid.Empty);
             foreach (Site site in lstSite)

@@ -2,7 +2,8 @@
 // panels of 003 (MenuComponent): the client's system manager and, behind it, the management
 // server and the devices. It answers from the DataCenter it is given, which it changes as the
 // server would: connecting or disconnecting a recorder sets the status of the recorder and its
-// channels and raises DEVICE_EVENT / DEVICE_DISCONNECT_EVENT; an alarm output switched sets the
+// channels and raises DEVICE_EVENT / DEVICE_DISCONNECT_EVENT, and the built-in test's
+// EVENT_CAM_RECOVERY / EVENT_CAM_BIT_FAIL_STATUS for its cameras; an alarm output switched sets the
 // relay's ALARM_OUTPUT bit and raises EVT_ALARM_STATUS; search authority is granted on connected
 // recorders only; AUX outputs and day/night modes are kept on the cameras; favorites are stored
 // as configs; the BIT query is answered with the recorders. The requests are kept in m_lstRequest.
@@ -139,14 +140,18 @@ namespace MenuServer
             }
             ReqObj.m_lstData = new List<BaseObj>(lstUnit);
             Answer(ReqObj, RES_CODE.SUCCESS);
-            return Raise(bConnect ? EVENT_TYPE.DEVICE_EVENT : EVENT_TYPE.DEVICE_DISCONNECT_EVENT, SUB_EVENT_TYPE.NONE, lstUnit.ToArray());
+            Raise(bConnect ? EVENT_TYPE.DEVICE_EVENT : EVENT_TYPE.DEVICE_DISCONNECT_EVENT, SUB_EVENT_TYPE.NONE, lstUnit.ToArray());
+            return Raise(bConnect ? EVENT_TYPE.EVENT_CAM_RECOVERY : EVENT_TYPE.EVENT_CAM_BIT_FAIL_STATUS, SUB_EVENT_TYPE.NONE, lstUnit.ToArray());
         }
 
         void SetCameraParam(Guid uuid, string strKey, object value)
         {
             BaseUnit camera = m_DataCenter.GetChannel(uuid);
             if (camera is Camera)
+            {
                 camera.m_lstTempParam[strKey] = value.ToString();
+                Write("{0} {1} = {2}", camera.Name, strKey, value);
+            }
         }
 
         int Answer(RequestObj ReqObj, RES_CODE nResCode)
