@@ -127,6 +127,7 @@ namespace XScreenCtrl
             if (recorder == null)
                 return;
             DeviceInfoForm form = new DeviceInfoForm(recorder, Screen.FromControl(this));
+            form.FillInfoList(recorder);
             form.Show();
         }
 
