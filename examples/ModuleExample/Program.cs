@@ -83,8 +83,10 @@ namespace ModuleExample
             switch (strControl)
             {
                 case "search":
+                    CommonModuleLib.Controls.SearchModePanel modes = new CommonModuleLib.Controls.SearchModePanel { Dock = DockStyle.Top };
+                    modes.OnSearchModeChanged += strMode => Console.WriteLine("search mode {0}", strMode);
                     form.Controls.Add(new EventSearchPanel { Dock = DockStyle.Fill });
-                    form.Controls.Add(new CommonModuleLib.Controls.SearchModePanel { Dock = DockStyle.Top });
+                    form.Controls.Add(modes);
                     break;
                 case "ptz":
                     MenuHost.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sites.json"), DataCenter.GetInstance());
@@ -195,6 +197,7 @@ namespace ModuleExample
         public BitTreeCtrl m_BitTree;
         public LayoutPanelCtrl m_LayoutPanel;
         public FavoritePanelCtrl m_FavoritePanel;
+        public CategoryCtrl m_Category;
         public UserGroup m_UserGroup;
         public User m_User;
 
@@ -226,11 +229,13 @@ namespace ModuleExample
             m_BitTree = new BitTreeCtrl(m_Menu);
             m_LayoutPanel = new LayoutPanelCtrl(m_Menu);
             m_FavoritePanel = new FavoritePanelCtrl(m_Menu);
+            m_Category = new CategoryCtrl(m_Menu);
             m_DeviceTree.Init_Language();
             m_AlarmTree.Init_Language();
             m_AuxTree.Init_Language();
             m_PosTree.Init_Language();
             m_LayoutPanel.Init_Context();
+            m_Category.Init_Language();
             // The panels are controls without a place on the form: their window, which Invoke
             // and DoDragDrop need, is made here.
             foreach (Control panel in new Control[] { m_DeviceTree, m_AlarmTree, m_AuxTree, m_PosTree, m_BitTree, m_LayoutPanel, m_FavoritePanel })

@@ -93,6 +93,38 @@ namespace CommonModuleLib.Tests
         }
 
         /// <summary>
+        /// The example's search panels: the radio clicked and the mode set are printed by the
+        /// example; masking follows the backup permission. The event search criteria: dates, time
+        /// type, confirm status (none picked is all three), user and the calendar buttons.
+        /// </summary>
+        [Fact]
+        public void Search_ModePrintedAndEventCriteriaFromTheExample()
+        {
+            Example("search", null);
+            Controls.SearchModePanel modes = m_Form.Controls.OfType<Controls.SearchModePanel>().Single();
+            EventSearchPanel criteria = m_Form.Controls.OfType<EventSearchPanel>().Single();
+            ((RadioButton)MenuTests.GetField(modes, "smartRadio")).PerformClick();
+            modes.SetSearchMode("posRadio");
+            modes.SetBackupPermission(false);
+            Assert.Equal(new[] { "search mode smartRadio", "search mode posRadio" }, Printed());
+            Assert.False(((Control)MenuTests.GetField(modes, "maskingRadio")).Enabled);
+
+            criteria.SetStartTimeCalendar(2024, 7, 1);
+            criteria.SetStartTimeDateTime(10, 0, 0);
+            criteria.TimeIndex = 1;
+            criteria.SetUserID("alice");
+            Assert.Equal(new DateTime(2024, 7, 1, 10, 0, 0), criteria.GetStartTime());
+            Assert.Equal(CONFIRM_STATUS.STATUS_EVENT_FIRST_OCCUR | CONFIRM_STATUS.STATUS_CONFIRM_EVENT_CONFIRM | CONFIRM_STATUS.STATUS_LOG, criteria.GetStatus);
+            criteria.SetConfirmStatus(2);
+            Assert.Equal(CONFIRM_STATUS.STATUS_CONFIRM_EVENT_CONFIRM, criteria.GetStatus);
+            Assert.Equal(new object[] { 1, "alice" }, new object[] { criteria.TimeIndex, criteria.GetUserID() });
+            object calendar = null;
+            criteria.ShowCalendarEvent += (s, e) => calendar = s;
+            Call(criteria, "EndCalendar_Click", null, EventArgs.Empty);
+            Assert.Equal(1, calendar);
+        }
+
+        /// <summary>
         /// The example's PTZ panel for its PTZ camera: the Up arrow moves the ball up and prints
         /// the key, its release the stop; the ball dragged up and right gives a positive pan and
         /// tilt, released the stop; right-down goes down; the speed track and the zoom slide are

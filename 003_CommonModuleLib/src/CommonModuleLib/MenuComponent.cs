@@ -51,6 +51,9 @@ namespace CommonModuleLib
             FlowDirection = FlowDirection.TopDown;
             Controls.AddRange(new Control[] { lbl_All, lbl_Continue, lbl_Manual, lbl_AudioDetect, lbl_EdgeStorageBackup, lbl_UserDefinedEvent, lbl_Alarm,
                 lbl_Motion, lbl_Loss, lbl_IV, lbl_pass, lbl_Enter, lbl_Exit, lbl_Appear, lbl_CheckTracking, lbl_CheckFace, lbl_CheckScene, lbl_IVNormal, lbl_RSDefocus });
+            // Each label as wide as its text (CategoryCtrl fills them), so none is cut.
+            foreach (Label label in Controls)
+                label.AutoSize = true;
         }
     }
 
