@@ -316,9 +316,10 @@ namespace ClientPeers
         }
 
         /// <summary>
-        /// Adds, updates or deletes the objects (a new user ID must be free; a LayoutTableInfo
-        /// assigns layouts to its user group or takes them away), answers, then tells the other
-        /// sessions and logs out those of a user someone else changed or deleted.
+        /// Adds, updates or deletes the objects (a new object gets its ID, a new layout its owner; a
+        /// new user ID must be free; a LayoutTableInfo assigns layouts to its user group or takes
+        /// them away), answers, then tells the other sessions and logs out those of a user someone
+        /// else changed or deleted.
         /// </summary>
         int Change(RequestObj ReqObj)
         {
@@ -329,6 +330,11 @@ namespace ClientPeers
 
             foreach (BaseObj obj in ReqObj.m_lstData)
             {
+                // The pages send new objects with no ID; the sender's user group owns a new layout.
+                if (ReqObj.m_nCommand == REQ_TYPE.ADD && obj.Uuid == Guid.Empty)
+                    obj.Uuid = Guid.NewGuid();
+                if (ReqObj.m_nCommand == REQ_TYPE.ADD && obj is Layout)
+                    ((Layout)obj).m_nOwnerShip = m_dicSession[nSender].ParentUuid;
                 LayoutTableInfo info = obj as LayoutTableInfo;
                 if (info != null)
                 {

@@ -267,6 +267,84 @@ namespace ConfigurationManager.Tests
             }
         }
 
+        static BaseObj Single(List<object> lstPayload)
+        {
+            return ((List<BaseObj>)lstPayload.Last()).Single();
+        }
+
+        [Fact]
+        public void TheUsersPageAddsRenamesAndDeletesUnderItsOwnNames()
+        {
+            using (BackEnd b = new BackEnd())
+            {
+                b.LogIn();
+                List<object> lstGet = b.Record("GetUnitList"), lstAdd = b.Record("AddUnitList");
+                List<object> lstUpdate = b.Record("UpdateUnitList"), lstDelete = b.Record("DeleteUnitList");
+                b.Send(REQ_TYPE.REQ_COMM_SUB, SUB_REQ_TYPE.RES_USER_LIST);
+                Assert.Contains((List<BaseObj>)lstGet.Single(), obj => obj.Uuid == DEF_VALUE.DEFAULT_USER_GROUP_UID);
+
+                // As AddUserGroupExecute and RegisterExecute build them, with no ID.
+                UserGroup group = new UserGroup(Guid.Empty, Guid.Empty) { ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID, m_nPermission = USER_CAP.VIEW_LIVE };
+                group.Name = b.m_ConfigMan.GetNewName(group);
+                b.Send(REQ_TYPE.REQ_COMM_POST, SUB_REQ_TYPE.RES_USER_GROUP, group);
+                Guid GroupUuid = Single(lstAdd).Uuid;
+                List<Guid> lstUser = new List<Guid>();
+                foreach (string strName in new[] { "guard1", "guard2" })
+                {
+                    b.Send(REQ_TYPE.REQ_COMM_POST, SUB_REQ_TYPE.RES_USER, new User(Guid.Empty, Guid.Empty) { Name = strName, ParentUuid = GroupUuid, m_strPassword = "Gu4rd#Night" });
+                    lstUser.Add(Single(lstAdd).Uuid);
+                }
+                Assert.DoesNotContain(Guid.Empty, lstUser.Concat(new[] { GroupUuid }));
+                Assert.Equal(GroupUuid, b.m_ConfigMan.GetConfigWithUID(lstUser[1]).ParentUuid);
+
+                // Apply sends an edited copy; Delete the user itself.
+                User renamed = (User)b.m_ConfigMan.GetConfigWithUID(lstUser[0]).Copy();
+                renamed.Name = "guard1b";
+                b.Send(REQ_TYPE.REQ_COMM_PUT, SUB_REQ_TYPE.RES_USER, renamed);
+                Assert.Equal("guard1b", Single(lstUpdate).Name);
+                Assert.Equal("guard1b", b.m_ConfigMan.GetConfigWithUID(lstUser[0]).Name);
+                b.Send(REQ_TYPE.REQ_COMM_DELETE, SUB_REQ_TYPE.RES_USER, b.m_ConfigMan.GetConfigWithUID(lstUser[1]));
+                Assert.Equal(lstUser[1], Single(lstDelete).Uuid);
+                Assert.Null(b.m_ConfigMan.GetConfigWithUID(lstUser[1]));
+
+                // Apply on the log-in user itself ends the session (the back end's USER).
+                List<object> lstLogOut = b.Record("OnLogoutResponse");
+                b.Send(REQ_TYPE.REQ_COMM_PUT, SUB_REQ_TYPE.RES_USER, b.m_ConfigMan.GetLoginUser());
+                Assert.Equal(RES_CODE.USER_INFO_CHANGED, lstLogOut.Single());
+            }
+        }
+
+        [Fact]
+        public void TheLayoutPageMakesLayoutsOwnedByTheLogInGroupAndDeletesThem()
+        {
+            using (BackEnd b = new BackEnd())
+            {
+                b.LogIn();
+                List<object> lstGet = b.Record("GetUnitList"), lstAdd = b.Record("AddUnitList"), lstDelete = b.Record("DeleteUnitList");
+                // As AddLayoutExecute builds them, with no ID.
+                List<Guid> lstLayout = new List<Guid>();
+                for (int i = 0; i < 2; i++)
+                {
+                    Layout layout = new Layout { ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID, m_nScreenMode = SCREEN_MODE.SINGLELAYOUT, m_nPattern = LAYOUT_PATTERN.SINGLE };
+                    layout.Name = b.m_ConfigMan.GetNewName(layout);
+                    b.Send(REQ_TYPE.REQUEST_SET, SUB_REQ_TYPE.REQUEST_ALL, layout);
+                    lstLayout.Add(Single(lstAdd).Uuid);
+                }
+                b.Send(REQ_TYPE.REQUEST_DELETE, SUB_REQ_TYPE.REQUEST_ALL, b.m_ConfigMan.GetConfigWithUID(lstLayout[0]));
+                Assert.Equal(lstLayout[0], Single(lstDelete).Uuid);
+
+                b.Send(REQ_TYPE.REQUEST_GET, SUB_REQ_TYPE.REQUEST_LIST);
+                List<BaseObj> lstUnit = (List<BaseObj>)lstGet.Single();
+                Assert.DoesNotContain(lstUnit, obj => obj.Uuid == lstLayout[0]);
+                Layout kept = (Layout)lstUnit.Single(obj => obj.Uuid == lstLayout[1]);
+                // LayoutToUserGroupViewModel's rule: assignable when the log-in group owns it and
+                // the group's table does not hold it yet.
+                Guid LogInGroup = b.m_ConfigMan.GetLoginUserGroup().Uuid;
+                Assert.Equal(LogInGroup, kept.m_nOwnerShip);
+                Assert.Null(DataCenter.GetInstance().GetLayoutList(LogInGroup).GetNode(kept.Uuid));
+            }
+        }
+
         [Fact]
         public void VendorSupportIsReadFromTheRegistry()
         {

@@ -73,7 +73,8 @@ namespace ConfigurationViewModels.Tests
 
             viewModel.AddUserGroupCommand.Execute(null);
 
-            Assert.Equal(new[] { "REQ_COMM_SUB/RES_USER_LIST", "REQ_COMM_POST/RES_USER_GROUP" }, configMan.m_lstRequest.Select(r => r.Item1 + "/" + r.Item2));
+            Assert.Equal(new[] { Tuple.Create(REQ_TYPE.REQ_COMM_SUB, SUB_REQ_TYPE.RES_USER_LIST), Tuple.Create(REQ_TYPE.REQ_COMM_POST, SUB_REQ_TYPE.RES_USER_GROUP) },
+                configMan.m_lstRequest.Select(r => Tuple.Create(r.Item1, r.Item2)));
             UserGroup group = (UserGroup)configMan.m_lstRequest[1].Item3.Single();
             Assert.Equal(DEF_VALUE.DEFAULT_MGMT_UID, group.ParentUuid);
             Assert.Equal(USER_CAP.VIEW_LIVE, group.m_nPermission);
