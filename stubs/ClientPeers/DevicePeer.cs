@@ -1,9 +1,9 @@
 // Stands in for the cameras, recorders and relays on the network as the client's system manager
-// reaches them through its device-side ports (MAN_SEC media, SVR_EVENT control and stream
-// authority, MAN_TYPE_NETWORK recording, DEVICE_MAN sessions). The DeviceTable is the network: each
-// unit as it reports itself (status, capabilities); a unit missing from it does not answer. One
-// DevicePeer is joined to each port; they share the table. Open streams deliver frames on
-// PushFrames.
+// reaches them through its device-side ports (MAN_SEC media, SVR_EVENT control, stream authority
+// and gets, MAN_TYPE_NETWORK recording, DEVICE_MAN sessions). The DeviceTable is the network: each
+// unit as it reports itself (status, capabilities); a unit missing from it does not answer (a get
+// of it comes back UUID_NOT_FOUND). One DevicePeer is joined to each port; they share the table.
+// Open streams deliver frames on PushFrames.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -131,6 +131,19 @@ namespace ClientPeers
                     case REQ_TYPE.DEVICE_DISCONN:
                         m_Table.m_setSession.Remove(data.Uuid);
                         break;
+                    case REQ_TYPE.OBJECT_GET:
+                        {
+                            // The unit answers as it reports itself.
+                            BaseUnit unit;
+                            if (!m_Table.m_dicUnit.TryGetValue(data.Uuid, out unit))
+                            {
+                                nRes = RES_CODE.UUID_NOT_FOUND;
+                                break;
+                            }
+                            ReqObj.m_lstData.Clear();
+                            ReqObj.m_lstData.Add(unit.Copy());
+                            break;
+                        }
                     case REQ_TYPE.SET_MEDIAGATEWAY_INFO:
                         {
                             // The recorders now stream through the new gateway; nobody waits for an

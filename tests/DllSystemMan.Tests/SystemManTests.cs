@@ -214,6 +214,24 @@ namespace DllSystemMan.Tests
         }
 
         [Fact]
+        public void AGetOfACameraIsAnsweredByTheDevice()
+        {
+            using (Client c = new Client())
+            {
+                Guid[] arrUuid = AddRecorder(c, Guid.NewGuid());
+                c.m_UI.Send(REQ_TYPE.OBJECT_GET, SUB_REQ_TYPE.NONE, new Camera(arrUuid[1], Guid.Empty));
+                RequestObj ResObj = c.m_UI.m_lstRes.Last();
+                Assert.Equal(new object[] { REQ_TYPE.OBJECT_GET, RES_CODE.SUCCESS }, new object[] { ResObj.m_nCommand, ResObj.m_nResCode });
+                Camera cam = (Camera)ResObj.m_lstData.Single();
+                Assert.Equal(arrUuid[0], cam.ParentUuid);
+                Assert.Equal(ENTITY_STATUS.CONNECTED, cam.Status);
+
+                c.m_UI.Send(REQ_TYPE.OBJECT_GET, SUB_REQ_TYPE.NONE, new Camera(Guid.NewGuid(), Guid.Empty));
+                Assert.Equal(RES_CODE.UUID_NOT_FOUND, c.m_UI.m_lstRes.Last().m_nResCode);
+            }
+        }
+
+        [Fact]
         public void StreamAuthorityIsHeldPerRecorder()
         {
             using (Client c = new Client())
