@@ -284,7 +284,7 @@ namespace ClientPeers
                         if (ReqObj.m_nCommand != REQ_TYPE.GET)
                             return Change(ReqObj);
                         if (ReqObj.m_nSubCommand != SUB_REQ_TYPE.ALL)
-                            return 0;
+                            return GetList(ReqObj);
                         ReqObj.m_lstData.AddRange(m_Store.m_lstConfig.Concat(m_Store.m_dicObject.Values).Select(obj => obj.Copy()));
                         ReqObj.m_lstData.AddRange(m_Store.GetSiteTables());
                         ReqObj.m_lstData.AddRange(m_Store.GetLayoutTables());
@@ -368,6 +368,20 @@ namespace ClientPeers
             OnEventEx(LogOut, lstLogOut);
             lstLogOut.ForEach(nType => m_dicSession.Remove(nType));
             return 0;
+        }
+
+        /// <summary>
+        /// The federation page's lists: the other sites' requests to federate and the events they
+        /// share, as the server holds them; other lists go unanswered.
+        /// </summary>
+        int GetList(RequestObj ReqObj)
+        {
+            Type kind = (ReqObj.m_nSubCommand == SUB_REQ_TYPE.FEDERATION_REQUEST) ? typeof(FederationSiteRequestInfo) :
+                (ReqObj.m_nSubCommand == SUB_REQ_TYPE.FEDERATION_EVENT_LIST) ? typeof(FederationEventInfo) : null;
+            if (kind == null)
+                return 0;
+            ReqObj.m_lstData.AddRange(m_Store.m_dicObject.Values.Where(obj => obj.GetType() == kind).Select(obj => obj.Copy()));
+            return Answer(ReqObj, RES_CODE.SUCCESS);
         }
 
         int Answer(RequestObj ReqObj, RES_CODE nResCode)

@@ -23,8 +23,9 @@ namespace ClientPeers
         }
 
         /// <summary>
-        /// Answers the whole configuration (GET_MEDIASERVER) and the disk list, and changes one
-        /// disk (found by name); other requests go unanswered.
+        /// Answers the whole configuration (GET_MEDIASERVER, CAMERA_LIST) and the disk list, and
+        /// changes one disk (found by name), the disks and record settings (UPDATE_BACKUP) or the
+        /// cameras' disks (ADD_CAMERA); other requests go unanswered.
         /// </summary>
         public override int Request(ref RequestObj ReqObj)
         {
@@ -36,7 +37,8 @@ namespace ClientPeers
                     return 0;
                 MediaServerConfig.CommandType nCommand = (MediaServerConfig.CommandType)config.m_nMsCommand;
                 MediaServerConfig.SUB_COMMAND nSubCommand = (MediaServerConfig.SUB_COMMAND)config.m_nMsSubCommand;
-                if (nCommand == MediaServerConfig.CommandType.MS_GET_INFO && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_GET_MEDIASERVER)
+                // The camera list is answered with the disks, as the client's store takes it.
+                if (nCommand == MediaServerConfig.CommandType.MS_GET_INFO && (nSubCommand == MediaServerConfig.SUB_COMMAND.MS_GET_MEDIASERVER || nSubCommand == MediaServerConfig.SUB_COMMAND.MS_CAMERA_LIST))
                     config.m_strXmlData = XMLSerializeManager.SerializeString(server);
                 else if (nCommand == MediaServerConfig.CommandType.MS_GET_INFO && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_DISK_INFO)
                     config.m_strXmlData = XMLSerializeManager.SerializeString(new DiskInfoList { DbParentGuid = server.DbGuid, DiskInfo = server.DiskInfo });
@@ -44,6 +46,22 @@ namespace ClientPeers
                 {
                     DiskInfo disk = XMLSerializeManager.DeserializeObject<DiskInfo>(config.m_strXmlData);
                     server.DiskInfo = server.DiskInfo.Select(d => d.DiskName == disk.DiskName ? disk : d).ToArray();
+                }
+                else if (nCommand == MediaServerConfig.CommandType.MS_UPDATE_DB && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_UPDATE_BACKUP)
+                {
+                    // The settings page's disks (by name; a detached one is sent as an empty slot)
+                    // and record settings.
+                    ObjectList change = XMLSerializeManager.DeserializeObject<ObjectList>(config.m_strXmlData);
+                    if (change.DiskInfo != null)
+                        server.DiskInfo = server.DiskInfo.Select(d => change.DiskInfo.FirstOrDefault(c => c != null && c.DiskName == d.DiskName) ?? d).ToArray();
+                    if (change.RecordInfo != null)
+                        server.RecordInfo = change.RecordInfo;
+                }
+                else if (nCommand == MediaServerConfig.CommandType.MS_UPDATE_DB && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_ADD_CAMERA)
+                {
+                    // Cameras of the server (by DbGuid) with the disks they now record to.
+                    ObjectList change = XMLSerializeManager.DeserializeObject<ObjectList>(config.m_strXmlData);
+                    server.MsCamera = server.MsCamera.Select(c => change.MsCamera.FirstOrDefault(n => n.DbGuid == c.DbGuid) ?? c).ToArray();
                 }
                 else
                     return 0;

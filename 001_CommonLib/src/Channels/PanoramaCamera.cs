@@ -5,6 +5,7 @@ namespace CommonLib.Channels
     /// <summary>
     /// Camera subtype with its own frame rate (default 10) and profile (default MEDIUM).
     /// </summary>
+    [System.Serializable]
     public class PanoramaCamera : Camera
     {
         #region member variable

@@ -1493,6 +1493,12 @@ namespace ConfigurationManager.Business
 				case REQ_TYPE.IMAGE_SETUP:
 				case REQ_TYPE.IMAGE_SETUP_DEFAULT:
 				case REQ_TYPE.IMAGE_SETUP_SPECIAL:
+				// The preset page's image settings come back under the names it sent; it reads them apart.
+				case REQ_TYPE.GET_IMAGE_SETTINGS:
+				case REQ_TYPE.SET_IMAGE_SETTINGS:
+				case REQ_TYPE.GET_IMAGE_SETTINGS_OPTIONS:
+				case REQ_TYPE.GET_IMAGE_FOCUS_OPTIONS:
+				case REQ_TYPE.SET_IMAGE_FOCUS_CONTROLS:
 					{
 						this.m_Messenger.ResImageSettings(ResObj);
 					}
@@ -1501,6 +1507,10 @@ namespace ConfigurationManager.Business
 				case REQ_TYPE.ENTITY_ADD:
 				case REQ_TYPE.ENTITY_UPDATE:
 				case REQ_TYPE.ENTITY_DELETE:
+				// An external event added or deleted, as the system manager has applied it to the
+				// DataCenter's table; the event page reads the EventTable from the unit list.
+				case REQ_TYPE.EVENT_TABLE_ADD:
+				case REQ_TYPE.EVENT_TABLE_DEL:
 					this.m_Messenger.UpdateUnitList(ResObj.m_lstData);
 					break;
 				case REQ_TYPE.CONFIG_EXT_SET:
