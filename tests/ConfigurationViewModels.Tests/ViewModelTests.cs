@@ -56,6 +56,7 @@ namespace ConfigurationViewModels.Tests
         public bool IsParentRecordingServerConfigurable(Guid guid) { return false; }
         public BaseUnit GetPanoramaDevice() { return null; }
         public BaseConfig GetSystemInfo() { return null; }
+        public bool IsDuplicateUserID(string strUserID) { return false; }
     }
 
     public class ViewModelTests

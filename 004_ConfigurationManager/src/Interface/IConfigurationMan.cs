@@ -31,5 +31,6 @@ namespace ConfigurationManager.Interface
         bool IsParentRecordingServerConfigurable(Guid guid);
         BaseUnit GetPanoramaDevice();
         BaseConfig GetSystemInfo();
+        bool IsDuplicateUserID(string strUserID);
     }
 }

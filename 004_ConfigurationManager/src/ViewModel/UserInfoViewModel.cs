@@ -1,5 +1,8 @@
+using System.Windows.Input;
 using CommonLib;
 using CommonLib.Channels;
+using ConfigurationManager.Infrastructure;
+using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 
@@ -12,6 +15,7 @@ namespace ConfigurationManager.ViewModel
     public class UserInfoViewModel : DeviceConnectionInfoBaseViewModel
     {
         private readonly IConfigurationMan configMan;
+        private readonly IDialogService dialog;
         private string password = string.Empty;
         private string confirmPassword = string.Empty;
 
@@ -19,6 +23,7 @@ namespace ConfigurationManager.ViewModel
             : base(selectedUnit)
         {
             this.configMan = configMan;
+            this.dialog = dialog;
             password = ((User)selectedUnit.BaseConfig).m_strPassword ?? string.Empty;
         }
 
@@ -39,6 +44,29 @@ namespace ConfigurationManager.ViewModel
                 IsIDChanged = true;
                 RaisePropertyChanged("UserID");
             }
+        }
+
+        /* CheckID Command */
+        public ICommand CheckIDCommand
+        {
+            get { return new RelayCommand(CheckIDExecute); }
+        }
+
+        /// <summary>
+        /// The duplicate check of the ID: a free ID may be saved, a taken one is told and stays
+        /// unchecked.
+        /// </summary>
+        private void CheckIDExecute()
+        {
+            if (!configMan.IsDuplicateUserID(UserID))
+            {
+                IsIDChanged = false;
+                return;
+            }
+            var oneBtnVM = new OneBtnMessageViewModel();
+            oneBtnVM.Message = (string)TranslationManager.Instance.Translate("IDS_CMS_EXIST_SAME_NAME");
+            oneBtnVM.MessageType = IMAGE_TYPE.WARNING_ICON;
+            dialog.ShowDialog(this, oneBtnVM);
         }
 
         /// <summary>

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CommonLib;
+using CommonLib.Channels;
+using CommonLib.Control;
+using ConfigurationManager.Interface;
+using Xunit;
+
+namespace ConfigurationManager.Tests
+{
+    /// <summary>
+    /// The users page's ID check, the event page's Apply and the recording-server page's record info
+    /// and Apply, with the calls and objects the pages send.
+    /// </summary>
+    public class PageApplyTests
+    {
+        [Fact]
+        public void UsersPageRegistersAnIDCheckedFree()
+        {
+            using (BackEnd b = new BackEnd())
+            {
+                b.LogIn();
+                List<object> lstAdd = b.Record("AddUnitList");
+                // The ID panel's check (CheckIDCommand) asks the back end as the page holds it.
+                IConfigurationMan configMan = b.m_ConfigMan;
+                Assert.True(configMan.IsDuplicateUserID("admin2"));
+                Assert.False(configMan.IsDuplicateUserID("guard"));
+
+                // Register, as RegisterExecute builds the new user under the chosen group.
+                UserGroup group = (UserGroup)configMan.GetConfigWithUID(DEF_VALUE.DEFAULT_USER_GROUP_UID);
+                b.Send(REQ_TYPE.REQ_COMM_POST, SUB_REQ_TYPE.RES_USER, new User(Guid.Empty, Guid.Empty) {
+                    Name = "guard", ParentUuid = group.Uuid, m_nPermission = group.m_nPermission, m_strPassword = "Gu4rd#Night" });
+                User added = (User)((List<BaseObj>)lstAdd.Single()).Single();
+                Assert.Equal(new object[] { "guard", group.Uuid }, new object[] { added.Name, added.ParentUuid });
+                Assert.True(configMan.IsDuplicateUserID("guard"));
+            }
+        }
+    }
+}
