@@ -36,5 +36,26 @@ namespace ConfigurationManager.Tests
                 Assert.True(configMan.IsDuplicateUserID("guard"));
             }
         }
+
+        [Fact]
+        public void EventPageApplyBringsTheTable()
+        {
+            using (BackEnd b = new BackEnd())
+            {
+                b.LogIn();
+                List<object> lstTable = b.Record("OnResEventTable");
+                List<object> lstUpdate = b.Record("UpdateUnitList");
+                // The page edits a copy of the table and sends it whole.
+                b.m_ConfigMan.RequestCall(REQ_TYPE.GET_EVENT_TABLE, SUB_REQ_TYPE.NONE, (IEnumerable<BaseObj>)null);
+                EventTable table = (EventTable)((EventTable)lstTable.Single()).Copy();
+                EventInfo motion = table.Get(LOG_TYPE.MOTION_DETECT);
+                table.Update(motion.m_nLogType, motion.m_nUseType, 3, motion.m_Color, "Motion", "", true, motion.m_strExtKey);
+                b.Send(REQ_TYPE.SET_EVENT_TABLE, SUB_REQ_TYPE.NONE, table);
+
+                EventTable answer = (EventTable)((List<BaseObj>)lstUpdate.Single()).Single();
+                Assert.Equal(3, answer.Get(LOG_TYPE.MOTION_DETECT).m_nPriority);
+                Assert.Equal(3, b.m_Store.m_EventTable.Get(LOG_TYPE.MOTION_DETECT).m_nPriority);
+            }
+        }
     }
 }

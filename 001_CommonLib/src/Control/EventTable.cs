@@ -7,6 +7,7 @@ using CommonLib;
 namespace CommonLib.Control
 {
     // 이벤트 테이블 관리
+    [Serializable]
     public class EventTable : BaseObj
     {
         /// <summary>

@@ -738,6 +738,7 @@ namespace CommonLib.Control
     ///////////////////////////////////////////////////////////////////////////////
     // 이벤트 설정
     //
+    [Serializable]
     public class EventInfo 
     {
         public LOG_TYPE             m_nLogType      = new LOG_TYPE();

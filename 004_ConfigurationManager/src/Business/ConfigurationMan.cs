@@ -1507,8 +1507,10 @@ namespace ConfigurationManager.Business
 				case REQ_TYPE.ENTITY_ADD:
 				case REQ_TYPE.ENTITY_UPDATE:
 				case REQ_TYPE.ENTITY_DELETE:
-				// An external event added or deleted, as the system manager has applied it to the
-				// DataCenter's table; the event page reads the EventTable from the unit list.
+				// The event table set (the event page's Apply), or an external event added or deleted,
+				// as the system manager has applied it to the DataCenter's table; the event page
+				// reads the EventTable from the unit list.
+				case REQ_TYPE.EVENT_TABLE:
 				case REQ_TYPE.EVENT_TABLE_ADD:
 				case REQ_TYPE.EVENT_TABLE_DEL:
 					this.m_Messenger.UpdateUnitList(ResObj.m_lstData);
