@@ -1,8 +1,8 @@
 // Stands in for the recording servers as the configuration program's media manager reaches them on
 // its MAN_MEDIA_SVR port (REQ_MS). Each server keeps its configuration as the recording-server XML
-// classes hold it (an ObjectList: its disks, record settings, cameras); a request reads it or
-// changes it and the answer carries the XML back in the request's MediaServerConfig. A server that
-// is not in the table does not answer.
+// classes hold it (an ObjectList: its disks, record and SSL settings, cameras); a request reads it
+// or changes it and the answer carries the XML back in the request's MediaServerConfig. A server
+// that is not in the table does not answer.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,9 +23,10 @@ namespace ClientPeers
         }
 
         /// <summary>
-        /// Answers the whole configuration (GET_MEDIASERVER, CAMERA_LIST) and the disk list, and
-        /// changes one disk (found by name), the disks and record settings (UPDATE_BACKUP) or the
-        /// cameras' disks (ADD_CAMERA); other requests go unanswered.
+        /// Answers the whole configuration (GET_MEDIASERVER, CAMERA_LIST), the disk list and the
+        /// record settings, and changes one disk (found by name), the disks and record settings
+        /// (UPDATE_BACKUP), the SSL setting (SECURITY) or the cameras' disks (ADD_CAMERA); other
+        /// requests go unanswered.
         /// </summary>
         public override int Request(ref RequestObj ReqObj)
         {
@@ -42,6 +43,8 @@ namespace ClientPeers
                     config.m_strXmlData = XMLSerializeManager.SerializeString(server);
                 else if (nCommand == MediaServerConfig.CommandType.MS_GET_INFO && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_DISK_INFO)
                     config.m_strXmlData = XMLSerializeManager.SerializeString(new DiskInfoList { DbParentGuid = server.DbGuid, DiskInfo = server.DiskInfo });
+                else if (nCommand == MediaServerConfig.CommandType.MS_GET_INFO && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_RECORD_INFO)
+                    config.m_strXmlData = XMLSerializeManager.SerializeString(server.RecordInfo[0]);
                 else if (nCommand == MediaServerConfig.CommandType.MS_UPDATE_DB && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_DISK_INFO)
                 {
                     DiskInfo disk = XMLSerializeManager.DeserializeObject<DiskInfo>(config.m_strXmlData);
@@ -56,6 +59,12 @@ namespace ClientPeers
                         server.DiskInfo = server.DiskInfo.Select(d => change.DiskInfo.FirstOrDefault(c => c != null && c.DiskName == d.DiskName) ?? d).ToArray();
                     if (change.RecordInfo != null)
                         server.RecordInfo = change.RecordInfo;
+                }
+                else if (nCommand == MediaServerConfig.CommandType.MS_UPDATE_DB && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_SECURITY)
+                {
+                    // The settings page's SSL setting is kept and answered.
+                    server.MsSSLCfg = XMLSerializeManager.DeserializeObject<ObjectList>(config.m_strXmlData).MsSSLCfg;
+                    config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { MsSSLCfg = server.MsSSLCfg });
                 }
                 else if (nCommand == MediaServerConfig.CommandType.MS_UPDATE_DB && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_ADD_CAMERA)
                 {

@@ -383,7 +383,9 @@ namespace ConfigurationManager.Business
 					msConfig.m_strXmlData = XMLSerializeManager.SerializeString<ObjectList>((ObjectList)reqParameter);
 				}
 
-                else if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.MEDIASERVER_SSL_OPTION)
+                // The recording-server page's Apply sends its record, disk and SSL settings as
+                // MS_ALL_GET_RECORD_INFO once the disks have come back.
+                else if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.MEDIASERVER_SSL_OPTION || ReqObj.m_nSubCommand == SUB_REQ_TYPE.MS_ALL_GET_RECORD_INFO)
                 {
                     msConfig.m_nMsCommand = (uint)MediaServerConfig.CommandType.MS_UPDATE_DB;
                     // Without disk info, the Uuid keeps its default value from the new
@@ -597,7 +599,8 @@ namespace ConfigurationManager.Business
 							ReqObj.m_lstData.Clear();
 							ReqObj.m_lstData.Add(msConfig);
 						}
-						else if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.MEDIASERVER_RECORD_INFO)
+						// The recording-server page asks the chosen server's record info as MS_ALL_GET_RECORD_INFO.
+						else if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.MEDIASERVER_RECORD_INFO || ReqObj.m_nSubCommand == SUB_REQ_TYPE.MS_ALL_GET_RECORD_INFO)
 						{
 							BaseUnit _baseUnit = (BaseUnit)ReqObj.m_lstData[0];
 							// A null first item ends the request here, returning 0 without sending
