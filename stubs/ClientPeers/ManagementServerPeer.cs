@@ -4,11 +4,14 @@
 // what the server holds: its users with their passwords (a wrong password is refused), the client's
 // local DB (system info and configs), the objects the clients add (units, configs, layouts,
 // schedules, event actions, users and groups), the layouts assigned to each user group, the
-// event-type table and the log. Recorders are connected through the DeviceTable of the network. One
-// peer is joined to each port; all answer from the same store. The configuration program logs in
-// (CONN), loads everything (GET ALL) and adds, updates and deletes objects; each other session it
-// has logged in hears of the change (UNIT_ADD, UNIT_UPDATE, UNIT_DELETE), and the sessions of a
-// user changed or deleted by someone else are logged out (LOGOUT).
+// event-type table (a new external event gets a free log type), the log, the cameras assigned to
+// each panorama view, the image settings set for each camera and the SSL option. Recorders are
+// connected through the DeviceTable of the network. One peer is joined to each port; all answer
+// from the same store. The configuration program logs in (CONN), loads everything (GET ALL) and
+// adds, updates and deletes objects; each other session it has logged in hears of the change
+// (UNIT_ADD, UNIT_UPDATE, UNIT_DELETE), and the sessions of a user changed or deleted by someone
+// else are logged out (LOGOUT). Its pages also get the federation lists, a camera's presets (none
+// are held), image settings, a panorama view's assignment and the SSL option.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,6 +49,18 @@ namespace ClientPeers
         /// The failed log-ins of each user ID since its last log-in.
         /// </summary>
         public Dictionary<string, uint> m_dicLogInFail = new Dictionary<string, uint>();
+        /// <summary>
+        /// The cameras assigned to each panorama view, under the view's uuid.
+        /// </summary>
+        public Dictionary<Guid, PanoramaAssignInfo> m_dicPanoramaAssign = new Dictionary<Guid, PanoramaAssignInfo>();
+        /// <summary>
+        /// The image settings last set for each camera, by their kind.
+        /// </summary>
+        public Dictionary<Tuple<Guid, Type>, BaseObj> m_dicImageSetting = new Dictionary<Tuple<Guid, Type>, BaseObj>();
+        /// <summary>
+        /// The recording servers' SSL option; 0 is off.
+        /// </summary>
+        public uint m_nSSLOption;
 
         public ServerStore(DeviceTable devices)
         {
@@ -204,6 +219,10 @@ namespace ClientPeers
                         // The entries sent are set (EVENT_TABLE), added or deleted.
                         foreach (EventInfo info in ((EventTable)data).GetList())
                         {
+                            // A new external event comes with no log type: it gets the one after all
+                            // those named and those in the table, as a new object gets an ID.
+                            if (ReqObj.m_nCommand == REQ_TYPE.EVENT_TABLE_ADD && info.m_nLogType == LOG_TYPE.NONE)
+                                info.m_nLogType = Enum.GetValues(typeof(LOG_TYPE)).Cast<LOG_TYPE>().Concat(m_Store.m_EventTable.GetList().Select(i => i.m_nLogType)).Max() + 1;
                             if (ReqObj.m_nCommand == REQ_TYPE.EVENT_TABLE_DEL)
                                 m_Store.m_EventTable.Delete(info.m_nLogType);
                             else if (!m_Store.m_EventTable.Add(info))
@@ -224,6 +243,40 @@ namespace ClientPeers
                         }
                     case REQ_TYPE.LOGOUT:
                         return Answer(ReqObj, RES_CODE.OK);
+                    case REQ_TYPE.PTZ_PRESET:
+                        // A camera's preset list, empty: no presets are held. The other preset
+                        // commands go unanswered.
+                        if (ReqObj.m_nSubCommand != SUB_REQ_TYPE.SUB_PTZ_LIST || ((PtzCtrl)data).m_nAction != PTZ_ACTION.PTZ_ACTION_GET_PRESET_POS)
+                            return 0;
+                        ((PtzCtrl)data).m_lstItem.Clear();
+                        return Answer(ReqObj, RES_CODE.SUCCESS);
+                    case REQ_TYPE.PANORAMA_GET_ASSIGN:
+                        {
+                            // The view's assignment, else the one sent.
+                            PanoramaAssignInfo assign;
+                            if (m_Store.m_dicPanoramaAssign.TryGetValue(data.Uuid, out assign))
+                                ReqObj.m_lstData[0] = ObjectCopy.Copy(assign);
+                            return Answer(ReqObj, RES_CODE.SUCCESS);
+                        }
+                    case REQ_TYPE.GET_IMAGE_SETTINGS:
+                    case REQ_TYPE.SET_IMAGE_SETTINGS:
+                    case REQ_TYPE.GET_IMAGE_SETTINGS_OPTIONS:
+                    case REQ_TYPE.GET_IMAGE_FOCUS_OPTIONS:
+                    case REQ_TYPE.SET_IMAGE_FOCUS_CONTROLS:
+                        {
+                            // A set is kept for its camera; a get is answered with what is kept of
+                            // its kind, else with its own object.
+                            Tuple<Guid, Type> key = Tuple.Create(data.Uuid, data.GetType());
+                            BaseObj kept;
+                            if (ReqObj.m_nCommand == REQ_TYPE.SET_IMAGE_SETTINGS || ReqObj.m_nCommand == REQ_TYPE.SET_IMAGE_FOCUS_CONTROLS)
+                                m_Store.m_dicImageSetting[key] = data.Copy();
+                            else if (m_Store.m_dicImageSetting.TryGetValue(key, out kept))
+                                ReqObj.m_lstData[0] = kept.Copy();
+                            return Answer(ReqObj, RES_CODE.SUCCESS);
+                        }
+                    case REQ_TYPE.GET_SSL_OPTION:
+                        ReqObj.m_lstData.Add(new SSLInformation { m_nOption = m_Store.m_nSSLOption });
+                        return Answer(ReqObj, RES_CODE.SUCCESS);
                     case REQ_TYPE.OBJECT_ADD:
                     case REQ_TYPE.OBJECT_UPDATE:
                     case REQ_TYPE.DEVICE_CONN:
@@ -318,8 +371,8 @@ namespace ClientPeers
         /// <summary>
         /// Adds, updates or deletes the objects (a new object gets its ID, a new layout its owner; a
         /// new user ID must be free; a LayoutTableInfo assigns layouts to its user group or takes
-        /// them away), answers, then tells the other sessions and logs out those of a user someone
-        /// else changed or deleted.
+        /// them away; the federation events sent replace those kept), answers, then tells the other
+        /// sessions and logs out those of a user someone else changed or deleted.
         /// </summary>
         int Change(RequestObj ReqObj)
         {
@@ -327,11 +380,17 @@ namespace ClientPeers
             List<User> lstUser = ReqObj.m_lstData.OfType<User>().ToList();
             if (ReqObj.m_nCommand == REQ_TYPE.ADD && lstUser.Any(user => m_Store.m_dicObject.Values.OfType<User>().Any(u => u.Name == user.Name)))
                 return Answer(ReqObj, RES_CODE.DUPLICATED_ID);
+            // The federation page's Apply sends the whole list of events shared, with no IDs.
+            if (ReqObj.m_nCommand == REQ_TYPE.UPDATE && ReqObj.m_lstData.Any(obj => obj is FederationEventInfo))
+            {
+                foreach (FederationEventInfo old in m_Store.m_dicObject.Values.OfType<FederationEventInfo>().ToList())
+                    m_Store.m_dicObject.Remove(old.Uuid);
+            }
 
             foreach (BaseObj obj in ReqObj.m_lstData)
             {
                 // The pages send new objects with no ID; the sender's user group owns a new layout.
-                if (ReqObj.m_nCommand == REQ_TYPE.ADD && obj.Uuid == Guid.Empty)
+                if ((ReqObj.m_nCommand == REQ_TYPE.ADD || obj is FederationEventInfo) && obj.Uuid == Guid.Empty)
                     obj.Uuid = Guid.NewGuid();
                 if (ReqObj.m_nCommand == REQ_TYPE.ADD && obj is Layout)
                     ((Layout)obj).m_nOwnerShip = m_dicSession[nSender].ParentUuid;

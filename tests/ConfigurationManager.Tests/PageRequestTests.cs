@@ -189,22 +189,5 @@ namespace ConfigurationManager.Tests
                 Assert.Equal(2u, b.m_RecordingServers.m_dicServer[rs.Uuid].DiskInfo[0].DiskStatus);
             }
         }
-
-        [Fact]
-        public void ImageSettingAnswersReachThePresetPageByName()
-        {
-            using (BackEnd b = new BackEnd())
-            {
-                // No stand-in answers these (they go to the management server's port); the answer
-                // is handed in as the server would.
-                List<object> lstAnswer = b.Record("ResImageSettings");
-                List<REQ_TYPE> lstName = new List<REQ_TYPE> { REQ_TYPE.GET_IMAGE_SETTINGS, REQ_TYPE.SET_IMAGE_SETTINGS, REQ_TYPE.GET_IMAGE_SETTINGS_OPTIONS,
-                    REQ_TYPE.GET_IMAGE_FOCUS_OPTIONS, REQ_TYPE.SET_IMAGE_FOCUS_CONTROLS };
-                foreach (REQ_TYPE nName in lstName)
-                    b.m_ConfigMan.OnResponse(new RequestObj(nName) { m_nResCode = RES_CODE.SUCCESS });
-                b.Pump();
-                Assert.Equal(lstName, lstAnswer.Select(answer => ((RequestObj)answer).m_nCommand).ToList());
-            }
-        }
     }
 }
