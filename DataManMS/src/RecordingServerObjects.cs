@@ -125,7 +125,7 @@ namespace CommonLib
     [System.Serializable]
     public class MsArchivingSchedule
     {
-        public uint uid;
+        public string uid;
         public string name;
         public string DbParentGuid;
         public MsArchivingTask[] MsArchivingTask;

@@ -1,8 +1,8 @@
 // Stands in for the recording servers as the configuration program's media manager reaches them on
 // its MAN_MEDIA_SVR port (REQ_MS). Each server keeps its configuration as the recording-server XML
-// classes hold it (an ObjectList: its disks, record and SSL settings, cameras); a request reads it
-// or changes it and the answer carries the XML back in the request's MediaServerConfig. A server
-// that is not in the table does not answer.
+// classes hold it (an ObjectList: its disks, record and SSL settings, cameras, archiving
+// schedules); a request reads it or changes it and the answer carries the XML back in the request's
+// MediaServerConfig. A server that is not in the table does not answer.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,10 +23,11 @@ namespace ClientPeers
         }
 
         /// <summary>
-        /// Answers the whole configuration (GET_MEDIASERVER, CAMERA_LIST), the disk list and the
-        /// record settings, and changes one disk (found by name), the disks and record settings
-        /// (UPDATE_BACKUP), the SSL setting (SECURITY) or the cameras' disks (ADD_CAMERA); other
-        /// requests go unanswered.
+        /// Answers the whole configuration (GET_MEDIASERVER, CAMERA_LIST), the disk list, the
+        /// record settings and the archiving schedules, and changes one disk (found by name), the
+        /// disks and record settings (UPDATE_BACKUP), the SSL setting (SECURITY), the cameras'
+        /// settings (ADD_CAMERA) or one archiving schedule (found by uid); other requests go
+        /// unanswered.
         /// </summary>
         public override int Request(ref RequestObj ReqObj)
         {
@@ -45,6 +46,8 @@ namespace ClientPeers
                     config.m_strXmlData = XMLSerializeManager.SerializeString(new DiskInfoList { DbParentGuid = server.DbGuid, DiskInfo = server.DiskInfo });
                 else if (nCommand == MediaServerConfig.CommandType.MS_GET_INFO && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_RECORD_INFO)
                     config.m_strXmlData = XMLSerializeManager.SerializeString(server.RecordInfo[0]);
+                else if (nCommand == MediaServerConfig.CommandType.MS_GET_INFO && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_ARCHIVING)
+                    config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { MsArchivingSchedule = server.MsArchivingSchedule });
                 else if (nCommand == MediaServerConfig.CommandType.MS_UPDATE_DB && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_DISK_INFO)
                 {
                     DiskInfo disk = XMLSerializeManager.DeserializeObject<DiskInfo>(config.m_strXmlData);
@@ -68,9 +71,16 @@ namespace ClientPeers
                 }
                 else if (nCommand == MediaServerConfig.CommandType.MS_UPDATE_DB && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_ADD_CAMERA)
                 {
-                    // Cameras of the server (by DbGuid) with the disks they now record to.
+                    // Cameras of the server (by DbGuid) with their new settings (disks, profiles).
                     ObjectList change = XMLSerializeManager.DeserializeObject<ObjectList>(config.m_strXmlData);
                     server.MsCamera = server.MsCamera.Select(c => change.MsCamera.FirstOrDefault(n => n.DbGuid == c.DbGuid) ?? c).ToArray();
+                }
+                else if (nCommand == MediaServerConfig.CommandType.MS_UPDATE_DB && nSubCommand == MediaServerConfig.SUB_COMMAND.MS_ARCHIVING)
+                {
+                    // The schedule sent first replaces the one of its uid, and is answered.
+                    MsArchivingSchedule schedule = XMLSerializeManager.DeserializeObject<ObjectList>(config.m_strXmlData).MsArchivingSchedule[0];
+                    server.MsArchivingSchedule = server.MsArchivingSchedule.Select(s => s.uid == schedule.uid ? schedule : s).ToArray();
+                    config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { MsArchivingSchedule = new[] { schedule } });
                 }
                 else
                     return 0;

@@ -9,8 +9,9 @@ using Xunit;
 namespace ConfigurationManager.Tests
 {
     /// <summary>
-    /// The event page's Apply and the recording-server page's record info and Apply, with the calls
-    /// and objects the pages send.
+    /// The event page's Apply, the recording-server page's record info and Apply, the archiving
+    /// schedule page's list, choice and Assign and the camera setup page's Apply, with the calls and
+    /// objects the pages send.
     /// </summary>
     public class PageApplyTests
     {
@@ -63,6 +64,71 @@ namespace ConfigurationManager.Tests
                 ObjectList answer = (ObjectList)lstSSL.Single();
                 Assert.Equal(new object[] { strRs, 1u }, new object[] { answer.DbGuid, answer.MsSSLCfg.Single().UseSSL });
                 Assert.Equal(1u, b.m_RecordingServers.m_dicServer[rs.Uuid].MsSSLCfg.Single().UseSSL);
+            }
+        }
+
+        [Fact]
+        public void ArchivingSchedulePageListsChoosesAndAssigns()
+        {
+            Recorder rs = new Recorder(Guid.NewGuid(), DEF_VALUE.DEFAULT_SITE_UID, RECORDER_TYPE.XNS_MEDIASERVER) { Name = "RS", Status = ENTITY_STATUS.ONLINE };
+            string strRs = rs.Uuid.ToString();
+            string[] arrCam = { Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), Guid.NewGuid().ToString() };
+            using (BackEnd b = new BackEnd(rs))
+            {
+                b.m_RecordingServers.m_dicServer[rs.Uuid] = new ObjectList { DbGuid = strRs,
+                    MsCamera = arrCam.Select(cam => new MsCamera { DbGuid = cam, DbParentGuid = strRs }).ToArray(),
+                    MsArchivingSchedule = new[] { "Day", "Night" }.Select(name => new MsArchivingSchedule { uid = Guid.NewGuid().ToString(), name = name, DbParentGuid = strRs,
+                        MsArchivingCameraUid = new[] { new MsArchivingCameraUid { DbCamGuid = arrCam[0] } } }).ToArray() };
+                b.LogIn();
+
+                // Opening the page: the unit list, and from its handler the servers' ObjectLists.
+                List<object> lstUnits = b.Record("GetUnitList");
+                List<object> lstServers = b.Record("GetMediaServerInfoFromRepository");
+                b.Send(REQ_TYPE.Get, SUB_REQ_TYPE.GetMediaServerInfoFromRepository);
+                Assert.Contains((List<BaseObj>)lstUnits.Single(), obj => obj.Uuid == rs.Uuid);
+                Assert.Empty(lstServers);
+                b.m_ConfigMan.RequestCall(REQ_TYPE.Get, SUB_REQ_TYPE.GetMediaServerCameraList, new object());
+                b.Pump();
+                ObjectList server = ((List<ObjectList>)lstServers.Single()).Single();
+                Assert.Equal(new[] { 2, 3 }, new[] { server.MsArchivingSchedule.Length, server.MsCamera.Length });
+
+                // A schedule chosen: the server's schedules.
+                List<object> lstSchedules = b.Record("GetArchivingSchedule");
+                b.m_ConfigMan.RequestCall(REQ_TYPE.Get, SUB_REQ_TYPE.GetArchivingScheduleCameraReg, new ObjectList { DbGuid = strRs });
+                b.Pump();
+                MsArchivingSchedule night = ((ObjectList)lstSchedules.Single()).MsArchivingSchedule[1];
+
+                // Assign: the schedule in the first of four slots with the second camera added.
+                List<object> lstUpdate = b.Record("UpdateArchivingSchedule");
+                night.MsArchivingCameraUid = new[] { night.MsArchivingCameraUid[0], new MsArchivingCameraUid { DbCamGuid = arrCam[1] } };
+                b.m_ConfigMan.RequestCall(REQ_TYPE.Set, SUB_REQ_TYPE.GetArchivingScheduleCameraReg, new ObjectList { MsCamera = new[] { server.MsCamera[1] }, MsArchivingSchedule = new[] { night, null, null, null } });
+                b.Pump();
+                Assert.Equal(arrCam[1], ((ObjectList)lstUpdate.Single()).MsArchivingSchedule.Single().MsArchivingCameraUid[1].DbCamGuid);
+                Assert.Equal(arrCam[1], b.m_RecordingServers.m_dicServer[rs.Uuid].MsArchivingSchedule[1].MsArchivingCameraUid[1].DbCamGuid);
+            }
+        }
+
+        [Fact]
+        public void CameraSetupPageApplyIsHeldAndAnswered()
+        {
+            Recorder rs = new Recorder(Guid.NewGuid(), DEF_VALUE.DEFAULT_SITE_UID, RECORDER_TYPE.XNS_MEDIASERVER) { Name = "RS", Status = ENTITY_STATUS.ONLINE };
+            string strRs = rs.Uuid.ToString();
+            using (BackEnd b = new BackEnd(rs))
+            {
+                b.m_RecordingServers.m_dicServer[rs.Uuid] = new ObjectList { DbGuid = strRs,
+                    MsCamera = new[] { new MsCamera { DbGuid = Guid.NewGuid().ToString(), DbParentGuid = strRs, RetentionDays = 7 } } };
+                b.LogIn();
+
+                // The chosen server's cameras; Apply sends them with one setting changed.
+                List<object> lstCameras = b.Record("GetMediaServerCameraList");
+                List<object> lstResponse = b.Record("OnResponse");
+                b.Send(REQ_TYPE.Config, SUB_REQ_TYPE.GET_MS_CAM_LIST, rs);
+                MsCamera cam = ((ObjectList)lstCameras.Single()).MsCamera.Single();
+                cam.RetentionDays = 30;
+                b.m_ConfigMan.RequestCall(REQ_TYPE.GetSet, SUB_REQ_TYPE.SET_RECORDING_ARB_CONFIG, new ObjectList { MsCamera = new[] { cam } });
+                b.Pump();
+                Assert.Equal(RES_CODE.SUCCESS, lstResponse.Single());
+                Assert.Equal(30u, b.m_RecordingServers.m_dicServer[rs.Uuid].MsCamera.Single().RetentionDays);
             }
         }
     }

@@ -269,7 +269,8 @@ namespace ConfigurationManager.Business
 		{
 			if (reqType == REQ_TYPE.GET)
 			{
-				if (subReqType == SUB_REQ_TYPE.MEDIASERVER_INFO)
+				// The archiving-schedule page asks for the servers' ObjectLists as GetMediaServerCameraList.
+				if (subReqType == SUB_REQ_TYPE.MEDIASERVER_INFO || subReqType == SUB_REQ_TYPE.GetMediaServerCameraList)
 				{
 					// Media server info is served from the local store without a server round
 					// trip.
@@ -283,7 +284,7 @@ namespace ConfigurationManager.Business
 					Guid guid = (Guid)reqParameter;
 					m_Messenger.GetMediaServerInfoFromRepository(m_Repository.GetMediaSeverInfo(guid));
 				}
-				else if (subReqType == SUB_REQ_TYPE.MEDIASERVER_BACKUP_GET)
+				else if (subReqType == SUB_REQ_TYPE.MEDIASERVER_BACKUP_GET || subReqType == SUB_REQ_TYPE.GetArchivingScheduleCameraReg)
 				{
 					RequestObj ReqObj = new RequestObj(reqType, subReqType);
 					MediaServerConfig msConfig = new MediaServerConfig();
@@ -299,7 +300,8 @@ namespace ConfigurationManager.Business
 					return Request(ref ReqObj);
 				}
 			}
-			else if (reqType == REQ_TYPE.UPDATE)
+			// The archiving-schedule page's Assign and Deassign send Set, the camera setup page's Apply GetSet.
+			else if (reqType == REQ_TYPE.UPDATE || reqType == REQ_TYPE.Set || reqType == REQ_TYPE.GetSet)
 			{
 				RequestObj ReqObj = new RequestObj(reqType, subReqType);
 				MediaServerConfig msConfig = new MediaServerConfig();
@@ -343,7 +345,7 @@ namespace ConfigurationManager.Business
 					msConfig.m_strXmlData = XMLSerializeManager.SerializeString<RecordInfo>((RecordInfo)reqParameter);
 				}
 
-				else if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.MEDIASERVER_ADD_CAM)
+				else if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.MEDIASERVER_ADD_CAM || ReqObj.m_nSubCommand == SUB_REQ_TYPE.SET_RECORDING_ARB_CONFIG)
 				{
                     // The add and delete camera branches take the server GUID from the first
                     // camera in the list.
@@ -399,10 +401,11 @@ namespace ConfigurationManager.Business
                     msConfig.m_strXmlData = XMLSerializeManager.SerializeString<ObjectList>((ObjectList)reqParameter);
                 }
 
-				else if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.MEDIASERVER_BACKUP_GET)
+				// Assign and Deassign name the server by the schedule they send first.
+				else if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.MEDIASERVER_BACKUP_GET || ReqObj.m_nSubCommand == SUB_REQ_TYPE.GetArchivingScheduleCameraReg)
 				{
 					msConfig.m_nMsCommand = (uint)MediaServerConfig.CommandType.MS_UPDATE_DB;
-					msConfig.Uuid = Guid.Parse(((ObjectList)reqParameter).DbGuid);
+					msConfig.Uuid = Guid.Parse(((ObjectList)reqParameter).DbGuid ?? ((ObjectList)reqParameter).MsArchivingSchedule[0].DbParentGuid);
 					msConfig.m_nMsSubCommand = (uint)MediaServerConfig.SUB_COMMAND.MS_ARCHIVING;
 					msConfig.m_strXmlData = XMLSerializeManager.SerializeString<ObjectList>((ObjectList)reqParameter);
 				}
@@ -507,7 +510,8 @@ namespace ConfigurationManager.Business
 			{
 				case REQ_TYPE.GET:
 					{
-						if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.SEARCH_UNIT)
+						// The archiving-schedule page asks for the unit list as GetMediaServerInfoFromRepository.
+						if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.SEARCH_UNIT || ReqObj.m_nSubCommand == SUB_REQ_TYPE.GetMediaServerInfoFromRepository)
 						{
 							// Unit, entity and federation lists are answered from the local store,
 							// with no server request.
@@ -2300,6 +2304,7 @@ namespace ConfigurationManager.Business
                     && ResObj.m_nSubCommand != SUB_REQ_TYPE.MEDIASERVER_SW_INFO
                     && ResObj.m_nSubCommand != SUB_REQ_TYPE.MEDIASERVER_DELETE_CAM_DB
                     && ResObj.m_nSubCommand != SUB_REQ_TYPE.MEDIASERVER_ADD_CAM
+                    && ResObj.m_nSubCommand != SUB_REQ_TYPE.SET_RECORDING_ARB_CONFIG
                     && ResObj.m_nSubCommand != SUB_REQ_TYPE.LIVE_PLAY
                     && ResObj.m_nSubCommand != SUB_REQ_TYPE.IFRAME_PLAY
                 )
@@ -2488,6 +2493,9 @@ namespace ConfigurationManager.Business
 						}
 
 						this.m_Messenger.OnUpdateMSCameraInfo(data, ResObj.m_nResCode);
+						// The camera setup page's Apply waits for the result code itself.
+						if (ResObj.m_nSubCommand == SUB_REQ_TYPE.SET_RECORDING_ARB_CONFIG)
+							this.m_Messenger.OnResponse(ResObj.m_nResCode);
 					}
 
 					else if (_configObj.m_nMsSubCommand == (uint)MediaServerConfig.SUB_COMMAND.MS_DEL_CAMERA)

@@ -25,6 +25,9 @@ namespace ConfigurationManager.Model
             : base(baseObj)
         {
             modelType = baseObj is BaseUnit ? ModelType.CAMERA : ModelType.ARCHIVING_SCHEDULE;
+            // The pages tell a schedule from a camera by its unit's channel type.
+            if (!(baseObj is BaseUnit))
+                BaseUnit = new BaseUnit(CHANNEL_TYPE.ARCHIVING_SCHEDULE);
         }
 
         public MsArchivingSchedule MsArchivingSchedule { get; set; }

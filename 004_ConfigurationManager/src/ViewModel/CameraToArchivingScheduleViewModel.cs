@@ -145,6 +145,7 @@ namespace ConfigurationManager.ViewModel
         private void OnGetUnitList(Message message)
         {
             List<BaseObj> unitList = message.Payload as List<BaseObj>;
+            if (unitList != null) this.MediaServerArchivingScheduleViewModel.SetMediaServerModels(unitList);
             if (this.MediaServerArchivingScheduleViewModel.MediaServers != null)
             {
                 this.configMan.RequestCall(REQ_TYPE.Get, SUB_REQ_TYPE.GetMediaServerCameraList, new object());
@@ -189,7 +190,7 @@ namespace ConfigurationManager.ViewModel
             // Only a schedule node, not a camera node, triggers the camera-registration request.
             if (this.MediaServerArchivingScheduleViewModel.SelectedItem.BaseUnit.ChannelType == CHANNEL_TYPE.ARCHIVING_SCHEDULE)
             {
-                ObjectList objectList = new ObjectList();
+                ObjectList objectList = new ObjectList() { DbGuid = mediaServerArchivingScheduleViewModel.CurrentMediaServer.UID.ToString() };
                 List<BaseObj> baseObjList = new List<BaseObj>() { mediaServerArchivingScheduleViewModel.CurrentMediaServer.Unit };
                 this.configMan.RequestCall(REQ_TYPE.Get, SUB_REQ_TYPE.GetArchivingScheduleCameraReg, objectList);
             }
@@ -483,6 +484,7 @@ namespace ConfigurationManager.ViewModel
                 {
                     break;
                 }
+                deassignCamUids.Add(selectedModel.UID.ToString());
             }
             List<string> copiedCameraUidList = new List<string>();
             // As in assign, reading stops at the first null slot.
