@@ -739,20 +739,26 @@ namespace CommonLib
 		COMPENSATION_MODE,
 		WDR_LEVEL,
 	}
+	/// <summary>
+	/// Each mode is a bit of ImageCameraOptions.m_nCompensationModeRange.
+	/// </summary>
 	public enum IMAGE_CAMERA_COMPENSATION_MODE
 	{
-		BLC,
-		HLC,
-		OFF,
-		WDR,
+		BLC = 0x1,
+		HLC = 0x2,
+		OFF = 0x4,
+		WDR = 0x8,
 	}
+	/// <summary>
+	/// Each mode is a bit of ImageCameraOptions.m_nDayNightModeRange.
+	/// </summary>
 	public enum IMAGE_CAMERA_DAYNIGHT_MODE
 	{
-		AUTO,
-		BW,
-		COLOR,
-		EXTERNALBW,
-		SCHEDULE,
+		AUTO = 0x1,
+		BW = 0x2,
+		COLOR = 0x4,
+		EXTERNALBW = 0x8,
+		SCHEDULE = 0x10,
 	}
 	public enum IMAGE_CAMERA_DAYNIGHT_PARAM
 	{
@@ -3284,13 +3290,17 @@ namespace CommonLib
 
 namespace CommonLib.Channels
 {
+	/// <summary>
+	/// A plain camera keeps VIDEO (0); the preset page tests PANORAMA and FISHEYE as bits.
+	/// </summary>
 	public enum CHANNEL_SUB_TYPE
 	{
+		VIDEO,
 		CAMERA_PANORAMA,
 		RELAY_BEEP,
 		RELAY_AUX,
-		CAMERA_IMMERVISION,
 		CAMERA_FISHEYE,
+		CAMERA_IMMERVISION,
 		CHANNEL_SUB_TYPE_NONE,
 		DALBEREX_PAN_TILT_ZOOM_CAMERA_TYPE = 0x10000,
 		DALBEREX_FIX_CAMERA_TYPE = 0x20000,
@@ -3324,13 +3334,12 @@ namespace CommonLib.Channels
 		CHANNEL_SUB_TYPE_INTELLIGENT,
 		CHANNEL_SUB_TYPE_POS,
 		PANORAMA_VIEW_CAMERA,
-		PANO_VIEW_CAM,
 		PTZ,
-		VIDEO,
 		BUZZER = RELAY_BEEP,
 		AUXIO = RELAY_AUX,
 		FISHEYE = CAMERA_FISHEYE,
 		PANORAMA = CAMERA_PANORAMA,
+		PANO_VIEW_CAM = PANORAMA_VIEW_CAMERA,
 	}
 
 	public enum CONFIGURATION_TYPE

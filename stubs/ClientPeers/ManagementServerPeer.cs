@@ -5,13 +5,15 @@
 // local DB (system info and configs), the objects the clients add (units, configs, layouts,
 // schedules, event actions, users and groups), the layouts assigned to each user group, the
 // event-type table (a new external event gets a free log type), the log, the cameras assigned to
-// each panorama view, the image settings set for each camera and the SSL option. Recorders are
+// each panorama view, the image settings set for each camera, each camera's presets, dewarp views
+// and position (the camera itself is a device, not rebuilt) and the SSL option. Recorders are
 // connected through the DeviceTable of the network. One peer is joined to each port; all answer
 // from the same store. The configuration program logs in (CONN), loads everything (GET ALL) and
 // adds, updates and deletes objects; each other session it has logged in hears of the change
 // (UNIT_ADD, UNIT_UPDATE, UNIT_DELETE), and the sessions of a user changed or deleted by someone
-// else are logged out (LOGOUT). Its pages also get the federation lists, a camera's presets (none
-// are held), image settings, a panorama view's assignment and the SSL option.
+// else are logged out (LOGOUT). Its pages also get the federation lists, a camera's presets, dewarp
+// views, position and preset groups (none are held: the one sent), image settings, a panorama
+// view's assignment, which they change, and the SSL option.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,6 +59,14 @@ namespace ClientPeers
         /// The image settings last set for each camera, by their kind.
         /// </summary>
         public Dictionary<Tuple<Guid, Type>, BaseObj> m_dicImageSetting = new Dictionary<Tuple<Guid, Type>, BaseObj>();
+        /// <summary>
+        /// Each camera's presets (SUB_PTZ_LIST) and dewarp views (SUB_PTZ_ABS_POSITION).
+        /// </summary>
+        public Dictionary<Tuple<Guid, SUB_REQ_TYPE>, List<PtzCtrl.ListItem>> m_dicPreset = new Dictionary<Tuple<Guid, SUB_REQ_TYPE>, List<PtzCtrl.ListItem>>();
+        /// <summary>
+        /// Each camera's position, as the last absolute move sent for it left it.
+        /// </summary>
+        public Dictionary<Guid, PtzCtrl> m_dicPtzPosition = new Dictionary<Guid, PtzCtrl>();
         /// <summary>
         /// The recording servers' SSL option; 0 is off.
         /// </summary>
@@ -244,18 +254,67 @@ namespace ClientPeers
                     case REQ_TYPE.LOGOUT:
                         return Answer(ReqObj, RES_CODE.OK);
                     case REQ_TYPE.PTZ_PRESET:
-                        // A camera's preset list, empty: no presets are held. The other preset
-                        // commands go unanswered.
-                        if (ReqObj.m_nSubCommand != SUB_REQ_TYPE.SUB_PTZ_LIST || ((PtzCtrl)data).m_nAction != PTZ_ACTION.PTZ_ACTION_GET_PRESET_POS)
-                            return 0;
-                        ((PtzCtrl)data).m_lstItem.Clear();
-                        return Answer(ReqObj, RES_CODE.SUCCESS);
+                        {
+                            // A preset added replaces the one of its index, one deleted goes; dewarp
+                            // views come as the whole list. GET_PRESET_POS is answered with the list
+                            // kept, the other commands (go to, home) as they came.
+                            PtzCtrl ptz = (PtzCtrl)data;
+                            Tuple<Guid, SUB_REQ_TYPE> key = Tuple.Create(data.Uuid, ReqObj.m_nSubCommand);
+                            List<PtzCtrl.ListItem> lstKept;
+                            if (!m_Store.m_dicPreset.TryGetValue(key, out lstKept))
+                                lstKept = new List<PtzCtrl.ListItem>();
+                            if (ptz.m_nAction == PTZ_ACTION.PTZ_ACTION_GET_PRESET_POS)
+                            {
+                                ptz.m_lstItem.Clear();
+                                ptz.m_lstItem.AddRange(ObjectCopy.Copy(lstKept));
+                            }
+                            else if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.SUB_PTZ_ABS_POSITION)
+                                m_Store.m_dicPreset[key] = ObjectCopy.Copy(ptz.m_lstItem);
+                            else if (ptz.m_nAction == PTZ_ACTION.PTZ_ACTION_ADD_PRESET || ptz.m_nAction == PTZ_ACTION.PTZ_ACTION_DEL_PRESET)
+                                m_Store.m_dicPreset[key] = lstKept.Where(item => !ptz.m_lstItem.Any(sent => sent.m_nIndex == item.m_nIndex))
+                                    .Concat(ptz.m_nAction == PTZ_ACTION.PTZ_ACTION_ADD_PRESET ? ObjectCopy.Copy(ptz.m_lstItem) : new List<PtzCtrl.ListItem>())
+                                    .OrderBy(item => item.m_nIndex).ToList();
+                            return Answer(ReqObj, RES_CODE.SUCCESS);
+                        }
+                    case REQ_TYPE.SET_PTZ_ABS_MOVE:
+                        {
+                            // A move is kept as the camera's position, which GET_ABS_POS is answered
+                            // with (zeros before any move).
+                            PtzCtrl ptz = (PtzCtrl)data, position;
+                            if (ptz.m_nAction == PTZ_ACTION.PTZ_ACTION_ABS_MOVE)
+                            {
+                                m_Store.m_dicPtzPosition[data.Uuid] = ObjectCopy.Copy(ptz);
+                                return 0;
+                            }
+                            if (m_Store.m_dicPtzPosition.TryGetValue(data.Uuid, out position))
+                            {
+                                ptz.m_fPan = position.m_fPan;
+                                ptz.m_fTilt = position.m_fTilt;
+                                ptz.m_fZoom = position.m_fZoom;
+                            }
+                            return Answer(ReqObj, RES_CODE.SUCCESS);
+                        }
                     case REQ_TYPE.PANORAMA_GET_ASSIGN:
                         {
                             // The view's assignment, else the one sent.
                             PanoramaAssignInfo assign;
                             if (m_Store.m_dicPanoramaAssign.TryGetValue(data.Uuid, out assign))
                                 ReqObj.m_lstData[0] = ObjectCopy.Copy(assign);
+                            return Answer(ReqObj, RES_CODE.SUCCESS);
+                        }
+                    case REQ_TYPE.SV_ADD_CAM_PANO_ASSIGN:
+                    case REQ_TYPE.SV_REMOVE_CAM_PANO_ASSIGN:
+                        {
+                            // The cameras sent are added to the view's assignment, or taken from it.
+                            PanoramaAssignInfo assign;
+                            if (!m_Store.m_dicPanoramaAssign.TryGetValue(data.Uuid, out assign))
+                                m_Store.m_dicPanoramaAssign[data.Uuid] = assign = new PanoramaAssignInfo { Uuid = data.Uuid, ParentUuid = data.ParentUuid };
+                            foreach (PanoramaAssignInfo.PanoramaAssignCamInfo cam in ((PanoramaAssignInfo)data).m_lstPanoramaAssignCamInfo)
+                            {
+                                assign.m_lstPanoramaAssignCamInfo.RemoveAll(held => held.m_BoxCamUuid == cam.m_BoxCamUuid);
+                                if (ReqObj.m_nCommand == REQ_TYPE.SV_ADD_CAM_PANO_ASSIGN)
+                                    assign.m_lstPanoramaAssignCamInfo.Add(ObjectCopy.Copy(cam));
+                            }
                             return Answer(ReqObj, RES_CODE.SUCCESS);
                         }
                     case REQ_TYPE.GET_IMAGE_SETTINGS:
@@ -437,10 +496,13 @@ namespace ClientPeers
 
         /// <summary>
         /// The federation page's lists: the other sites' requests to federate and the events they
-        /// share, as the server holds them; other lists go unanswered.
+        /// share, as the server holds them, and a camera's preset groups (none are held: the
+        /// PresetGroupCtrl sent); other lists go unanswered.
         /// </summary>
         int GetList(RequestObj ReqObj)
         {
+            if (ReqObj.m_nSubCommand == SUB_REQ_TYPE.SUB_PRESET_GROUP_LIST)
+                return Answer(ReqObj, RES_CODE.SUCCESS);
             Type kind = (ReqObj.m_nSubCommand == SUB_REQ_TYPE.FEDERATION_REQUEST) ? typeof(FederationSiteRequestInfo) :
                 (ReqObj.m_nSubCommand == SUB_REQ_TYPE.FEDERATION_EVENT_LIST) ? typeof(FederationEventInfo) : null;
             if (kind == null)

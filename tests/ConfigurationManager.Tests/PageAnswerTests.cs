@@ -9,14 +9,15 @@ using Xunit;
 namespace ConfigurationManager.Tests
 {
     /// <summary>
-    /// The pages' requests that the management server answers from what it holds (presets, image
-    /// settings, panorama assignment, SSL option) bring back the message the page listens for, and
-    /// the entries the event and federation pages add are all kept.
+    /// The pages' requests that the management server answers from what it holds (presets, dewarp
+    /// views, camera position, preset groups, image settings, panorama assignment, SSL option) bring
+    /// back the message the page listens for, and the entries the event, federation, preset and
+    /// panorama pages add are all kept.
     /// </summary>
     public class PageAnswerTests
     {
         [Fact]
-        public void PresetPageGetsThePresetListAndTheImageSettingsSet()
+        public void PresetPageKeepsPresetsAndDewarpViewsAndGetsImageSettingsAndPresetGroups()
         {
             Guid camera = Guid.NewGuid();
             using (BackEnd b = new BackEnd())
@@ -24,10 +25,31 @@ namespace ConfigurationManager.Tests
                 b.LogIn();
                 List<object> lstPreset = b.Record("ResCameraPresetList");
                 List<object> lstImage = b.Record("ResImageSettings");
+                List<object> lstPosition = b.Record("GetAbsPosition");
+                List<object> lstGroup = b.Record("GetPresetGroup");
+                // Two presets added and the first deleted, then the list read again, as the page does.
+                foreach (Tuple<PTZ_ACTION, uint, string> preset in new[] { Tuple.Create(PTZ_ACTION.PTZ_ACTION_ADD_PRESET, 1u, "Door"),
+                    Tuple.Create(PTZ_ACTION.PTZ_ACTION_ADD_PRESET, 2u, "Gate"), Tuple.Create(PTZ_ACTION.PTZ_ACTION_DEL_PRESET, 1u, "Door") })
+                    b.Send(REQ_TYPE.GET_PTZ_CONTROL, SUB_REQ_TYPE.SUB_PTZ_LIST, new PtzCtrl { Uuid = camera, m_nAction = preset.Item1, m_nCommand = PTZ_COMMAND.PTZ_COMMAND_SETUP,
+                        m_lstItem = { new PtzCtrl.ListItem { m_nIndex = preset.Item2, m_strName = preset.Item3 } } });
                 b.Send(REQ_TYPE.GET_PTZ_CONTROL, SUB_REQ_TYPE.SUB_PTZ_LIST, new PtzCtrl { Uuid = camera, m_nAction = PTZ_ACTION.PTZ_ACTION_GET_PRESET_POS, m_nCommand = PTZ_COMMAND.PTZ_COMMAND_SETUP });
-                RequestObj list = (RequestObj)lstPreset.Single();
+                RequestObj list = (RequestObj)lstPreset.Last();
                 Assert.Equal(new object[] { RES_CODE.RES_CODE_SUCCESS, SUB_REQ_TYPE.SUB_PTZ_LIST }, new object[] { list.m_nResCode, list.m_nSubCommand });
-                Assert.Empty(((PtzCtrl)list.m_lstData[0]).m_lstItem);
+                Assert.Equal("Gate", ((PtzCtrl)list.m_lstData[0]).m_lstItem.Single().m_strName);
+
+                // A dewarp view saved after a move: the position is asked, then the list sent with the view.
+                b.Send(REQ_TYPE.SET_PTZ_ABS_MOVE, SUB_REQ_TYPE.SUB_PTZ_ABS_POSITION, new PtzCtrl { Uuid = camera, m_nAction = PTZ_ACTION.PTZ_ACTION_ABS_MOVE,
+                    m_nCommand = PTZ_COMMAND.PTZ_COMMAND_PTZ, m_fPan = 0.25f, m_fTilt = 0.5f, m_fZoom = 1.5f, m_nSpeed = 50 });
+                b.Send(REQ_TYPE.SET_PTZ_ABS_MOVE, SUB_REQ_TYPE.SUB_PTZ_ABS_POSITION, new PtzCtrl { Uuid = camera, m_nAction = PTZ_ACTION.PTZ_ACTION_GET_ABS_POS, m_nCommand = PTZ_COMMAND.PTZ_COMMAND_PTZ });
+                PtzCtrl position = (PtzCtrl)lstPosition.Single();
+                b.Send(REQ_TYPE.GET_PTZ_CONTROL, SUB_REQ_TYPE.SUB_PTZ_ABS_POSITION, new PtzCtrl { Uuid = camera, m_nAction = PTZ_ACTION.PTZ_ACTION_ADD_PRESET, m_nCommand = PTZ_COMMAND.PTZ_COMMAND_SETUP,
+                    m_lstItem = { new PtzCtrl.ListItem { m_nIndex = 1, m_strName = "Hall", m_fPan = position.m_fPan, m_fTilt = position.m_fTilt, m_fZoom = position.m_fZoom } } });
+                b.Send(REQ_TYPE.GET_PTZ_CONTROL, SUB_REQ_TYPE.SUB_PTZ_ABS_POSITION, new PtzCtrl { Uuid = camera, m_nAction = PTZ_ACTION.PTZ_ACTION_GET_PRESET_POS, m_nCommand = PTZ_COMMAND.PTZ_COMMAND_SETUP });
+                PtzCtrl.ListItem view = ((PtzCtrl)((RequestObj)lstPreset.Last()).m_lstData[0]).m_lstItem.Single();
+                Assert.Equal(new[] { 0.25f, 0.5f, 1.5f }, new[] { view.m_fPan, view.m_fTilt, view.m_fZoom });
+
+                b.Send(REQ_TYPE.REQ_TYPE_READ, SUB_REQ_TYPE.SUB_PRESET_GROUP_LIST, new PresetGroupCtrl { m_CamUuid = camera });
+                Assert.Equal(camera, ((PresetGroupCtrl)lstGroup.Single()).m_CamUuid);
 
                 // Options and focus options as the page asks on choosing the camera, a WDR mode and
                 // a focus step set, then the settings of this camera and of one never set.
@@ -50,22 +72,34 @@ namespace ConfigurationManager.Tests
         }
 
         [Fact]
-        public void PanoramaPageRefreshGetsTheViewsAssignment()
+        public void PanoramaPageNamesANewViewAndItsApplyChangesTheAssignment()
         {
-            Guid view = Guid.NewGuid(), other = Guid.NewGuid(), box = Guid.NewGuid();
-            using (BackEnd b = new BackEnd())
+            Recorder pano = new Recorder(Guid.NewGuid(), DEF_VALUE.DEFAULT_SITE_UID, RECORDER_TYPE.PANORAMA) { Name = "Panorama" };
+            PanoramaCamera view = new PanoramaCamera(Guid.NewGuid(), pano.Uuid) { Name = "Panorama View Camera3", ChannelSubType = CHANNEL_SUB_TYPE.PANO_VIEW_CAM };
+            Guid other = Guid.NewGuid(), box = Guid.NewGuid(), box2 = Guid.NewGuid();
+            using (BackEnd b = new BackEnd(pano, view))
             {
-                PanoramaAssignInfo held = new PanoramaAssignInfo { Uuid = view };
-                held.m_lstPanoramaAssignCamInfo.Add(new PanoramaAssignInfo.PanoramaAssignCamInfo { m_BoxCamUuid = box });
-                b.m_Store.m_dicPanoramaAssign[view] = held;
                 b.LogIn();
+                PanoramaCamera added = new PanoramaCamera(Guid.Empty, Guid.Empty) { ParentUuid = b.m_ConfigMan.GetPanoramaDevice().Uuid, ChannelSubType = CHANNEL_SUB_TYPE.PANO_VIEW_CAM };
+                Assert.Equal("Panorama View Camera4", b.m_ConfigMan.GetNewName(added));
+
+                // Apply with two cameras assigned, then with the first taken away; each refreshes.
                 List<object> lstAssign = b.Record("GetPanoramaAssignInfo");
-                b.Send(REQ_TYPE.SV_GET_CAM_PANO_ASSIGN_INFO, SUB_REQ_TYPE.NONE, new PanoramaAssignInfo { Uuid = view });
+                List<object> lstAnswer = b.Record("OnResponse");
+                foreach (Tuple<REQ_TYPE, Guid[]> apply in new[] { Tuple.Create(REQ_TYPE.SV_ADD_CAM_PANO_ASSIGN, new[] { box, box2 }), Tuple.Create(REQ_TYPE.SV_REMOVE_CAM_PANO_ASSIGN, new[] { box }) })
+                {
+                    PanoramaAssignInfo info = new PanoramaAssignInfo { Uuid = view.Uuid, ParentUuid = pano.Uuid };
+                    info.m_lstPanoramaAssignCamInfo.AddRange(apply.Item2.Select(cam => new PanoramaAssignInfo.PanoramaAssignCamInfo { m_BoxCamUuid = cam }));
+                    b.Send(apply.Item1, SUB_REQ_TYPE.NONE, info);
+                }
+                b.Send(REQ_TYPE.SV_GET_CAM_PANO_ASSIGN_INFO, SUB_REQ_TYPE.NONE, new PanoramaAssignInfo { Uuid = view.Uuid });
                 b.Send(REQ_TYPE.SV_GET_CAM_PANO_ASSIGN_INFO, SUB_REQ_TYPE.NONE, new PanoramaAssignInfo { Uuid = other });
                 PanoramaAssignInfo[] arrInfo = lstAssign.Select(answer => (PanoramaAssignInfo)((RequestObj)answer).m_lstData.Single()).ToArray();
-                Assert.Equal(new[] { view, other }, arrInfo.Select(info => info.Uuid));
-                Assert.Equal(box, arrInfo[0].m_lstPanoramaAssignCamInfo.Single().m_BoxCamUuid);
+                Assert.Equal(new[] { view.Uuid, other }, arrInfo.Select(info => info.Uuid));
+                Assert.Equal(box2, arrInfo[0].m_lstPanoramaAssignCamInfo.Single().m_BoxCamUuid);
                 Assert.Empty(arrInfo[1].m_lstPanoramaAssignCamInfo);
+                Assert.Equal(new List<REQ_TYPE> { REQ_TYPE.SV_ADD_CAM_PANO_ASSIGN, REQ_TYPE.SV_REMOVE_CAM_PANO_ASSIGN, REQ_TYPE.SV_GET_CAM_PANO_ASSIGN_INFO, REQ_TYPE.SV_GET_CAM_PANO_ASSIGN_INFO },
+                    lstAnswer.Select(answer => ((RequestObj)answer).m_nCommand).ToList());
             }
         }
 

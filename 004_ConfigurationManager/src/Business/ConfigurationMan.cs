@@ -1343,6 +1343,10 @@ namespace ConfigurationManager.Business
 					}
 					break;
 				#endregion
+				// The camera's position, asked when the preset page saves a dewarp view.
+				case REQ_TYPE.SET_PTZ_ABS_MOVE:
+					this.m_Messenger.GetAbsPosition(ResObj.m_lstData[0]);
+					break;
 				#region REQ_TYPE.UPDATE_UNIT
 				case REQ_TYPE.UPDATE_UNIT:
 				case REQ_TYPE.UPDATE_UNIT_EX:
@@ -1561,6 +1565,8 @@ namespace ConfigurationManager.Business
 				case REQ_TYPE.PANORAMA_UPDATE:
 				case REQ_TYPE.PANORAMA_DELETE:
 				case REQ_TYPE.PANORAMA_ASSIGN:
+				case REQ_TYPE.SV_ADD_CAM_PANO_ASSIGN:
+				case REQ_TYPE.SV_REMOVE_CAM_PANO_ASSIGN:
 					this.m_Messenger.OnResponse(ResObj);
 					break;
 				case REQ_TYPE.PANORAMA_LAYOUT:

@@ -35,6 +35,7 @@ namespace ConfigurationManager.Infrastructure
         public void EvtDDNSTest(object payload) { m_Messenger.Send("EvtDDNSTest", payload); }
         public void EvtDeviceIPInstall(object payload) { m_Messenger.Send("EvtDeviceIPInstall", payload); }
         public void EvtIsInProgressDevOption(object payload) { m_Messenger.Send("EvtIsInProgressDevOption", payload); }
+        public void GetAbsPosition(object payload) { m_Messenger.Send("GetAbsPosition", payload); }
         public void GetArchivingSchedule(object payload) { m_Messenger.Send("GetArchivingSchedule", payload); }
         public void GetBackupOption(object payload) { m_Messenger.Send("GetBackupOption", payload); }
         public void GetBackupScheduleList(object payload) { m_Messenger.Send("GetBackupScheduleList", payload); }

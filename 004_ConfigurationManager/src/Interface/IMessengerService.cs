@@ -30,6 +30,7 @@ namespace ConfigurationManager.Interface
         void EvtDDNSTest(object payload);
         void EvtDeviceIPInstall(object payload);
         void EvtIsInProgressDevOption(object payload);
+        void GetAbsPosition(object payload);
         void GetArchivingSchedule(object payload);
         void GetBackupOption(object payload);
         void GetBackupScheduleList(object payload);
