@@ -3291,19 +3291,15 @@ namespace CommonLib
 namespace CommonLib.Channels
 {
 	/// <summary>
-	/// A plain camera keeps VIDEO (0); the preset page tests PANORAMA and FISHEYE as bits.
+	/// A plain camera keeps VIDEO (0).
 	/// </summary>
 	public enum CHANNEL_SUB_TYPE
 	{
 		VIDEO,
-		CAMERA_PANORAMA,
 		RELAY_BEEP,
 		RELAY_AUX,
-		CAMERA_FISHEYE,
 		CAMERA_IMMERVISION,
 		CHANNEL_SUB_TYPE_NONE,
-		DALBEREX_PAN_TILT_ZOOM_CAMERA_TYPE = 0x10000,
-		DALBEREX_FIX_CAMERA_TYPE = 0x20000,
 		CAM_SUB_MQVODAS,
 		CHANNEL_SUB_AUTO_ANALYSIS_BG,
 		CHANNEL_SUB_CAMERA_STATIC2,
@@ -3335,6 +3331,11 @@ namespace CommonLib.Channels
 		CHANNEL_SUB_TYPE_POS,
 		PANORAMA_VIEW_CAMERA,
 		PTZ,
+		// Bits of their own, which the values above stay clear of (the preset page and form test them as bits).
+		CAMERA_PANORAMA = 0x100,
+		CAMERA_FISHEYE = 0x200,
+		DALBEREX_PAN_TILT_ZOOM_CAMERA_TYPE = 0x10000,
+		DALBEREX_FIX_CAMERA_TYPE = 0x20000,
 		BUZZER = RELAY_BEEP,
 		AUXIO = RELAY_AUX,
 		FISHEYE = CAMERA_FISHEYE,
