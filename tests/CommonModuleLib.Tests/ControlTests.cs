@@ -222,8 +222,10 @@ namespace CommonModuleLib.Tests
             Label label = (Label)MenuTests.GetField(layouts, "label_Monitor");
             Assert.Equal("IDS_CMS_LIVEVIEWER", label.Text);
             Click((Control)MenuTests.GetField(layouts, "btn_Right"));
+            MenuTests.Pump(() => label.Text != "IDS_CMS_LIVEVIEWER");
             Assert.Equal("IDS_CMS_MULTIMONITOR 1", label.Text);
             Click((Control)MenuTests.GetField(layouts, "btn_Left"));
+            MenuTests.Pump(() => Printed().Length > 1);
             Assert.Equal(new[] { "monitor 2 selected", "monitor 1 selected" }, Printed());
         }
 
