@@ -300,8 +300,7 @@ namespace ConfigurationManager.Business
 					return Request(ref ReqObj);
 				}
 			}
-			// The archiving-schedule page's Assign and Deassign send Set, the camera setup page's Apply GetSet.
-			else if (reqType == REQ_TYPE.UPDATE || reqType == REQ_TYPE.Set || reqType == REQ_TYPE.GetSet)
+			else if (reqType == REQ_TYPE.UPDATE)
 			{
 				RequestObj ReqObj = new RequestObj(reqType, subReqType);
 				MediaServerConfig msConfig = new MediaServerConfig();
