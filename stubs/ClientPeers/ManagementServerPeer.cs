@@ -1,19 +1,19 @@
-// Stands in for the management server and its database as the client's system manager reaches them
-// on the bus: the peer managers behind its DB ports (DATABASE, which DB_ACCESS, DB_MAN, DATAMAN and
-// the configuration program's DataMan (DAT) alias, and MAN_LOG, COMMAND_MAN). A ServerStore holds
-// what the server holds: its users with their passwords (a wrong password is refused), the client's
-// local DB (system info and configs), the objects the clients add (units, configs, layouts,
-// schedules, event actions, users and groups), the layouts assigned to each user group, the
-// event-type table (a new external event gets a free log type), the log, the cameras assigned to
-// each panorama view, the image settings set for each camera, each camera's presets, dewarp views
-// and position (the camera itself is a device, not rebuilt) and the SSL option. Recorders are
-// connected through the DeviceTable of the network. One peer is joined to each port; all answer
-// from the same store. The configuration program logs in (CONN), loads everything (GET ALL) and
-// adds, updates and deletes objects; each other session it has logged in hears of the change
-// (UNIT_ADD, UNIT_UPDATE, UNIT_DELETE), and the sessions of a user changed or deleted by someone
-// else are logged out (LOGOUT). Its pages also get the federation lists, a camera's presets, dewarp
-// views, position and preset groups (none are held: the one sent), image settings, a panorama
-// view's assignment, which they change, and the SSL option.
+// Stands in for the management server and its database as the client's system manager reaches them on
+// the bus: the peer managers behind its DB ports (DATABASE, which DB_ACCESS, DB_MAN, DATAMAN and the
+// configuration program's DataMan (DAT) alias, and MAN_LOG, COMMAND_MAN). A ServerStore holds what the
+// server holds: its users with their passwords (a wrong password is refused), the client's local DB
+// (system info and configs), the objects the clients add (units, configs, layouts, schedules, event
+// actions, users and groups), the layouts assigned to each user group, the event-type table (a new
+// external event gets a free log type), the log, the cameras assigned to each panorama view, the image
+// settings set for each camera, each camera's presets, dewarp views and position (the camera itself is
+// a device, not rebuilt) and the SSL option. Recorders are connected through the DeviceTable of the
+// network. One peer is joined to each port; all answer from the same store. The configuration program
+// logs in (CONN), loads everything (GET ALL) and adds, updates and deletes objects (a recorder with
+// the units under it); each other session it has logged in hears of the change (UNIT_ADD, UNIT_UPDATE,
+// UNIT_DELETE), and the sessions of a user changed or deleted by someone else are logged out (LOGOUT).
+// Its pages also get the federation lists, a camera's presets, dewarp views, position and preset
+// groups (none are held: the one sent), image settings, a panorama view's assignment, which they
+// change, and the SSL option.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -107,6 +107,18 @@ namespace ClientPeers
         {
             foreach (string strID in m_dicUser.Where(kv => kv.Value.Item2.Uuid == UserUuid).Select(kv => kv.Key).ToList())
                 m_dicUser.Remove(strID);
+        }
+
+        /// <summary>
+        /// A deleted recorder's channels go with it, and theirs, as the client's store drops them.
+        /// </summary>
+        public void RemoveUnitsUnder(Guid ParentUuid)
+        {
+            foreach (BaseUnit unit in m_dicObject.Values.OfType<BaseUnit>().Where(unit => unit.ParentUuid == ParentUuid).ToList())
+            {
+                m_dicObject.Remove(unit.Uuid);
+                RemoveUnitsUnder(unit.Uuid);
+            }
         }
 
         /// <summary>
@@ -471,6 +483,8 @@ namespace ClientPeers
                 {
                     m_Store.m_dicObject.Remove(obj.Uuid);
                     m_Store.RemoveUser(obj.Uuid);
+                    if (obj is Recorder)
+                        m_Store.RemoveUnitsUnder(obj.Uuid);
                 }
                 else if (obj is User)
                     m_Store.AddUser(obj.Name, ((User)obj).m_strPassword, ((User)obj).Copy(), (UserGroup)m_Store.m_dicObject[obj.ParentUuid]);

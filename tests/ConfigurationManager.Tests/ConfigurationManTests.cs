@@ -108,7 +108,7 @@ namespace ConfigurationManager.Tests
                 Assert.Equal("Entrance", b.m_ConfigMan.GetConfigWithUID(layout.Uuid).Name);
                 b.Send(REQ_TYPE.DELETE, SUB_REQ_TYPE.DEVICE, rec);
                 Assert.Null(b.m_ConfigMan.GetUnitWithUID(cam1.Uuid));
-                Assert.False(b.m_Store.m_dicObject.ContainsKey(rec.Uuid));
+                Assert.False(b.m_Store.m_dicObject.ContainsKey(rec.Uuid) || b.m_Store.m_dicObject.ContainsKey(cam1.Uuid) || b.m_Store.m_dicObject.ContainsKey(cam2.Uuid));
             }
         }
 
