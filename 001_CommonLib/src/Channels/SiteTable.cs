@@ -43,10 +43,15 @@ namespace CommonLib.Channels
             {
                 lock (m_lstChannelTable)
                 {
-                    // Re-adding a uuid first deletes it, and that delete also removes all of its
-                    // descendants.
-                    if (GetNode(channel.Uuid) != null)
-                        DeleteNode(channel.Uuid);
+                    // Re-adding a uuid replaces the node and keeps its descendants.
+                    ChannelNode oldNode = GetNode(channel.Uuid);
+                    if (oldNode != null)
+                    {
+                        ChannelNode oldParent = GetNode(oldNode.m_LParentUuid);
+                        if (oldParent != null)
+                            oldParent.m_lstChild.Remove(oldNode);
+                        m_lstChannelTable.Remove(channel.Uuid);
+                    }
 
                     ChannelNode cn = new ChannelNode();
 
@@ -69,6 +74,10 @@ namespace CommonLib.Channels
 
                         cn.m_lstChild.AddRange(lstChild);
                     }
+                    else if (oldNode != null)
+                    {
+                        cn.m_lstChild.AddRange(oldNode.m_lstChild);
+                    }
 
                     // The node goes into the table last, so GetChildNodes above cannot see the
                     // node itself.
@@ -90,8 +99,14 @@ namespace CommonLib.Channels
             {
                 lock (m_lstChannelTable)
                 {
-                    if (GetNode(guid) != null)
-                        DeleteNode(guid);
+                    ChannelNode oldNode = GetNode(guid);
+                    if (oldNode != null)
+                    {
+                        ChannelNode oldParent = GetNode(oldNode.m_LParentUuid);
+                        if (oldParent != null)
+                            oldParent.m_lstChild.Remove(oldNode);
+                        m_lstChannelTable.Remove(guid);
+                    }
 
                     ChannelNode cn = new ChannelNode();
 
@@ -113,6 +128,10 @@ namespace CommonLib.Channels
                         List<ChannelNode> lstChild = GetChildNodes(cn.m_Uuid);
 
                         cn.m_lstChild.AddRange(lstChild);
+                    }
+                    else if (oldNode != null)
+                    {
+                        cn.m_lstChild.AddRange(oldNode.m_lstChild);
                     }
 
                     m_lstChannelTable.Add(guid, cn);
@@ -177,8 +196,8 @@ namespace CommonLib.Channels
 
         public List<ChannelNode> GetChildNodes(System.Guid uuid)
         {
-            // Linear scan over a snapshot of all nodes, matched by parent uuid. This does not take
-            // the table lock.
+            // Linear scan over a snapshot of all nodes, matched by parent uuid. The snapshot is
+            // taken under the table lock.
             return this.List.FindAll(c => c.m_LParentUuid == uuid);
         }
 
@@ -214,7 +233,10 @@ namespace CommonLib.Channels
         {
             get
             {
-                return m_lstChannelTable.Select((kv) => { return kv.Value; }).ToList();
+                lock (m_lstChannelTable)
+                {
+                    return m_lstChannelTable.Select((kv) => { return kv.Value; }).ToList();
+                }
             }
         }
         #endregion
