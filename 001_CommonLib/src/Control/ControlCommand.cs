@@ -660,6 +660,7 @@ namespace CommonLib.Control
                 this.m_nVolume = 100;
 
                 this.m_nCameraType = CAMERA_SUBTYPE.NONE;
+                this.m_nChannelSubType = default(CommonLib.Channels.CHANNEL_SUB_TYPE);
                 this.m_nInstType = CAMERA_INSTALL_TYPE.NONE;
 
                 this.m_nLensType = 0;
