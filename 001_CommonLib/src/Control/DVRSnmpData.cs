@@ -12,6 +12,7 @@ namespace CommonLib.Control
         /// Same layout as NVRSnmpData.CameraInfo but a separate type; the two cannot be assigned to
         /// each other.
         /// </summary>
+        [Serializable]
         public class CameraInfo
         {
             public Guid m_Uuid;
@@ -23,6 +24,7 @@ namespace CommonLib.Control
         /// <summary>
         /// Each list holds one string per disk, keyed by the same index.
         /// </summary>
+        [Serializable]
         public class DiskInfo
         {
             public List<string> m_lstStrHDDCheck = new List<string>();
