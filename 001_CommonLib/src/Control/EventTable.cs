@@ -601,7 +601,7 @@ namespace CommonLib.Control
                 case LOG_TYPE.NETWORK_TRAFFIC_OVERFLOW: return Language.GetInstance().GetText("IDS_CMS_NETWORK_TRAFFIC_OVERFLOW"); // IDS_CMS_NETWORK_TRAFFIC_OVERFLOW
                 case LOG_TYPE.NETWORK_TRAFFIC_RECOVER: return Language.GetInstance().GetText("IDS_CMS_NETWORK_TRAFFIC_RECOVERED"); // IDS_CMS_NETWORK_TRAFFIC_RECOVERED
                 case LOG_TYPE.OVERWRITE_DECODING: return Language.GetInstance().GetText("IDS_CMS_OVERWRITE_DECODING"); // IDS_CMS_OVERWRITE_DECODING
-                case LOG_TYPE.RECORD_ERROR: return Language.GetInstance().GetText("IDS_CMS_SYSTEM_SHUTDOWN"); // IDS_CMS_SYSTEM_SHUTDOWN
+                case LOG_TYPE.RECORD_ERROR: return Language.GetInstance().GetText("IDS_CMS_RECORD_ERR"); // IDS_CMS_RECORD_ERR
                 case LOG_TYPE.SYSTEM_SHUTDOWN: return Language.GetInstance().GetText("IDS_CMS_SYSTEM_SHUTDOWN"); // IDS_CMS_SYSTEM_SHUTDOWN
                 case LOG_TYPE.REBOOT_MANUALLY: return Language.GetInstance().GetText("IDS_CMS_REBOOT_MANUALLY"); // IDS_CMS_REBOOT_MANUALLY
                 case LOG_TYPE.REBOOT_UPGRADE: return Language.GetInstance().GetText("IDS_CMS_REBOOT_UPGRADE"); // IDS_CMS_REBOOT_UPGRADE
