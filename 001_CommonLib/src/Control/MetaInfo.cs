@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Globalization;
 using System.Xml;
 using System.IO;
 using System.Diagnostics;
@@ -118,15 +119,15 @@ namespace CommonLib.Control
                                 if (xmlReader.Name == "tt:Translate" && xmlReader.AttributeCount >= 2)
                                 {
                                     // The attributes are read by position, not by name, so their
-                                    // order in the XML matters. float.Parse follows the current
+                                    // order in the XML matters. float.Parse uses the invariant
                                     // culture's decimal separator.
-                                    m_Translate.Width = float.Parse(xmlReader.GetAttribute(0));
-                                    m_Translate.Height = float.Parse(xmlReader.GetAttribute(1));
+                                    m_Translate.Width = float.Parse(xmlReader.GetAttribute(0), CultureInfo.InvariantCulture);
+                                    m_Translate.Height = float.Parse(xmlReader.GetAttribute(1), CultureInfo.InvariantCulture);
                                 }
                                 if (xmlReader.Name == "tt:Scale" && xmlReader.AttributeCount >= 2)
                                 {
-                                    m_Scale.Width = float.Parse(xmlReader.GetAttribute(0));
-                                    m_Scale.Height = float.Parse(xmlReader.GetAttribute(1));
+                                    m_Scale.Width = float.Parse(xmlReader.GetAttribute(0), CultureInfo.InvariantCulture);
+                                    m_Scale.Height = float.Parse(xmlReader.GetAttribute(1), CultureInfo.InvariantCulture);
                                 }
                                 if (xmlReader.Name == "tt:Object" && xmlReader.AttributeCount >= 1)
                                 {
@@ -135,28 +136,25 @@ namespace CommonLib.Control
                                 if (xmlReader.Name == "tt:Frame" && xmlReader.AttributeCount >= 1)
                                 {
                                     string strTime = xmlReader.GetAttribute(0);
-                                    // Removes the 'T' so that "2020-01-02T03:04:05.678Z" becomes
-                                    // "2020-01-0203:04:05.678Z". Then everything from '.' on is
-                                    // cut, leaving "2020-01-0203:04:05". A timestamp without 'T'
-                                    // or without '.' makes IndexOf return -1, so Remove throws and
-                                    // the parse stops.
-                                    string strParsedTime = strTime.Remove(strTime.IndexOf('T'), 1);
-
-                                    tDateTime = DateTime.ParseExact(strParsedTime.Remove(strParsedTime.IndexOf('.')), "yyyy-MM-ddHH:mm:ss", null);
+                                    // Reads an xs:dateTime such as "2020-01-02T03:04:05.678Z" or
+                                    // "2020-01-02T03:04:05Z" as UTC, cut to whole seconds. A value
+                                    // that is not a valid xs:dateTime throws and the parse stops.
+                                    tDateTime = XmlConvert.ToDateTime(strTime, XmlDateTimeSerializationMode.Utc);
+                                    tDateTime = tDateTime.AddTicks(-(tDateTime.Ticks % TimeSpan.TicksPerSecond));
                                 }
                                 // The XML gives corners. For left=10, top=20, right=50, bottom=80
                                 // the result is X=10, Y=20, W=40, H=60.
                                 if (xmlReader.Name == "tt:BoundingBox" && xmlReader.AttributeCount >= 4)
                                 {
-                                    rBoundingBox.X = float.Parse(xmlReader.GetAttribute(0));
-                                    rBoundingBox.Y = float.Parse(xmlReader.GetAttribute(1));
-                                    rBoundingBox.Width = float.Parse(xmlReader.GetAttribute(2)) - float.Parse(xmlReader.GetAttribute(0));
-                                    rBoundingBox.Height = float.Parse(xmlReader.GetAttribute(3)) - float.Parse(xmlReader.GetAttribute(1));
+                                    rBoundingBox.X = float.Parse(xmlReader.GetAttribute(0), CultureInfo.InvariantCulture);
+                                    rBoundingBox.Y = float.Parse(xmlReader.GetAttribute(1), CultureInfo.InvariantCulture);
+                                    rBoundingBox.Width = float.Parse(xmlReader.GetAttribute(2), CultureInfo.InvariantCulture) - float.Parse(xmlReader.GetAttribute(0), CultureInfo.InvariantCulture);
+                                    rBoundingBox.Height = float.Parse(xmlReader.GetAttribute(3), CultureInfo.InvariantCulture) - float.Parse(xmlReader.GetAttribute(1), CultureInfo.InvariantCulture);
                                 }
                                 if (xmlReader.Name == "tt:CenterOfGravity" && xmlReader.AttributeCount >= 2)
                                 {
-                                    posCenterOfGravity.X = float.Parse(xmlReader.GetAttribute(0));
-                                    posCenterOfGravity.Y = float.Parse(xmlReader.GetAttribute(1));
+                                    posCenterOfGravity.X = float.Parse(xmlReader.GetAttribute(0), CultureInfo.InvariantCulture);
+                                    posCenterOfGravity.Y = float.Parse(xmlReader.GetAttribute(1), CultureInfo.InvariantCulture);
                                 }
                                 // The rule IDs come as a comma list like "1,3", which gives [1,3].
                                 // An empty or non-numeric item throws.
