@@ -11,6 +11,7 @@ namespace CommonLib.Control
         /// <summary>
         /// Per-channel state; m_lstCameraInfo has one entry per channel.
         /// </summary>
+        [Serializable]
         public class CameraInfo
         {
             public Guid m_Uuid;
@@ -22,6 +23,7 @@ namespace CommonLib.Control
         /// <summary>
         /// Each list holds one string per disk, keyed by the same index.
         /// </summary>
+        [Serializable]
         public class DiskInfo
         {
             public List<string> m_lstStrHDDCheck = new List<string>();
