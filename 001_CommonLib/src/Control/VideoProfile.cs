@@ -24,6 +24,7 @@ namespace CommonLib.Control
     /// <summary>
     /// The caps and types of one video profile.
     /// </summary>
+    [Serializable]
     public class VideoProfileInfo : BaseObj
     {
         [MessageDistributor(MessageType.Command)]
