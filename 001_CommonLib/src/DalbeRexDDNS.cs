@@ -12,6 +12,7 @@ namespace CommonLib
         public const int SERVER_NEW_PORT = 7026;
 
         static Socket socket = null;
+        private static readonly object socketLock = new object();
 
         public static string GetDDNSServerName()
         {
@@ -24,7 +25,9 @@ namespace CommonLib
         /// </summary>
         public static DalbeRexInfo GetAddress(int nServerPort, string strDdns)
         {
-            // The socket is one static field, so calls on several threads share it.
+            lock (socketLock)
+            {
+            // The socket is one static field, so calls on several threads take turns with it.
             if (socket != null && socket.Connected)
             {
                 socket.Close();
@@ -80,6 +83,7 @@ namespace CommonLib
             }
 
             return new DalbeRexInfo(true);
+            }
         }
     }
 }
