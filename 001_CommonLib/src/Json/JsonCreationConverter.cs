@@ -25,6 +25,9 @@ namespace CommonLib.Json
         /// </summary>
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+                return null;
+
             // Load JObject from stream
             JObject jsonObject = JObject.Load(reader);
 
