@@ -395,6 +395,7 @@ namespace CustomControls
                      }
                      e.Graphics.DrawImage( buffer, 0, 0 );
                      g.Dispose( );
+                     buffer.Dispose( );
               }
 
 
@@ -652,6 +653,7 @@ namespace CustomControls
                      }
                      e.Graphics.DrawImage( buffer, 0, 0 );
                      g.Dispose( );
+                     buffer.Dispose( );
               }
 
               private void CustomButtonEx_SizeChanged( object sender, EventArgs e )
@@ -873,7 +875,7 @@ namespace CustomControls
                                                  // Splits at fixed character counts, not at words;
                                                  // the remainder is always drawn as the last line,
                                                  // even when that text spills past ItemHeight.
-                                                 while ( TempCount + ContentCountPerLine < item.ContentText.Length )
+                                                 while ( ContentCountPerLine > 0 && TempCount + ContentCountPerLine < item.ContentText.Length )
                                                  {
                                                         e.Graphics.DrawString( item.ContentText.Substring( TempCount, ContentCountPerLine ), this.Font, DrawBrush, item.SubjectWidth + 15, LocateY );
                                                         TempCount += ContentCountPerLine;
