@@ -372,9 +372,8 @@ namespace CommonMessageForms
                 {
                     int imgWidth = _BackgroundImageSet[3].Width;
                     int imgHeight = _BackgroundImageSet[3].Height;
-                    int currState = (this.Enabled == false) ? 3 : ((this.Enabled == true && this.ReadOnly == true) ? 0 : _State);
 
-                    CustomControls.CustomCommonLib.DrawImage(g, _BackgroundImageSet[3], 0, 0, _ControlImage.Width, _ControlImage.Height, imgWidth * currState, 0, imgWidth, imgHeight);
+                    CustomControls.CustomCommonLib.DrawImage(g, _BackgroundImageSet[3], 0, 0, _ControlImage.Width, _ControlImage.Height, 0, 0, imgWidth, imgHeight);
                 }
 
                 if (_ForeColorSet != null)
@@ -392,6 +391,11 @@ namespace CommonMessageForms
 
         private void txtBox_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
+            if (_CharacterSet == "" && _UpperCaseOnly == true && Char.IsLower(e.KeyChar) == true)
+            {
+                e.KeyChar = Char.ToUpper(e.KeyChar);
+            }
+
             // Backspace (char 8) is always let through, so deleting still works under a
             // restrictive set.
             if (_CharacterSet != "" && e.KeyChar != 8)
