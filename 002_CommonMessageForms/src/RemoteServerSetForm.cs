@@ -69,12 +69,12 @@ namespace CommonMessageForms
                         }
                     }
 
-                    // Every listed entry whose MAC belongs to this machine overwrites the IP
+                    // In Auto mode, every listed entry whose MAC belongs to this machine overwrites the IP
                     // field, so the last matching row wins. This runs on each callback, even for
                     // duplicates.
                     for (int i = 0; i < m_lstDeviceIpScan.Count; i++)
                     {
-                        if (macAddresses.Exists(m => m.Equals(m_lstDeviceIpScan[i].m_strMACAddress)))
+                        if (m_cbBoxSelectZeroConf.SelectedIndex == 0 && macAddresses.Exists(m => m.Equals(m_lstDeviceIpScan[i].m_strMACAddress)))
                         {
                             m_strIP = m_lstDeviceIpScan[i].m_strIPAddress;
                             IpTextBox.Text = m_strIP;
