@@ -1420,6 +1420,9 @@ namespace CommonModuleLib
                             CommonLib.BaseUnit unit = m_parent.m_DataCenter.GetParentChannel(ch.m_Uuid);
                             CommonLib.BaseUnit chUnit = m_parent.m_DataCenter.GetChannel(ch.m_Uuid);
 
+                            if (unit == null)
+                                continue;
+
                             Guid DeviceUID = unit.Uuid;
                             Guid ChUID = ch.m_Uuid;
                             uint LV = 0;
@@ -1541,6 +1544,9 @@ namespace CommonModuleLib
                 if (childNode.m_nChannelType == CommonLib.CHANNEL_TYPE.SITE)
                 {
                     CommonLib.Site siteInfo = m_parent.m_DataCenter.GetChannel(childNode.m_Uuid) as CommonLib.Site;
+
+                    if (siteInfo == null)
+                        continue;
 
                     Guid siteUID = siteInfo.Uuid;
                     Guid sitePUID = siteInfo.ParentUuid;
@@ -2130,14 +2136,14 @@ namespace CommonModuleLib
                 Dictionary<Guid, TreeNode> deviceSiteDic = null;
                 // The device dictionary is keyed by device UID, then by site UID. A device already
                 // shown under this site is not added a second time.
-                m_dicDeviceNoedsDic.TryGetValue(unit.Uuid, out deviceSiteDic);
+                if (unit != null) m_dicDeviceNoedsDic.TryGetValue(unit.Uuid, out deviceSiteDic);
                 if (deviceSiteDic != null)
                 {
                     // Site node Names hold a GUID string, so Parse throws on any site node created
                     // without one.
                     bFound = deviceSiteDic.ContainsKey(Guid.Parse(SiteNode.Name));
                 }
-                else
+                else if (unit != null)
                 {
                     deviceSiteDic = new Dictionary<Guid, TreeNode>();
                     m_dicDeviceNoedsDic.Add(unit.Uuid, deviceSiteDic);
@@ -2478,7 +2484,7 @@ namespace CommonModuleLib
                         else if (EvtObj.m_nSubCommand == CommonLib.SUB_EVENT_TYPE.CHANGED_ORDERING)
                         {
                             // 싱크장치에서 변경된 Ordering정보를 받아서 트리의 order정보를 갱신한다.
-                            TreeNode[] siteNodes = m_parent.CustomDeviceTreeview.treeView.Nodes.Find(((CommonLib.Site)EvtObj.m_lstData[0]).Uuid.ToString(), true);
+                            TreeNode[] siteNodes = m_parent.CustomAlarmTreeview.treeView.Nodes.Find(((CommonLib.Site)EvtObj.m_lstData[0]).Uuid.ToString(), true);
 
                             uint UnUsedNodeCount = 0;
                             if (siteNodes.Length > 0)
