@@ -527,6 +527,7 @@ namespace CommonModuleLib
                     Byte[] btWaveData = m_DsBuffer.Read(nReadStartPos, LockFlag.None, nReadSize);
                     if (btWaveData != null)
                     {
+                        lock (m_AudioQueue)
                         {
                             // When 50 blocks are already queued, new microphone data is dropped
                             // instead of waited on, so capture never stalls behind the encoder.
@@ -554,6 +555,8 @@ namespace CommonModuleLib
         {
             lock (m_hAudioCaptureLock)
             {
+                m_bCapturing = false;
+                m_bMikeCapturing = false;
                 try
                 {
                     // Stop thread first
@@ -703,6 +706,8 @@ namespace CommonModuleLib
                         Thread.Sleep(1000);
                         br.Close();
                     }
+                    if (!m_bCapturing)
+                        break;
                 }
 
                 m_bCapturing = false;
