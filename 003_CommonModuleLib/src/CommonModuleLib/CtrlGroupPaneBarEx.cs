@@ -30,8 +30,8 @@ namespace CommonModuleLib
 
         public Collection<GroupPane> groupPane = new Collection<GroupPane>();
         /// <summary>
-        /// Indexed in step with groupPane by CollapseAll and RestroeAll, but only AddPane appends
-        /// to it.
+        /// Indexed in step with groupPane by CollapseAll and RestroeAll; AddPane and InsertPane
+        /// add to it.
         /// </summary>
         private Collection<bool> groupPaneExpanded = new Collection<bool>();
         private bool _CanRestore = false;
