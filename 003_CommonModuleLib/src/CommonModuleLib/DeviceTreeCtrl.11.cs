@@ -331,9 +331,9 @@ namespace CommonModuleLib
                     }
                     else
                     {
-                        // Returning here skips every remaining item in the list, including cameras
-                        // that do exist in the tree.
-                        return 0;
+                        // A site that is not in the tree is skipped, and the remaining items are
+                        // still processed.
+                        continue;
                     }
                 }
                 else if (m_lstData[i].GetType() == typeof(Recorder))
@@ -367,7 +367,7 @@ namespace CommonModuleLib
                     }
                     else
                     {
-                        return 0;
+                        continue;
                     }
                 }
                 else if (m_lstData[i] is Camera)
@@ -472,8 +472,8 @@ namespace CommonModuleLib
                             if (IsAssignedCamera(((CommonLib.Channels.Camera)m_lstData[i]).Uuid))
                             {
                                 // The new camera node hangs under the node whose Name equals the
-                                // camera's ParentUuid. If that parent is not in the tree, the rest
-                                // of the batch is abandoned.
+                                // camera's ParentUuid. If that parent is not in the tree, the
+                                // camera is skipped and the rest of the batch is still processed.
                                 TreeNode[] Find_Device = this.m_parent.CustomDeviceTreeview.treeView.Nodes.Find(((CommonLib.Channels.Camera)m_lstData[i]).ParentUuid.ToString(), true);
                                 if (Find_Device.Length > 0)
                                 {
@@ -596,7 +596,7 @@ namespace CommonModuleLib
                                 }
                                 else
                                 {
-                                    return 0;
+                                    continue;
                                 }
                             }
                         }
