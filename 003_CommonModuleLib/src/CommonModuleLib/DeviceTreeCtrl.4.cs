@@ -454,9 +454,21 @@ namespace CommonModuleLib
 			TreeNode destNode = null;
 			Boolean StartPass = false;
 
-			// The recursion always starts at the first root and marks bStartPass once it reaches
-			// rNode.
-			TreeNodeFindAll(m_parent.CustomDeviceTreeview.treeView.Nodes[0], rNode, NodeText, true, ref StartPass, ref destNode);
+			// The recursion runs over each root in turn, testing the roots too, and marks
+			// bStartPass once it reaches rNode.
+			foreach (TreeNode rootNode in m_parent.CustomDeviceTreeview.treeView.Nodes)
+			{
+				if (rootNode == rNode)
+					StartPass = true;
+				else if (StartPass && rootNode.Text.ToLower().IndexOf(NodeText.ToLower()) >= 0)
+				{
+					destNode = rootNode;
+					break;
+				}
+
+				if (TreeNodeFindAll(rootNode, rNode, NodeText, true, ref StartPass, ref destNode))
+					break;
+			}
 
 			if (destNode != null)
 			{
@@ -496,7 +508,17 @@ namespace CommonModuleLib
 
 			// In backward mode DestNode ends up as the last match seen before the start node,
 			// which is the nearest earlier match.
-			TreeNodeFindAll(m_parent.CustomDeviceTreeview.treeView.Nodes[0], rNode, NodeText, false, ref StartPass, ref destNode);
+			foreach (TreeNode rootNode in m_parent.CustomDeviceTreeview.treeView.Nodes)
+			{
+				if (rootNode == rNode)
+					break;
+
+				if (rootNode.Text.ToLower().IndexOf(NodeText.ToLower()) >= 0)
+					destNode = rootNode;
+
+				if (TreeNodeFindAll(rootNode, rNode, NodeText, false, ref StartPass, ref destNode))
+					break;
+			}
 
 			if (destNode != null)
 			{
