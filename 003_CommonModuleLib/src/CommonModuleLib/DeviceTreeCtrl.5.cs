@@ -243,6 +243,7 @@ namespace CommonModuleLib
             foreach (TreeNode tn in systemNode.Nodes)
             {
                 Info = Get_Unit_Info(tn);
+                if (Info == null) continue;
                 if (Info.GetType() == typeof(Site))
                 {
                     tn.Checked = bCheck;
