@@ -740,7 +740,7 @@ namespace CommonModuleLib
                 if (((TreeNodeInfo)node.Parent.Tag).Authority)
                     return Guid.Parse((node.Parent.Name));
                 else
-                    return Guid.Parse((node.Parent.Name));
+                    return Guid.Empty;
             }
 
             return Guid.Empty;
