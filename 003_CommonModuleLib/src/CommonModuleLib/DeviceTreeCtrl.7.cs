@@ -170,8 +170,8 @@ namespace CommonModuleLib {
                                     || ((TreeNodeInfo)dicVal.Value.Tag).Authority == false) continue;
 
                                 // While any unchecked node is already collected, later authorised
-                                // nodes add nothing, so a parent's device list is copied at most
-                                // once until a checked-only list is present.
+                                // nodes add nothing, and a node already collected is not added
+                                // again.
                                 TreeNode eposParent = listNode.Find(delegate(TreeNode parentNode) {
                                     return parentNode.Checked == false;
                                 });
@@ -183,7 +183,7 @@ namespace CommonModuleLib {
                                         foreach (KeyValuePair<Guid, TreeNode> kvpData in kvpDic) {
                                             // These are the tree's own nodes, not copies, so
                                             // callers that change them change the visible tree.
-                                            listNode.Add(kvpData.Value);
+                                            if (!listNode.Contains(kvpData.Value)) listNode.Add(kvpData.Value);
                                         }
                                     }
                                 }
@@ -446,8 +446,8 @@ namespace CommonModuleLib {
         /// <param name="DeviceNode">현재 선택된 Device Node</param>
         /// <returns></returns>
         private bool IsCheckedDeviceExist(TreeNodeCollection Nodes) {
-            // The first node that is neither a container nor a recorder ends the whole search with
-            // false, even when checked recorders follow among its siblings.
+            // Nodes that are neither a container nor a recorder are skipped, and the search goes
+            // on with their siblings.
             for (int i = 0; i < Nodes.Count; i++) {
                 if (((TreeNodeInfo)Nodes[i].Tag).NodeType == NODETYPE.SITE || ((TreeNodeInfo)Nodes[i].Tag).NodeType == NODETYPE.POS_GROUP_DEVICE) {
                     bool bCheck = IsCheckedDeviceExist(Nodes[i].Nodes);
@@ -457,7 +457,7 @@ namespace CommonModuleLib {
 
                     if (Nodes[i].Checked) return true;
                 }
-                else return false;
+                else continue;
             }
             return false;
         }
