@@ -291,9 +291,10 @@ namespace CommonModuleLib
                         {
                             var recorder = m_parent.m_DataCenter.GetParentChannel(child.m_Uuid);
                             var camera = m_parent.m_DataCenter.GetChannel(child.m_Uuid);
-                            // The recorder comes from the data center parent of the camera; it is
-                            // dereferenced here, before the null check further down, which only
-                            // guards CreateTime.
+                            // The recorder comes from the data center parent of the camera; a
+                            // camera whose recorder is not found is skipped.
+                            if (recorder == null)
+                                continue;
                             Guid recorderUid = recorder.Uuid;
                             Guid cameraUid = child.m_Uuid;
                             UInt32 seqNo = 0;
