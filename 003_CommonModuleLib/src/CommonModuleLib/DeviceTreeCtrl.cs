@@ -218,7 +218,7 @@ namespace CommonModuleLib
 					//UpdateInfo 생성 시, PID가 Add 된 다음에 되도록 조정
 					if (bExistAssign)
 					{
-						if (dicAssignInfoAdd.Count > 0)
+						if (dicAssignInfoAdd.Count > 0 || dicAssignParentAdd.Count > 0)
 						{
 							//임시 Dictionary의 Parent는 UpdateInfo(Class Object Tree 업데이트 준비)에 먼저 Add를 시킨다.
 							foreach (var item in dicAssignParentAdd.OrderBy(i => i.Value.CreateTime))
@@ -229,7 +229,8 @@ namespace CommonModuleLib
 							//Add된 이후에 해당 Child Node가 UpdateInfo(Class Object Tree 업데이트 준비)에 Add를 시킨다.
 							foreach (var item in dicAssignInfoAdd.OrderBy(i => i.Value.CreateTime))
 							{
-								m_dicUpdateInfo.Add(item.Key, item.Value);
+								if (!m_dicUpdateInfo.ContainsKey(item.Key))
+									m_dicUpdateInfo.Add(item.Key, item.Value);
 							}
 						}
 					}
