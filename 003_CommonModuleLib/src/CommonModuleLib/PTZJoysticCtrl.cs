@@ -293,6 +293,9 @@ namespace CommonModuleLib
 
         public void Reset_Joystick_Sync()
         {
+            if (m_DiDevice == null)
+                return;
+
             lock (m_DiDevice)
             {
                 Point ptCenter = new Point(0, 0);
@@ -328,6 +331,9 @@ namespace CommonModuleLib
         {
             // Vertical wins only when strictly larger. (20,20) gives RIGHT, and (0,0) gives no
             // event.
+            if (StickScreenMove == null)
+                return;
+
             if (e.Y > 0 && (Math.Abs(e.Y) > Math.Abs(e.X)))
             {
                 StickScreenMove(m_DiDevice, PTZ_ACTION.UP);
