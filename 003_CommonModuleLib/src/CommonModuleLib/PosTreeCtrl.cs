@@ -1478,11 +1478,11 @@ namespace CommonModuleLib
 
                             TreeNode tr = null;
 
-                            // The parent node must already be in the tree. With no match, tn[0]
-                            // throws IndexOutOfRangeException.
+                            // With no parent device node in the tree, the node's current
+                            // parent collection is used instead.
                             TreeNode[] tn = m_parent.CustomPosTreeview.treeView.Nodes.Find(epos.ParentUuid.ToString(), true);
                             
-                            TreeNodeCollection nc = tn[0].Nodes;
+                            TreeNodeCollection nc = tn.Length > 0 ? tn[0].Nodes : (FindNodes[0].Parent != null ? FindNodes[0].Parent.Nodes : m_parent.CustomPosTreeview.treeView.Nodes);
                             // Keep a reference before Remove. The node is detached and then put
                             // back, so its new text is placed again in CreateTime order.
                             tr = FindNodes[0];
@@ -1545,9 +1545,11 @@ namespace CommonModuleLib
                                         else if (epos.Disable) tempInfo.NodeStatus = CustomTreeView.NODESTATUS.DISABLE;
                                         else if (epos.Status == 0L) tempInfo.NodeStatus = CustomTreeView.NODESTATUS.RETRYING;
 
+                                        tempInfo.NodeType = CustomTreeView.NODETYPE.EPOS;
                                         tempInfo.NodeOvered = false;
                                         tempInfo.NodePID = epos.ParentUuid.ToString();
                                         tempInfo.UID = epos.Uuid.ToString();
+                                        tempInfo.CreateTime = epos.CreateTime;
                                         NewNode.Tag = tempInfo;
 
                                         if (ParentNode.Nodes.Count > 0)
@@ -2023,6 +2025,7 @@ namespace CommonModuleLib
             // tree stays as it is.
             if (Config_Info.Count > 0) {
                 ClearAllInfoTree();
+                m_dicAssignInfoOrg.Clear();
             }
 
             if (Config_Info == null || Config_Info.Count == 0) return;
@@ -3395,8 +3398,8 @@ namespace CommonModuleLib
                 {
                     for (int i = 0; i < ParentNode.Nodes.Count; i++)
                     {
-                        // Only Epos nodes built in AddEposNode store CreateTime. Nodes from this
-                        // method keep the NodeInfo default.
+                        // Epos nodes built in AddEposNode or Update_DeviceNode store CreateTime.
+                        // Nodes from this method keep the NodeInfo default.
                         long x = ((CustomTreeView.NodeInfo)ParentNode.Nodes[i].Tag).CreateTime;
                         long y = ((CustomTreeView.NodeInfo)NewNode.Tag).CreateTime;
 
@@ -3457,17 +3460,39 @@ namespace CommonModuleLib
 
 
         /// <summary>
+        /// Returns the first node whose (UID, NodePID) pair is not in the current assignment, or
+        /// the first node when none qualifies.
+        /// </summary>
+        private TreeNode FindUnassignedNode(TreeNode[] nodes, Guid UID)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                Guid PID;
+                Dickey key;
+                if (node.Tag is CustomTreeView.NodeInfo && Guid.TryParse(((CustomTreeView.NodeInfo)node.Tag).NodePID, out PID))
+                {
+                    key.m_nUID = UID;
+                    key.m_nPID = PID;
+                    if (m_dicAssignInfoOrg.ContainsKey(key) == false) return node;
+                }
+            }
+            return nodes[0];
+        }
+
+        /// <summary>
         /// 트리 노드 삭제
         /// </summary>
         private void Delete_Nodes(CommonLib.CHANNEL_TYPE UnitType, Guid UID)
         {
-            // Only the first match is removed. Other nodes with the same UID stay in the tree.
+            // Only one match is removed, preferably one whose parent is no longer assigned. Other
+            // nodes with the same UID stay in the tree.
             TreeNode[] DelNodes = m_parent.CustomPosTreeview.treeView.Nodes.Find(UID.ToString(), true);
 
             if( DelNodes.Length > 0)
             {
-                bool bChecked =  DelNodes[0].Checked;
-                DelNodes[0].Remove();
+                TreeNode DelNode = FindUnassignedNode(DelNodes, UID);
+                bool bChecked =  DelNode.Checked;
+                DelNode.Remove();
 
                 // A checked Epos node has its metadata stream closed through RequestMetaDataClose.
                 if (bChecked)
