@@ -54,6 +54,8 @@ namespace CommonModuleLib
             int nCnt = 0;
             ListViewItem item;
 
+            PresetList.Items.Clear();
+
             for (nCnt = 0; nCnt < Listitem.Count; nCnt++)
             {
                 item = new ListViewItem(Listitem[nCnt].m_strName);
