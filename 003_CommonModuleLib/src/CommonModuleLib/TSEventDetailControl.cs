@@ -108,7 +108,10 @@ namespace CommonModuleLib
                 request = System.Net.WebRequest.Create(url);
                 response = (System.Net.HttpWebResponse)request.GetResponse();
                 stream = response.GetResponseStream();
-                SetImage(Image.FromStream(stream));
+                using (Image src = Image.FromStream(stream))
+                {
+                    SetImage(new Bitmap(src));
+                }
             }
             catch (System.Exception ex)
             {
