@@ -71,12 +71,12 @@ namespace CustomControls
             if (Expanded)
             {
                 this.Expanded = false;
-                this.Size = new Size(this.Width, ItemHeight);
+                this.ClientSize = new Size(this.ClientSize.Width, ItemHeight);
             }
             else
             { 
                 this.Expanded = true; 
-                this.Size = new Size(this.Width, this.ItemHeight * this.Items.Count);
+                this.ClientSize = new Size(this.ClientSize.Width, this.ItemHeight * this.Items.Count);
             }
             this.RefreshItems();
         }
