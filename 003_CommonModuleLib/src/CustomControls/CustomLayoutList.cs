@@ -114,6 +114,11 @@ namespace CustomControls
                 label_Monitor.Text = MonitorName[m_nSelectedMonitorScreenID - 1];
                 MonitorScreenID = m_nSelectedMonitorScreenID;
             }
+            else
+            {
+                label_Monitor.Text = MonitorName[MonitorScreenID - 1];
+                m_nSelectedMonitorScreenID = MonitorScreenID;
+            }
         }
 
         /// <summary>
@@ -142,7 +147,7 @@ namespace CustomControls
             label_Monitor.SendToBack();
             
             label_Monitor.Text = MonitorName[MonitorScreenID - 1];
-            m_nSelectedMonitorScreenID = MonitorScreenID;
+            m_nSelectedMonitorScreenID = 0;
         }
 
         #endregion
