@@ -579,7 +579,10 @@ namespace CustomControls.CustomScrollBar
                 if( this.ControlsBottom < ClientHeight )
                 {
                     vRightScrollBar.Value = controlsBottom - ClientHeight;
-                    this.MoveVRightScroll();
+                    if( _vLeftScrollBarVisible == false )
+                    {
+                        this.MoveVRightScroll();
+                    }
                 }
             }
             else
