@@ -327,6 +327,7 @@ namespace ConfigurationManager
                 OleDbCommand oSqlCommand = new OleDbCommand();
                 OleDbDataReader oRowDB = null;
                 UInt32 nUid = 0;
+                bool bFound = false;
                 // Colons are removed and letters lowercased to match the stored form, e.g.
                 // "00:1A:2B:3C:4D:5E" becomes "001a2b3c4d5e".
                 string strMacAddress = ((Recorder)lstUnit[0]).NetInfo.m_strMacAddress.Replace(":", "").ToLower();
@@ -339,12 +340,19 @@ namespace ConfigurationManager
                 {
                     int nIndex = 0;
                     nUid = (UInt32)oRowDB.GetDecimal(nIndex++);
-                    // Only the first matching device is used. With no match nUid stays 0, and the
-                    // unit query below runs for UID 0.
+                    bFound = true;
+                    // Only the first matching device is used. With no match the method returns
+                    // false before the unit query.
                     break;
                 }
                 if (oRowDB != null)
                     oRowDB.Close();
+
+                if (!bFound)
+                {
+                    DisconnectDB();
+                    return false;
+                }
 
                 // 유니트목록을 로드
                 oSqlCommand = new OleDbCommand();
