@@ -505,8 +505,7 @@ namespace ConfigurationManager.Model
         }
 
         /// <summary>
-        /// Config nodes always read 0. Their setter dereferences baseUnit, which is null for config
-        /// nodes.
+        /// Config nodes always read 0. Writes to config nodes are ignored while baseUnit is null.
         /// </summary>
         public long CreateTime
         {
@@ -529,7 +528,8 @@ namespace ConfigurationManager.Model
                 }
                 else
                 {
-                    this.baseUnit.CreateTime = 0;
+                    if (this.baseUnit != null)
+                        this.baseUnit.CreateTime = 0;
                 }
             }
         }
@@ -652,7 +652,7 @@ namespace ConfigurationManager.Model
                     MapLayout layoutInfo = new MapLayout();
                     layoutInfo.Uuid = UID;
                     layoutInfo.ParentUuid = ParentUuid;
-                    layoutInfo.m_strName = Name + " (" + baseUnit.PeerAddress + ")";
+                    layoutInfo.m_strName = NameWithoutIP + " (" + baseUnit.PeerAddress + ")";
                     layoutInfo.m_MapObjectType = MAP_OBJECT_TYPE.MOT_CAMERA_POPUP;
 
                     reqObj.m_lstData.Add(mediaReq);
@@ -667,7 +667,7 @@ namespace ConfigurationManager.Model
                     MapLayout layoutInfo = new MapLayout();
                     layoutInfo.Uuid = UID;
                     layoutInfo.ParentUuid = ParentUuid;
-                    layoutInfo.m_strName = Name + " (" + baseUnit.PeerAddress + ")";
+                    layoutInfo.m_strName = NameWithoutIP + " (" + baseUnit.PeerAddress + ")";
                     layoutInfo.m_MapObjectType = MAP_OBJECT_TYPE.MOT_SENSOR;
 
                     reqObj.m_lstData.Add(layoutInfo);
@@ -681,7 +681,7 @@ namespace ConfigurationManager.Model
                     MapLayout layoutInfo = new MapLayout();
                     layoutInfo.Uuid = UID;
                     layoutInfo.ParentUuid = ParentUuid;
-                    layoutInfo.m_strName = Name + " (" + baseUnit.PeerAddress + ")";
+                    layoutInfo.m_strName = NameWithoutIP + " (" + baseUnit.PeerAddress + ")";
                     layoutInfo.m_MapObjectType = MAP_OBJECT_TYPE.MOT_RELAY;
 
                     reqObj.m_lstData.Add(layoutInfo);
