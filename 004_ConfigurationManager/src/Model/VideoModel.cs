@@ -219,13 +219,16 @@ namespace ConfigurationManager.Model
         }
 
         /// <summary>
-        /// Unlike the VBR bounds this reads CodecInfo without a null check, so it throws when no
-        /// codec is reported; it uses the same 1-based resolution index as LstFrameRate_MaxFR.
+        /// Like the VBR bounds this returns 0 when no codec is reported; it uses the same 1-based
+        /// resolution index as LstFrameRate_MaxFR.
         /// </summary>
         public uint m_nMinCBRBitrate
         {
             get
             {
+                if (CodecInfo == null)
+                    return 0;
+
                 var resolutionInfo = CodecInfo.m_lstResolutionInfo;
                 if (resolutionInfo.Count > 0)
                 {
@@ -241,6 +244,9 @@ namespace ConfigurationManager.Model
         {
             get
             {
+                if (CodecInfo == null)
+                    return 0;
+
                 var resolutionInfo = CodecInfo.m_lstResolutionInfo;
                 if (resolutionInfo.Count > 0)
                 {
