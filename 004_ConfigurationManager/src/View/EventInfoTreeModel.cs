@@ -441,7 +441,7 @@ namespace ConfigurationManager.View
                     if (model.Root.Children[j].Children[i].UnitType == UNIT_TYPE.RECOVERYSERVER)
                     {
                         List<EventInfo> EventList = EventRegistrationViewModel.Instance.EvtTable.GetList(UNIT_TYPE.RECOVERYSERVER);
-                        if(EventList != null)
+                        if(EventList.Count > 0)
                         {
                             // A leading RECOVERYSERVER_PROTOCOL entry is removed, so only the
                             // events after it are copied.
