@@ -131,7 +131,7 @@ namespace ConfigurationManager.View
                 xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_NORTH_LATITUDE");
 
 
-            xTextBoxDMSLatD.Text = dms.Latitude.Degrees.ToString();
+            xTextBoxDMSLatD.Text = Math.Abs(dms.Latitude.Degrees).ToString();
             xTextBoxDMSLatM.Text = dms.Latitude.Minutes.ToString();
             xTextBoxDMSLatS.Text = dms.Latitude.Seconds.ToString();
 
@@ -140,7 +140,7 @@ namespace ConfigurationManager.View
             else
                 xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_EAST_LONGITUDE");
 
-            xTextBoxDMSLngD.Text = dms.Longitude.Degrees.ToString();
+            xTextBoxDMSLngD.Text = Math.Abs(dms.Longitude.Degrees).ToString();
             xTextBoxDMSLngM.Text = dms.Longitude.Minutes.ToString();
             xTextBoxDMSLngS.Text = dms.Longitude.Seconds.ToString();
         }
