@@ -121,14 +121,14 @@ namespace ConfigurationManager.View
             if (dmsLocation.Latitude.Degrees < 0) xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE");
             else xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_NORTH_LATITUDE");
 
-            xTextBoxDMSLatD.Text = dmsLocation.Latitude.Degrees.ToString();
+            xTextBoxDMSLatD.Text = Math.Abs(dmsLocation.Latitude.Degrees).ToString();
             xTextBoxDMSLatM.Text = dmsLocation.Latitude.Minutes.ToString();
             xTextBoxDMSLatS.Text = dmsLocation.Latitude.Seconds.ToString();
 
             if (dmsLocation.Longitude.Degrees < 0) xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE");
             else xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_EAST_LONGITUDE");
 
-            xTextBoxDMSLngD.Text = dmsLocation.Longitude.Degrees.ToString();
+            xTextBoxDMSLngD.Text = Math.Abs(dmsLocation.Longitude.Degrees).ToString();
             xTextBoxDMSLngM.Text = dmsLocation.Longitude.Minutes.ToString();
             xTextBoxDMSLngS.Text = dmsLocation.Longitude.Seconds.ToString();
         }
