@@ -36,6 +36,12 @@ namespace ConfigurationManager.View {
         /// window cancels the pending close.
         /// </summary>
         System.Timers.Timer mediaCloseTimer = new System.Timers.Timer();
+
+        /// <summary>
+        /// Set when the close timer has dropped the message handlers, cleared when they are
+        /// registered again.
+        /// </summary>
+        private volatile bool handlersDeRegistered;
         #endregion
 
         #region constructors
@@ -90,6 +96,7 @@ namespace ConfigurationManager.View {
             // stay registered.
             if (editLayoutView.xScreen.IsDoRender == false)
             {
+                handlersDeRegistered = true;
                 messenger.Messenger.DeRegister("OnResponse",
                  new Action<Message>(OnResponse));
 
@@ -142,18 +149,19 @@ namespace ConfigurationManager.View {
             {
                 // The exact type is compared, so a subclass of EditLayoutViewModel is ignored.
                 if( (editLayoutView.DataContext != null) && (editLayoutView.DataContext.GetType() == typeof(EditLayoutViewModel)) ) {
-                    // With a layout already selected, this only cancels the pending close and
-                    // re-enables editing; no handlers are registered again.
-                    if (((EditLayoutViewModel)editLayoutView.DataContext).SelectedLayout != null)
+                    // With a layout already selected and handlers still registered, this only
+                    // cancels the pending close and re-enables editing.
+                    if (((EditLayoutViewModel)editLayoutView.DataContext).SelectedLayout != null && !handlersDeRegistered)
                     {
                         mediaCloseTimer.Stop();
                         editLayoutView.SetEnabled(true);
                     }
                     else
                     {
-                        // With no layout selected, every handler dropped by the timer is
-                        // registered again.
+                        // With no layout selected, or after the timer dropped them, every handler
+                        // dropped by the timer is registered again.
                         editLayoutView.SetEnabled(true);
+                        handlersDeRegistered = false;
                         messenger.Messenger.Register<Message>("OnResponse",
                             new Action<Message>(OnResponse));
 
