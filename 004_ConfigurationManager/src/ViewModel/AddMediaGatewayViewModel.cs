@@ -477,6 +477,7 @@ namespace ConfigurationManager.ViewModel
                     {
                         String strMsg = "";
                         bool isSuccess = true;
+                        int port;
                         if (InputIP == "")
                         {
                             isSuccess = false;
@@ -492,7 +493,7 @@ namespace ConfigurationManager.ViewModel
                             isSuccess = false;
                             strMsg = (string)TranslationManager.Instance.Translate("IDS_CMS_MSG_EMPTY_PORT_NUMBER");
                         }
-                        else if(IsNumeric(InputPort) == false || InputPort.Length > 5 || Convert.ToInt32(InputPort) > 65535)
+                        else if(IsNumeric(InputPort) == false || InputPort.Length > 5 || int.TryParse(InputPort, out port) == false || port > 65535)
                         {
                             isSuccess = false;
                             strMsg = (string)TranslationManager.Instance.Translate("IDS_CMS_MSG_CONFIRM_PORT");
