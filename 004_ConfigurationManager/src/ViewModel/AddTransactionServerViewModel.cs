@@ -532,6 +532,7 @@ namespace ConfigurationManager.ViewModel
         private void ElapseTimeLimitForDeviceConnectRequest(object o, ElapsedEventArgs e)
         {
             m_DeviceConnectTimer.Stop();
+            IsInProgressDevOption = false;
 
             if (isCheckedManual)
             {
