@@ -300,9 +300,12 @@ namespace ConfigurationManager.ViewModel
                     }
                     else if (((Site)siteModel.Unit).SystemGuid != CommonLib.DEF_VALUE.LOCAL_SYSTEM_GUID)
                     { // federation site
-                        // FirstOrDefault followed by .Unit throws if the site's SystemGuid has no
-                        // matching federation config. The same applies to First on the next line.
-                        var federationSite = result_federation.FirstOrDefault(x => x.UID == ((Site)siteModel.Unit).SystemGuid).Unit;
+                        // A site whose SystemGuid has no matching federation config is skipped and
+                        // left out of the tree.
+                        UnitModel systemFederationModel = result_federation.FirstOrDefault(x => x.UID == ((Site)siteModel.Unit).SystemGuid);
+                        if (systemFederationModel == null)
+                            continue;
+                        var federationSite = systemFederationModel.Unit;
                         List<UnitModel> federationModels = siteModelList.Where(s => s.Unit.GetType() == typeof(FederationSiteInfo)).ToList();
                         UnitModel federationModel = federationModels.First(s => s.UID == federationSite.Uuid);
 
