@@ -775,9 +775,14 @@ namespace ConfigurationManager.ViewModel
                     Language CommonLanguage = Language.GetInstance();
                     if (ResObj.m_nResCode != RES_CODE.ERR_NONE)
                     {
-                        // A cancelled request leaves the row's status text unchanged.
+                        // A cancelled request clears the row's status text.
                         if (ResObj.m_nResCode == RES_CODE.ERR_REQ_CANCEL)
+                        {
+                            item.StrStatus = null;
+                            item.StrLanguageKey = "";
+                            item.StrLanguageKey2 = "";
                             return res;
+                        }
 
                         switch (ResObj.m_nResCode)
                         {
@@ -997,6 +1002,11 @@ namespace ConfigurationManager.ViewModel
                         {
                             if (item.DevicePort != devInfo.DevicePort || item.HttpPort != devInfo.HttpPort || item.SubnetMask != devInfo.SubnetMask || item.Gateway != devInfo.Gateway)
                             {
+                                item.DevicePort = devInfo.DevicePort;
+                                item.HttpPort = devInfo.HttpPort;
+                                item.SubnetMask = devInfo.SubnetMask;
+                                item.Gateway = devInfo.Gateway;
+
                                 devInfo.IndexOfList = item.IndexOfList;
                                 item = devInfo;
                                 if (SelectedDeviceIpScanInfo != null && item.MACAddress == SelectedDeviceIpScanInfo.MACAddress)
@@ -1378,8 +1388,8 @@ namespace ConfigurationManager.ViewModel
                     newDev.NetInfo.m_strPassword = inputPW;
                     newDev.NetInfo.m_nDevProtocolType = ConnectDevices[0].ProtocolType;
 
-                    // When importing and both fields are left empty, the login ID comes from the
-                    // record loaded from the database file.
+                    // When importing and both fields are left empty, the login ID and password come
+                    // from the record loaded from the database file.
                     if (IsNIVDB)
                     {
                         if (InputID == "" && inputPW == "")
@@ -1392,7 +1402,7 @@ namespace ConfigurationManager.ViewModel
                     newDev.ParentUuid = SelectedMG.UID;
 
                     StrongPW pw = new StrongPW();
-                    byte[] encPWData = pw.EncryptPW(inputPW);
+                    byte[] encPWData = pw.EncryptPW(newDev.NetInfo.m_strPassword);
                     newDev.NetInfo.m_strPassword = BitConverter.ToString(encPWData);
 
                     // 수나피 스트리밍 프로토콜 UI에 선택한 프로토콜로 장치 생성
