@@ -369,7 +369,7 @@ namespace ConfigurationManager.ViewModel
             // selected event's own entry therefore never matches itself, and events of one log
             // type may share a key. A selected VOICE_ALARM_MODULE_MESSAGE skips the duplicate test
             // altogether. Keys compare ordinally and case-sensitively, so "A1" and "a1" differ.
-            if (SelectedEvent.EventKey == "")
+            if (SelectedEvent != null && SelectedEvent.EventKey == "")
             {
                 OneBtnMessageViewModel message = new OneBtnMessageViewModel();
 
@@ -377,7 +377,7 @@ namespace ConfigurationManager.ViewModel
                 message.MessageType = IMAGE_TYPE.WARNING_ICON;
                 dialog.ShowDialog(this, message);
             }
-            else if (evtTable.GetList().Exists(u => u.m_strExtKey.Equals(SelectedEvent.EventKey) && SelectedEvent.LogType != CommonLib.LOG_TYPE.VOICE_ALARM_MODULE_MESSAGE && !u.m_nLogType.Equals(SelectedEvent.LogType)))
+            else if (SelectedEvent != null && evtTable.GetList().Exists(u => u.m_strExtKey.Equals(SelectedEvent.EventKey) && SelectedEvent.LogType != CommonLib.LOG_TYPE.VOICE_ALARM_MODULE_MESSAGE && !u.m_nLogType.Equals(SelectedEvent.LogType)))
             {
                 OneBtnMessageViewModel message = new OneBtnMessageViewModel();
 
