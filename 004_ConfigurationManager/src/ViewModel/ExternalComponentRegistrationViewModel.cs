@@ -639,21 +639,24 @@ namespace ConfigurationManager.ViewModel
             // them as soon as this returns.
             CMCommUtil.GetLinearUnitModelsFromRootUnitModels(addedList, ref linearDevices);
 
-            foreach (UnitModel rootModel in addedList)
+            Action MainThreadMethod = () =>
             {
-                UnitModel parentModel = null;
-                // A node whose parent is not in the tree becomes a top-level node. Otherwise it is
-                // attached to its parent on the dispatcher thread.
-                if ((parentModel = CMCommUtil.FindUnitModelByUID(Devices, rootModel.ParentUuid)) == null)
+                foreach (UnitModel rootModel in addedList)
                 {
-                    Devices.Add(rootModel);
+                    UnitModel parentModel = null;
+                    // A node whose parent is not in the tree becomes a top-level node. Otherwise it is
+                    // attached to its parent. Both happen on the dispatcher thread.
+                    if ((parentModel = CMCommUtil.FindUnitModelByUID(Devices, rootModel.ParentUuid)) == null)
+                    {
+                        Devices.Add(rootModel);
+                    }
+                    else
+                    {
+                        parentModel.AddChild(rootModel);
+                    }
                 }
-                else
-                {
-                    Action MainThreadMethod = () => parentModel.AddChild(rootModel);
-                    mainThreadDispatcher.BeginInvoke(MainThreadMethod);
-                }
-            }
+            };
+            mainThreadDispatcher.BeginInvoke(MainThreadMethod);
         }
         void OnDeleteUnitList(Message message)
         {
