@@ -68,6 +68,7 @@ namespace ConfigurationManager.ViewModel
             this.dialog = dialog;
             mainThreadDispatcher = Dispatcher.CurrentDispatcher;
             EditLayoutViewModel= EditLayoutViewModel.Instance;
+            rootItem = new EnhancedTreeViewItem();
             messenger.Messenger.Register<Infrastructure.Message>("GetUnitList", OnGetUnitList);
             messenger.Messenger.Register<Infrastructure.Message>("AddUnitList", OnAddUnitList);
             messenger.Messenger.Register<Infrastructure.Message>("DeleteUnitList", OnDeleteUnitList);
@@ -661,7 +662,7 @@ namespace ConfigurationManager.ViewModel
                                 Guid camUID = ((CamLayout)updatedUnit).m_lstCamGUID[i];
                                 if (camUID != Guid.Empty)
                                 {
-                                    if (!findUnit.Children.ToList().Exists(c => ((UnitModel)c).UID == camUID))
+                                    if (!findUnit.Children.ToList().Exists(c => ((UnitModel)c).UID == camUID) && EditLayoutViewModel.AssignmentSiteViewModel.cameraSiteDictionary.ContainsKey(camUID))
                                     {
                                         UnitModel camera = CMCommUtil.FindUnitModelByUID(EditLayoutViewModel.AssignmentSiteViewModel.cameraSiteDictionary[camUID].Children, camUID);
                                         if (camera != null)
