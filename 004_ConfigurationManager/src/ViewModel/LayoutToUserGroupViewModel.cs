@@ -242,7 +242,7 @@ namespace ConfigurationManager.ViewModel
                                 if (assignInfo.ParentNodeGuid == DEF_VALUE.DEFAULT_MGMT_UID)
                                     parentUnitModel = findUnit;
                                 else
-                                    parentUnitModel = CMCommUtil.FindUnitModelByUID(findUnit.Children, assignInfo.ParentNodeGuid);
+                                    parentUnitModel = findUnit == null ? null : CMCommUtil.FindUnitModelByUID(findUnit.Children, assignInfo.ParentNodeGuid);
 
                                 if (parentUnitModel != null)
                                 {
@@ -253,18 +253,23 @@ namespace ConfigurationManager.ViewModel
                                     assignmentUserGroupViewModel.LayoutUserGroupDictionary[assignInfo.NodeGuid].Add(findUnit);
 
                                     // Builds the new node from the first tree node already indexed
-                                    // for this layout. linearDevices must contain NodeGuid, or the
-                                    // dictionary indexer throws KeyNotFoundException.
-                                    UnitModel addedUnitModel = new UnitModel(linearDevices[assignInfo.NodeGuid][0].Unit);
-                                    addedUnitModel.Parent = parentUnitModel;
-                                    parentUnitModel.AddChild(addedUnitModel);
-
-                                    // Children placed under a playlist layout are emphasized,
-                                    // matching how the playlist's members are shown.
-                                    if (parentUnitModel.UnitType == typeof(CommonLib.Channels.Layout))
+                                    // for this layout, in this page's index or else in the
+                                    // assignment tree's index. A layout found in neither is not added.
+                                    List<UnitModel> sourceModels;
+                                    if ((linearDevices.TryGetValue(assignInfo.NodeGuid, out sourceModels) && sourceModels.Count > 0) ||
+                                        (assignmentUserGroupViewModel.linearDevices.TryGetValue(assignInfo.NodeGuid, out sourceModels) && sourceModels.Count > 0))
                                     {
-                                        if (((Layout)parentUnitModel.Unit).m_nScreenMode == SCREEN_MODE.SCREEN_MODE_PLAY_LIST)
-                                            addedUnitModel.IsEmphasized = true;
+                                        UnitModel addedUnitModel = new UnitModel(sourceModels[0].Unit);
+                                        addedUnitModel.Parent = parentUnitModel;
+                                        parentUnitModel.AddChild(addedUnitModel);
+
+                                        // Children placed under a playlist layout are emphasized,
+                                        // matching how the playlist's members are shown.
+                                        if (parentUnitModel.UnitType == typeof(CommonLib.Channels.Layout))
+                                        {
+                                            if (((Layout)parentUnitModel.Unit).m_nScreenMode == SCREEN_MODE.SCREEN_MODE_PLAY_LIST)
+                                                addedUnitModel.IsEmphasized = true;
+                                        }
                                     }
                                 }
                             }
@@ -284,7 +289,7 @@ namespace ConfigurationManager.ViewModel
                                         assignmentUserGroupViewModel.LayoutUserGroupDictionary.Remove(assignInfo.NodeGuid);
                                 }
 
-                                UnitModel deletedParent = (UnitModel)CMCommUtil.FindUnitModelByUID(findUnit.Children, assignInfo.NodeGuid);
+                                UnitModel deletedParent = findUnit == null ? null : (UnitModel)CMCommUtil.FindUnitModelByUID(findUnit.Children, assignInfo.NodeGuid);
                                 if (deletedParent != null)
                                     if(deletedParent.Parent != null)
                                         ((UnitModel)deletedParent.Parent).DeleteChild(deletedParent);
