@@ -399,6 +399,9 @@ namespace ConfigurationManager.ViewModel
         private void SetAssignedCameras()
         {
             AssignedCameras.Clear();
+            RaisePropertyChanged("IsEnabledAssignBtn");
+            RaisePropertyChanged("IsEnabledDeassignBtn");
+            RaisePropertyChanged("IsEnabledMakeMapBtn");
             // With no selection, or no assignment info yet for the selected camera, the list stays
             // empty.
             if (SelectedPanoramaCamera == null) return;
@@ -623,6 +626,8 @@ namespace ConfigurationManager.ViewModel
         /// </summary>
         private bool CheckAssignChanged()
         {
+            if (tempAssignInfo == null) return AssignedCameras.Count > 0;
+
             // check added camera list
             foreach (EnhancedTreeViewItem item in AssignedCameras)
             {
