@@ -101,7 +101,7 @@ namespace ConfigurationManager.ViewModel
                 if (selectedItem == null)
                     return false;
 
-                else if (((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_SCHEDULE)
+                else if (selectedItem is ArchivingScheduleModel && ((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_SCHEDULE)
                 {
                     return true;
                 }
@@ -116,7 +116,7 @@ namespace ConfigurationManager.ViewModel
                 if (selectedItem == null)
                     return false;
 
-                else if (((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
+                else if (selectedItem is ArchivingScheduleModel && ((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
                 {
                     return true;
                 }
@@ -131,7 +131,7 @@ namespace ConfigurationManager.ViewModel
                 if (selectedItem == null)
                     return false;
 
-                else if (((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK 
+                else if (selectedItem is ArchivingScheduleModel && ((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK 
                         && ((ArchivingScheduleModel)selectedItem).TaskPriority == 1)
                 {
                     return true;
@@ -162,13 +162,13 @@ namespace ConfigurationManager.ViewModel
                 
                 
                 // A task shows its period text and its stored target disk only after it is picked.
-                // The casts here and in the properties above assume that every non-null selection
-                // is an ArchivingScheduleModel, and recorder nodes are selected too.
-                if (selectedItem != null && ((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
+                // The casts here and in the properties above apply only when the selection is an
+                // ArchivingScheduleModel, since recorder nodes are selected too.
+                if (selectedItem is ArchivingScheduleModel && ((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
                 {
                     ((ArchivingScheduleModel)selectedItem).DisplayTaskPeriodDescription = ((ArchivingScheduleModel)selectedItem).GetTaskPeriodDescription();
                 }
-                if (selectedItem != null && ((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
+                if (selectedItem is ArchivingScheduleModel && ((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
                 {
                     ((ArchivingScheduleModel)selectedItem).SelectedTargetDisk = ((ArchivingScheduleModel)selectedItem).MsArchivingTask.target_disk;
                 }
