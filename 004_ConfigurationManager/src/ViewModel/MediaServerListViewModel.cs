@@ -131,6 +131,13 @@ namespace ConfigurationManager.ViewModel
         }
         uint countOfRSDiskUpdateRequest = 0;
         bool isLoading = false;
+        RecordInfo encryptedRecInfo;
+        string encryptedRecKey;
+
+        private bool IsRecKeyEncrypted(RecordInfo recInfo)
+        {
+            return ReferenceEquals(recInfo, encryptedRecInfo) && recInfo.RecEncryptKey == encryptedRecKey;
+        }
         public MediaServerListViewModel()
         {
             configMan = App.GetContainer().Resolve<IConfigurationMan>();
@@ -268,6 +275,8 @@ namespace ConfigurationManager.ViewModel
                         objectList.RecordInfo = new RecordInfo[] { assignmentMediaServerViewModel.CurrentMediaServer.RecInfo };
                         // Turns the editable plain key into hyphen-separated hex. For example,
                         // bytes 0x1A,0x2B become "1A-2B".
+                        if (!IsRecKeyEncrypted(assignmentMediaServerViewModel.CurrentMediaServer.RecInfo))
+                        {
                         string dup_Enc_Pos = assignmentMediaServerViewModel.CurrentMediaServer.RecInfo.RecEncryptKey.Copy();
                         CommonLib.StrongPW StrongPw = new CommonLib.StrongPW();
                         byte[] _setbuffer = StrongPw.EncryptPW(dup_Enc_Pos);
@@ -275,6 +284,9 @@ namespace ConfigurationManager.ViewModel
                         // text is what gets sent. The model keeps the encrypted form until record
                         // info is received again.
                         assignmentMediaServerViewModel.CurrentMediaServer.RecInfo.RecEncryptKey = BitConverter.ToString(_setbuffer);
+                        encryptedRecInfo = assignmentMediaServerViewModel.CurrentMediaServer.RecInfo;
+                        encryptedRecKey = encryptedRecInfo.RecEncryptKey;
+                        }
                         
                     }
                     
@@ -563,10 +575,15 @@ namespace ConfigurationManager.ViewModel
                 {
                     objectList.RecordInfo = new RecordInfo[] { assignmentMediaServerViewModel.CurrentMediaServer.RecInfo };
 
+                    if (!IsRecKeyEncrypted(assignmentMediaServerViewModel.CurrentMediaServer.RecInfo))
+                    {
                     string dup_Enc_Pos = assignmentMediaServerViewModel.CurrentMediaServer.RecInfo.RecEncryptKey.Copy();
                     CommonLib.StrongPW StrongPw = new CommonLib.StrongPW();
                     byte[] _setbuffer = StrongPw.EncryptPW(dup_Enc_Pos);
                     assignmentMediaServerViewModel.CurrentMediaServer.RecInfo.RecEncryptKey = BitConverter.ToString(_setbuffer);
+                    encryptedRecInfo = assignmentMediaServerViewModel.CurrentMediaServer.RecInfo;
+                    encryptedRecKey = encryptedRecInfo.RecEncryptKey;
+                    }
                     
                 }
 
