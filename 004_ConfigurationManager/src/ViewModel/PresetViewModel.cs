@@ -762,6 +762,7 @@ namespace ConfigurationManager.ViewModel
                 // previous SelectedCamera and skipping InitCameraSettingControls. Resetting the
                 // counter allows one not-ready retry for this camera.
                 CntPTZNotReady = 0;
+                CntUnknownCamera = 0;
                 SelectedCamera = new CameraModel(this.AssignmentSiteViewModel.SelectedUnit.BaseUnit);
                 if (!(SelectedCamera.Unit is Camera)) return;
 
@@ -853,6 +854,7 @@ namespace ConfigurationManager.ViewModel
         }
 
         int CntPTZNotReady = 0;
+        int CntUnknownCamera = 0;
         private void ResGetTileStatus(Message message)
         {
             TileStatus ts = (TileStatus)message.Payload;
@@ -872,7 +874,11 @@ namespace ConfigurationManager.ViewModel
 
             if (retObj.m_nResCode == RES_CODE.FAIL_UNKNOWN_CAMERA)
             {
-                // Asks again, using the current tree selection.
+                // Asks again once per camera selection, using the current tree selection.
+                if (CntUnknownCamera != 0)
+                    return;
+
+                CntUnknownCamera++;
                 GetCameraPresetList();
             }
             else if (retObj.m_nResCode == RES_CODE.FAIL_PTZ_PROTOCOL_NOT_READY )
