@@ -237,11 +237,11 @@ namespace ConfigurationManager.ViewModel
                         }
                         else if (ServerList.Count == 1)
                         {
-                            SelectedServer = systemManagerInfo;
-                            // With a single server found, the address fields are forced to local
-                            // defaults after SelectedServer has filled them from the scan result.
+                            // With a single server found, the address fields are set to local
+                            // defaults and then filled by SelectedServer from the scan result.
                             ServerIP = "127.0.0.1";
                             ServerPort = "9999";
+                            SelectedServer = systemManagerInfo;
                         }
                     }
                 }
@@ -447,9 +447,9 @@ namespace ConfigurationManager.ViewModel
                     return;
                 }
 
-                // Convert.ToInt32 throws on text that is not a number, and negative ports pass
-                // this check.
-                if (ServerPort == "" || Convert.ToInt32(ServerPort) > 65535)
+                // The port must be a whole number from 0 to 65535.
+                int portNumber;
+                if (ServerPort == "" || !int.TryParse(ServerPort, out portNumber) || portNumber < 0 || portNumber > 65535)
                 {
                     OneBtnMessageViewModel viewModel = new OneBtnMessageViewModel();
                     viewModel.Message = (string)TranslationManager.Instance.TranslationProvider.Translate("IDS_CMS_MSG_EMPTY_PORT_NUMBER");
