@@ -150,6 +150,10 @@ namespace ConfigurationManager.ViewModel
 
             this.assignmentBackupViewModel = new AssignmentBackupViewModel(true);
 
+            this.selectedUnits = new ObservableCollection<UnitModel>();
+
+            this.root = new EnhancedTreeViewItem();
+
             this.messenger.Messenger.Register<Message>("GetUnitList", OnGetUnitList);
             this.configMan.RequestCall(REQ_TYPE.GET_LIST, SUB_REQ_TYPE.SORT_BY_NAME, new List<BaseObj>());
         }
@@ -266,6 +270,8 @@ namespace ConfigurationManager.ViewModel
                                     foreach (var assignedCamUID in unitAssignInfo.m_lstCHUID)
                                     {
                                         UnitModel assignedCamUnit = (UnitModel)unitDevice.Children.ToList().Find(u => ((UnitModel)u).UID == assignedCamUID);
+                                        if (assignedCamUnit == null)
+                                            continue;
 
                                         BackupModel assigningCam = new BackupModel(assignedCamUnit.Unit);
                                         assigningCam.Parent = device;
