@@ -203,13 +203,17 @@ namespace DllSystemMan {
                 if (m_bCheckStatus && m_CheckTimer != null) {
                     // Re-arms only while checking is still enabled and the timer still exists, so
                     // clearing m_bCheckStatus stops the cycle after the current run. If an
-                    // exception is thrown above, this line is skipped and the timer stays stopped.
+                    // exception is thrown above, the catch block re-arms it under the same condition.
                     m_CheckTimer.Change(10000, 0);
                 }
             } catch (Exception e) {
                 // Exceptions are logged and swallowed so that a failure cannot escape from the
                 // timer thread.
                 LogManager.OutputDebugString((int)SUB_SYSTEM_MAN.INIT, this, "[EXCEPTION] SystemMan.OnTimer_CheckStatus() : " + e.Message, SUB_LOG_TYPE.TYPE_ERROR);
+
+                if (m_bCheckStatus && m_CheckTimer != null) {
+                    m_CheckTimer.Change(10000, 0);
+                }
             }
         }
 
