@@ -561,9 +561,9 @@ namespace DllSystemMan
                  //ADDVIEWER -1 , DELETEVIEWER - 0, ADDVIEWEREX- n, ADDCLIP - -1, DELETECLIP -0, ADDCLIPEX n
 			    if (ReqObj.m_nParam < 0)
 			    {
-				    // The counter is unsigned, so decrementing from 0 wraps to uint.MaxValue.
-				    // CheckViewerCnt then rejects the request and the old count is restored.
-				    m_nCurMultiMonCnt--;
+				    // A single add raises the counter by one.
+				    // CheckViewerCnt then checks it and restores the old count on rejection.
+				    m_nCurMultiMonCnt++;
 				    ReqObj.m_nResCode = RES_CODE.OK;
 			    }
 			    else if (ReqObj.m_nParam == 0)
