@@ -315,8 +315,13 @@ namespace DllSystemMan
                     }
                 case SUB_REQ_TYPE.SUB_REQ_STORAGE_VIDEOINFO:
                     {
-                        // An empty list throws here, since index 0 is read without a count check.
+                        // An empty list stores nothing and is still forwarded by the final OnResponseEx.
                         // A non-VideoInfo first element returns 0 without forwarding the response.
+                        if (ResObj.m_lstData.Count <= 0)
+                        {
+                            break;
+                        }
+
                         if ((ResObj.m_lstData[0]).GetType() != typeof(VideoInfo))
                         {
                             return 0;
@@ -536,10 +541,14 @@ namespace DllSystemMan
                 return 0;
             }
 
-            // Unlike OP_INIT, this path neither locks nor null-checks the primary table.
+            // Unlike OP_INIT, this path does not lock the primary table.
             if (pObj.Operation == SiteTableInfo.OPERATION.OP_INSERT)
             {                
                 SiteTable PrimarySiteTable = m_DataCenter.GetSiteTable(DEF_VALUE.DEFAULT_SITE_UID);
+                if (PrimarySiteTable == null)
+                {
+                    return 0;
+                }
                 foreach (SiteTableInfo.ChannelAssignInfo chInfo in pObj.ChannelNodeList)
                 {
                     PrimarySiteTable.AddNode(chInfo.ChannelNodeGuid, pObj.ParentNodeGuid, 0, chInfo.ChannelType);
