@@ -556,12 +556,15 @@ namespace DllSystemMan
 							}
 
 							// A channel whose parent recorder was not in the event gets that
-							// parent looked up, so every affected recorder receives an update
-							// request after the event is raised.
+							// parent looked up, so every affected recorder already in the data
+							// center receives an update request after the event is raised.
 							if (bu is BaseChannel && lstRecorders.Find(obj => obj.Uuid == bu.ParentUuid) == null)
 							{
 								BaseObj parent = m_DataCenter.GetChannel(bu.ParentUuid);
-								lstRecorders.Add(parent);
+								if (parent != null)
+								{
+									lstRecorders.Add(parent);
+								}
 							}
 						}
 
