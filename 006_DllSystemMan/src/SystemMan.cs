@@ -110,6 +110,7 @@ namespace DllSystemMan
 
         public void Release()
         {
+            GC.SuppressFinalize(this);
             // The flag is lowered before the timer is torn down, so it is already off while any
             // last callback completes.
             m_bCheckStatus = false;
