@@ -470,7 +470,7 @@ namespace DllSystemMan
             // The manager on top of the request stack is recorded as the first requester before
             // any branch clears that stack.
             MedReq.m_nFirstReqManType = ReqObj.PeekLastManType();
-            if (MedReq.m_nStreamType == STREAM_TYPE.PLAYBACK)
+            if (MedReq.m_nStreamType == STREAM_TYPE.PLAYBACK && MedReq.m_nPtclType != MEDIA_PROTOCOL_TYPE.MULTICAST)
             {
                 //Media Request : 해당 카메라 Uuid도 포함 시킨다.
                 BaseUnit camera = m_DataCenter.GetChannel(MedReq.Uuid);
@@ -1251,6 +1251,7 @@ namespace DllSystemMan
                     {
                         return m_ISysMan.RequestEx(ref ReqObj, MAN_TYPE.CHANNEL_MAN);
                     }
+                    return 0;
                 }
                 finally
                 {
@@ -1276,6 +1277,7 @@ namespace DllSystemMan
                     {
                         return m_ISysMan.RequestEx(ref ReqObj, MAN_TYPE.CHANNEL_MAN);
                     }
+                    return 0;
                 }
                 finally
                 {
@@ -1510,6 +1512,12 @@ namespace DllSystemMan
         {
             CommonLib.IManager.IManInputSink InputMan = null;
             MAN_TYPE nManType = MAN_TYPE.UNKNOWN;
+            bool bTranscoded = false;
+            bool bDashed = false;
+            // The wrappers are read once: a last close on another thread may destroy and clear
+            // the fields while this delivery runs.
+            DllTranscoderWrapper.Wrapper wrapper = m_Wrapper;
+            DllDasherWrapper.DasherWrapper dasherWrapper = m_DasherWrapper;
             MediaToken[] tokenArray = null;
             bool lockTaken = false;
             try
@@ -1559,14 +1567,14 @@ namespace DllSystemMan
                         MedObj.m_strMulticastIP = m_strMulticastIP;
 
                         if (m_TranscoderOutParameter.m_bEnable == true 
-                            && m_Wrapper != null 
-                            && m_Wrapper.IsSkipTranscoding() == false 
+                            && wrapper != null 
+                            && wrapper.IsSkipTranscoding() == false 
                             && token.m_nStreamType == STREAM_TYPE.LIVE_MEDIA 
                             && token.m_TranscoderProfileType != TRANSCODER_PROFILE_TYPE.UNKNOWN)
                         {
                             // When the requested profile would mean upscaling the source, the
                             // original media is passed through and not sent to the transcoder.
-                            if (m_Wrapper.IsUpscaleTranscoding(token.m_TranscoderProfileType, MedObj) == true)
+                            if (wrapper.IsUpscaleTranscoding(token.m_TranscoderProfileType, MedObj) == true)
                             {
                                 token.OnMedia(MedObj);
                             }
@@ -1574,10 +1582,14 @@ namespace DllSystemMan
                             {
                                 // Audio format fields are filled before transcoding, because the
                                 // transcoder receives the frame itself.
-                                SetAudioInfo(MedObj);
-                                // Transcoder output comes back through OnMedia(high, mid, low),
-                                // registered in the constructor and at open.
-                                m_Wrapper.InputMedia(MedObj, m_TranscoderOutParameter.m_ProfileType);
+                                if (!bTranscoded)
+                                {
+                                    SetAudioInfo(MedObj);
+                                    // Transcoder output comes back through OnMedia(high, mid, low),
+                                    // registered in the constructor and at open.
+                                    wrapper.InputMedia(MedObj, m_TranscoderOutParameter.m_ProfileType);
+                                    bTranscoded = true;
+                                }
                             }
                         }
                         else
@@ -1585,9 +1597,10 @@ namespace DllSystemMan
                             token.OnMedia(MedObj);
                         }
 
-                        if (m_bDasherOutput && m_DasherWrapper != null)
+                        if (m_bDasherOutput && dasherWrapper != null && !bDashed)
                         {
-                            m_DasherWrapper.InputMedia(MedObj);
+                            dasherWrapper.InputMedia(MedObj);
+                            bDashed = true;
                         }
                     }
                     else
@@ -1609,7 +1622,7 @@ namespace DllSystemMan
                         // Without transcoding enabled, without a transcoder, or without a
                         // requested profile, media goes straight to the manager's sink.
                         if (m_TranscoderOutParameter.m_bEnable == false
-                            || m_Wrapper == null
+                            || wrapper == null
                             || token.m_TranscoderProfileType == TRANSCODER_PROFILE_TYPE.UNKNOWN)
                         {
                             InputMan.OnMedia(MedObj);
@@ -1617,10 +1630,14 @@ namespace DllSystemMan
                         else
                         {
                             if (token.m_nStreamType == STREAM_TYPE.LIVE_MEDIA 
-                                && m_Wrapper.IsUpscaleTranscoding(token.m_TranscoderProfileType, MedObj) == false)
+                                && wrapper.IsUpscaleTranscoding(token.m_TranscoderProfileType, MedObj) == false)
                             {
-                                SetAudioInfo(MedObj);
-                                m_Wrapper.InputMedia(MedObj, m_TranscoderOutParameter.m_ProfileType);
+                                if (!bTranscoded)
+                                {
+                                    SetAudioInfo(MedObj);
+                                    wrapper.InputMedia(MedObj, m_TranscoderOutParameter.m_ProfileType);
+                                    bTranscoded = true;
+                                }
                             }
                             else
                             {
