@@ -173,6 +173,10 @@ namespace DllSystemMan
             CommonLib.Control.PtzCtrl ptz = new PtzCtrl();
             ptz.Uuid = m_presetGroupCtrl.m_CamUuid;
             CommonLib.Control.PtzCtrl.ListItem item = new PtzCtrl.ListItem();
+            if (m_nNowPresetIdx >= m_presetGroupCtrl.m_lstPresetIdx.Count)
+            {
+                m_nNowPresetIdx = 0;
+            }
             item.m_nIndex = (uint)m_presetGroupCtrl.m_lstPresetIdx[m_nNowPresetIdx];
             item.m_nSubViewIndex = m_nSubViewIdx;
             ptz.m_nSubViewIndex = m_nSubViewIdx;
