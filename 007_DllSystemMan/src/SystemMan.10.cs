@@ -488,8 +488,8 @@ namespace DllSystemMan
 		private int ResetChannel(BaseChannel channel)
 		{
 			BaseUnit parentUnit = this.m_DataCenter.GetChannel(channel.ParentUuid);
-			if (parentUnit.DataType == DATA_TYPE.T_RECORDER && ((Recorder)parentUnit).RecorderType == RECORDER_TYPE.RECORDER_PIONEER
-				|| ((Recorder)parentUnit).RecorderType == RECORDER_TYPE.RECORDER_MFLEX)
+			if (parentUnit is Recorder && (((Recorder)parentUnit).RecorderType == RECORDER_TYPE.RECORDER_PIONEER
+				|| ((Recorder)parentUnit).RecorderType == RECORDER_TYPE.RECORDER_MFLEX))
 			{
 				string OidStr = channel.m_lstTempParam.ContainsKey(TEMP_PARAM_KEY.OID) ? channel.m_lstTempParam[TEMP_PARAM_KEY.OID] : null;
 				if (OidStr != null)
