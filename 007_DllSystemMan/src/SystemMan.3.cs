@@ -462,11 +462,11 @@ namespace DllSystemMan
                 
                 foreach (BaseUnit channel in lstSub)
                 {
-                    // This assigns the flag rather than adding it. When the recorder has
-                    // G_REC_INFO, each listed channel's other capability bits are replaced.
+                    // When the recorder has G_REC_INFO, the flag is added to each listed
+                    // channel, keeping its other capability bits.
                     if ((Recorder.Capability & ENTITY_CAPABILITY.G_REC_INFO) == ENTITY_CAPABILITY.G_REC_INFO)
                     {
-                        channel.Capability = ENTITY_CAPABILITY.G_REC_INFO;
+                        channel.Capability |= ENTITY_CAPABILITY.G_REC_INFO;
                     }
 
                     req.m_lstData.Add(channel);
