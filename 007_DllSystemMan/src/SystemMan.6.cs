@@ -322,8 +322,9 @@ namespace DllSystemMan
                 {
                     Camera requestedChannel = (Camera)ReqObj.m_lstData[0];
                     BaseUnit dataCenterChannel = m_DataCenter.GetChannel(requestedChannel.Uuid);
-                    // The stored channel is used without a null check, so a camera UUID that is
-                    // not stored fails at this point.
+                    // A camera UUID that is not stored is forwarded as requested.
+                    if (dataCenterChannel == null)
+                        return Req_CameraConnect(ReqObj);
                     CameraEx dataCenterChannel_ = new CameraEx((Camera)dataCenterChannel);
                     dataCenterChannel_.Disable = requestedChannel.Disable;
                     dataCenterChannel_.m_lstTempParam = new Dictionary<string, string>(dataCenterChannel.m_lstTempParam);
