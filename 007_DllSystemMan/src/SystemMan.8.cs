@@ -164,7 +164,7 @@ namespace DllSystemMan
                 ((Camera)sysCh).NetInfo = ((Camera)bu).NetInfo;
 
                 bu.Status = sysCh.Status;
-                m_DataCenter.UpdateChannel(bu);
+                m_DataCenter.UpdateChannel(sysCh);
 
                 // The stored channel replaces the client's object, so device management works on
                 // the data center copy.
@@ -216,7 +216,7 @@ namespace DllSystemMan
                 delegate(BaseUnit obj)
                 {
                     if (obj.ChannelType == CHANNEL_TYPE.SENSOR_IN || obj.ChannelType == CHANNEL_TYPE.ALARM_OUT)
-                        if (obj.m_lstTempParam.ContainsKey(TEMP_PARAM_KEY.OID))
+                        if (strOID != null && obj.m_lstTempParam.ContainsKey(TEMP_PARAM_KEY.OID))
                             return (String.Compare(obj.m_lstTempParam[TEMP_PARAM_KEY.OID], 16, strOID, 16, 2) == 0);
 
                     return false;
