@@ -46,9 +46,15 @@ namespace CommonLib.Channels
             {
                 lock (m_lstLayoutTable)
                 {
-                    // Replacing a uuid deletes its old subtree as well.
-                    if (GetNode(guid) != null)
-                        DeleteNode(guid);
+                    // Replacing a uuid keeps its subtree, which is adopted again below.
+                    LayoutNode oldNode = GetNode(guid);
+                    if (oldNode != null)
+                    {
+                        LayoutNode oldParent = GetNode(oldNode.m_parentUuid);
+                        if (oldParent != null)
+                            oldParent.m_lstChild.Remove(oldNode);
+                        m_lstLayoutTable.Remove(guid);
+                    }
 
                     LayoutNode ln = new LayoutNode();
 
@@ -128,7 +134,7 @@ namespace CommonLib.Channels
         }
 
         /// <summary>
-        /// Scans a snapshot of all nodes without taking the table lock.
+        /// Scans a snapshot of all nodes, taken under the table lock.
         /// </summary>
         public List<LayoutNode> GetChildNodes(System.Guid uuid)
         {
@@ -162,7 +168,10 @@ namespace CommonLib.Channels
         {
             get
             {
-                return m_lstLayoutTable.Select((kv) => { return kv.Value; }).ToList();
+                lock (m_lstLayoutTable)
+                {
+                    return m_lstLayoutTable.Select((kv) => { return kv.Value; }).ToList();
+                }
             }
         }
         #endregion
