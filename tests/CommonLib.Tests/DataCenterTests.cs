@@ -184,5 +184,25 @@ namespace CommonLib.Tests
             m_DataCenter.DeleteLayoutList(layouts.Uuid);
             Assert.Null(m_DataCenter.GetLayoutList(layouts.Uuid));
         }
+
+        [Fact]
+        public void SiteAndLayoutTables_ReAddingANodeKeepsItsSubtree()
+        {
+            Guid siteId = Guid.NewGuid(), subId = Guid.NewGuid(), camId = Guid.NewGuid();
+            SiteTable table = new SiteTable(Guid.NewGuid(), Guid.Empty);
+            table.AddNode(new Site(siteId, Guid.Empty));
+            table.AddNode(subId, siteId, 0, CHANNEL_TYPE.SITE);
+            table.AddNode(camId, subId, 0, CHANNEL_TYPE.CAMERA);
+            table.AddNode(new Site(siteId, Guid.Empty));           // re-added to update its values
+            table.AddNode(subId, siteId, 1, CHANNEL_TYPE.SITE);
+            Assert.Equal(subId, table.GetNode(siteId).m_lstChild.Single().m_Uuid);
+            Assert.Equal(camId, table.GetNode(subId).m_lstChild.Single().m_Uuid);
+
+            LayoutTable layouts = new LayoutTable(Guid.NewGuid(), Guid.Empty);
+            layouts.AddNode(siteId, Guid.Empty, default(SCREEN_MODE));
+            layouts.AddNode(camId, siteId, default(SCREEN_MODE));
+            layouts.AddNode(siteId, Guid.Empty, default(SCREEN_MODE));
+            Assert.Equal(camId, layouts.GetNode(siteId).m_lstChild.Single().m_Uuid);
+        }
     }
 }
