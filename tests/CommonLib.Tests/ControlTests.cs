@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Control;
@@ -85,6 +87,24 @@ namespace CommonLib.Tests
                 Assert.Equal(2, meta.m_VAId);
                 Assert.Equal(new SizeF(-1, -1), meta.m_Translate);
                 Assert.Equal(new SizeF(0.5f, 0.25f), meta.m_Scale);
+            }
+        }
+
+        [Fact]
+        public void MetaInfo_ParsesUnderACommaLocale_AndATimeWithoutFraction()
+        {
+            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                MetaInfo meta = new MetaInfo { m_XMLType = typeof(string), m_strMetaData = META_XML.Replace(".678Z", "Z") };
+                meta.ParseMetaDataList();
+                Assert.Equal(new SizeF(0.5f, 0.25f), meta.m_Scale);
+                Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5), meta.m_dicMetaRect[7].m_tDateTime);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
             }
         }
     }
