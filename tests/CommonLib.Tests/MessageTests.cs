@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml.Serialization;
 using CommonLib;
 using CommonLib.Channels;
+using CommonLib.Control;
 using CommonLib.Json;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -42,6 +43,27 @@ namespace CommonLib.Tests
             BaseObj unknown = JsonConvert.DeserializeObject<BaseObj>("{\"TypeName\":\"Vmg\",\"Uuid\":\"" + uuid + "\"}", READ);
             Assert.Equal(typeof(BaseObj), unknown.GetType());
             Assert.Equal(uuid, unknown.Uuid);
+        }
+
+        [Fact]
+        public void Json_NullMemberOfABaseObjTypeReadsAsNull()
+        {
+            JsonSerializerSettings read = new JsonSerializerSettings { ContractResolver = new JsonContractResolver(MessageType.Command), Converters = { new JsonObjectConverter() } };
+            VideoProfileInfo info = (VideoProfileInfo)JsonConvert.DeserializeObject<BaseObj>("{\"TypeName\":\"VideoProfileInfo\",\"Profile\":2,\"VideoInfo\":null}", read);
+            Assert.Equal(2u, info.m_nProfile);
+            Assert.Null(info.m_VideoGetInfo);
+        }
+
+        [Fact]
+        public void BinaryCopy_TakesNestedProfileCameraAndDiskEntries()
+        {
+            VideoProfile profile = new VideoProfile();
+            profile.m_lstProfile.Add(new VideoProfileInfo { m_nProfile = 2 });
+            Assert.Equal(2u, ObjectCopy.Copy(profile).m_lstProfile[0].m_nProfile);
+            NVRSnmpData nvr = new NVRSnmpData { m_lstCameraInfo = new List<NVRSnmpData.CameraInfo> { new NVRSnmpData.CameraInfo() }, m_lstDiskInfo = new List<NVRSnmpData.DiskInfo> { new NVRSnmpData.DiskInfo() } };
+            Assert.Single(ObjectCopy.Copy(nvr).m_lstDiskInfo);
+            DVRSnmpData dvr = new DVRSnmpData { m_lstCameraInfo = new List<DVRSnmpData.CameraInfo> { new DVRSnmpData.CameraInfo() }, m_lstDiskInfo = new List<DVRSnmpData.DiskInfo> { new DVRSnmpData.DiskInfo() } };
+            Assert.Single(ObjectCopy.Copy(dvr).m_lstDiskInfo);
         }
 
         static T RoundTrip<T>(T record)
