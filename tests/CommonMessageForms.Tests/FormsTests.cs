@@ -126,6 +126,16 @@ namespace CommonMessageForms.Tests
             }
         }
 
+        [Fact]
+        public void ServerSettings_ScanOfThisMachineLeavesATypedAddressInManual()
+        {
+            RemoteServerSetForm form = Settings(1);
+            Field<Control>(form, "IpTextBox").Text = "10.1.2.3";
+            foreach (string strIP in new[] { "127.0.0.1", "127.0.0.2" })
+                Call(form, "AutoScanCallBack", new DeviceIpScan { m_strIPAddress = strIP, m_nPort = 9999, m_strMACAddress = CommUtil.GetMacAddressList().First() });
+            Assert.Equal("10.1.2.3", Field<Control>(form, "IpTextBox").Text);
+        }
+
         RemoteServerSetForm Settings(int nMode)
         {
             CommUtil.SetRegValueEx("COMMON", "SMSelectedType", nMode.ToString());
