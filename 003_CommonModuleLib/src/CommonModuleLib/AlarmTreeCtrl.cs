@@ -1706,22 +1706,22 @@ namespace CommonModuleLib
                         }
                     }
 
-                    if (hasChildNode && siteorderinfo.Count > 0)
+                    if (hasChildNode && (siteorderinfo.Count > 0 || deviceorderinfo.Count > 0))
                     {
                         // All new device entries are queued before all new channel entries, each
                         // group oldest first. This lets Add_AlarmNodes find its parent device
-                        // through GetDeviceNode. The whole batch is queued only if the site has at
-                        // least one new channel.
+                        // through GetDeviceNode.
                         foreach (var i in deviceorderinfo.OrderBy(i => i.Value.CreateTime))
                         {
-                            // Add throws on a duplicate key. This relies on the device and channel
-                            // keys for this site not already being in m_dicUpdateInfo.
                             m_dicUpdateInfo.Add(i.Key, i.Value);
                         }
 
+                        // Channel keys carry no site, so a channel already queued under another
+                        // site is not queued again.
                         foreach (var i in siteorderinfo.OrderBy(i => i.Value.CreateTime))
                         {
-                            m_dicUpdateInfo.Add(i.Key, i.Value);
+                            if (!m_dicUpdateInfo.ContainsKey(i.Key))
+                                m_dicUpdateInfo.Add(i.Key, i.Value);
                         }
                     }
                 }
