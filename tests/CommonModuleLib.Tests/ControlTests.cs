@@ -316,6 +316,20 @@ namespace CommonModuleLib.Tests
             Assert.Equal(arrFrame, Printed());
         }
 
+        /// <summary>
+        /// A talk of a 10 s file closed while it is handed on: its threads end at once, so the
+        /// close takes no longer than the pause after a file.
+        /// </summary>
+        [Fact]
+        public void Talk_ClosedWhileTalkingEndsAtOnce()
+        {
+            Example("talk", Tone("talk10.wav", 8000, 80000));
+            MenuTests.Pump(() => Printed().Length > 0);
+            Stopwatch watch = Stopwatch.StartNew();
+            m_Form.Close();
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 3000);
+        }
+
         static void Stick(FileStream stick, int nAxis, short nValue)
         {
             byte[] arrEvent = new byte[8];
