@@ -667,7 +667,10 @@ namespace CustomControls.CustomScrollBar
                 if( this.ControlsRight < ClientWidth )
                 {
                     hBottomScrollBar.Value = controlsRight - ClientWidth;
-                    this.MoveHBottomScroll();
+                    if( _hTopScrollBarVisible == false )
+                    {
+                        this.MoveHBottomScroll();
+                    }
                 }
                 
             }
