@@ -194,6 +194,23 @@ namespace CommonModuleLib.Tests
         }
 
         /// <summary>
+        /// A preset list answered again replaces the list shown: still 20 rows.
+        /// </summary>
+        [Fact]
+        public void Preset_SecondAnswerReplacesTheList()
+        {
+            PresetForm form = new PresetForm();
+            PtzCtrl presets = new PtzCtrl();
+            presets.m_lstItem.Add(new PtzCtrl.ListItem { m_nIndex = 1, m_strName = "Entrance" });
+            RequestObj answer = new RequestObj(REQ_TYPE.PTZCTRL_LISTPOS_NOTITY);
+            answer.m_lstData.Add(presets);
+            form.OnResponse(answer);
+            form.OnResponse(answer);
+            Assert.Equal(20, ((ListView)MenuTests.GetField(form, "PresetList")).Items.Count);
+            form.Dispose();
+        }
+
+        /// <summary>
         /// The example's access event: its card holder and door in the list, and its snapshot
         /// fetched from the snapshot server the example starts.
         /// </summary>
