@@ -247,6 +247,18 @@ namespace CommonModuleLib.Tests
         }
 
         /// <summary>
+        /// The layout list of a ViewSafe client starts on its first multi-monitor, screen 2.
+        /// </summary>
+        [Fact]
+        public void LayoutList_ViewSafeStartsOnScreenTwo()
+        {
+            CustomLayoutList layouts = Show(new CustomLayoutList());
+            layouts.SetMantype(MAN_TYPE.ViewSafe);
+            Assert.Equal(2u, layouts.MonitorScreenID);
+            Assert.Equal("IDS_CMS_MULTIMONITOR 1", ((Label)MenuTests.GetField(layouts, "label_Monitor")).Text);
+        }
+
+        /// <summary>
         /// The scroll list shows its bar once the layouts overflow and scrolls them by its value;
         /// deleting the selected layout selects the next and shifts the monitors' indexes; when
         /// they fit again the bar goes and the list is back at the top. The scroll panel moves
