@@ -2041,14 +2041,34 @@ namespace CommonModuleLib
         }
 
 
+        /// <summary>
+        /// Returns the first node whose (UID, NodePID) pair is not in the current assignment, or
+        /// the first node when none qualifies.
+        /// </summary>
+        private TreeNode FindUnassignedNode(TreeNode[] nodes, Guid UID)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                Guid PID;
+                Dickey key;
+                if (node.Tag is CommonCustomControlLib.CustomTreeView.NodeInfo && Guid.TryParse(((CommonCustomControlLib.CustomTreeView.NodeInfo)node.Tag).NodePID, out PID))
+                {
+                    key.m_nUID = UID;
+                    key.m_nPID = PID;
+                    if (m_dicAssignInfoOrg.ContainsKey(key) == false) return node;
+                }
+            }
+            return nodes[0];
+        }
+
         private void Delete_Nodes(CommonLib.CHANNEL_TYPE UnitType, Guid UID)
         {
             TreeNode[] Delete_Node = m_parent.CustomAlarmTreeview.treeView.Nodes.Find(UID.ToString(), true);
             if (Delete_Node.Length > 0)
             {
-                // Only the first node with this UID is removed. A device shown under several sites
-                // loses only one node here.
-                Delete_Node[0].Remove();
+                // Only one node with this UID is removed, preferably one whose parent is no longer
+                // assigned. A device shown under several sites loses only that node here.
+                FindUnassignedNode(Delete_Node, UID).Remove();
             }
 
             if (UnitType == CommonLib.CHANNEL_TYPE.SITE)
