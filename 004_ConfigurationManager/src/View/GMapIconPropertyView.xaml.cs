@@ -251,7 +251,7 @@ namespace ConfigurationManager.View
                 xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_NORTH_LATITUDE");
             }
 
-            xTextBoxDMSLatD.Text = dmsLocation.Latitude.Degrees.ToString();
+            xTextBoxDMSLatD.Text = Math.Abs(dmsLocation.Latitude.Degrees).ToString();
             xTextBoxDMSLatM.Text = dmsLocation.Latitude.Minutes.ToString();
             xTextBoxDMSLatS.Text = dmsLocation.Latitude.Seconds.ToString();
 
@@ -264,7 +264,7 @@ namespace ConfigurationManager.View
                 xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_EAST_LONGITUDE");
             }
 
-            xTextBoxDMSLngD.Text = dmsLocation.Longitude.Degrees.ToString();
+            xTextBoxDMSLngD.Text = Math.Abs(dmsLocation.Longitude.Degrees).ToString();
             xTextBoxDMSLngM.Text = dmsLocation.Longitude.Minutes.ToString();
             xTextBoxDMSLngS.Text = dmsLocation.Longitude.Seconds.ToString();
         }
