@@ -229,15 +229,15 @@ namespace ConfigurationManager.ViewModel
                 // add / delete 하려는 UnitModel의 Parent UID가 지금 Treeview에 없으면 root인 Users에 추가한다.
                 if ((parentModel = CMCommUtil.FindUnitModelByUID(Users, rootModel.ParentUuid)) == null)
                 {
-                    Users.Add(rootModel);
+                    Action action = (() => Users.Add(rootModel));
+                    mainThreadDispatcher.BeginInvoke(action);
                 }
                 else
                 {
                     // add / delete 하려는 UnitModel의 Parent UID가 지금 Treeview에 있고, TreeView에 해당 UID로 UnitModel을 찾을 수 있다면.. (resursive search programming)
                     Action action = (() => parentModel.AddChild(rootModel));
-                    // Adds under an existing node are queued to the captured dispatcher and run
-                    // after this handler returns, while root-level adds above happen at once on
-                    // the calling thread.
+                    // Adds under an existing node, like root-level adds above, are queued to the
+                    // captured dispatcher and run after this handler returns.
                     mainThreadDispatcher.BeginInvoke(action);
                 }
             }
