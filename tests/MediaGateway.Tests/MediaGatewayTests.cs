@@ -160,6 +160,25 @@ namespace MediaGateway.Tests
         }
 
         [Fact]
+        public void ListenStopsWithTheLastListener()
+        {
+            MediaReq first = Media(m_Program.m_Viewer.Send("OPEN_MEDIA NONE " + CAM1 + " profile=2 sess=10"));
+            MediaReq second = Media(m_Program.m_Viewer.Send("OPEN_MEDIA NONE " + CAM1 + " profile=2 sess=11"));
+            WaitFor(() => Frames(first) > 0 && Frames(second) > 0);
+            string strListen = "CONTROL_MEDIA NONE " + CAM1 + " control=CTRL_LISTEN_";
+            string strStream = "stream " + first.m_nAgentMID + " control CTRL_LISTEN_";
+            m_Program.m_Viewer.Send(strListen + "START sess=10 media=" + first.m_nMediaID);
+            m_Program.m_Viewer.Send(strListen + "START sess=11 media=" + second.m_nMediaID);
+            m_Program.m_Viewer.Send(strListen + "STOP sess=10 media=" + first.m_nMediaID);
+            Assert.Equal(new[] { 1, 0 }, new[] { DeviceLog(strStream + "START"), DeviceLog(strStream + "STOP") });
+            m_Program.m_Viewer.Send(strListen + "STOP sess=11 media=" + second.m_nMediaID);
+            Assert.Equal(1, DeviceLog(strStream + "STOP"));
+
+            m_Program.m_Viewer.Send("CLOSE_MEDIA NONE " + CAM1 + " profile=2 sess=10 media=" + first.m_nMediaID);
+            m_Program.m_Viewer.Send("CLOSE_MEDIA NONE " + CAM1 + " profile=2 sess=11 media=" + second.m_nMediaID);
+        }
+
+        [Fact]
         public void InventoryChangesReachTheOtherManagers()
         {
             const string RECORDER2 = "22222222-0000-0000-0000-000000000002";
