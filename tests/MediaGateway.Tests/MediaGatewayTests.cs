@@ -255,6 +255,18 @@ namespace MediaGateway.Tests
         }
 
         [Fact]
+        public void APresetTourTakesAShorterListWhileRunning()
+        {
+            string strTour = "PTZ_CONTROL NONE " + CAM1 + " cmd=REFLASH_PTZ_LIST action=PRESET_GROUP_START duration=1 presets=";
+            int nMoves = DeviceLog("MOVE/MOVE_PRESET");
+            m_Program.m_Viewer.Send(strTour + "1,2,3");
+            WaitFor(() => DeviceLog("MOVE/MOVE_PRESET") > nMoves);
+            m_Program.m_Viewer.Send(strTour + "4");
+            WaitFor(() => m_Program.m_Device.m_dicState[new Guid(CAM1)].m_nPreset == 4);
+            m_Program.m_Viewer.Send("PTZ_CONTROL NONE " + CAM1 + " cmd=UP_DOWN action=STOP");
+        }
+
+        [Fact]
         public void TranscodingStaysOffWithoutTheDongle()
         {
             m_Program.m_Viewer.Send("REQ_UPDATE_LICENSE NONE " + GATEWAY);
