@@ -3019,9 +3019,8 @@ namespace CommonModuleLib
                     }
                     // Device adds (dicNodesNew) are queued before encoder adds (dicNodesOrg).
                     // AddEposTreeNodes looks up the device node, so a device must exist before its
-                    // Epos children. Both lists are queued only when at least one encoder entry is
-                    // new.
-                    if (bDevFound && dicNodesOrg.Count > 0)
+                    // Epos children. Both lists are queued when a device or an encoder entry is new.
+                    if (bDevFound && (dicNodesOrg.Count > 0 || dicNodesNew.Count > 0))
                     {
                         // 디바이스를 먼저, 각각 생성 시간 순으로 추가 목록에 넣는다
                         foreach (KeyValuePair<Dickey, NodeInfo> item in dicNodesNew.OrderBy(i => i.Value.CreateTime))
@@ -3030,9 +3029,12 @@ namespace CommonModuleLib
                             // queued. UpdateEposTree catches it and ends the whole update pass.
                             m_dicUpdateInfo.Add(item.Key, item.Value);
                         }
+                        // Encoder keys carry no site, so an encoder already queued under another
+                        // site is not queued again.
                         foreach (KeyValuePair<Dickey, NodeInfo> item in dicNodesOrg.OrderBy(i => i.Value.CreateTime))
                         {
-                            m_dicUpdateInfo.Add(item.Key, item.Value);
+                            if (!m_dicUpdateInfo.ContainsKey(item.Key))
+                                m_dicUpdateInfo.Add(item.Key, item.Value);
                         }
                     }
                 }
