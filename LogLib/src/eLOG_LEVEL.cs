@@ -1,7 +1,7 @@
 namespace LogLib
 {
 	/// <summary>
-	/// The level names of the log-in splash (002's ServerStatusCheckForm), cast to int for
+	/// The level names of the log-in splash (CommonMessageForms' ServerStatusCheckForm), cast to int for
 	/// LogManager.OutputDebugString.
 	/// </summary>
 	public enum eLOG_LEVEL

@@ -7,7 +7,7 @@ namespace CustomControls
 {
     /// <summary>
     /// One row of a preset list: the preset number (0 is the home position), its name and its
-    /// pan, tilt and zoom. 003 has a CustomListItem of its own for layouts.
+    /// pan, tilt and zoom. CommonModuleLib has a CustomListItem of its own for layouts.
     /// </summary>
     public class CustomListItem
     {
