@@ -44,14 +44,7 @@ namespace CommonLib.Channels
                 lock (m_lstChannelTable)
                 {
                     // Re-adding a uuid replaces the node and keeps its descendants.
-                    ChannelNode oldNode = GetNode(channel.Uuid);
-                    if (oldNode != null)
-                    {
-                        ChannelNode oldParent = GetNode(oldNode.m_LParentUuid);
-                        if (oldParent != null)
-                            oldParent.m_lstChild.Remove(oldNode);
-                        m_lstChannelTable.Remove(channel.Uuid);
-                    }
+                    ChannelNode oldNode = DetachNode(channel.Uuid);
 
                     ChannelNode cn = new ChannelNode();
 
@@ -99,14 +92,7 @@ namespace CommonLib.Channels
             {
                 lock (m_lstChannelTable)
                 {
-                    ChannelNode oldNode = GetNode(guid);
-                    if (oldNode != null)
-                    {
-                        ChannelNode oldParent = GetNode(oldNode.m_LParentUuid);
-                        if (oldParent != null)
-                            oldParent.m_lstChild.Remove(oldNode);
-                        m_lstChannelTable.Remove(guid);
-                    }
+                    ChannelNode oldNode = DetachNode(guid);
 
                     ChannelNode cn = new ChannelNode();
 
@@ -141,6 +127,23 @@ namespace CommonLib.Channels
             {
                 Trace.WriteLine(string.Format("[EXCEPTION] AssignedChannelTable.AddNode(uuid({0})) : {1}", guid.ToString(), e.Message));
             }
+        }
+
+        /// <summary>
+        /// Takes a node out of the table and out of its parent's child list, and returns it (null
+        /// when the uuid is not in the table). Its own child list is left as it is.
+        /// </summary>
+        private ChannelNode DetachNode(System.Guid uuid)
+        {
+            ChannelNode oldNode = GetNode(uuid);
+            if (oldNode != null)
+            {
+                ChannelNode oldParent = GetNode(oldNode.m_LParentUuid);
+                if (oldParent != null)
+                    oldParent.m_lstChild.Remove(oldNode);
+                m_lstChannelTable.Remove(uuid);
+            }
+            return oldNode;
         }
 
         /// <summary>
