@@ -524,7 +524,8 @@ namespace DllSystemMan
 			EventObj Event = new EventObj(ResObj.m_nResCode == RES_CODE.RES_SUCCESS ? EVENT_TYPE.EVT_DEVICE_CONNECT : EVENT_TYPE.EVT_DEVICE_DISCONNECT);
 			if (Event.m_nCommand == EVENT_TYPE.EVT_DEVICE_CONNECT)
 				Event.m_nSubCommand = SUB_EVENT_TYPE.EVT_ADD;
-			Event.m_Uuid = ((BaseUnit)ResObj.m_lstData[0]).Uuid;
+			// A response none of whose units are still held names no unit.
+			Event.m_Uuid = ResObj.m_lstData.Count > 0 ? ((BaseUnit)ResObj.m_lstData[0]).Uuid : Guid.Empty;
 			Event.m_lstData.AddRange(ResObj.m_lstData);
 
 			NotifyEventWithoutOwner(Event, nRet, MAN_TYPE.NONE);

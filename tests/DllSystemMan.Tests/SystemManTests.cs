@@ -150,6 +150,14 @@ namespace DllSystemMan.Tests
                 Assert.Equal(ENTITY_STATUS.CONNECTED, rec.Status);
                 Assert.Equal(ENTITY_STATUS.CONNECTED, cam.Status);
                 Assert.Contains(other.m_lstEvt, e => e.m_nCommand == EVENT_TYPE.EVT_DEVICE_CONNECT);
+
+                // The server answers a connect after the client dropped the recorder: the others still hear of it.
+                RequestObj late = new RequestObj(REQ_TYPE.DEVICE_CONN) { m_nResCode = RES_CODE.RES_DEVICE_DISCONNECTED };
+                late.m_lstData.Add(new Recorder(Guid.NewGuid(), rec.ParentUuid, RECORDER_TYPE.RECORDER));
+                late.PushRequestor(MAN_TYPE.UI_MAN);
+                late.PushRequestor(c.m_Sys.m_nManType);
+                c.m_dicPeer[MAN_TYPE.DATABASE].OnResponseEx(late);
+                Assert.Equal(EVENT_TYPE.EVT_DEVICE_DISCONNECT, other.m_lstEvt.Last().m_nCommand);
             }
         }
 
