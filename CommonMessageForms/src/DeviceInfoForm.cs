@@ -147,6 +147,10 @@ namespace CommonMessageForms
         #region Events
         private void FillInfoList()
         {
+            // With no recorder set there is nothing to list.
+            if (DeviceInfo == null)
+                return;
+
             if (DeviceInfo != null)
             {
                 string strConnectType = " - ";

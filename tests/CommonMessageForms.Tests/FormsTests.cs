@@ -254,8 +254,10 @@ namespace CommonMessageForms.Tests
             Assert.Equal("NVR Lobby(10.0.0.21)|Front/door|NVR-16|IP|10.0.0.21|0|80||Temp", string.Join("|", Field<ListBox>(form, "DeviceInfoList").Items.Cast<object>()));
             form.CloseTitleByEnter();
 
-            // Without a recorder closing reports no device.
+            // Without a recorder the list stays empty and closing reports no device.
             DeviceInfoForm empty = new DeviceInfoForm(null, Screen.PrimaryScreen) { DeleCloseFormV2 = uid => lstClosed.Add(uid) };
+            empty.bViewName2 = true;
+            Assert.Empty(Field<ListBox>(empty, "DeviceInfoList").Items);
             empty.CloseTitle();
             Assert.Equal(new[] { recorder.Uuid, Guid.Empty }, lstClosed);
             Assert.Equal(DialogResult.OK, empty.DialogResult);
