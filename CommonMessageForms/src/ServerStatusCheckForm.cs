@@ -227,11 +227,19 @@ namespace CommonMessageForms
                     Dele_AsyncIsAilveServer del = new Dele_AsyncIsAilveServer(IsAliveServer2);
                     del.BeginInvoke(new AsyncCallback(OnAsyncIsAliveServer2Response), null);
                 }
-                DrawStatus();
-
-                if (LogInTimer != null)
+                // The form may close during this tick and dispose itself and the timer
+                // (ObjectDisposedException is an InvalidOperationException); polling then ends.
+                try
                 {
-                    LogInTimer.Change(500, 0);
+                    DrawStatus();
+
+                    if (LogInTimer != null)
+                    {
+                        LogInTimer.Change(500, 0);
+                    }
+                }
+                catch (InvalidOperationException)
+                {
                 }
             }
         }
