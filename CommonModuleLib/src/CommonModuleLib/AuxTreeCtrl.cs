@@ -730,18 +730,15 @@ namespace CommonModuleLib
         {
             for (int i = 0; i < Nodes.Count; i++)
             {
-                // Only leaf nodes are cleared. A node that has children keeps its own NodeOnTile
-                // value.
+                // Every node is cleared, a camera with its AUX outputs below it as well.
                 if (Nodes[i].Nodes.Count > 0)
                     InitializeNode_MediaStatus(Nodes[i].Nodes);
-                else
-                {
-                    CommonCustomControlLib.CustomTreeView.NodeInfo wNodeInfo =
-                                        (CommonCustomControlLib.CustomTreeView.NodeInfo)Nodes[i].Tag;
-                    wNodeInfo.NodeOnTile = false;
 
-                    Nodes[i].Tag = wNodeInfo;
-                }
+                CommonCustomControlLib.CustomTreeView.NodeInfo wNodeInfo =
+                                    (CommonCustomControlLib.CustomTreeView.NodeInfo)Nodes[i].Tag;
+                wNodeInfo.NodeOnTile = false;
+
+                Nodes[i].Tag = wNodeInfo;
             }
 
         }
