@@ -334,7 +334,7 @@ namespace ModuleExample
                 siteTable.AddNode(site.Uuid, site.ParentUuid, site.Order, CHANNEL_TYPE.SITE);
             foreach (BaseUnit unit in lstUnit.Where(u => u is BaseChannel || u is Camera))
                 siteTable.AddNode(unit.Uuid, dataCenter.GetParentUuid(unit.ParentUuid), unit.Order, unit.ChannelType);
-            foreach (CONFIGURATION_TYPE nType in new[] { CONFIGURATION_TYPE.SITE_TABLE, CONFIGURATION_TYPE.ALL_SITE_TABLE })
+            foreach (CONFIGURATION_TYPE nType in new[] { CONFIGURATION_TYPE.SITE_TABLE, CONFIGURATION_TYPE.ALL_SITE_TABLE, CONFIGURATION_TYPE.SITE_CAMERA_TABLE })
             {
                 BaseConfig config = new BaseConfig(Guid.NewGuid(), Guid.Empty, nType);
                 dataCenter.AddConfig(ref config);

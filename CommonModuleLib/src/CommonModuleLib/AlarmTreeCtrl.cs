@@ -3563,6 +3563,7 @@ namespace CommonModuleLib
                                 nodeInfo.NodeOvered = false;
                                 nodeInfo.NodePID = AlarmInfo.ParentUuid.ToString();
                                 nodeInfo.UID = AlarmInfo.Uuid.ToString();
+                                nodeInfo.CreateTime = AlarmInfo.CreateTime;
 
                                 newAlarmNode.Tag = nodeInfo;
 
@@ -3593,8 +3594,6 @@ namespace CommonModuleLib
                                 /////////////////////////////////////////////////////////////////
 
                                 SetNode_ImageColor(newAlarmNode, AlarmInfo, parentDevice);
-                                // CreateTime is not set on this node. Later time-ordered inserts
-                                // compare against its default value.
                                 if (!m_dicSiteAlarmNodes.ContainsKey(AlarmInfo.Uuid)) m_dicSiteAlarmNodes.Add(AlarmInfo.Uuid, newAlarmNode);
                             }
                         }

@@ -545,6 +545,7 @@ namespace CommonModuleLib
 
                                         cameraTag.UID = cameraInst.Uuid.ToString();
                                         cameraTag.NodePID = cameraInst.ParentUuid.ToString();
+                                        cameraTag.CreateTime = cameraInst.CreateTime;
                                         tNode.Tag = cameraTag;
                                         SetNode_ImageColor(tNode, cameraInst);
                                         // The lookup table keeps the first node registered for a
