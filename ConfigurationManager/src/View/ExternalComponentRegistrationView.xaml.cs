@@ -75,9 +75,9 @@ namespace ConfigurationManager.View
 
 		private void chkAddDevice_Click(object sender, RoutedEventArgs e)
 		{
-			// While the add panel is open, the base view's IP box stays disabled until close
-			// re-enables it.
-			this.ExternalDeviceConnectionInfoBaseView.ExternalDeviceConnectionInfoView.IPInputBoxHost.IsEnabled = false;
+			// While the add panel is open, the base view's IP box stays disabled; unchecking closes
+			// the panel and re-enables it.
+			this.ExternalDeviceConnectionInfoBaseView.ExternalDeviceConnectionInfoView.IPInputBoxHost.IsEnabled = this.chkAddDevice.IsChecked != true;
 		}
 
 		/// <summary>

@@ -44,8 +44,9 @@ namespace ConfigurationManager.View
             {
                 // New icons get a fresh Guid id and defaults that match the XAML: 36 × 36 size,
                 // text size 12, black text shown at the bottom. The position stays at the default
-                // PointLatLng, and the coordinate boxes start empty.
-                GMapIcon = new GMapIcon(Guid.NewGuid().ToString(), "Icon", new PointLatLng(), string.Empty, 12, System.Windows.Media.Brushes.Black.ToString(), true, GMapTextPosition.Bottom, string.Empty, "", true,true, true, 36, 36, 20, 30, 36, 36, "");
+                // PointLatLng, and the coordinate boxes start empty. The name stays empty until OK,
+                // so the proposed name "Icon" is checked against the existing names.
+                GMapIcon = new GMapIcon(Guid.NewGuid().ToString(), string.Empty, new PointLatLng(), string.Empty, 12, System.Windows.Media.Brushes.Black.ToString(), true, GMapTextPosition.Bottom, string.Empty, "", true,true, true, 36, 36, 20, 30, 36, 36, "");
 
                 xTextBoxName.Text = "Icon";
             }

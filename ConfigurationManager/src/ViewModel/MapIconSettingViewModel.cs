@@ -100,14 +100,14 @@ namespace ConfigurationManager.ViewModel
             get
             {
                 // The displayed text must match an IconSizes entry for the combo box to show it
-                // selected, e.g. 0.5f prints "0.5" and 1f prints "1".
-                return mapLayout.m_nIconSize.ToString();
+                // selected, e.g. 0.5f prints "0.5" and 1f prints "1", whatever the culture.
+                return mapLayout.m_nIconSize.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             set
             {
-                // float.Parse uses the current culture, so "0.5" depends on the decimal separator;
-                // text that does not parse throws.
-                mapLayout.m_nIconSize = float.Parse(value);
+                // The IconSizes entries use a dot whatever the culture; text that does not parse
+                // throws.
+                mapLayout.m_nIconSize = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
                 this.RaisePropertyChanged("IconSize");
             }
         }
