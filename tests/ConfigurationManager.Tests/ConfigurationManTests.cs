@@ -197,6 +197,30 @@ namespace ConfigurationManager.Tests
         }
 
         [Fact]
+        public void TheStoreLoadsPastAConfigurationWithNoIdAndMovesRecordersToAnotherGateway()
+        {
+            MediaGateway gw1 = new MediaGateway(Guid.NewGuid(), DEF_VALUE.DEFAULT_SITE_UID);
+            MediaGateway gw2 = new MediaGateway(Guid.NewGuid(), DEF_VALUE.DEFAULT_SITE_UID);
+            Recorder rec1 = NewRecorder(gw1.Uuid), rec2 = NewRecorder(gw1.Uuid);
+            Layout layout = new Layout(Guid.NewGuid(), DEF_VALUE.DEFAULT_MGMT_UID);
+            using (BackEnd b = new BackEnd(new Layout(Guid.Empty, DEF_VALUE.DEFAULT_MGMT_UID), layout, gw1, gw2, rec1, rec2))
+            {
+                b.LogIn();
+                Assert.NotNull(b.m_ConfigMan.GetConfigWithUID(layout.Uuid));
+
+                ChangeMediagatewayInfo info = new ChangeMediagatewayInfo { m_NewMediagatewayUuid = gw2.Uuid };
+                foreach (Recorder rec in new[] { rec1, rec2 })
+                    info.ltDevice.Add(new ChangeMediagatewayInfo.DeviceInfo { m_DeviceUuid = rec.Uuid, m_OldMediagatewayUuid = gw1.Uuid });
+                RequestObj ResObj = new RequestObj(REQ_TYPE.CHANGE_MG_INFO) { m_nResCode = RES_CODE.SUCCESS };
+                ResObj.m_lstData.Add(info);
+                b.m_ConfigMan.OnResponse(ResObj);
+                b.Pump();
+                Assert.Equal(new[] { gw1.Uuid }, b.m_ConfigMan.GetUnitWithSubUnits(gw1.Uuid).Select(unit => unit.Uuid));
+                Assert.Equal(new[] { gw2.Uuid, rec1.Uuid, rec2.Uuid }, b.m_ConfigMan.GetUnitWithSubUnits(gw2.Uuid).Select(unit => unit.Uuid));
+            }
+        }
+
+        [Fact]
         public void RecordingServerConfigurationThroughReqMs()
         {
             Recorder rs = NewRecorder(DEF_VALUE.DEFAULT_SITE_UID, RECORDER_TYPE.XNS_MEDIASERVER);

@@ -200,9 +200,9 @@ namespace ConfigurationManager.Business
                 else
                 {
 
-                    // This returns from the method, not just the loop. Any configurations still to
-                    // come and all entities are then skipped.
-                    if (conf.Uuid == Guid.Empty && conf.GetType() != typeof(SystemInfo)) return;
+                    // Only this configuration is skipped; the rest of the batch and the entities
+                    // are still loaded.
+                    if (conf.Uuid == Guid.Empty && conf.GetType() != typeof(SystemInfo)) continue;
 
                     lock (m_lstConfig)
                     {
@@ -1705,10 +1705,22 @@ namespace ConfigurationManager.Business
 
         public void UpdateChangeMGInfo(ChangeMediagatewayInfo mgInfo)
         {
-            // Only the first device in ltDevice is moved to the new gateway. The node's place in
-            // the old parent's child list is not changed.
-            UnitNode tempDeviceNode = GetChannelNode(mgInfo.ltDevice[0].m_DeviceUuid);
-            ((Recorder)tempDeviceNode.m_Unit).ParentUuid = mgInfo.m_NewMediagatewayUuid;
+            // Every device in ltDevice moves, with its node, from its old parent's child list to
+            // the new gateway's.
+            lock (m_lstChannel)
+            {
+                foreach (ChangeMediagatewayInfo.DeviceInfo device in mgInfo.ltDevice)
+                {
+                    UnitNode tempDeviceNode = GetChannelNode(device.m_DeviceUuid);
+                    UnitNode oldParentNode = GetChannelNode(tempDeviceNode.m_Unit.ParentUuid);
+                    if (oldParentNode != null)
+                        oldParentNode.m_lstChild.Remove(tempDeviceNode);
+                    ((Recorder)tempDeviceNode.m_Unit).ParentUuid = mgInfo.m_NewMediagatewayUuid;
+                    UnitNode newParentNode = GetChannelNode(mgInfo.m_NewMediagatewayUuid);
+                    if (newParentNode != null)
+                        newParentNode.m_lstChild.Add(tempDeviceNode);
+                }
+            }
         }
 
         /// <summary>
