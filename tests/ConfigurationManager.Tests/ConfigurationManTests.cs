@@ -181,7 +181,7 @@ namespace ConfigurationManager.Tests
         }
 
         [Fact]
-        public void DeletingAFederationSiteDeletesOnlyItsUnits()
+        public void AFederationSiteAddedAgainIsReplacedAndItsDeleteDeletesOnlyItsUnits()
         {
             FederationSiteInfo fed = new FederationSiteInfo(Guid.NewGuid(), DEF_VALUE.DEFAULT_MGMT_UID);
             Site site = new Site(Guid.NewGuid(), DEF_VALUE.DEFAULT_MGMT_UID) { SystemGuid = fed.Uuid };
@@ -190,6 +190,10 @@ namespace ConfigurationManager.Tests
             using (BackEnd b = new BackEnd(fed, site, fedRec, localRec))
             {
                 b.LogIn();
+                fed.Name = "Branch";
+                b.Send(REQ_TYPE.ADD, SUB_REQ_TYPE.NONE, fed);
+                Assert.Equal("Branch", b.m_ConfigMan.GetConfigWithUID(fed.Uuid).Name);
+
                 b.Send(REQ_TYPE.DELETE, SUB_REQ_TYPE.FEDERATION_UNIT, fed);
                 Assert.Null(b.m_ConfigMan.GetUnitWithUID(fedRec.Uuid));
                 Assert.NotNull(b.m_ConfigMan.GetUnitWithUID(localRec.Uuid));

@@ -331,8 +331,8 @@ namespace ConfigurationManager.Business
 
         public void AddFederationObject(BaseConfig config)
         {
-            // FederationSiteInfo passes this check even when its Uuid is empty. Dictionary.Add
-            // throws if the Uuid is already present.
+            // FederationSiteInfo passes this check even when its Uuid is empty. A site already
+            // stored is replaced by the new copy.
             if (config.Uuid == Guid.Empty && config.GetType() != typeof(FederationSiteInfo)) return;
             BaseConfig sameObj = null;
             lock (m_lstFedUnit)
@@ -340,7 +340,7 @@ namespace ConfigurationManager.Business
                 sameObj = config.Copy<BaseConfig>();
                 if (sameObj != null)
                 {
-                    m_lstFedUnit.Add(sameObj.Uuid, sameObj);
+                    m_lstFedUnit[sameObj.Uuid] = sameObj;
                 }
             }
 
