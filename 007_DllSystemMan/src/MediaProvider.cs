@@ -301,8 +301,15 @@ namespace DllSystemMan
             {
                 // The timer is created one-shot (period 0) and re-armed here, so checks never
                 // overlap; the first check runs after 10 s and later ones 20 s after each previous
-                // check ends, even if it threw.
-                m_Timer.Change(20000, 0);
+                // check ends, even if it threw. Release may dispose the timer during a check;
+                // checking then ends.
+                try
+                {
+                    m_Timer.Change(20000, 0);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
 
