@@ -17,8 +17,7 @@ namespace ConfigurationManager.View
     public partial class GMapHomePropertyView : Window
     {
         /// <summary>
-        /// Null when the dialog is opened with null, since only a non-null argument is cloned; OK
-        /// then fails on this property.
+        /// A clone of the home the dialog is opened with, or a new home when it is opened with null.
         /// </summary>
         public GMapHome GMapHome { get; private set; }
 
@@ -40,6 +39,10 @@ namespace ConfigurationManager.View
                 // Fills the DMS fields from the same position so switching to DMS shows matching
                 // values.
                 RefreshDMS(GMapHome.CenterLatLng.Lat, GMapHome.CenterLatLng.Lng);
+            }
+            else
+            {
+                GMapHome = new GMapHome();
             }
 
 
