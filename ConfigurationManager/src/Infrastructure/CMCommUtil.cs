@@ -673,7 +673,11 @@ namespace ConfigurationManager.Infrastructure
                                 {
                                     hasCameraLayouts[camGUID] = new List<UnitModel>();
                                 }
-                                hasCameraLayouts[camGUID].Add(unitModel);
+                                // A camera shown in several slots adds the layout once.
+                                if (!hasCameraLayouts[camGUID].Exists(u => u.UID == unitModel.UID))
+                                {
+                                    hasCameraLayouts[camGUID].Add(unitModel);
+                                }
                             }
                         }
                     }
@@ -695,8 +699,7 @@ namespace ConfigurationManager.Infrastructure
                                     }
                                     // A layout can place the same device on several maps or
                                     // several times on one map, so a layout is added once per
-                                    // device here. The camera-GUID loop above has no such check,
-                                    // so a GUID repeated in m_lstCamGUID adds the layout again.
+                                    // device here, as in the camera-GUID loop above.
                                     if (!hasCameraLayouts[entry.m_nEntryGUID].Exists(u => u.UID == unitModel.UID))
                                     {
                                         hasCameraLayouts[entry.m_nEntryGUID].Add(unitModel);
