@@ -460,6 +460,9 @@ namespace ConfigurationManager.ViewModel
             //list with select(할당선택) tree items
             foreach (UnitModel selectedTreeItem in AssignmentSiteViewModel.SelectedUnits)
             {
+                // At most four cameras are assigned; the rest of the selection is left out.
+                if (!IsEnabledAssignBtn) break;
+
                 bool isSame = false;
 
                 foreach (UnitModel selectedCamItem in AssignedCameras)
