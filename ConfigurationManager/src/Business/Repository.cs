@@ -1709,6 +1709,7 @@ namespace ConfigurationManager.Business
             // the new gateway's.
             lock (m_lstChannel)
             {
+                UnitNode newParentNode = GetChannelNode(mgInfo.m_NewMediagatewayUuid);
                 foreach (ChangeMediagatewayInfo.DeviceInfo device in mgInfo.ltDevice)
                 {
                     UnitNode tempDeviceNode = GetChannelNode(device.m_DeviceUuid);
@@ -1716,7 +1717,6 @@ namespace ConfigurationManager.Business
                     if (oldParentNode != null)
                         oldParentNode.m_lstChild.Remove(tempDeviceNode);
                     ((Recorder)tempDeviceNode.m_Unit).ParentUuid = mgInfo.m_NewMediagatewayUuid;
-                    UnitNode newParentNode = GetChannelNode(mgInfo.m_NewMediagatewayUuid);
                     if (newParentNode != null)
                         newParentNode.m_lstChild.Add(tempDeviceNode);
                 }
